@@ -1,0 +1,10 @@
+namespace ModelLoading
+{
+    internal class MeshChunk
+    {
+        public byte[] Payload;
+        public int VertexCount;
+        public int IndexCount;
+        public int Stride;
+    }
+}

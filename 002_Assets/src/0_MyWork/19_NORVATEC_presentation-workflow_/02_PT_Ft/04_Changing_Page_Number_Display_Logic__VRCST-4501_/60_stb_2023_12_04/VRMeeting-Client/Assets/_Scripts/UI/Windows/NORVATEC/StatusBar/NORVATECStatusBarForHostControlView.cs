@@ -1,0 +1,6 @@
+namespace VRMeeting.NORVATEC.UI
+{
+	public class NORVATECStatusBarForHostControlView : NORVATECStatusBarBaseView
+	{
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace GarveRex.Events
+{
+    public class AddDecoWall
+    {
+        public readonly GameObject theGameobject;
+
+        public AddDecoWall(GameObject go)
+        {
+            theGameobject = go;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace VRMeeting.Menu
+{
+	public class HostControlGenieButtonController : GenieButtonController
+	{
+	}
+}

@@ -1,0 +1,63 @@
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Events.UI;
+using VRMeeting.Menu;
+
+namespace VRMeeting.Menu
+{
+    public class GenieMoveHandler : MonoBehaviour
+    {
+        [SerializeField] private Transform targetTransform;
+        private FaceHmdDraggable faceHmdDraggable;
+        private CameraRigTracker cameraRigTracker;
+
+        void Awake()
+        {
+            faceHmdDraggable = this.GetComponent<FaceHmdDraggable>();
+            cameraRigTracker = this.GetComponent<CameraRigTracker>();
+            faceHmdDraggable.AddStartDraggingWithHandCb(OnStartDragging);
+            faceHmdDraggable.AddEndDraggingWithHandCb(OnEndDragging);
+        }
+
+        public void SetTabletMovable(bool isMovable)
+        {
+            faceHmdDraggable.enabled = isMovable;
+            cameraRigTracker.enabled = isMovable;
+        }
+
+        private void OnStartDragging(object inHand)
+        {
+            cameraRigTracker.enabled = false;
+
+            if (null != targetTransform)
+            {
+                //Trigger event start moving sub layer
+                CommonComponent.EventBus.TriggerEvent(new UiStartDragEvent(targetTransform.gameObject, (Hand)inHand));
+            }
+        }
+
+        private void OnEndDragging(object inHand)
+        {
+            cameraRigTracker.SetWorldPosition(targetTransform.position);
+            cameraRigTracker.enabled = true;
+
+            if (null != targetTransform)
+            {
+                CommonComponent.EventBus.TriggerEvent(new UiStopDragEvent(targetTransform.gameObject, (Hand)inHand));
+            }
+        }
+
+        public void ResetPosition(Vector3 relativePosition)
+        {
+            faceHmdDraggable.ResetPosition(relativePosition);
+            Vector3 headPosition =
+                CommonComponent.VRSystem.instance.HmdManager.CameraHeadObj.transform.position;
+            cameraRigTracker.SetWorldPosition(headPosition + relativePosition);
+            MenuUtil.FaceHmd(targetTransform, Vector3.up);
+        }
+
+        public void OnCloseGenieMenu()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace FriendGraph
+{
+    public interface IChatNotification
+    {
+        string TargetChatIri { get; }
+    }
+}

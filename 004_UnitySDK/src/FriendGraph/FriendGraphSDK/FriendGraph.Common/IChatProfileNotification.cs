@@ -1,0 +1,9 @@
+namespace FriendGraph
+{
+    public interface IChatProfileNotification : IChatNotification
+    {
+        string Summary { get; }
+
+        string Name { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace FriendGraph.Model
+{
+    [Serializable]
+    public class FriendSendReceiveRequests : IFriendSendReceiveRequests
+    {
+        public IUsers Send { get; set; }
+        public IUsers Receive { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using FriendGraph;
+
+namespace FriendGraph.Model
+{
+    internal enum WSFriendGroupNotificationCode
+    {
+        Add = 1,
+        Remove = 2,
+    }
+}

@@ -1,0 +1,8 @@
+namespace FriendGraph
+{
+    public interface ISessionCertification
+    {
+        string AccountID { get; }
+        string BRARIBEXToken { get; }
+    }
+}

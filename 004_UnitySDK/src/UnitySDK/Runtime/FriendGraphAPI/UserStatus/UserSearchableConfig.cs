@@ -1,0 +1,8 @@
+using Cysharp.Threading.Tasks;
+namespace FriendGraph
+{
+    public interface ISearchable
+    {
+        bool Searchable { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace FriendGraph
+{
+    public interface IUsersListNotification
+    {
+        IUserRelationship[] ObjectUserList { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using FriendGraph;
+
+namespace FriendGraph.Model
+{
+    internal enum WSResKind
+    {
+        Echo,
+        Notification,
+        UserNotification,
+        FriendGroupNotification = 6,
+    }
+}

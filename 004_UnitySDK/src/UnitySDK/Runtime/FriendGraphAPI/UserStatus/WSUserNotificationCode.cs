@@ -1,0 +1,9 @@
+using FriendGraph;
+
+namespace FriendGraph.Model
+{
+    internal enum WSUserNotificationCode
+    {
+        Status = 4,
+    }
+}

@@ -1,0 +1,8 @@
+namespace FriendGraph.Business
+{
+    public interface IBusinessUserStatus : IUserStatus, IUserSearchable, IUserUploadSetting, IEmail, ICommunityServiceUsed
+    {
+        string[] OrgIds { get; }
+        string Phone { get; }
+    }
+}
