@@ -1,0 +1,54 @@
+// Stand-in of every remote service the client calls (FriendGraph, OMC, meeting web service, dynamic session, file host).
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+
+namespace Backend
+{
+    /// <summary>Builds the server: each service area maps its routes over its part of seed.json.</summary>
+    public static partial class BackendServer
+    {
+        /// <summary>Starts the server on the given URL (port 0 picks a free one); the bound address is in BaseUrl(app).</summary>
+        public static WebApplication Start(string url = "http://127.0.0.1:0")
+        {
+            WebApplication app = Build(new[] { "--urls", url });
+            app.Start();
+            return app;
+        }
+
+        public static string BaseUrl(WebApplication app)
+        {
+            return app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+        }
+
+        public static WebApplication Build(string[] args)
+        {
+            WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions
+            {
+                Args = args,
+                ContentRootPath = AppContext.BaseDirectory
+            });
+            builder.Logging.ClearProviders();
+            WebApplication app = builder.Build();
+            app.UseWebSockets();
+            JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            MapFriendGraph(app, seed["friendGraph"]);
+            MapFileHost(app, seed["fileHost"]);
+            MapWebService(app, seed["webService"]);
+            return app;
+        }
+
+        static partial void MapFriendGraph(WebApplication app, JsonNode seed);
+
+        static partial void MapFileHost(WebApplication app, JsonNode seed);
+
+        static partial void MapWebService(WebApplication app, JsonNode seed);
+    }
+}
