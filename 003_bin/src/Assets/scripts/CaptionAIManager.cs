@@ -342,13 +342,14 @@ namespace BRARIBEX.Speech
         static string captionLocale;
 
         private delegate void onConnectListener(string nsp);
-        private static onConnectListener connectEvent;
+        private static onConnectListener connectEvent = onConnectEvent;
 
         private delegate void onDisconnectListener(int type, string detail);
-        private static onDisconnectListener disconnectEvent;
+        private static onDisconnectListener disconnectEvent = onDisconnectEvent;
 
         private delegate void onConnectErrorListener(string jsonResult);
-        private static onConnectErrorListener connectErrorEvent;
+        private static onConnectErrorListener connectErrorEvent = onConnectErrorEvent;
+        private static readonly eventListener captionStatusCb = onNotifyCaptionStatusEvent, localesCb = onNotifyLocalesEvent, captionCb = onNotifyCaptionEvent, meetingStatusCb = onNotifyMeetingStatusEvent, speechServiceStatusCb = onNotifySpeechServiceStatusEvent, speechServiceErrorCb = onNotifySpeechServiceErrorEvent;
 
         public delegate void meetingStatusListener(MeetingStatus status, MeetingStatusChangedReason reason);
         public delegate void silenceDetectorListener(int eventCode);
@@ -531,9 +532,9 @@ namespace BRARIBEX.Speech
             captionUserName = userName;
             caClient = CAC_createCaptionAIClient();
 
-            CAC_setOnConnectedCb(caClient, onConnectEvent);
-            CAC_setOnDisonnectedCb(caClient, onDisconnectEvent);
-            CAC_setOnConnectErrorCb(caClient, onConnectErrorEvent);
+            CAC_setOnConnectedCb(caClient, connectEvent);
+            CAC_setOnDisonnectedCb(caClient, disconnectEvent);
+            CAC_setOnConnectErrorCb(caClient, connectErrorEvent);
 
             try
             {
@@ -555,12 +556,12 @@ namespace BRARIBEX.Speech
                 return -2010;
             }
 
-            CAC_registerEventCb(caClient, "notifyCaptionStatus", onNotifyCaptionStatusEvent);
-            CAC_registerEventCb(caClient, "notifyLocales", onNotifyLocalesEvent);
-            CAC_registerEventCb(caClient, "notifyCaption", onNotifyCaptionEvent);
-            CAC_registerEventCb(caClient, "notifyMeetingStatus", onNotifyMeetingStatusEvent);
-            CAC_registerEventCb(caClient, "notifySpeechServiceStatus", onNotifySpeechServiceStatusEvent);
-            CAC_registerEventCb(caClient, "notifySpeechServiceError", onNotifySpeechServiceErrorEvent);
+            CAC_registerEventCb(caClient, "notifyCaptionStatus", captionStatusCb);
+            CAC_registerEventCb(caClient, "notifyLocales", localesCb);
+            CAC_registerEventCb(caClient, "notifyCaption", captionCb);
+            CAC_registerEventCb(caClient, "notifyMeetingStatus", meetingStatusCb);
+            CAC_registerEventCb(caClient, "notifySpeechServiceStatus", speechServiceStatusCb);
+            CAC_registerEventCb(caClient, "notifySpeechServiceError", speechServiceErrorCb);
 
             if (properties.checkProperty("silenceDetector", "enable"))
             {
@@ -975,7 +976,7 @@ namespace BRARIBEX.Speech
             if (speechConfiguration != null)
             {
                 UnityLog.Log("refreshToken - set Token, region " + region);
-                speechConfiguration.setAzureSubscriptionKey(token);
+                speechConfiguration.setAzureToken(token);
                 speechConfiguration.setAzureServiceRegion(region);
             }
             else
@@ -1086,33 +1087,33 @@ namespace BRARIBEX.Speech
 
         public VadOperatingMode getVadConfigOperationMode()
         {
-            return vad.OperatingMode;
+            return (VadOperatingMode)vad.OperatingMode;
         }
 
         public void setVadConfigOperationMode(VadOperatingMode vadOperatingMode) {
-            vad.OperatingMode = vadOperatingMode;
+            vad.OperatingMode = (OperatingMode)vadOperatingMode;
             UnityLog.Log(string.Format("setVadConfigOperationMode - vadOperatingMode = {0}, vad.OperatingMode = {1}", vadOperatingMode, vad.OperatingMode));
         }
 
         public VadSampleRate getVadConfigSampleRate()
         {
-            return vad.SampleRate;
+            return (VadSampleRate)vad.SampleRate;
         }
 
         public void setVadConfigSampleRate(VadSampleRate vadSampleRate) {
-            vad.SampleRate = vadSampleRate;
+            vad.SampleRate = (SampleRate)vadSampleRate;
             UnityLog.Log(string.Format("setVadConfigSampleRate - vadSampleRate = {0}, vad.SampleRate = {1}", vadSampleRate, vad.SampleRate));
             caculateVadMaxCount();
         }
 
         public VadFrameLength getVadConfigFrameLength()
         {
-            return vad.FrameLength;
+            return (VadFrameLength)vad.FrameLength;
         }
 
         public void setVadConfigFrameLength(VadFrameLength vadFrameLength)
         {
-            vad.FrameLength = vadFrameLength;
+            vad.FrameLength = (FrameLength)vadFrameLength;
             UnityLog.Log(string.Format("setVadConfigFrameLength - vadFrameLength = {0}, vad.FrameLength = {1}", vadFrameLength, vad.FrameLength));
             caculateVadMaxCount();
         }
@@ -1351,7 +1352,7 @@ namespace BRARIBEX.Speech
         private void processAudioData(CancellationToken cancellationToken)
         {
             Queue<byte[]> bufferedSilenceFrames =  new Queue<byte[]>();
-            int vadMaxPaddingFramesCount = VadPaddingLeftMs / SilenceDurationMs;
+            int vadMaxPaddingFramesCount = VadPaddingLeftMs / (int)vad.FrameLength;
             if (vadMaxPaddingFramesCount == 0)
             {
                 vadMaxPaddingFramesCount = 20;  // 200ms / 10ms

@@ -29,6 +29,7 @@ namespace BRARIBEX.Speech
         private static string TAG = "STT:";
 
         private bool mIsStreaming;
+        private bool mIsOneshot;
         private PushAudioInputStream mAudioInputStream;
         private PullAudioInputStream mAudioPullInputStream;
         private AudioConfig mAudioConfig;
@@ -187,6 +188,12 @@ namespace BRARIBEX.Speech
             {
                 UnityLog.Log("Unsupported mode : " + mUserSpeechConfiguration.getSpeechMode());
             }
+        }
+
+        public override void startOneshot()
+        {
+            mIsOneshot = true;
+            start();
         }
 
         private async void startTranscription()
@@ -526,6 +533,11 @@ namespace BRARIBEX.Speech
         {
             var sourceLanguage = e.Result.Properties.GetProperty(PropertyId.SpeechServiceConnection_AutoDetectSourceLanguageResult);
             var recognitionResult = collectRecoginitionResult(e);
+            if (mIsOneshot)
+            {
+                mIsOneshot = false;
+                stop();
+            }
 
             if (e.Result.Reason == ResultReason.TranslatedSpeech)
             {
@@ -628,6 +640,11 @@ namespace BRARIBEX.Speech
 
         private void RecognizedTranscriptionHandler(System.Object s, SpeechRecognitionEventArgs e)
         {
+            if (mIsOneshot)
+            {
+                mIsOneshot = false;
+                stop();
+            }
             if (e.Result.Reason == ResultReason.RecognizedSpeech)
             {
                 SpeechRecognitionResult result = e.Result;

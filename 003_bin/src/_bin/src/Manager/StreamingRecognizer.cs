@@ -21,7 +21,7 @@ namespace BRARIBEX.Speech
     //https://learn.microsoft.com/zh-tw/azure/cognitive-services/speech-service/how-to-recognize-speech?pivots=programming-language-csharp%2Cstt-real-time
     public class StreamingRecognizer : SuperRecognizer
     {
-        public bool initialize(SpeechConfiguration speechConfiguration)
+        public override bool initialize(SpeechConfiguration speechConfiguration)
         {
             SpeechConfiguration.SpeechProvider provider = speechConfiguration.getSpeechProvider();
             SpeechConfiguration.SpeechMode mode = speechConfiguration.getSpeechMode();
@@ -43,6 +43,7 @@ namespace BRARIBEX.Speech
             else
             {
                 UnityLog.Log("STT:SuperRecognizer Unsupported provider : " + provider.ToString());
+                return false;
             }
             speechEngine.init(speechConfiguration);
             speechEngine.initAudioStream(speechConfiguration);

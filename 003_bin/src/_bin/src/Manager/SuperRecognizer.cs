@@ -27,7 +27,7 @@ namespace BRARIBEX.Speech
             return (SDKVersion);
         }
 
-        public bool initialize(SpeechConfiguration speechConfiguration)
+        public virtual bool initialize(SpeechConfiguration speechConfiguration)
         {
             SpeechConfiguration.SpeechProvider provider = speechConfiguration.getSpeechProvider();
             SpeechConfiguration.SpeechMode mode = speechConfiguration.getSpeechMode();
@@ -49,6 +49,7 @@ namespace BRARIBEX.Speech
             else
             {
                 UnityLog.Log("STT:SuperRecognizer Unsupported provider : " + provider.ToString());
+                return false;
             }
             speechEngine.init(speechConfiguration);
             isEngineInitialized = true;
