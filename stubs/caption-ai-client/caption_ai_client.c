@@ -222,7 +222,9 @@ int CAC_connect(client *c, const char *server_url, const char *uid, const char *
     }
     if (res == OK)
     {
-        if (!c->connected)
+        client *m = h->clients;
+        while (m && m != c) m = m->next;
+        if (!m && !c->hub)
         {
             c->next = h->clients;
             h->clients = c;
@@ -481,10 +483,12 @@ int CAH_registerViveToken(const char *server_url, const char *uid, const char *t
     return res;
 }
 
-/* The session of uid expires: its viveToken and speech tokens stop working, and meetings it started end with
-   SESSION_EXPIRED. */
+/* The session of uid expires: its viveToken and speech tokens stop working, meetings it started end with
+   SESSION_EXPIRED, and its clients are disconnected. */
 int CAH_expireSession(const char *server_url, const char *uid)
 {
+    disconnected_cb dropped[MAX_PENDING];
+    int drop_count = 0;
     pthread_mutex_lock(&lock);
     hub *h = find_hub(server_url, 0);
     if (!h)
@@ -506,7 +510,15 @@ int CAH_expireSession(const char *server_url, const char *uid)
         notify_meeting(h, (*p)->room, 2, 1);
         end_meeting(p);
     }
+    for (client *m = h->clients; m; m = m->next)
+    {
+        if (strcmp(m->uid, uid) || !m->connected) continue;
+        if (m->in_room) leave_room(m);
+        m->connected = 0;
+        if (m->on_disconnected && drop_count < MAX_PENDING) dropped[drop_count++] = m->on_disconnected;
+    }
     unlock_and_deliver();
+    for (int i = 0; i < drop_count; i++) dropped[i](1, "session expired");
     return OK;
 }
 

@@ -28,6 +28,7 @@ namespace Tests.Speech
         public readonly string Url = "http://127.0.0.1:5080/caption-hub/" + Guid.NewGuid().ToString("N");
         public readonly List<string> Captions = new List<string>();
         private readonly EventCallback onCaption;
+        private readonly List<IntPtr> members = new List<IntPtr>();
         private IntPtr member;
 
         public SpeechHub()
@@ -41,12 +42,12 @@ namespace Tests.Speech
             CAH_registerViveToken(Url, uid, viveToken);
         }
 
-        /// <summary>Member "bob" joins the room, with captions in the locale when one is given.</summary>
-        public void Join(string room, string locale)
+        /// <summary>A member ("bob" by default) joins the room, with captions in the locale when one is given.</summary>
+        public void Join(string room, string locale, string uid = "bob")
         {
-            Register("bob", "bob-token");
-            member = CAC_createCaptionAIClient();
-            CAC_connect(member, Url, "bob", "Bob", "viveToken", "bob-token", "viveport", 0, 0);
+            Register(uid, uid + "-token");
+            members.Add(member = CAC_createCaptionAIClient());
+            CAC_connect(member, Url, uid, uid, "viveToken", uid + "-token", "viveport", 0, 0);
             CAC_registerEventCb(member, "notifyCaption", onCaption);
             CAC_joinRoom(member, room);
             if (locale != null)
@@ -55,9 +56,16 @@ namespace Tests.Speech
             }
         }
 
-        public void DisableCaption()
+        public void Caption(string locale)
         {
-            CAC_disableCaption(member);
+            if (locale == null)
+            {
+                CAC_disableCaption(member);
+            }
+            else
+            {
+                CAC_enableCaption(member, locale);
+            }
         }
 
         public void Send(string text, string locale)
@@ -121,10 +129,7 @@ namespace Tests.Speech
 
         public void Dispose()
         {
-            if (member != IntPtr.Zero)
-            {
-                CAC_releaseCaptionAIClient(member);
-            }
+            members.ForEach(CAC_releaseCaptionAIClient);
         }
 
         public class Handler : IEventHandler

@@ -154,9 +154,14 @@ namespace Microsoft.CognitiveServices.Speech
             int.TryParse(config.Properties.GetProperty(PropertyId.Speech_SegmentationSilenceTimeoutMs), out int segmentationMs);
             segmentationMs = segmentationMs > 0 ? segmentationMs : 500;
             bool ended = false;
-            while (running && !ended)
+            // After a stop, what was already pushed is still recognized.
+            while (!ended)
             {
-                byte[] chunk = audio.Stream.Read(50);
+                byte[] chunk = audio.Stream.Read(running ? 50 : 0);
+                if (chunk == null && !running)
+                {
+                    break;
+                }
                 ended = chunk != null && chunk.Length == 0;
                 pending.AddRange(chunk ?? Array.Empty<byte>());
                 for (; pending.Count >= FrameBytes; frames++)
