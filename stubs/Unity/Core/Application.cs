@@ -1,0 +1,167 @@
+// Stand-in for UnityEngine.Application: the running player (platform, paths, quit, log events).
+using System;
+using System.IO;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16,
+        WebGLPlayer = 17,
+        WSAPlayerX86 = 18,
+        WSAPlayerX64 = 19,
+        WSAPlayerARM = 20,
+        PS4 = 25,
+        XboxOne = 27,
+        tvOS = 31,
+        Switch = 32,
+        Lumin = 33,
+        Stadia = 34,
+        CloudRendering = 35,
+        PS5 = 44,
+        LinuxServer = 45,
+        WindowsServer = 46,
+        OSXServer = 47,
+        VisionOS = 50
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
+    }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian,
+        Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish,
+        Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
+    }
+
+    public partial class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        private static string s_DataRoot;
+
+        /// <summary>The player runs as a Linux player; tests may set it to reach platform branches.</summary>
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static bool isPlaying => true;
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
+        public static bool isConsolePlatform => false;
+        public static bool isFocused => true;
+        public static bool isBatchMode => true;
+        public static string version { get; set; } = "1.0.0";
+        public static string unityVersion => "2022.3.0f1";
+        public static string productName { get; set; } = "VRMeeting";
+        public static string companyName { get; set; } = "VRMeeting";
+        public static string identifier { get; set; } = "com.vrmeeting.client";
+        public static string buildGUID => "00000000000000000000000000000000";
+        public static string absoluteURL => "";
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; } = true;
+        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
+
+        /// <summary>A folder of its own under the temp dir (one per process).</summary>
+        public static string persistentDataPath => DataFolder("persistent");
+        public static string temporaryCachePath => DataFolder("cache");
+        public static string dataPath => DataFolder("data");
+        public static string consoleLogPath => Path.Combine(DataFolder("data"), "Player.log");
+
+        /// <summary>StreamingAssets: the first resource root's sibling StreamingAssets folder when set, else a folder of its own.</summary>
+        public static string streamingAssetsPath
+        {
+            get
+            {
+                if (s_StreamingAssetsPath != null) return s_StreamingAssetsPath;
+                return DataFolder("StreamingAssets");
+            }
+            set => s_StreamingAssetsPath = value;
+        }
+
+        private static string s_StreamingAssetsPath;
+
+        private static string DataFolder(string name)
+        {
+            if (s_DataRoot == null) s_DataRoot = Path.Combine(Path.GetTempPath(), "unity-standin-" + Environment.ProcessId);
+            string path = Path.Combine(s_DataRoot, name);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        public static event Func<bool> wantsToQuit;
+        public static event Action quitting;
+        public static event Action unloading;
+        public static event Action<bool> focusChanged;
+        public static event LogCallback logMessageReceived;
+        public static event LogCallback logMessageReceivedThreaded;
+        public static event Action lowMemory;
+
+        /// <summary>True once Quit went through (wantsToQuit handlers all agreed).</summary>
+        public static bool HasQuit { get; private set; }
+
+        public static void Quit() => Quit(0);
+
+        public static void Quit(int exitCode)
+        {
+            if (wantsToQuit != null)
+            {
+                foreach (Func<bool> handler in wantsToQuit.GetInvocationList())
+                {
+                    if (!handler()) return;
+                }
+            }
+            Player.SendApplicationQuit();
+            quitting?.Invoke();
+            HasQuit = true;
+            Debug.Log("[Application] Quit(" + exitCode + ")");
+        }
+
+        public static void OpenURL(string url) => Debug.Log("[Application] OpenURL " + url);
+
+        public static bool CanStreamedLevelBeLoaded(string levelName) => false;
+
+        internal static void RaiseLog(string message, LogType type)
+        {
+            logMessageReceived?.Invoke(message, "", type);
+            logMessageReceivedThreaded?.Invoke(message, "", type);
+        }
+
+        internal static void ResetState()
+        {
+            wantsToQuit = null;
+            quitting = null;
+            unloading = null;
+            focusChanged = null;
+            logMessageReceived = null;
+            logMessageReceivedThreaded = null;
+            lowMemory = null;
+            HasQuit = false;
+            platform = RuntimePlatform.LinuxPlayer;
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            targetFrameRate = -1;
+            s_StreamingAssetsPath = null;
+        }
+    }
+
+    public enum ThreadPriority
+    {
+        Low = 0,
+        BelowNormal = 1,
+        Normal = 2,
+        High = 4
+    }
+}

@@ -1,0 +1,88 @@
+// Stand-in for UnityEngine.Component and Behaviour: what is attached to a GameObject.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public partial class Component : Object
+    {
+        internal GameObject m_GameObject;
+
+        public GameObject gameObject => m_GameObject;
+        public Transform transform => m_GameObject?.m_Transform;
+        public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
+
+        public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
+
+        internal static Component Create(Type type)
+        {
+            return (Component)Activator.CreateInstance(type, true);
+        }
+
+        private static readonly Dictionary<Type, bool> s_NeedsRect = new Dictionary<Type, bool>();
+
+        internal static bool NeedsRectTransform(Type type)
+        {
+            lock (s_NeedsRect)
+            {
+                if (!s_NeedsRect.TryGetValue(type, out bool needs))
+                {
+                    needs = false;
+                    foreach (RequireComponent rc in type.GetCustomAttributes<RequireComponent>(true))
+                    {
+                        needs |= rc.m_Type0 == typeof(RectTransform) || rc.m_Type1 == typeof(RectTransform) || rc.m_Type2 == typeof(RectTransform);
+                    }
+                    s_NeedsRect[type] = needs;
+                }
+                return needs;
+            }
+        }
+
+        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
+        public T GetComponent<T>() => m_GameObject.GetComponent<T>();
+        public Component GetComponent(string type) => m_GameObject.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
+        public bool TryGetComponent(Type type, out Component component) => m_GameObject.TryGetComponent(type, out component);
+        public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
+        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
+        public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
+        public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
+        public Component GetComponentInChildren(Type type) => m_GameObject.GetComponentInChildren(type);
+        public Component GetComponentInChildren(Type type, bool includeInactive) => m_GameObject.GetComponentInChildren(type, includeInactive);
+        public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
+        public void GetComponentsInChildren<T>(List<T> results) => m_GameObject.GetComponentsInChildren(results);
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInChildren(includeInactive, results);
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_GameObject.GetComponentsInChildren(type, includeInactive);
+        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
+        public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
+        public Component GetComponentInParent(Type type) => m_GameObject.GetComponentInParent(type);
+        public T[] GetComponentsInParent<T>() => m_GameObject.GetComponentsInParent<T>();
+        public T[] GetComponentsInParent<T>(bool includeInactive) => m_GameObject.GetComponentsInParent<T>(includeInactive);
+        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessage(methodName, value, options);
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.BroadcastMessage(methodName, parameter, options);
+    }
+
+    public partial class Behaviour : Component
+    {
+        internal bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get => m_Enabled;
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                if ((object)m_GameObject != null && !m_GameObject.m_IsAsset) Player.RefreshBehaviour(this);
+            }
+        }
+
+        public bool isActiveAndEnabled => m_Enabled && (object)m_GameObject != null && !m_Destroyed && m_GameObject.activeInHierarchy;
+    }
+}

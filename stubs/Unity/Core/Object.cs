@@ -1,0 +1,145 @@
+// Stand-in for UnityEngine.Object: engine objects that compare equal to null once destroyed.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    [Flags]
+    public enum HideFlags
+    {
+        None = 0,
+        HideInHierarchy = 1,
+        HideInInspector = 2,
+        DontSaveInEditor = 4,
+        NotEditable = 8,
+        DontSaveInBuild = 16,
+        DontUnloadUnusedAsset = 32,
+        DontSave = 52,
+        HideAndDontSave = 61
+    }
+
+    public enum FindObjectsInactive
+    {
+        Exclude,
+        Include
+    }
+
+    public enum FindObjectsSortMode
+    {
+        None,
+        InstanceID
+    }
+
+    public partial class Object
+    {
+        private static int s_NextInstanceId;
+        private int m_InstanceID = -Interlocked.Increment(ref s_NextInstanceId);
+        internal string m_Name = "";
+        internal bool m_Destroyed;
+
+        public string name
+        {
+            get => this is Component c && (object)c.m_GameObject != null ? c.m_GameObject.m_Name : m_Name;
+            set
+            {
+                if (this is Component c && (object)c.m_GameObject != null) c.m_GameObject.m_Name = value;
+                else m_Name = value ?? "";
+            }
+        }
+
+        public HideFlags hideFlags { get; set; }
+
+        public int GetInstanceID() => m_InstanceID;
+
+        internal Object CloneShallow()
+        {
+            Object copy = (Object)MemberwiseClone();
+            copy.m_InstanceID = -Interlocked.Increment(ref s_NextInstanceId);
+            copy.m_Destroyed = false;
+            return copy;
+        }
+
+        public override string ToString() => IsAlive(this) ? name + " (" + GetType().FullName + ")" : "null";
+        public override int GetHashCode() => m_InstanceID;
+        public override bool Equals(object other)
+        {
+            if (other is Object o) return this == o;
+            return other == null && m_Destroyed;
+        }
+
+        internal static bool IsAlive(Object o) => (object)o != null && !o.m_Destroyed;
+
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xNull = !IsAlive(x);
+            bool yNull = !IsAlive(y);
+            if (xNull || yNull) return xNull && yNull;
+            return ReferenceEquals(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y) => !(x == y);
+
+        public static implicit operator bool(Object exists) => IsAlive(exists);
+
+        // Destroy: at the end of the frame (or after t seconds of game time).
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
+        public static void Destroy(Object obj, float t)
+        {
+            if (!IsAlive(obj)) return;
+            Player.QueueDestroy(obj, t);
+        }
+        public static void DestroyImmediate(Object obj) => Player.DestroyNow(obj);
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Player.DestroyNow(obj);
+        public static void DestroyObject(Object obj) => Destroy(obj);
+        public static void DontDestroyOnLoad(Object target) { }
+
+        // Instantiate: a deep copy of the hierarchy; references inside it point at the copies.
+        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null);
+        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null);
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, new Pose(position, rotation));
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, true, new Pose(position, rotation));
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false, null);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Instantiate(original, parent, worldPositionStays, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Instantiate(original, null, true, new Pose(position, rotation));
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, true, new Pose(position, rotation));
+
+        // Find: objects of the scene (prefab assets are not in the scene).
+        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
+        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
+        public static Object FindObjectOfType(Type type, bool includeInactive)
+        {
+            foreach (Object o in Player.FindObjects(type, includeInactive)) return o;
+            return null;
+        }
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
+            List<T> list = new List<T>();
+            foreach (Object o in Player.FindObjects(typeof(T), includeInactive)) list.Add((T)o);
+            return list.ToArray();
+        }
+        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => new List<Object>(Player.FindObjects(type, includeInactive)).ToArray();
+        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
+        public static T FindAnyObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object => FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
+        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
+        public static T FindFirstObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object => FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
+        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>();
+        public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
+    }
+
+    public partial struct Pose
+    {
+        public Vector3 position;
+        public Quaternion rotation;
+
+        public Pose(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
+
+        public static Pose identity => new Pose(Vector3.zero, Quaternion.identity);
+    }
+}

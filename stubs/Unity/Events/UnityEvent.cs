@@ -1,0 +1,145 @@
+// Stand-in for UnityEngine.Events: UnityEvent (runtime and persistent listeners) and the UnityAction delegates.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine.StandIn;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+    public enum UnityEventCallState
+    {
+        Off = 0,
+        EditorAndRuntime = 1,
+        RuntimeOnly = 2
+    }
+
+    public enum PersistentListenerMode
+    {
+        EventDefined,
+        Void,
+        Object,
+        Int,
+        Float,
+        String,
+        Bool
+    }
+
+    [Serializable]
+    public abstract partial class UnityEventBase
+    {
+        /// <summary>Listeners wired in a prefab or scene (copied by Instantiate, targets remapped).</summary>
+        internal readonly List<Delegate> m_Persistent = new List<Delegate>();
+        /// <summary>Listeners added by AddListener (not copied by Instantiate, as in Unity).</summary>
+        internal readonly List<Delegate> m_Runtime = new List<Delegate>();
+
+        public int GetPersistentEventCount() => m_Persistent.Count;
+
+        public string GetPersistentMethodName(int index) => m_Persistent[index].Method.Name;
+
+        public Object GetPersistentTarget(int index) => m_Persistent[index].Target as Object;
+
+        public void SetPersistentListenerState(int index, UnityEventCallState state) { }
+
+        public void RemoveAllListeners() => m_Runtime.Clear();
+
+        /// <summary>Adds a persistent listener (what the inspector wires; the prefab loader uses it).</summary>
+        internal void AddPersistent(Delegate listener) => m_Persistent.Add(listener);
+
+        protected void AddCall(Delegate listener)
+        {
+            if (listener != null) m_Runtime.Add(listener);
+        }
+
+        protected void RemoveCall(Delegate listener)
+        {
+            int i = m_Runtime.FindIndex(d => d.Equals(listener));
+            if (i >= 0) m_Runtime.RemoveAt(i);
+        }
+
+        protected void InvokeCalls(params object[] args)
+        {
+            Delegate[] calls = new Delegate[m_Persistent.Count + m_Runtime.Count];
+            m_Persistent.CopyTo(calls, 0);
+            m_Runtime.CopyTo(calls, m_Persistent.Count);
+            foreach (Delegate d in calls)
+            {
+                try
+                {
+                    d.DynamicInvoke(args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Player.ReportException(e.InnerException ?? e);
+                }
+            }
+        }
+
+        /// <summary>The delegate type a persistent listener of this event takes.</summary>
+        internal abstract Type ListenerType { get; }
+
+        public override string ToString() => base.ToString() + " " + GetType().FullName;
+    }
+
+    [Serializable]
+    public partial class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => AddCall(call);
+        public void RemoveListener(UnityAction call) => RemoveCall(call);
+        public void Invoke() => InvokeCalls();
+        internal override Type ListenerType => typeof(UnityAction);
+    }
+
+    [Serializable]
+    public partial class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => AddCall(call);
+        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
+        public void Invoke(T0 arg0) => InvokeCalls(arg0);
+        internal override Type ListenerType => typeof(UnityAction<T0>);
+    }
+
+    [Serializable]
+    public partial class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
+        public void Invoke(T0 arg0, T1 arg1) => InvokeCalls(arg0, arg1);
+        internal override Type ListenerType => typeof(UnityAction<T0, T1>);
+    }
+
+    [Serializable]
+    public partial class UnityEvent<T0, T1, T2> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
+        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => InvokeCalls(arg0, arg1, arg2);
+        internal override Type ListenerType => typeof(UnityAction<T0, T1, T2>);
+    }
+
+    [Serializable]
+    public partial class UnityEvent<T0, T1, T2, T3> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1, T2, T3> call) => AddCall(call);
+        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => RemoveCall(call);
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) => InvokeCalls(arg0, arg1, arg2, arg3);
+        internal override Type ListenerType => typeof(UnityAction<T0, T1, T2, T3>);
+    }
+}
+
+namespace UnityEditor.Events
+{
+    /// <summary>Unity's editor tool that wires persistent listeners (the ones Instantiate copies).</summary>
+    public static partial class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call) => unityEvent.AddPersistent(call);
+        public static void AddPersistentListener<T0>(UnityEngine.Events.UnityEvent<T0> unityEvent, UnityEngine.Events.UnityAction<T0> call) => unityEvent.AddPersistent(call);
+        public static void AddPersistentListener<T0, T1>(UnityEngine.Events.UnityEvent<T0, T1> unityEvent, UnityEngine.Events.UnityAction<T0, T1> call) => unityEvent.AddPersistent(call);
+        public static void RemovePersistentListener(UnityEngine.Events.UnityEventBase unityEvent, int index) => unityEvent.m_Persistent.RemoveAt(index);
+    }
+}

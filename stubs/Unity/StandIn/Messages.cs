@@ -1,0 +1,103 @@
+// Stand-in for Unity's script messages: finds Awake, Start, Update... by name, as Unity does by reflection.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.StandIn
+{
+    internal sealed class Messages
+    {
+        private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        private static readonly Dictionary<Type, Messages> s_Cache = new Dictionary<Type, Messages>();
+
+        public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause, OnApplicationFocus, OnValidate, Reset;
+
+        public static Messages For(Type type)
+        {
+            lock (s_Cache)
+            {
+                if (!s_Cache.TryGetValue(type, out Messages m))
+                {
+                    m = new Messages
+                    {
+                        Awake = Find(type, "Awake", 0),
+                        OnEnable = Find(type, "OnEnable", 0),
+                        Start = Find(type, "Start", 0),
+                        Update = Find(type, "Update", 0),
+                        LateUpdate = Find(type, "LateUpdate", 0),
+                        FixedUpdate = Find(type, "FixedUpdate", 0),
+                        OnDisable = Find(type, "OnDisable", 0),
+                        OnDestroy = Find(type, "OnDestroy", 0),
+                        OnApplicationQuit = Find(type, "OnApplicationQuit", 0),
+                        OnApplicationPause = Find(type, "OnApplicationPause", 1),
+                        OnApplicationFocus = Find(type, "OnApplicationFocus", 1),
+                    };
+                    s_Cache[type] = m;
+                }
+                return m;
+            }
+        }
+
+        /// <summary>The most derived instance method of that name taking argCount parameters (any access).</summary>
+        public static MethodInfo Find(Type type, string name, int argCount)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (MethodInfo m in t.GetMethods(Flags))
+                {
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == argCount) return m;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Calls a message; exceptions are logged as Unity does and the frame goes on.</summary>
+        public static object Invoke(MethodInfo method, object target, object[] args = null)
+        {
+            if (method == null) return null;
+            try
+            {
+                return method.Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                Player.ReportException(e.InnerException ?? e);
+            }
+            catch (Exception e)
+            {
+                Player.ReportException(e);
+            }
+            return null;
+        }
+
+        /// <summary>Calls a message on a behaviour; a returned IEnumerator runs as a coroutine (Start, OnEnable...).</summary>
+        public static void Send(MonoBehaviour target, MethodInfo method)
+        {
+            if (method == null) return;
+            object result = Invoke(method, target);
+            if (result is IEnumerator routine && method.ReturnType == typeof(IEnumerator)) Player.StartCoroutine(target, routine, method.Name);
+        }
+
+        /// <summary>SendMessage: calls the named method with or without the value; true when found.</summary>
+        public static bool Call(MonoBehaviour target, string name, object value)
+        {
+            MethodInfo m = Find(target.GetType(), name, 1);
+            if (m != null)
+            {
+                Send(target, m, new[] { value });
+                return true;
+            }
+            m = Find(target.GetType(), name, 0);
+            if (m == null) return false;
+            Send(target, m, null);
+            return true;
+        }
+
+        private static void Send(MonoBehaviour target, MethodInfo method, object[] args)
+        {
+            object result = Invoke(method, target, args);
+            if (result is IEnumerator routine) Player.StartCoroutine(target, routine, method.Name);
+        }
+    }
+}
