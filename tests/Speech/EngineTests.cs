@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.Linq;
+using BRARIBEX.Speech;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Speech
+{
+    public class EngineTests
+    {
+        private static SpeechConfiguration Translation(string token)
+        {
+            SpeechConfiguration configuration = new SpeechConfiguration();
+            configuration.setSpeechMode(SpeechConfiguration.SpeechMode.TRANSLATION);
+            configuration.setSpeechProvider(SpeechConfiguration.SpeechProvider.MICROSOFT_AZURE);
+            configuration.setMicrophoneSource("pushStream");
+            configuration.setAzureLidMode(LID.LID_CONTINUOUS);
+            configuration.setEndPoint("wss://local.stt.speech.microsoft.com/speech/universal/v2");
+            configuration.setTranslationSourceLanguages(new[] { "zh-TW", "en-US" });
+            configuration.setTranslationTargetLanguages(new[] { "zh-Hant", "en" });
+            configuration.setAzureToken(token);
+            return configuration;
+        }
+
+        /// <summary>A translation recognizer with a hub-issued token, its handler, and 16 kHz speech of "hello world".</summary>
+        private static StreamingRecognizer Recognizer(SpeechHub hub, SpeechHub.Handler handler, out byte[] speech)
+        {
+            hub.Join("room-1", null);
+            speech = hub.Speak("hello world");
+            StreamingRecognizer recognizer = new StreamingRecognizer();
+            Assert.True(recognizer.initialize(Translation(hub.AzureToken())));
+            recognizer.SetEventListener(handler);
+            return recognizer;
+        }
+
+        [Fact]
+        public void SP10_SpeechToSpeechTranslatorStopsAtTheSpeechServiceCredentialCheck()
+        {
+            Player.Reset();
+            List<string> logs = new List<string>();
+            Application.logMessageReceivedThreaded += (message, stack, type) => { lock (logs) { logs.Add(message); } };
+            List<Caption> texts = new List<Caption>();
+            List<byte[]> audio = new List<byte[]>();
+            SpeechToSpeechTranslator translator = new SpeechToSpeechTranslator();
+            translator.setTranslationSourceLocale("en-US");
+            translator.setTranslationTargetLocale("en", "en-US-AvaNeural");
+
+            translator.init("alice", "Alice", texts.Add, audio.Add);
+            translator.startTranslation();
+            translator.stopTranslation();
+            translator.deInit();
+
+            // Its built-in key is the first commit's placeholder: the speech stand-in takes only hub-issued credentials.
+            Assert.Contains(logs.ToArray(), line => line.Contains("CANCELED: ErrorCode=AuthenticationFailure"));
+            Assert.Empty(texts);
+            Assert.Empty(audio);
+        }
+
+        [Fact]
+        public void SP11_EngineLayerSpeaksAndRecognizesOneUtteranceOnStartOneshot()
+        {
+            using SpeechHub hub = new SpeechHub();
+            SpeechHub.Handler handler = new SpeechHub.Handler();
+            StreamingRecognizer recognizer = Recognizer(hub, handler, out byte[] speech);
+
+            recognizer.StartOneshot();
+            SpeechHub.Write(recognizer.write, speech);
+            SpeechHub.Write(recognizer.write, speech);
+            Assert.True(SpeechHub.WaitFor(() => handler.Translations.Count == 1, 5000));
+            System.Threading.Thread.Sleep(2000);
+            recognizer.deInitialize();
+
+            Assert.True(speech.Length > 16000);
+            Assert.Single(handler.Translations);
+            Assert.Equal("hello world", handler.Translations[0]["en"]);
+            Assert.False(handler.Translations[0].ContainsKey("zh-Hant"));
+        }
+
+        [Fact]
+        public void RecognizerChoosesTheEngineByProviderAndRefusesAnUnknownOne()
+        {
+            SpeechConfiguration google = Translation("");
+            google.setSpeechProvider(SpeechConfiguration.SpeechProvider.GOOGLE_CLOUD);
+            SpeechConfiguration cloud = Translation("");
+            cloud.setSpeechProvider(SpeechConfiguration.SpeechProvider.CLOUD_SS);
+
+            Assert.True(new SuperRecognizer().initialize(google));
+            Assert.False(new StreamingRecognizer().initialize(cloud));
+            Assert.False(new SuperRecognizer().initialize(cloud));
+        }
+
+        [Fact]
+        public void RefreshTokenLetsRecognitionGoOnAfterTheFirstTokenExpired()
+        {
+            using SpeechHub hub = new SpeechHub();
+            SpeechHub.Handler handler = new SpeechHub.Handler();
+            StreamingRecognizer recognizer = Recognizer(hub, handler, out byte[] speech);
+            recognizer.Start();
+
+            SpeechHub.CAH_expireSession(hub.Url, "bob");
+            hub.Join("room-1", null, "carol");
+            recognizer.refreshToken(Translation(hub.AzureToken()));
+            SpeechHub.Write(recognizer.write, speech);
+            Assert.True(SpeechHub.WaitFor(() => handler.Translations.Count == 1, 5000));
+            recognizer.Stop();
+            recognizer.deInitialize();
+
+            Assert.Equal("hello world", handler.Translations.Single()["en"]);
+        }
+    }
+}
