@@ -11,7 +11,7 @@ typedef void (*connect_error_cb)(const char *json_result);
 
 enum { OK = 0, ERR_UNREACHABLE = -1, ERR_UNAUTHORIZED = -2, ERR_NOT_CONNECTED = -3, ERR_NO_ROOM = -4, ERR_INVALID = -5,
        ERR_BUFFER = -6, ERR_MEETING = -7 };
-enum { MAX_EVENTS = 16, MAX_ACCOUNTS = 64, MAX_TOKENS = 256, MAX_PENDING = 256, S = 256 };
+enum { MAX_EVENTS = 16, MAX_ACCOUNTS = 64, MAX_TOKENS = 4096, MAX_PENDING = 256, S = 256 };
 
 typedef struct client {
     struct hub *hub;
@@ -47,7 +47,7 @@ typedef struct { event_cb cb; char event[64]; char *data; } pending;
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static hub *hubs;
 static char azure_tokens[MAX_TOKENS][64];
-static char azure_token_owner[MAX_TOKENS][S];
+static char azure_token_owner[MAX_TOKENS][64];
 static int azure_token_count;
 static pending queue[MAX_PENDING];
 static int queued;
@@ -384,7 +384,7 @@ int CAC_requestAzureToken(client *c, char *buffer, int length)
         char json[256];
         snprintf(json, sizeof json, "{\"code\":0,\"reason\":\"\",\"result\":[\"%s\",\"local\"]}", token);
         if (res == OK) res = write_result(buffer, length, json);
-        if (res == OK) snprintf(azure_token_owner[azure_token_count++], S, "%s", c->uid);
+        if (res == OK) snprintf(azure_token_owner[azure_token_count++], 64, "%s", c->uid);
     }
     pthread_mutex_unlock(&lock);
     return res;
