@@ -94,23 +94,17 @@ namespace UnityEngine
     public partial class AsyncOperation : YieldInstruction
     {
         private Action<AsyncOperation> m_Completed;
-        private bool m_IsDone;
+        private volatile bool m_IsDone;
+        private float m_Progress;
 
-        public bool isDone
+        /// <summary>True once done; an operation finished by another thread counts as done at once, its completed handlers run in the next frame.</summary>
+        public bool isDone => m_IsDone || PollDone();
+
+        public float progress
         {
-            get => m_IsDone;
-            protected internal set
-            {
-                if (m_IsDone || !value) return;
-                m_IsDone = true;
-                progress = 1f;
-                Action<AsyncOperation> handlers = m_Completed;
-                m_Completed = null;
-                handlers?.Invoke(this);
-            }
+            get => isDone ? 1f : m_Progress;
+            protected internal set => m_Progress = value;
         }
-
-        public float progress { get; protected internal set; }
 
         public int priority { get; set; }
 
@@ -126,7 +120,25 @@ namespace UnityEngine
             remove { m_Completed -= value; }
         }
 
-        /// <summary>Marks the operation done and calls its completed handlers (stand-in helper).</summary>
-        internal void Complete() { isDone = true; }
+        /// <summary>Work done elsewhere (another thread): the frame loop completes the operation once this is true.</summary>
+        internal virtual bool PollDone() => false;
+
+        /// <summary>Marks the operation done and calls its completed handlers (on the main thread).</summary>
+        internal void Complete()
+        {
+            if (m_IsDone) return;
+            m_IsDone = true;
+            Action<AsyncOperation> handlers = m_Completed;
+            m_Completed = null;
+            if (handlers == null) return;
+            try
+            {
+                handlers(this);
+            }
+            catch (Exception e)
+            {
+                Player.ReportException(e);
+            }
+        }
     }
 }

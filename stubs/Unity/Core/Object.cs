@@ -53,6 +53,13 @@ namespace UnityEngine
 
         public int GetInstanceID() => m_InstanceID;
 
+        /// <summary>Sets up an object made without its constructor (RuntimeHelpers.GetUninitializedObject).</summary>
+        internal void InitUninitialized()
+        {
+            if (m_InstanceID == 0) m_InstanceID = -Interlocked.Increment(ref s_NextInstanceId);
+            if (m_Name == null) m_Name = "";
+        }
+
         internal Object CloneShallow()
         {
             Object copy = (Object)MemberwiseClone();

@@ -51,6 +51,7 @@ namespace UnityEngine.StandIn
             s_Coroutines.Clear();
             s_Invokes.Clear();
             s_DestroyQueue.Clear();
+            lock (s_Operations) s_Operations.Clear();
             ResourceRoots.Clear();
             Exceptions.Clear();
             SyncContext.Clear();
@@ -59,6 +60,8 @@ namespace UnityEngine.StandIn
             MainThreadId = Thread.CurrentThread.ManagedThreadId;
             Time.ResetClock();
             Application.ResetState();
+            PlayerPrefs.DeleteAll();
+            Resources.ClearCache();
             Resetting?.Invoke();
         }
 
@@ -76,6 +79,7 @@ namespace UnityEngine.StandIn
                     RuntimeInitializer.Run();
                 }
                 SyncContext.RunPending();
+                PollOperations();
                 int count = SnapshotBehaviours();
                 for (int i = 0; i < count; i++)
                 {
@@ -112,7 +116,7 @@ namespace UnityEngine.StandIn
             {
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
-            if (Volatile.Read(ref s_ExternalWork) > 0) PaceToRealTime();
+            if (Volatile.Read(ref s_ExternalWork) > 0 || OperationsPending) PaceToRealTime();
         }
 
         /// <summary>Raised at the end of each frame (for other stand-in areas).</summary>
@@ -190,6 +194,35 @@ namespace UnityEngine.StandIn
             if (s_Buffer.Length < count) s_Buffer = new MonoBehaviour[count * 2];
             s_Behaviours.CopyTo(s_Buffer);
             return count;
+        }
+
+        private static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
+
+        /// <summary>Watches an operation finished by another thread; the frame loop completes it on the main thread.</summary>
+        internal static void TrackOperation(AsyncOperation op)
+        {
+            lock (s_Operations) s_Operations.Add(op);
+        }
+
+        private static bool OperationsPending
+        {
+            get { lock (s_Operations) return s_Operations.Count > 0; }
+        }
+
+        private static void PollOperations()
+        {
+            AsyncOperation[] ops;
+            lock (s_Operations)
+            {
+                if (s_Operations.Count == 0) return;
+                ops = s_Operations.ToArray();
+            }
+            foreach (AsyncOperation op in ops)
+            {
+                if (!op.PollDone()) continue;
+                lock (s_Operations) s_Operations.Remove(op);
+                op.Complete();
+            }
         }
 
         // ---- scene registry ----

@@ -75,7 +75,7 @@ namespace UnityEngine.StandIn
 
         private static readonly HashSet<string> s_Visited = new HashSet<string>();
 
-        private static void LoadReferences()
+        internal static void LoadReferences()
         {
             Queue<Assembly> queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
             while (queue.Count > 0)

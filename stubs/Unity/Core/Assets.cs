@@ -1,0 +1,80 @@
+// Stand-in for Unity's asset types (Texture, Texture2D, Sprite, AudioClip, Material, TextAsset, Font): blank placeholders, nothing drawn.
+using System;
+using System.Text;
+
+namespace UnityEngine
+{
+    public partial class Texture : Object
+    {
+        internal int m_Width;
+        internal int m_Height;
+
+        public virtual int width { get => m_Width; set => m_Width = value; }
+        public virtual int height { get => m_Height; set => m_Height = value; }
+    }
+
+    public partial class Texture2D : Texture
+    {
+        public Texture2D(int width, int height)
+        {
+            m_Width = width;
+            m_Height = height;
+        }
+    }
+
+    public sealed partial class Sprite : Object
+    {
+        private Texture2D m_Texture;
+        private Rect m_Rect;
+        private Vector2 m_Pivot;
+        private float m_PixelsPerUnit = 100f;
+
+        public Texture2D texture => m_Texture;
+        public Rect rect => m_Rect;
+        public Rect textureRect => m_Rect;
+        public Vector2 pivot => m_Pivot;
+        public float pixelsPerUnit => m_PixelsPerUnit;
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(m_Rect.width / m_PixelsPerUnit, m_Rect.height / m_PixelsPerUnit, 0f));
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        {
+            Sprite sprite = new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot, m_PixelsPerUnit = pixelsPerUnit };
+            if (texture != null) sprite.name = texture.name;
+            return sprite;
+        }
+    }
+
+    public sealed partial class AudioClip : Object
+    {
+    }
+
+    public partial class Material : Object
+    {
+    }
+
+    public partial class Font : Object
+    {
+    }
+
+    public partial class TextAsset : Object
+    {
+        private byte[] m_Bytes = new byte[0];
+
+        public TextAsset() { }
+
+        public TextAsset(string text)
+        {
+            m_Bytes = Encoding.UTF8.GetBytes(text ?? "");
+        }
+
+        internal static TextAsset FromBytes(byte[] bytes) => new TextAsset { m_Bytes = bytes };
+
+        public string text => Encoding.UTF8.GetString(m_Bytes);
+        public byte[] bytes => m_Bytes;
+        public long dataSize => m_Bytes.Length;
+
+        public override string ToString() => text;
+    }
+}
