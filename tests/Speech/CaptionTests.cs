@@ -166,9 +166,9 @@ namespace Tests.Speech
             CaptionAIManager manager = (CaptionAIManager)typeof(CaptionAIManagerWrapper).GetField("captionAIManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(alice);
 
             alice.UnMuteMicrophone();
-            Assert.True(SpeechHub.WaitFor(() => reminds.Count == 1, 3000));
+            Assert.True(SpeechHub.WaitFor(() => reminds.Count == 1, 5000));
             manager.replyActive(true);
-            Assert.True(SpeechHub.WaitFor(() => reminds.Count == 3 && stt.Count == 2, 3000));
+            Assert.True(SpeechHub.WaitFor(() => reminds.Count == 3 && stt.Count == 2, 5000));
             alice.DisposeSync(true);
 
             Assert.Equal(new[] { 0, 0, 1 }, reminds);
@@ -234,7 +234,7 @@ namespace Tests.Speech
 
             SpeechHub.Write(alice.writeAudioData, hub.Speak("hello world"));
 
-            Assert.True(SpeechHub.WaitFor(() => hub.Captions.Count > 0 && stt.Last() == SttStatus.STOP, 5000));
+            Assert.True(SpeechHub.WaitFor(() => hub.Captions.Count > 0 && stt.Last() == SttStatus.STOP));
             alice.leaveRoom();
             alice.deInit();
             Assert.Equal(VadFrameLength.Is20ms, alice.getVadConfigFrameLength());

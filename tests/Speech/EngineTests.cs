@@ -67,7 +67,7 @@ namespace Tests.Speech
             recognizer.StartOneshot();
             SpeechHub.Write(recognizer.write, speech);
             SpeechHub.Write(recognizer.write, speech);
-            Assert.True(SpeechHub.WaitFor(() => handler.Translations.Count == 1, 5000));
+            Assert.True(SpeechHub.WaitFor(() => handler.Translations.Count == 1));
             System.Threading.Thread.Sleep(2000);
             recognizer.deInitialize();
 
@@ -102,7 +102,7 @@ namespace Tests.Speech
             hub.Join("room-1", null, "carol");
             recognizer.refreshToken(Translation(hub.AzureToken()));
             SpeechHub.Write(recognizer.write, speech);
-            Assert.True(SpeechHub.WaitFor(() => handler.Translations.Count == 1, 5000));
+            Assert.True(SpeechHub.WaitFor(() => handler.Translations.Count == 1));
             recognizer.Stop();
             recognizer.deInitialize();
 

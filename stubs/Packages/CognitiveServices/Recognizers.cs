@@ -218,7 +218,17 @@ namespace Microsoft.CognitiveServices.Speech
                 running = false;
                 return;
             }
-            string text = SpeechService.Recognize(pcm);
+            string text;
+            try
+            {
+                text = SpeechService.Recognize(pcm);
+            }
+            catch (Exception e)
+            {
+                Cancel(CancellationErrorCode.RuntimeError, "pocketsphinx could not run: " + e.Message);
+                running = false;
+                return;
+            }
             // pocketsphinx holds a US-English model only: speech is heard as English when English is among the languages.
             string language = languages.FirstOrDefault(l => l != null && l.StartsWith("en", StringComparison.OrdinalIgnoreCase));
             bool heard = text.Length > 0 && language != null;
