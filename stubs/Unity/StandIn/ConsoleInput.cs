@@ -1,13 +1,195 @@
-// Stand-in for the pointer and keyboard: the click and type commands of the console (not Unity API).
+// Stand-in for the pointer and keyboard: the click and type commands of the console and what show prints of UI objects (not Unity API).
+using System;
 using System.IO;
+using System.Text;
+using TMPro;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace UnityEngine.StandIn
 {
     public static partial class Player
     {
+        /// <summary>Other stand-in areas add what show prints of their components (appended to the object's line).</summary>
+        public static event Action<GameObject, StringBuilder> Describing;
+
+        /// <summary>Frames run after click and type so that responses appear.</summary>
+        public const int FramesAfterInput = 5;
+
         private static partial bool InputCommand(string verb, string rest, TextWriter writer)
         {
-            return false;
+            switch (verb)
+            {
+                case "click":
+                {
+                    GameObject go = ActiveAt(rest, writer);
+                    if (go == null) return true;
+                    Click(go);
+                    RunUntilSettled();
+                    return true;
+                }
+                case "type":
+                {
+                    string path = null, text = null;
+                    int cut = rest.Length;
+                    if (FindPath(rest) != null)
+                    {
+                        path = rest;
+                        text = "";
+                    }
+                    while (path == null && cut > 0 && (cut = rest.LastIndexOf(' ', cut - 1)) > 0)
+                    {
+                        Transform t = FindPath(rest.Substring(0, cut));
+                        if (t != null)
+                        {
+                            path = rest.Substring(0, cut);
+                            text = rest.Substring(cut + 1);
+                            break;
+                        }
+                    }
+                    if (path == null)
+                    {
+                        writer.WriteLine("error: type PATH TEXT: no object at the start of '" + rest + "'");
+                        return true;
+                    }
+                    GameObject go = ActiveAt(path, writer);
+                    if (go == null) return true;
+                    if (!Type(go, text)) writer.WriteLine("error: no input field at '" + path + "'");
+                    RunUntilSettled();
+                    return true;
+                }
+                default:
+                    return false;
+            }
         }
+
+        private static GameObject ActiveAt(string path, TextWriter writer)
+        {
+            Transform t = FindPath(path);
+            if (t == null)
+            {
+                writer.WriteLine("error: no object at '" + path + "'");
+                return null;
+            }
+            if (!t.m_GameObject.activeInHierarchy)
+            {
+                writer.WriteLine("error: '" + path + "' is not active");
+                return null;
+            }
+            return t.m_GameObject;
+        }
+
+        private static void RunUntilSettled()
+        {
+            for (int i = 0; i < FramesAfterInput; i++) Step();
+        }
+
+        /// <summary>Presses the object as a user would: pointer enter, down, up and click to its handlers (Button.onClick, Toggle...).</summary>
+        public static void Click(GameObject go)
+        {
+            SynchronizationScope(() =>
+            {
+                PointerEventData data = new PointerEventData(EventSystem.current)
+                {
+                    button = PointerEventData.InputButton.Left,
+                    pointerId = -1,
+                    clickCount = 1,
+                    clickTime = Time.unscaledTime,
+                    position = Vector2.zero,
+                    pressPosition = Vector2.zero,
+                    eligibleForClick = true
+                };
+                data.pointerCurrentRaycast = new RaycastResult { gameObject = go };
+                data.pointerPressRaycast = data.pointerCurrentRaycast;
+                data.pointerEnter = go;
+                data.hovered.Add(go);
+                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerEnterHandler);
+                GameObject down = ExecuteEvents.GetEventHandler<IPointerDownHandler>(go);
+                GameObject click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+                data.pointerPress = down ?? click;
+                data.rawPointerPress = go;
+                if (down != null) ExecuteEvents.Execute(down, data, ExecuteEvents.pointerDownHandler);
+                GameObject up = ExecuteEvents.GetEventHandler<IPointerUpHandler>(go);
+                if (up != null) ExecuteEvents.Execute(up, data, ExecuteEvents.pointerUpHandler);
+                if (click != null)
+                {
+                    data.pointerClick = click;
+                    ExecuteEvents.Execute(click, data, ExecuteEvents.pointerClickHandler);
+                }
+            });
+        }
+
+        /// <summary>Enters text into the input field on the object as a user would (text, then Enter); false when there is none.</summary>
+        public static bool Type(GameObject go, string text)
+        {
+            TMP_InputField tmp = go.GetComponent<TMP_InputField>();
+            InputField legacy = go.GetComponent<InputField>();
+            if (tmp == null && legacy == null) return false;
+            SynchronizationScope(() =>
+            {
+                if (tmp != null) tmp.TypeAndSubmit(text ?? "");
+                else legacy.TypeAndSubmit(text ?? "");
+            });
+            return true;
+        }
+
+        private static void SynchronizationScope(Action action)
+        {
+            System.Threading.SynchronizationContext previous = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(SyncContext);
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                ReportException(e);
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        static partial void Describe(GameObject go, StringBuilder line)
+        {
+            foreach (Component c in go.m_Components.ToArray())
+            {
+                if (c == null || (c is Behaviour b && !b.enabled)) continue;
+                switch (c)
+                {
+                    case Text t:
+                        line.Append(" \"").Append(Escape(t.text)).Append('"');
+                        break;
+                    case TMP_Text t:
+                        line.Append(" \"").Append(Escape(t.text)).Append('"');
+                        break;
+                    case InputField f:
+                        line.Append(" [input \"").Append(Escape(f.text)).Append('"').Append(f.IsInteractable() ? "" : ", disabled").Append(']');
+                        break;
+                    case TMP_InputField f:
+                        line.Append(" [input \"").Append(Escape(f.text)).Append('"').Append(f.IsInteractable() ? "" : ", disabled").Append(']');
+                        break;
+                    case Button button:
+                        line.Append(button.IsInteractable() ? " [button]" : " [button, disabled]");
+                        break;
+                    case Toggle toggle:
+                        line.Append(toggle.isOn ? " [toggle on" : " [toggle off").Append(toggle.IsInteractable() ? "]" : ", disabled]");
+                        break;
+                    case Slider slider:
+                        line.Append(" [slider ").Append(slider.value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)).Append(slider.IsInteractable() ? "]" : ", disabled]");
+                        break;
+                    case Dropdown dropdown:
+                        line.Append(" [dropdown ").Append(dropdown.value).Append(dropdown.IsInteractable() ? "]" : ", disabled]");
+                        break;
+                    case TMP_Dropdown dropdown:
+                        line.Append(" [dropdown ").Append(dropdown.value).Append(dropdown.IsInteractable() ? "]" : ", disabled]");
+                        break;
+                }
+            }
+            Describing?.Invoke(go, line);
+        }
+
+        private static string Escape(string s) => (s ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\r", "").Replace("\"", "\\\"");
     }
 }

@@ -62,6 +62,7 @@ namespace UnityEngine.StandIn
             Application.ResetState();
             PlayerPrefs.DeleteAll();
             Resources.ClearCache();
+            EventSystems.EventSystem.ResetAll();
             Resetting?.Invoke();
         }
 
