@@ -75,13 +75,13 @@ namespace UnityEngine
         public static bool runInBackground { get; set; } = true;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 
-        /// <summary>A folder of its own under the temp dir (one per process).</summary>
+        /// <summary>A folder of its own under the temp dir (one per process), emptied by Player.Reset.</summary>
         public static string persistentDataPath => DataFolder("persistent");
         public static string temporaryCachePath => DataFolder("cache");
         public static string dataPath => DataFolder("data");
         public static string consoleLogPath => Path.Combine(DataFolder("data"), "Player.log");
 
-        /// <summary>StreamingAssets: the first resource root's sibling StreamingAssets folder when set, else a folder of its own.</summary>
+        /// <summary>StreamingAssets: a folder of its own under the temp dir unless the start or a test sets another (stand-in setter).</summary>
         public static string streamingAssetsPath
         {
             get
@@ -154,6 +154,23 @@ namespace UnityEngine
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             targetFrameRate = -1;
             s_StreamingAssetsPath = null;
+            if (s_DataRoot != null)
+            {
+                foreach (string name in new[] { "persistent", "cache" })
+                {
+                    string dir = Path.Combine(s_DataRoot, name);
+                    try
+                    {
+                        if (Directory.Exists(dir)) Directory.Delete(dir, true);
+                    }
+                    catch (IOException)
+                    {
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                    }
+                }
+            }
         }
     }
 

@@ -11,6 +11,9 @@ namespace UnityEngine.StandIn
         private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly Dictionary<Type, Messages> s_Cache = new Dictionary<Type, Messages>();
 
+        /// <summary>[DefaultExecutionOrder] of the type: lower runs Start/Update earlier.</summary>
+        public int Order;
+
         public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause, OnApplicationFocus, OnValidate, Reset;
 
         public static Messages For(Type type)
@@ -32,6 +35,7 @@ namespace UnityEngine.StandIn
                         OnApplicationQuit = Find(type, "OnApplicationQuit", 0),
                         OnApplicationPause = Find(type, "OnApplicationPause", 1),
                         OnApplicationFocus = Find(type, "OnApplicationFocus", 1),
+                        Order = type.GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0,
                     };
                     s_Cache[type] = m;
                 }

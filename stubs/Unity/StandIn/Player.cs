@@ -42,9 +42,18 @@ namespace UnityEngine.StandIn
         /// <summary>Clears every object and the stand-in's static state (scene, time, PlayerPrefs, ResourceRoots...).</summary>
         public static void Reset()
         {
-            foreach (Transform root in s_Roots.ToArray())
+            SynchronizationContext previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(SyncContext);
+            try
             {
-                if (Object.IsAlive(root)) DestroyNow(root.m_GameObject, false);
+                foreach (Transform root in s_Roots.ToArray())
+                {
+                    if (Object.IsAlive(root)) DestroyNow(root.m_GameObject, true);
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
             }
             s_Roots.Clear();
             s_Behaviours.Clear();
@@ -241,7 +250,14 @@ namespace UnityEngine.StandIn
 
         internal static void RegisterComponent(Component c)
         {
-            if (c is MonoBehaviour mb) s_Behaviours.Add(mb);
+            if (!(c is MonoBehaviour mb)) return;
+            int order = mb.m_Messages.Order;
+            int i = s_Behaviours.Count;
+            if (order != 0 || (i > 0 && s_Behaviours[i - 1].m_Messages.Order > 0))
+            {
+                while (i > 0 && s_Behaviours[i - 1].m_Messages.Order > order) i--;
+            }
+            s_Behaviours.Insert(i, mb);
         }
 
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
