@@ -79,8 +79,12 @@ namespace UnityEngine.StandIn
             return t.m_GameObject;
         }
 
+        /// <summary>A few frames, then more (up to 3 s of real time) while web requests, outside work or await continuations are pending.</summary>
         private static void RunUntilSettled()
         {
+            for (int i = 0; i < FramesAfterInput; i++) Step();
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+            while (Busy && watch.Elapsed.TotalSeconds < 3) Step();
             for (int i = 0; i < FramesAfterInput; i++) Step();
         }
 

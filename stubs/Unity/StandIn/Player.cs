@@ -9,8 +9,10 @@ namespace UnityEngine.StandIn
 {
     /// <summary>
     /// Runs the one global scene. A frame (Step) advances game time by FrameTime (1/60 s, times Time.timeScale) and runs:
-    /// [RuntimeInitializeOnLoadMethod] methods (first Step after Reset), queued main-thread work, Start of new
-    /// behaviours, Update, coroutines, Invoke, LateUpdate, WaitForEndOfFrame coroutines, then Destroy at frame end.
+    /// AfterSceneLoad [RuntimeInitializeOnLoadMethod] methods (first Step after Reset; the other load types run before
+    /// the first MonoBehaviour is added or at that Step), queued main-thread work (await continuations, finished web
+    /// requests), Start of new behaviours, FixedUpdate, Update, coroutines (null, WaitForSeconds, ...), Invoke,
+    /// LateUpdate, WaitForEndOfFrame coroutines, then Destroy at frame end.
     /// </summary>
     public static partial class Player
     {
@@ -34,7 +36,6 @@ namespace UnityEngine.StandIn
         private static readonly List<KeyValuePair<Object, double>> s_DestroyQueue = new List<KeyValuePair<Object, double>>();
         private static MonoBehaviour[] s_Buffer = new MonoBehaviour[64];
         [ThreadStatic] internal static bool BuildingAsset;
-        private static bool s_InitializeRan;
         private static int s_ExternalWork;
         internal static int MainThreadId = Thread.CurrentThread.ManagedThreadId;
         internal static readonly StandInSynchronizationContext SyncContext = new StandInSynchronizationContext();
@@ -64,7 +65,7 @@ namespace UnityEngine.StandIn
             ResourceRoots.Clear();
             Exceptions.Clear();
             SyncContext.Clear();
-            s_InitializeRan = false;
+            RuntimeInitializer.Rearm();
             Interlocked.Exchange(ref s_ExternalWork, 0);
             MainThreadId = Thread.CurrentThread.ManagedThreadId;
             Time.ResetClock();
@@ -83,11 +84,7 @@ namespace UnityEngine.StandIn
             try
             {
                 Time.BeginFrame();
-                if (!s_InitializeRan)
-                {
-                    s_InitializeRan = true;
-                    RuntimeInitializer.Run();
-                }
+                RuntimeInitializer.RunAfterScene();
                 SyncContext.RunPending();
                 PollOperations();
                 int count = SnapshotBehaviours();
@@ -105,6 +102,7 @@ namespace UnityEngine.StandIn
                     MonoBehaviour b = s_Buffer[i];
                     if (b.m_Messages.FixedUpdate != null && b.m_Started && b.m_EnabledState && !b.m_Destroyed) Messages.Invoke(b.m_Messages.FixedUpdate, b);
                 }
+                UpdateStarting?.Invoke();
                 for (int i = 0; i < count; i++)
                 {
                     MonoBehaviour b = s_Buffer[i];
@@ -112,6 +110,7 @@ namespace UnityEngine.StandIn
                 }
                 RunCoroutines(false);
                 RunInvokes();
+                LateUpdateStarting?.Invoke();
                 for (int i = 0; i < count; i++)
                 {
                     MonoBehaviour b = s_Buffer[i];
@@ -129,7 +128,13 @@ namespace UnityEngine.StandIn
             if (Volatile.Read(ref s_ExternalWork) > 0 || OperationsPending) PaceToRealTime();
         }
 
-        /// <summary>Raised at the end of each frame (for other stand-in areas).</summary>
+        /// <summary>Raised each frame after Start and FixedUpdate, before Update (for other stand-in areas, e.g. the player loop).</summary>
+        public static event Action UpdateStarting;
+
+        /// <summary>Raised each frame after Update, coroutines and Invoke, before LateUpdate.</summary>
+        public static event Action LateUpdateStarting;
+
+        /// <summary>Raised at the end of each frame, after Destroy (for other stand-in areas).</summary>
         public static event Action FrameEnded;
 
         /// <summary>Runs frames until that much game time (unscaled) has passed; at least one frame.</summary>
@@ -214,6 +219,9 @@ namespace UnityEngine.StandIn
             lock (s_Operations) s_Operations.Add(op);
         }
 
+        /// <summary>True while web requests or outside work are in flight or await continuations wait for a frame.</summary>
+        public static bool Busy => OperationsPending || Volatile.Read(ref s_ExternalWork) > 0 || SyncContext.HasPending;
+
         private static bool OperationsPending
         {
             get { lock (s_Operations) return s_Operations.Count > 0; }
@@ -251,6 +259,7 @@ namespace UnityEngine.StandIn
         internal static void RegisterComponent(Component c)
         {
             if (!(c is MonoBehaviour mb)) return;
+            RuntimeInitializer.RunBeforeScene();
             int order = mb.m_Messages.Order;
             int i = s_Behaviours.Count;
             if (order != 0 || (i > 0 && s_Behaviours[i - 1].m_Messages.Order > 0))

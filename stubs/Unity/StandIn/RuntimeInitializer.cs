@@ -21,36 +21,66 @@ namespace UnityEngine.StandIn
             RuntimeInitializeLoadType.AfterSceneLoad
         };
 
-        /// <summary>Loads the assemblies the program references (recursively), then calls the methods in Unity's load order.</summary>
-        public static void Run()
+        private static bool s_BeforeSceneRan;
+        private static bool s_AfterSceneRan;
+
+        /// <summary>Called by Player.Reset: the methods run again after it.</summary>
+        public static void Rearm()
+        {
+            s_BeforeSceneRan = false;
+            s_AfterSceneRan = false;
+        }
+
+        /// <summary>
+        /// SubsystemRegistration, AfterAssembliesLoaded, BeforeSplashScreen and BeforeSceneLoad methods: at the first
+        /// MonoBehaviour added or the first frame after Reset, whichever comes first (before any script's Awake).
+        /// </summary>
+        public static void RunBeforeScene()
+        {
+            if (s_BeforeSceneRan) return;
+            s_BeforeSceneRan = true;
+            Scan();
+            for (int i = 0; i < Order.Length - 1; i++) RunKind(Order[i]);
+        }
+
+        /// <summary>AfterSceneLoad methods: at the first frame after Reset.</summary>
+        public static void RunAfterScene()
+        {
+            RunBeforeScene();
+            if (s_AfterSceneRan) return;
+            s_AfterSceneRan = true;
+            RunKind(RuntimeInitializeLoadType.AfterSceneLoad);
+        }
+
+        private static void RunKind(RuntimeInitializeLoadType type)
+        {
+            foreach (KeyValuePair<RuntimeInitializeLoadType, MethodInfo> p in s_Methods.ToArray())
+            {
+                if (p.Key == type) Messages.Invoke(p.Value, null);
+            }
+        }
+
+        /// <summary>Loads the assemblies the program references (recursively) and finds the methods.</summary>
+        private static void Scan()
         {
             LoadReferences();
             Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
-            if (s_Methods == null || assemblies.Length != s_AssemblyCount)
+            if (s_Methods != null && assemblies.Length == s_AssemblyCount) return;
+            s_AssemblyCount = assemblies.Length;
+            s_Methods = new List<KeyValuePair<RuntimeInitializeLoadType, MethodInfo>>();
+            foreach (Assembly a in assemblies)
             {
-                s_AssemblyCount = assemblies.Length;
-                s_Methods = new List<KeyValuePair<RuntimeInitializeLoadType, MethodInfo>>();
-                foreach (Assembly a in assemblies)
+                if (a.IsDynamic || !References(a)) continue;
+                foreach (Type t in Types(a))
                 {
-                    if (!References(a)) continue;
-                    foreach (Type t in Types(a))
+                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        RuntimeInitializeOnLoadMethodAttribute attr = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+                        if (attr != null && m.GetParameters().Length == 0 && !m.ContainsGenericParameters)
                         {
-                            RuntimeInitializeOnLoadMethodAttribute attr = m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
-                            if (attr != null && m.GetParameters().Length == 0 && !m.ContainsGenericParameters)
-                            {
-                                s_Methods.Add(new KeyValuePair<RuntimeInitializeLoadType, MethodInfo>(attr.loadType, m));
-                            }
+                            s_Methods.Add(new KeyValuePair<RuntimeInitializeLoadType, MethodInfo>(attr.loadType, m));
                         }
                     }
-                }
-            }
-            foreach (RuntimeInitializeLoadType type in Order)
-            {
-                foreach (KeyValuePair<RuntimeInitializeLoadType, MethodInfo> p in s_Methods)
-                {
-                    if (p.Key == type) Messages.Invoke(p.Value, null);
                 }
             }
         }
