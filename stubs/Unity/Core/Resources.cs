@@ -20,6 +20,7 @@ namespace UnityEngine
         internal static void ClearCache()
         {
             lock (s_Cache) s_Cache.Clear();
+            lock (s_Names) s_Names.Clear();
         }
 
         public static Object Load(string path) => Load(path, typeof(Object));
@@ -34,8 +35,36 @@ namespace UnityEngine
             {
                 Object found = LoadFrom(root, path, systemTypeInstance ?? typeof(Object));
                 if (found != null) return found;
+                string actual = ActualName(root, path);
+                if (actual != null && actual != path) found = LoadFrom(root, actual, systemTypeInstance ?? typeof(Object));
+                if (found != null) return found;
             }
             return null;
+        }
+
+        private static readonly Dictionary<string, Dictionary<string, string>> s_Names = new Dictionary<string, Dictionary<string, string>>();
+
+        /// <summary>The asset path as spelled on disk for a path in another letter case (Unity's lookup ignores case).</summary>
+        private static string ActualName(string root, string path)
+        {
+            Dictionary<string, string> names;
+            lock (s_Names)
+            {
+                if (!s_Names.TryGetValue(root, out names))
+                {
+                    names = new Dictionary<string, string>();
+                    if (Directory.Exists(root))
+                    {
+                        foreach (string file in Directory.GetFiles(root, "*", SearchOption.AllDirectories))
+                        {
+                            string name = AssetName(Path.GetRelativePath(root, file).Replace('\\', '/'));
+                            if (name != null) names[name.ToLowerInvariant()] = name;
+                        }
+                    }
+                    s_Names[root] = names;
+                }
+            }
+            return names.TryGetValue(path.ToLowerInvariant(), out string actual) ? actual : null;
         }
 
         public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
