@@ -85,6 +85,10 @@ namespace Microsoft.CognitiveServices.Speech
         /// <summary>Reads espeak-ng's mono 16-bit WAV and resamples its samples linearly to 16 kHz.</summary>
         private static byte[] Resample(byte[] wav)
         {
+            if (wav.Length < 44)
+            {
+                return Array.Empty<byte>(); // espeak-ng knew no such voice
+            }
             int rate = BitConverter.ToInt32(wav, 24);
             int data = 12;
             while (data + 8 <= wav.Length && System.Text.Encoding.ASCII.GetString(wav, data, 4) != "data")
