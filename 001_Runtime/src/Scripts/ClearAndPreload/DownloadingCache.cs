@@ -44,7 +44,7 @@ namespace Valsafen
              internal DiskCache DiskStore;
             internal CacheHub(SystemClock system)
              {
-                 DiskStore = new DiskCache(Application.persistentDataPath + @"_DownloadingCache_", system);
+                 DiskStore = new DiskCache(Path.Combine(Application.persistentDataPath, @"_DownloadingCache_"), system);
                  MemoryStore = new MemoryCache(DiskStore.QueueChunk);
              }
         }
@@ -395,7 +395,7 @@ namespace Valsafen
 
             private string GetDiskFilePath(string fileName)
             {
-                return _cacheDir + fileName;
+                return Path.Combine(_cacheDir, fileName);
             }
             public void Dispose()
             {
@@ -424,6 +424,7 @@ namespace Valsafen
                     {
                         _cacheQueue.Enqueue(name);
                         cache.ReferenceCount++;
+                        _totalMemoryCacheSize += data.Length - cache.Data.Length;
                         cache.Data = data;
                     }
                     else

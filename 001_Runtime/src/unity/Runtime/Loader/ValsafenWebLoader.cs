@@ -18,7 +18,7 @@ namespace ModelLoading
         internal static readonly int statsIntervalSeconds = 60;
         internal static readonly long maxCacheBytes = 1024 * 1024 * 100; //100 mb threshold
         private readonly string url;
-        private static string backendUpdateUrl;
+        private string backendUpdateUrl;
         private static bool backendUpdateLoopStarted = false;
         private static bool backendUpdateRequestIsOngoing = false;
 
@@ -84,7 +84,7 @@ namespace ModelLoading
                     return null;
                 if(cancellationToken.IsCancellationRequested)
                     return null;
-                if(request.error != null){
+                if(request.error != null || request.responseCode != 206){
                     return null;
                 }
                 if(Application.isPlaying && length>2){
@@ -104,7 +104,7 @@ namespace ModelLoading
         private string GetDomain(string url){
             try{
                 var uri = new System.Uri(url);
-                return uri.Host;
+                return uri.GetLeftPart(UriPartial.Authority);
             } catch (System.UriFormatException exception){
                 Debug.LogError(StringResources.DecodedString180() + exception.Message);
                 return null;
@@ -122,7 +122,7 @@ namespace ModelLoading
             public System.Int64 offset;
             public System.Int64 endOffset;
         }
-        public async Task<bool> Close(){
+        public override async Task<bool> Close(){
             if(!Application.isPlaying)
                 return true;
             if(totalTransferredBytes <= 0)

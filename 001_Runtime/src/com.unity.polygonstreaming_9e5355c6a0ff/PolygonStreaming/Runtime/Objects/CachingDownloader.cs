@@ -110,6 +110,11 @@ namespace ModelLoading
             var end = packs[packs.Count -1].Range.Offset + packs[packs.Count -1].Range.Count;
 
             var bytes = await m_FileAccess.ReadRange(offset, end - offset, token);
+            if (bytes == null)
+            {
+                packs.ForEach(pack => pack.Completion.SetResult(null));
+                return;
+            }
             offset = packs[0].Range.Offset;
             foreach (var pack in packs)
             {

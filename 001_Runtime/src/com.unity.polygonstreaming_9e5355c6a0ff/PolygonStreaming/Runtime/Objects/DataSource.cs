@@ -9,20 +9,30 @@ namespace ModelLoading
 
         public abstract Task<byte[]> ReadRange(long offset, long length, System.Threading.CancellationToken token);
 
-        public string Path
+        public string Path()
         {
-            get => m_Uri;
-            protected set => m_Uri = value;
+            return m_Uri;
         }
 
-        public virtual void Close()
+        protected void SetPath(string value)
         {
+            m_Uri = value;
+        }
+
+        public virtual Task<bool> Close()
+        {
+            return Task.FromResult(true);
         }
 
         public bool IsLoaded
         {
             get => m_Cached;
             protected set => m_Cached = value;
+        }
+
+        protected void SetIsLoaded(bool value)
+        {
+            IsLoaded = value;
         }
     }
 }
