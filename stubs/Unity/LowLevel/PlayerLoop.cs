@@ -7,6 +7,11 @@ namespace UnityEngine.LowLevel
     {
         private static PlayerLoopSystem s_Current = GetDefaultPlayerLoop();
 
+        static PlayerLoop()
+        {
+            StandIn.Player.FrameEnded += () => RunPhase(typeof(global::UnityEngine.PlayerLoop.Update));
+        }
+
         public static PlayerLoopSystem GetDefaultPlayerLoop()
         {
             Type[] phases = { typeof(global::UnityEngine.PlayerLoop.Update) };

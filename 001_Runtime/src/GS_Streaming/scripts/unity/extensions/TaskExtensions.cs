@@ -32,7 +32,7 @@ namespace Valsafen
         public static async Task<T> WithCancellation<[UsedImplicitly]T>(
             this Task<T> task, CancellationToken cancellationToken)
         {
-            await task.WithCancellation(cancellationToken);
+            await ((Task)task).WithCancellation(cancellationToken);
             return await task;
         }
 
