@@ -66,7 +66,7 @@ namespace ModelLoading
                 var verts = meshData.GetVertexData <ushort> (0);
                 var originalLen=data.Vertices.Length;
                 var vertLenTest=verts.Length/6;
-                vertices=new Vector3[3*vertLenTest];
+                vertices=new Vector3[vertLenTest];
                 Debug.Log($"{StringResources.DecodedString40()}{vertLenTest}");
                 for(int i=0;i<vertices.Length;i++) {
                     var j = i*6;
@@ -85,13 +85,11 @@ namespace ModelLoading
         
             ReadVector3(uvs, out normals);
 
-            var indices = meshData.GetIndexData <int>();
-            var indArray=indices.ToArray();
+            var indices = meshData.indexFormat==IndexFormat.UInt32 ? meshData.GetIndexData <int>().ToArray() : Array.ConvertAll(meshData.GetIndexData <ushort>().ToArray(), i => (int)i);
+            var indArray=indices;
 
             List<Vector2[]> ___uvs = new List<Vector2[]> ();
-            for(int i=0;i<meshData.GetVertexData <Vector2> (2).Length;i++) { 
-                ___uvs.Add( new Vector2[] { meshData.GetVertexData <Vector2> (2)[i] });
-            }
+            ___uvs.Add(meshData.GetVertexData <Vector2> (2).ToArray());
             
             var testMesh= CreateMeshFromArrays(vertices, normals, indArray, ___uvs);
             meshDataArray.Dispose();
@@ -155,8 +153,10 @@ namespace ModelLoading
                 meshData.GetVertexData<Vector3>(normalsStream).CopyFrom(normals);
             }
             // indices stream
-            var inds = meshData.GetIndexData <int> ();
-            inds.CopyFrom (triangles);
+            if (indexFormat == IndexFormat.UInt16) meshData.GetIndexData <ushort> ().CopyFrom (Array.ConvertAll(triangles, i => (ushort)i));
+            else meshData.GetIndexData <int> ().CopyFrom (triangles);
+            meshData.subMeshCount = 1;
+            meshData.SetSubMesh(0, new SubMeshDescriptor(0, triangles.Length));
             if (uvs != null)
                 for (int i = 0; i < uvs.Count && i < 8; i++) {
                     meshData.GetVertexData <Vector2> (uvs0Offset + i).CopyFrom(uvs[i]);

@@ -66,6 +66,7 @@ namespace Valsafen
                         {
                             loadTask = null;
                         }
+                        if (!token.IsCancellationRequested) OnLoadFail?.Invoke(new InvalidDataException(url));
                         return;
                     }
                     rootNode = downloadedSceneResult.Model;

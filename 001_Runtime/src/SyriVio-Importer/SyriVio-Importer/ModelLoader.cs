@@ -51,7 +51,7 @@ internal static class ModelLoader
                     if (task != null && task.IsCompleted)
                     {
                         ModelBundle bundle = task.Result;
-                        bundle.RenderSettings.Levels[bundle.Revision].Release();
+                        bundle.RenderSettings.Levels[bundle.Revision].ReleaseTextures();
                     }
                 }
             }
@@ -278,7 +278,7 @@ internal static class ModelLoader
 
     public static void CollectTargets(ModelNode node, List<ModelNode> result)
     {
-        if (node.IsValidLevel(0) && node.Levels[0].Data != null)
+        if (node.IsValidLevel(0) && node.Levels[0].Geometry != null)
         {
             result.Add(node);
         }

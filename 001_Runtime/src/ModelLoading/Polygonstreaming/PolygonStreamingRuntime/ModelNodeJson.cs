@@ -62,7 +62,6 @@ namespace Valsafen
                 {
                     jsonObject.surfaceArea = jsonObject.boundingBox.GetSurfaceArea();
                     jsonObject.SetTriangleCountsForChildren();
-                    jsonObject.surfaceArea = 0;
                 }
                 XrgcMaterialsJson materialsJsonObject = JsonSerializer.FromJson<XrgcMaterialsJson>(jsonText);
                 return Tuple.Create(jsonObject, materialsJsonObject.materials);

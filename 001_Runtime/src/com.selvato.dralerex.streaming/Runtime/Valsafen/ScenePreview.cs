@@ -18,6 +18,7 @@ namespace Valsafen
         public string url { get; private set; }
         public string hashCode { get; private set; }
         public int qualityLevel { get; private set; }
+        public Task Loading { get; private set; }
 
         private Transform anchor;
         private ModelNode rootNode;
@@ -51,7 +52,7 @@ namespace Valsafen
                 baseMaterial = new Material(Shader.Find(StringResources.DecodedString20()));
             }
 
-            Load(cancellationToken);
+            Loading = Load(cancellationToken);
         }
 
         private List<ModelNode> Flatten(List<ModelNode> c)

@@ -9,12 +9,13 @@ using Valsafen;
 using Unity.Burst;
 using UnityEngine;
 using UnityEngine.Profiling;
+using TalvifenMaterial = Valsafen.XrgcMaterial;
 
 namespace ModelLoading
 {
     class MeshAsset : IDisposable
     {
-        private Valsafen.TalvifenMaterial material;
+        private TalvifenMaterial material;
         private string name;
         [SpecialName]
         private void SetName(string value)

@@ -12,7 +12,7 @@ namespace ModelLoading
 {
     internal class TextureLease : IDisposable
     {
-        public AssetLocation Request { get; private set; } = null;
+        public AssetLocation Request { get; private set; }
         public string        Path    { get; private set; } = null;
 
         public bool Linear { get; private set; } = false;
@@ -157,7 +157,7 @@ namespace ModelLoading
             }
             finally
             {
-                if( cancel.IsCancellationRequested )
+                if( cancel.IsCancellationRequested || myState != LoadState.Loaded )
                 {
                     this.DisposeTexture();
                     myState = LoadState.Released;

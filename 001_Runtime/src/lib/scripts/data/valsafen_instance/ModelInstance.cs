@@ -840,6 +840,7 @@ namespace ModelLoading
 
 			if (!MaterialInstance)
 			{
+				MaterialFactory.Initialize();
 				MaterialInstance = MaterialFactory.CreateMaterial(bundle.MaterialAsset.usePbrMR, bundle.MaterialAsset.alphaMode, bundle.MaterialAsset.doubleSided, bundle.MaterialAsset.unlit);
 			}
 

@@ -44,13 +44,13 @@ namespace ModelLoading
             try
             {
                 this.ByteSize += this.AccumulateCost(processedReferences, this.Geometry?.GetLocation());
-                this.ByteSize += this.AccumulateCost(processedReferences, this.ColorMap?.Request());
-                this.ByteSize += this.AccumulateCost(processedReferences, this.EmissiveMap?.Request());
-                this.ByteSize += this.AccumulateCost(processedReferences, this.MetRoughMap?.Request());
-                this.ByteSize += this.AccumulateCost(processedReferences, this.OcclusionMap?.Request());
-                this.ByteSize += this.AccumulateCost(processedReferences, this.NormalMap?.Request());
-                this.ByteSize += this.AccumulateCost(processedReferences, this.DiffuseMap?.Request());
-                this.ByteSize += this.AccumulateCost(processedReferences, this.SpecularGlossinessMap?.Request());
+                this.ByteSize += this.AccumulateCost(processedReferences, this.ColorMap?.Request);
+                this.ByteSize += this.AccumulateCost(processedReferences, this.EmissiveMap?.Request);
+                this.ByteSize += this.AccumulateCost(processedReferences, this.MetRoughMap?.Request);
+                this.ByteSize += this.AccumulateCost(processedReferences, this.OcclusionMap?.Request);
+                this.ByteSize += this.AccumulateCost(processedReferences, this.NormalMap?.Request);
+                this.ByteSize += this.AccumulateCost(processedReferences, this.DiffuseMap?.Request);
+                this.ByteSize += this.AccumulateCost(processedReferences, this.SpecularGlossinessMap?.Request);
             }
             finally
             {

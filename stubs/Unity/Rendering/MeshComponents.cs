@@ -1,0 +1,51 @@
+// Stand-in of the mesh components: MeshFilter, MeshRenderer and MeshCollider hold their mesh and materials; nothing is drawn or collided.
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public sealed partial class MeshFilter : Component
+    {
+        public Mesh sharedMesh { get; set; }
+
+        public Mesh mesh
+        {
+            get => sharedMesh;
+            set => sharedMesh = value;
+        }
+    }
+
+    public partial class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+
+        public Material sharedMaterial { get; set; }
+
+        public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
+    }
+
+    public partial class MeshRenderer : Renderer
+    {
+    }
+
+    public partial class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+
+    public partial class MeshCollider : Collider
+    {
+        private Mesh m_SharedMesh;
+        private bool m_Set;
+
+        /// <summary>Until set, the mesh of the MeshFilter beside it (as Unity assigns it when the collider is added).</summary>
+        public Mesh sharedMesh
+        {
+            get => m_Set ? m_SharedMesh : GetComponent<MeshFilter>()?.sharedMesh;
+            set
+            {
+                m_SharedMesh = value;
+                m_Set = true;
+            }
+        }
+    }
+}
