@@ -10,6 +10,10 @@ namespace UnityEngine
         private readonly Dictionary<string, object> m_Properties = new Dictionary<string, object>();
         private readonly HashSet<string> m_Keywords = new HashSet<string>();
 
+        private Material() : this((Shader) null)
+        {
+        }
+
         public Material(Shader shader)
         {
             this.shader = shader;

@@ -1,4 +1,4 @@
-// Stand-in of UnityEngine.Texture2D: size, format and pixel bytes held as data; nothing is uploaded.
+// Stand-in of UnityEngine.Texture2D (pixel data): format and pixel bytes held as data; nothing is uploaded.
 namespace UnityEngine
 {
     public enum TextureFormat
@@ -11,35 +11,29 @@ namespace UnityEngine
         RG16 = 62
     }
 
-    public partial class Texture : Object
-    {
-        public virtual int width { get; set; }
-
-        public virtual int height { get; set; }
-    }
-
     public partial class Texture2D : Texture
     {
         private byte[] m_Pixels;
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
-            this.width = width;
-            this.height = height;
+            m_Width = width;
+            m_Height = height;
             format = textureFormat;
-            m_Pixels = new byte[width * height * BytesPerPixel(textureFormat)];
         }
 
-        public TextureFormat format { get; private set; }
+        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+
+        private byte[] Pixels => m_Pixels ??= new byte[m_Width * m_Height * BytesPerPixel(format)];
 
         public bool isReadable { get; private set; } = true;
 
         public void SetPixelData(byte[] data, int mipLevel, int sourceDataStartIndex = 0)
         {
-            System.Array.Copy(data, sourceDataStartIndex, m_Pixels, 0, System.Math.Min(m_Pixels.Length, data.Length - sourceDataStartIndex));
+            System.Array.Copy(data, sourceDataStartIndex, Pixels, 0, System.Math.Min(Pixels.Length, data.Length - sourceDataStartIndex));
         }
 
-        public byte[] GetRawTextureData() => (byte[]) m_Pixels.Clone();
+        public byte[] GetRawTextureData() => (byte[]) Pixels.Clone();
 
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
         {
