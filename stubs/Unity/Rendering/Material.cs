@@ -54,7 +54,16 @@ namespace UnityEngine
         public void SetInt(string name, int value) => m_Properties[name] = (float) value;
         public void SetColor(string name, Color value) => m_Properties[name] = value;
         public void SetVector(string name, Vector4 value) => m_Properties[name] = value;
-        public void SetTexture(string name, Texture value) => m_Properties[name] = value;
+        /// <summary>A texture property comes with its scale and offset vector (name_ST), as in Unity.</summary>
+        public void SetTexture(string name, Texture value)
+        {
+            m_Properties[name] = value;
+            if (!m_Properties.ContainsKey(name + "_ST"))
+            {
+                m_Properties[name + "_ST"] = new Vector4(1f, 1f, 0f, 0f);
+            }
+        }
+
 
         public float GetFloat(string name) => m_Properties.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public int GetInt(string name) => (int) GetFloat(name);
