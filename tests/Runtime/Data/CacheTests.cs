@@ -88,9 +88,9 @@ namespace Tests.Runtime.Data
                 Assert.Single(first);
 
                 Insert(key, 11, 20);
-                WaitUntil(() => DownloadingCache.DiskContains(key + 9));
-                Assert.False(DownloadingCache.DiskContains(key + 0));
-                Assert.DoesNotContain(first, File.Exists);
+                WaitUntil(() => !DownloadingCache.DiskContains(key + 0) && !File.Exists(first[0]));
+                Assert.False(File.Exists(first[0]));
+                Assert.True(DownloadingCache.DiskContains(key + 9));
                 CachingDownloader downloader = new CachingDownloader(new WebAssetCache("http://127.0.0.1:9/unused"));
                 Task<byte[]> fromDisk = downloader.RequestBytes(new FileRequest(0, 512 * 1024), key + 9);
                 DataHost.Await(downloader.FlushAsync(CancellationToken.None));

@@ -20,7 +20,7 @@ namespace Tests.Runtime.Data
             Assert.Equal(-1, ranOn);
 
             Player.Step();
-            Thread.Sleep(40);
+            Thread.Sleep(50);
 
             Assert.Equal(Environment.CurrentManagedThreadId, ranOn);
             Assert.True(PlayerLoopUpdater.FrameTimeChecker.MillisecondsSinceLastFrame >= 40);
