@@ -1,0 +1,59 @@
+// Stand-in of UnityEngine.Texture2D (pixel data): format and pixel bytes held as data; nothing is uploaded.
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        Alpha8 = 1,
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5,
+        R8 = 63,
+        RG16 = 62
+    }
+
+    public partial class Texture2D : Texture
+    {
+        private byte[] m_Pixels;
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
+        {
+            m_Width = width;
+            m_Height = height;
+            format = textureFormat;
+        }
+
+        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+
+        private byte[] Pixels => m_Pixels ??= new byte[m_Width * m_Height * BytesPerPixel(format)];
+
+        public bool isReadable { get; private set; } = true;
+
+        public void SetPixelData(byte[] data, int mipLevel, int sourceDataStartIndex = 0)
+        {
+            System.Array.Copy(data, sourceDataStartIndex, Pixels, 0, System.Math.Min(Pixels.Length, data.Length - sourceDataStartIndex));
+        }
+
+        public byte[] GetRawTextureData() => (byte[]) Pixels.Clone();
+
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
+        {
+            isReadable = !makeNoLongerReadable;
+        }
+
+        private static int BytesPerPixel(TextureFormat format)
+        {
+            switch (format)
+            {
+                case TextureFormat.Alpha8:
+                case TextureFormat.R8:
+                    return 1;
+                case TextureFormat.RG16:
+                    return 2;
+                case TextureFormat.RGB24:
+                    return 3;
+                default:
+                    return 4;
+            }
+        }
+    }
+}
