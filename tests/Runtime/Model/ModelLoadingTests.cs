@@ -56,6 +56,20 @@ namespace Tests.Runtime.Model
         }
 
         [Fact]
+        public async Task ParseAsync_BeforeVersion003_DerivesAreasAndTriangleCounts()
+        {
+            byte[] json = System.Text.Encoding.UTF8.GetBytes(@"{ ""version"": ""0.0.2"", ""geometry"": [],
+                ""boundingBox"": { ""maxX"": 1, ""maxY"": 2, ""maxZ"": 3 },
+                ""children"": [ { ""geometry"": [""a"", ""b""], ""children"": [] }, { ""geometry"": [""c""], ""children"": [] } ] }");
+
+            ModelNodeJson root = (await ModelNodeJson.ParseAsync(json, false, CancellationToken.None)).Item1;
+
+            Assert.Equal(22, root.surfaceArea);
+            Assert.Equal(11, root.children[1].surfaceArea);
+            Assert.Equal(new[] { 50000, 12500 }, root.children[0].triangleCounts);
+        }
+
+        [Fact]
         public async Task LoadModelAsync_ChecksumOfAnotherHashCode_LoadsNothing()
         {
             string path = ModelFiles.WriteTemp(ModelFiles.Sample("another-model"));
