@@ -45,6 +45,22 @@ namespace Tests.Runtime.Model
         }
 
         [Fact]
+        public void Update_RefinesTheCoarseLevelOfAFarViewerWithinTheBudget()
+        {
+            StreamingModel model = StartScene(out WebApplication app);
+            using (app)
+            {
+                GameObject.Find("Main Camera").transform.position = new Vector3(0f, 0f, -1000f);
+                int loadedVertices = 0;
+                model.SetLoadedCallback(() => loadedVertices = model.transform.Find("0").GetComponent<MeshFilter>().sharedMesh.vertexCount);
+
+                Assert.True(Player.RunUntil(() => loadedVertices > 0, 30f));
+                Assert.Equal(4, loadedVertices);
+                Assert.True(Player.RunUntil(() => model.transform.Find("0").GetComponent<MeshFilter>().sharedMesh.vertexCount == 25, 10f));
+            }
+        }
+
+        [Fact]
         public void Start_ModelOfAnotherHashCode_FailsAndShowsNothing()
         {
             StreamingModel model = StartScene(out WebApplication app);
