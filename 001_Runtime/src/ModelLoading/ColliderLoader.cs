@@ -58,6 +58,7 @@ namespace ModelLoading
             data.Triangles = new int[indexCount];
             for (int i = 0; i < indexCount; i++, position += 4)
             {
+                // (a, b, c) is stored as (a, c, b): the mirrored x turns the winding round.
                 data.Triangles[i - i % 3 + (3 - i % 3) % 3] = (int) BinaryPrimitives.ReadUInt32LittleEndian(span.Slice(position));
             }
             if (materialLength > 0)
