@@ -1,4 +1,4 @@
-// The runtime part's root objects: a viewer camera, a StreamController and a StreamingModel streaming the sample model.
+// The runtime part's root objects: the cache settings, a viewer camera, a StreamController and a StreamingModel streaming the sample model.
 using UnityEngine;
 
 namespace Host
@@ -10,6 +10,9 @@ namespace Host
 
         static partial void JoinRuntime()
         {
+            // The cache settings asset, as a preloaded asset would be: its OnEnable turns the disk cache on.
+            ScriptableObject.CreateInstance<Valsafen.CacheSettings>();
+
             GameObject viewer = new GameObject("Main Camera");
             viewer.tag = "MainCamera";
             viewer.transform.position = new Vector3(0f, 0.5f, -3f);

@@ -76,6 +76,7 @@ namespace Tests.Runtime.Data
         {
             Player.Reset();
             CacheSettings settings = ScriptableObject.CreateInstance<CacheSettings>();
+            settings.ClearDiskCache();
             string folder = Path.Combine(Application.persistentDataPath, "_DownloadingCache_");
             string key = Guid.NewGuid().ToString();
             DownloadingCache.MaxMemoryCacheSize = 1024 * 1024;
@@ -84,12 +85,12 @@ namespace Tests.Runtime.Data
             {
                 Insert(key, 0, 11);
                 WaitUntil(() => DownloadingCache.DiskContains(key + 0));
-                string[] first = Directory.GetFiles(folder).Where(f => new FileInfo(f).Length > 4 * 1024 * 1024).ToArray();
-                Assert.Single(first);
+                string first = Path.Combine(folder, DownloadingCache.GetDiskFileName(key + 0));
+                Assert.True(new FileInfo(first).Length > 4 * 1024 * 1024);
 
                 Insert(key, 11, 20);
-                WaitUntil(() => !DownloadingCache.DiskContains(key + 0) && !File.Exists(first[0]));
-                Assert.False(File.Exists(first[0]));
+                WaitUntil(() => !DownloadingCache.DiskContains(key + 0) && !File.Exists(first));
+                Assert.False(File.Exists(first));
                 Assert.True(DownloadingCache.DiskContains(key + 9));
                 CachingDownloader downloader = new CachingDownloader(new WebAssetCache("http://127.0.0.1:9/unused"));
                 Task<byte[]> fromDisk = downloader.RequestBytes(new FileRequest(0, 512 * 1024), key + 9);
