@@ -1,0 +1,139 @@
+// Stand-in for Cysharp UniTask (Cysharp.Threading.Tasks.UniTask): a task-like struct over System.Threading.Tasks.Task.
+using System;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Cysharp.Threading.Tasks
+{
+    [AsyncMethodBuilder(typeof(AsyncUniTaskMethodBuilder))]
+    public readonly partial struct UniTask
+    {
+        private readonly Task task;
+
+        public UniTask(Task task)
+        {
+            this.task = task;
+        }
+
+        public static UniTask CompletedTask => default;
+
+        public Task AsTask()
+        {
+            return task ?? Task.CompletedTask;
+        }
+
+        public TaskAwaiter GetAwaiter()
+        {
+            return AsTask().GetAwaiter();
+        }
+
+        public static implicit operator UniTask(Task task)
+        {
+            return new UniTask(task);
+        }
+
+        public static UniTask<T> FromResult<T>(T value)
+        {
+            return new UniTask<T>(Task.FromResult(value));
+        }
+
+        public static UniTask Create(Func<UniTask> factory)
+        {
+            return factory();
+        }
+
+        /// <summary>Lets the caller continue on a later turn (the next frame when a main-thread context is installed).</summary>
+        public static UniTask Yield()
+        {
+            return new UniTask(YieldAsync());
+        }
+
+        private static async Task YieldAsync()
+        {
+            await Task.Yield();
+        }
+
+        public static UniTask Delay(int millisecondsDelay, bool ignoreTimeScale = false, CancellationToken cancellationToken = default)
+        {
+            return new UniTask(Task.Delay(millisecondsDelay, cancellationToken));
+        }
+
+        public static UniTask Delay(TimeSpan delayTimeSpan, bool ignoreTimeScale = false, CancellationToken cancellationToken = default)
+        {
+            return new UniTask(Task.Delay(delayTimeSpan, cancellationToken));
+        }
+
+        /// <summary>Completes once the predicate holds, checking it every turn as UniTask checks it every frame.</summary>
+        public static UniTask WaitUntil(Func<bool> predicate, CancellationToken cancellationToken = default)
+        {
+            return new UniTask(WaitUntilAsync(predicate, cancellationToken));
+        }
+
+        private static async Task WaitUntilAsync(Func<bool> predicate, CancellationToken cancellationToken)
+        {
+            while (!predicate())
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                await Task.Delay(1, cancellationToken);
+            }
+        }
+
+        public static UniTask WhenAll(params UniTask[] tasks)
+        {
+            return new UniTask(Task.WhenAll(Array.ConvertAll(tasks, t => t.AsTask())));
+        }
+
+        public static UniTask<T[]> WhenAll<T>(params UniTask<T>[] tasks)
+        {
+            return new UniTask<T[]>(Task.WhenAll(Array.ConvertAll(tasks, t => t.AsTask())));
+        }
+
+        /// <summary>Runs the task without awaiting it; a failure is logged as UniTask reports unobserved exceptions.</summary>
+        public void Forget()
+        {
+            AsTask().ContinueWith(t => Console.Error.WriteLine(t.Exception.InnerException), TaskContinuationOptions.OnlyOnFaulted);
+        }
+    }
+
+    [AsyncMethodBuilder(typeof(AsyncUniTaskMethodBuilder<>))]
+    public readonly struct UniTask<T>
+    {
+        private readonly Task<T> task;
+
+        public UniTask(Task<T> task)
+        {
+            this.task = task;
+        }
+
+        public UniTask(T result)
+        {
+            this.task = Task.FromResult(result);
+        }
+
+        public Task<T> AsTask()
+        {
+            return task ?? Task.FromResult(default(T));
+        }
+
+        public TaskAwaiter<T> GetAwaiter()
+        {
+            return AsTask().GetAwaiter();
+        }
+
+        public static implicit operator UniTask<T>(Task<T> task)
+        {
+            return new UniTask<T>(task);
+        }
+
+        public static implicit operator UniTask(UniTask<T> task)
+        {
+            return new UniTask(task.AsTask());
+        }
+
+        public void Forget()
+        {
+            ((UniTask)this).Forget();
+        }
+    }
+}
