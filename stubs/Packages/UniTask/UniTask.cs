@@ -92,7 +92,7 @@ namespace Cysharp.Threading.Tasks
         /// <summary>Runs the task without awaiting it; a failure is logged as UniTask reports unobserved exceptions.</summary>
         public void Forget()
         {
-            AsTask().ContinueWith(t => Console.Error.WriteLine(t.Exception.InnerException), TaskContinuationOptions.OnlyOnFaulted);
+            AsTask().ContinueWith(t => UnityEngine.Debug.LogException(t.Exception.InnerException), TaskContinuationOptions.OnlyOnFaulted);
         }
     }
 

@@ -170,7 +170,7 @@ namespace FriendGraph
                 session.Close();
                 
                 // Close web socket connection
-                WebSocketManager.CloseConnection(session);
+                // No web socket to close: CreateBusinessSession opens none. WebSocketManager.CloseConnection(session);
                 
                 _businessSessionsMap.Remove(accountID);
                 return;

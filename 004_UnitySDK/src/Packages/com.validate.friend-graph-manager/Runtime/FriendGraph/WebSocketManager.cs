@@ -114,7 +114,7 @@ namespace FriendGraph
                         
                         watch.Reset();
                         
-                        Thread.Sleep( (20 * 1000) - rest );
+                        Thread.Sleep( Math.Max(0, (20 * 1000) - rest) );
                     }
                 } );
             wsState.KeepAliveThread.Start();

@@ -32,7 +32,7 @@ namespace FriendGraph
     public interface IGroupChatInfo : IIri
     {
         string Name { get; }
-        int LastNoteCreateTime { get; }
+        long LastNoteCreateTime { get; }
     }
 
     public interface IGroupChatMemberResponse

@@ -3,7 +3,7 @@ using UnityEngine;
 using FriendGraph.Model;
 using Cysharp.Threading.Tasks;
 using System;
-using FriendGraph.Utility;
+using static FriendGraph.Utility;
 
 namespace FriendGraph
 {

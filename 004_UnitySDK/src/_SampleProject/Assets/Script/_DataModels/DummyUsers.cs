@@ -10,7 +10,7 @@ namespace FriendGraph
         readonly string _jsonTemplete =
 @"
                 {{
-                    ""iri"": ""{0}"",
+                    ""userIri"": ""{0}"",
                     ""name"": ""{1}"",
                     ""preferredUsername"": ""{2}"",
                     ""status"": ""{3}"",

@@ -433,6 +433,7 @@ namespace FriendGraph
             FriendSendReceiveRequests friendSendReceiveRequests = new FriendSendReceiveRequests();
             bool isSended = false;
             bool isReceived = false;
+            ErrorResponse? failure = null;
 
             this.GetReceivedFriendRequests(fromReceive, sizeReceive, requestTime, delegate (FriendGraphSession s, long t, IUsers res)
             {
@@ -440,6 +441,7 @@ namespace FriendGraph
                 isReceived = true;
             }, delegate (FriendGraphSession s, long t, ErrorResponse e)
             {
+                failure = e;
                 isReceived = true;
             });
             this.GetSendedFriendRequests(fromSend, sizeSend, requestTime, delegate (FriendGraphSession s, long t, IUsers res)
@@ -448,12 +450,17 @@ namespace FriendGraph
                 isSended = true;
             }, delegate (FriendGraphSession s, long t, ErrorResponse e)
             {
+                failure = e;
                 isSended = true;
             });
 
             StartAsyncTask(async () =>
             {
                 await UniTask.WaitUntil(() => isSended && isReceived);
+                if (failure != null)
+                {
+                    throw new ErrorResponseException(failure);
+                }
 
                 _logger.Log(_tag, "GetFriendRequests::onCompleted");
                 if (onCompleted != null)

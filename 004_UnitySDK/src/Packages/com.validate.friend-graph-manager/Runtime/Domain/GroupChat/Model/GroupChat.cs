@@ -43,7 +43,7 @@ namespace FriendGraph.Model
         internal String name;
         
         [SerializeField]
-        internal Int32 lastNoteCreateTime;
+        internal Int64 lastNoteCreateTime;
 
         public String Name
         {
@@ -53,7 +53,7 @@ namespace FriendGraph.Model
             }
         }
 
-        public Int32 LastNoteCreateTime
+        public Int64 LastNoteCreateTime
         {
             get
             {

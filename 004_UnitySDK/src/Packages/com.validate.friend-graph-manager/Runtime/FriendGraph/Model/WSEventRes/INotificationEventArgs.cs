@@ -16,7 +16,7 @@ namespace FriendGraph.Model
         T EventArgs { get; }
     }
 
-    abstract class ANotificationEventArgs<T> : INotificationEventArgs<T> where T : class
+    abstract class ANotificationEventArgs<T> : FriendGraph.INotificationEventArgs<T> where T : class
     {
         [SerializeField]
         protected String verb;

@@ -1,0 +1,6 @@
+namespace FriendGraph.Business
+{
+    public interface IBusinessNotes : IDatas<IBusinessNote>, IDataRange
+    {
+    }
+}

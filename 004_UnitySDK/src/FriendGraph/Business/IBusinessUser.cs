@@ -1,0 +1,6 @@
+namespace FriendGraph.Business
+{
+    public interface IBusinessUser : IBusinessUserStatus, IBusinessUserInfo
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace FriendGraph.Business
+{
+    public interface IBusinessUsers : IDatas<IBusinessUser>, IDataRange
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace FriendGraph
+{
+    public interface IChats : IDatas<IChat>, IDataRange
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace FriendGraph
+{
+    /// <summary>
+    /// Base of every notification handed to the listeners.
+    /// </summary>
+    public interface INotificationEventArgsBase
+    {
+    }
+}

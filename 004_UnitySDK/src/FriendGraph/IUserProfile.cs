@@ -1,0 +1,6 @@
+namespace FriendGraph
+{
+    public interface IUserProfile : IUserRelationship, ISnapshotDataUrl
+    {
+    }
+}

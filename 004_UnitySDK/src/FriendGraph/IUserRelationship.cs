@@ -1,0 +1,6 @@
+namespace FriendGraph
+{
+    public interface IUserRelationship : IUserStatus, IFriendshipStatus, IHeadIconDataUrl, IOnlineStatus, IOnlineLocation, IFavorite, Business.IBusinessUser
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace FriendGraph
+{
+    public interface IUserStatus : IUser, ISummary, IMessageNotification, IListFriend, IShowOnlineLocation, IShowOnlineStatus
+    {
+    }
+}
