@@ -92,6 +92,10 @@ namespace Tests.FriendGraph
 
             dummy.SetAllUserToFriend();
             Assert.Equal(FriendshipStatus.Friend, dummy.DummyFndReqs.ReceivedFndReq[0].Status);
+            System.Threading.Tasks.Task received = dummy.SimulateReceiveFndReq(null).AsTask();
+            Assert.True(Player.RunUntil(() => received.IsCompleted));
+            Assert.Equal(dummy.DummyUsers.UserDatas[0], dummy.DummyFndReqs.ReceivedFndReq.Single());
+            Assert.Equal(FriendshipStatus.ReceiveRequest, dummy.DummyUsers.UserDatas[0].Status);
 
             NotesListener listener = new NotesListener();
             Manager.RegistNotesChangedDelegate(listener);

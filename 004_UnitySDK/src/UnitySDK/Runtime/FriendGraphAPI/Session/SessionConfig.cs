@@ -17,6 +17,7 @@ namespace FriendGraph
         InvaidAccountID = -12,
         InvaidBRARIBEXToken = -13,
         InternalError = -14,
+        NULL_FG_SESSION = -15,
     }
 
     public delegate void ProgressCallback(FriendGraphSession session, long requestTime, float progress);
