@@ -34,7 +34,7 @@ namespace Tests.FriendGraph
         private const string Root = "https://friends-api.example/users/acc-u";
 
         /// <summary>Records every notification a listener gets, by method name.</summary>
-        private sealed class Recorder : IFriendRequestsDelegate, IFriendListDelegate, IUserOnlineStatusUpdateDelegate, IFriendGroupMemberUpdateDelegate, INotesChangedDelegate
+        private sealed class Recorder : IFriendRequestsDelegate, IFriendListDelegate, IUserOnlineStatusUpdateDelegate, IFriendGroupMemberUpdateDelegate, INotesChangedDelegate, IChatListUpdateDelegate
         {
             public readonly List<(string Method, FriendGraphSession Session, object Args)> Calls = new List<(string, FriendGraphSession, object)>();
 
@@ -53,6 +53,7 @@ namespace Tests.FriendGraph
             public void OnChatMembersChanged(FriendGraphSession s, INotificationEventArgs<IChatNotification> n) => Calls.Add((nameof(OnChatMembersChanged), s, n));
             public void OnJoinOrLeaveChat(FriendGraphSession s, INotificationEventArgs<IChatNotification> n) => Calls.Add((nameof(OnJoinOrLeaveChat), s, n));
             public void OnNoteReadNumUpdate(FriendGraphSession s, INotificationEventArgs<INoteReadNotification> n) => Calls.Add((nameof(OnNoteReadNumUpdate), s, n));
+            public void OnChatListChange(FriendGraphSession s, INotificationEventArgs<IUsersListNotification> n) => Calls.Add((nameof(OnChatListChange), s, n));
         }
 
         private Recorder Listen()
@@ -63,6 +64,7 @@ namespace Tests.FriendGraph
             Manager.RegistUserOnlineStatusUpdateDelegate(recorder);
             Manager.RegistDelegate<IFriendGroupMemberUpdateDelegate>(recorder);
             Manager.RegistNotesChangedDelegate(recorder);
+            Manager.RegistChatListUpdateDelegate(recorder);
             return recorder;
         }
 
@@ -145,6 +147,9 @@ namespace Tests.FriendGraph
             {
                 Done((ok, fail) => xavier.Session.CreateNote(yara.User.Iri, text, 1, ok, fail));
             }
+            Assert.True(Player.RunUntil(() => recorder.Of<object>("OnNotesChanged", "acc-u5").Count() == 3));
+            var listed = recorder.Of<INotificationEventArgs<IUsersListNotification>>("OnChatListChange", "acc-u5").Single();
+            Assert.Equal("Xavier", listed.EventArgs.ObjectUserList.Single().Name);
             IChat chat = Call<IChat>((ok, fail) => yara.Session.GetChat(xavier.User.Iri, 2, ok, fail));
             Assert.Equal((ChatType.Private_Chat, 3, "three"), (chat.Type, chat.ReadStatus.UnreadCount, chat.Note.Content));
 

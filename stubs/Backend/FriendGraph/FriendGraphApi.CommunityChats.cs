@@ -107,13 +107,21 @@ namespace Backend.FriendGraph
             return FriendGraphStore.Page(chats, request.Int("from", 0), request.Int("size", 50), c => Store.ChatJson(request.Account, c));
         }
 
-        /// <summary>Adds the requester's note to the chat; members hear of it (muted chats as muted notes).</summary>
+        /// <summary>
+        /// Adds the requester's note to the chat; members hear of it (muted chats as muted notes), and those whose chat
+        /// list it enters hear of that too.
+        /// </summary>
         private JsonNode CreateNote(FgRequest request, string content, JsonArray files)
         {
             FgChat chat = Store.ChatFor(request.Account, request.Str("targetActorIri"));
+            List<string> listed = chat.Members.Where(m => Store.ChatsOf(m).Contains(chat)).ToList();
             FgNote note = Store.AddNote(chat, request.Account, content, files);
             foreach (string member in chat.Members.Where(m => m != request.Account))
             {
+                if (!listed.Contains(member))
+                {
+                    NotifyUsers(ChatListUpdate, "ADD", Store.Users[member], Store.Users[request.Account]);
+                }
                 int code = Store.Users[member].MutedChats.Contains(chat.Iri) ? MutedNoteUpdate : NoteUpdate;
                 Hub.Notify(member, FriendGraphHub.Notification, code,
                     new JsonObject { ["verb"] = "ADD", ["targetActorIri"] = Store.TargetIri(chat, member), ["note"] = Store.NoteJson(member, note) });
