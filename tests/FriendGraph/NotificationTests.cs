@@ -82,6 +82,25 @@ namespace Tests.FriendGraph
         }
 
         [Fact]
+        public void FG10_LostServerEndsInReconnectFailure()
+        {
+            NotesListener listener = new NotesListener();
+            Manager.RegistSDKErrorDelegate(listener);
+            Microsoft.AspNetCore.Builder.WebApplication server = Backend.BackendServer.Start();
+            foreach (Configs.BE_HostType host in System.Enum.GetValues(typeof(Configs.BE_HostType)))
+            {
+                AbstractHttpRequestManager.HostNames[host] = Backend.BackendServer.BaseUrl(server);
+            }
+            Open("acc-bob", "key-bob");
+            Assert.Empty(listener.Errors);
+
+            server.StopAsync().GetAwaiter().GetResult();
+            Assert.True(Player.RunUntil(() => listener.Errors.Count > 0));
+            Assert.All(listener.Errors, e => Assert.Equal(SDKErrorCodes.WebSocketReconnectFail, e.ErrorResponse.SDKErrorCode));
+            server.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        }
+
+        [Fact]
         public void FG11_DummyBackendFillsItsDataAndSimulatesReads()
         {
             DummyBE dummy = DummyBE.Instance;

@@ -69,6 +69,7 @@ namespace Backend.FriendGraph
         public void Map()
         {
             App.Map(Community + "/ws", ServeSocket);
+            App.Lifetime.ApplicationStopping.Register(Hub.CloseAll);
             MapBusiness();
             MapChats(Business);
             MapChats(Community);

@@ -87,6 +87,30 @@ namespace Backend.FriendGraph
             }
         }
 
+        /// <summary>Closes every socket as a server going away does (on shutdown), so that clients reconnect.</summary>
+        public void CloseAll()
+        {
+            List<(WebSocket Socket, SemaphoreSlim Gate)> all = new List<(WebSocket, SemaphoreSlim)>();
+            lock (_sockets)
+            {
+                foreach (var list in _sockets.Values)
+                {
+                    all.AddRange(list);
+                }
+            }
+            foreach ((WebSocket socket, SemaphoreSlim _) in all)
+            {
+                try
+                {
+                    socket.CloseOutputAsync(WebSocketCloseStatus.EndpointUnavailable, "server stopping", CancellationToken.None).Wait(1000);
+                }
+                catch (Exception)
+                {
+                    socket.Abort();
+                }
+            }
+        }
+
         /// <summary>Pushes a notification of the kind and code to every open socket of the account.</summary>
         public void Notify(string accountId, int kind, int code, JsonObject data)
         {

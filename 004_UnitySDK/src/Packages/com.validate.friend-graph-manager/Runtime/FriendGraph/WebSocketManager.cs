@@ -159,7 +159,7 @@ namespace FriendGraph
             wss.WebSocket.OnOpen += callback;
             wss.WebSocket.OnClose += failCallback;
             
-            wss.WebSocket.ConnectAsync();
+            System.Threading.Tasks.Task.Run(wss.WebSocket.Connect);
             wss.ReconnectCount += 1;
         }
 
