@@ -79,7 +79,7 @@ namespace Backend.FriendGraph
         /// <summary>The notification socket of the account in the query (accountId, authKey).</summary>
         private async Task ServeSocket(HttpContext context)
         {
-            if (!context.WebSockets.IsWebSocketRequest)
+            if (!context.WebSockets.IsWebSocketRequest || App.Lifetime.ApplicationStopping.IsCancellationRequested)
             {
                 context.Response.StatusCode = 400;
                 return;
@@ -97,7 +97,7 @@ namespace Backend.FriendGraph
                 context.Response.StatusCode = error.Status;
                 return;
             }
-            await Hub.Serve(account, await context.WebSockets.AcceptWebSocketAsync());
+            await Hub.Serve(account, await context.WebSockets.AcceptWebSocketAsync(), App.Lifetime.ApplicationStopping);
         }
 
         private void Route(string method, string path, Func<FgRequest, JsonNode> handler, FgAuth auth = FgAuth.User)

@@ -18,8 +18,8 @@ namespace Backend.FriendGraph
 
         private readonly Dictionary<string, List<(WebSocket Socket, SemaphoreSlim Gate)>> _sockets = new Dictionary<string, List<(WebSocket, SemaphoreSlim)>>();
 
-        /// <summary>Keeps the account's socket until it closes, answering each message with an echo.</summary>
-        public async Task Serve(string accountId, WebSocket socket)
+        /// <summary>Keeps the account's socket until it closes or the server stops, answering each message with an echo.</summary>
+        public async Task Serve(string accountId, WebSocket socket, CancellationToken stopping)
         {
             (WebSocket, SemaphoreSlim) entry = (socket, new SemaphoreSlim(1));
             lock (_sockets)
@@ -35,7 +35,7 @@ namespace Backend.FriendGraph
             {
                 while (socket.State == WebSocketState.Open)
                 {
-                    WebSocketReceiveResult result = await socket.ReceiveAsync(buffer, CancellationToken.None);
+                    WebSocketReceiveResult result = await socket.ReceiveAsync(buffer, stopping);
                     if (result.MessageType == WebSocketMessageType.Close)
                     {
                         await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
@@ -45,7 +45,7 @@ namespace Backend.FriendGraph
                     await Send(entry, Message(Echo, (int?)request?["req"]?["code"] ?? 0, request?["data"]?.DeepClone()));
                 }
             }
-            catch (WebSocketException)
+            catch (Exception error) when (error is WebSocketException || error is OperationCanceledException)
             {
             }
             finally
