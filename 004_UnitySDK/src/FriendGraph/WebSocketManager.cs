@@ -32,7 +32,8 @@ namespace FriendGraph
             state.WebSocket.Connect();
             if (!state.IsConnected)
             {
-                HandleSDKException<string>((id, _) => throw ErrorResponseException.SDKException(SDKErrorCodes.WebSocketOpenFail, $"Web socket of account {id} failed to open"), session.AccountID, url);
+                ErrorResponseException exception = ErrorResponseException.SDKException(SDKErrorCodes.WebSocketOpenFail, $"Web socket of account {session.AccountID} failed to open");
+                QueueForMainThread.GetInstance().AddLast(new Error.ErrorNotificationQueue(session, exception));
                 return;
             }
             StartKeepAlive(session.AccountID);

@@ -146,8 +146,6 @@ namespace Backend.FriendGraph
 
         private void Delete(string path, Func<FgRequest, JsonNode> handler, FgAuth auth = FgAuth.User) => Route("DELETE", path, handler, auth);
 
-        private void Put(string path, Func<FgRequest, JsonNode> handler, FgAuth auth = FgAuth.User) => Route("PUT", path, handler, auth);
-
         private JsonObject Me(FgRequest request)
         {
             return Store.UserJson(request.Account, Store.Users[request.Account]);
