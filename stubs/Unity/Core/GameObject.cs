@@ -69,6 +69,11 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             if (m_Destroyed) return null;
+            if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract || componentType.ContainsGenericParameters)
+            {
+                Debug.LogError("AddComponent failed: '" + componentType + "' is not a component type that can be added to " + m_Name);
+                return null;
+            }
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
                 if (componentType == typeof(RectTransform) && !(m_Transform is RectTransform)) ConvertToRectTransform();

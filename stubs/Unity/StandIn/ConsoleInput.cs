@@ -24,6 +24,11 @@ namespace UnityEngine.StandIn
                 {
                     GameObject go = ActiveAt(rest, writer);
                     if (go == null) return true;
+                    if (!TakesPointer(go))
+                    {
+                        writer.WriteLine("error: '" + rest + "' does not take clicks (a CanvasGroup above blocks raycasts)");
+                        return true;
+                    }
                     Click(go);
                     RunUntilSettled();
                     return true;
@@ -86,6 +91,19 @@ namespace UnityEngine.StandIn
             System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
             while (Busy && watch.Elapsed.TotalSeconds < 3) Step();
             for (int i = 0; i < FramesAfterInput; i++) Step();
+        }
+
+        /// <summary>False when a CanvasGroup on the object or above it (up to one that ignores its parents) blocks raycasts.</summary>
+        private static bool TakesPointer(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                CanvasGroup g = t.GetComponent<CanvasGroup>();
+                if (g == null || !g.enabled) continue;
+                if (!g.blocksRaycasts) return false;
+                if (g.ignoreParentGroups) break;
+            }
+            return true;
         }
 
         /// <summary>Presses the object as a user would: pointer enter, down, up and click to its handlers (Button.onClick, Toggle...).</summary>
