@@ -140,15 +140,9 @@ namespace UnityEngine
             logMessageReceivedThreaded?.Invoke(message, "", type);
         }
 
+        /// <summary>Player.Reset: values back to their start (event handlers stay: their owners leave through OnDestroy).</summary>
         internal static void ResetState()
         {
-            wantsToQuit = null;
-            quitting = null;
-            unloading = null;
-            focusChanged = null;
-            logMessageReceived = null;
-            logMessageReceivedThreaded = null;
-            lowMemory = null;
             HasQuit = false;
             platform = RuntimePlatform.LinuxPlayer;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;

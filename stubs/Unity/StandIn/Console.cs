@@ -3,12 +3,13 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Threading;
 
 namespace UnityEngine.StandIn
 {
     public static partial class Player
     {
-        /// <summary>The input-device stand-in: typed commands, one a line, until quit or end of input.</summary>
+        /// <summary>The input-device stand-in: typed commands, one a line, until quit or end of input; then Application.Quit.</summary>
         public static void Console(TextReader reader, TextWriter writer)
         {
             Run(FrameTime * 3);
@@ -28,6 +29,21 @@ namespace UnityEngine.StandIn
                 }
                 writer.Flush();
             }
+            SynchronizationContext previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(SyncContext);
+            try
+            {
+                Application.Quit();
+            }
+            catch (Exception e)
+            {
+                ReportException(e);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+            writer.Flush();
         }
 
         /// <summary>Runs one typed command and a few frames after it so that responses appear.</summary>
