@@ -1,0 +1,4 @@
+namespace CommonComponent
+{
+    public delegate void Callback<T>(T arg);
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace CommonComponent
+{
+    /// <summary>
+    /// One hand's controller in the rig (its members come with the files that read them).
+    /// </summary>
+    public class ControllerManager : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace CommonComponent
+{
+    public enum Hand
+    {
+        Left,
+        RIGHT
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace VRMeeting.Altatro.TALRATIX.OMC
+{
+    /// <summary>
+    /// An organisation the user belongs to, with the user's roles in it (the fields its readers use).
+    /// </summary>
+    [Serializable]
+    public class TalratixOrgInfoBasic
+    {
+        public string org_id;
+
+        public List<string> roles = new List<string>();
+    }
+}

@@ -1,0 +1,10 @@
+namespace VRMeeting.Events.NORVATEC
+{
+    public enum SettingsItemId
+    {
+        Language,
+        CaptionLanguage,
+        CaptionFontSize,
+        CaptionMode
+    }
+}

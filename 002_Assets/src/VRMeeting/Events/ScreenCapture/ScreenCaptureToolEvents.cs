@@ -1,0 +1,12 @@
+namespace VRMeeting.Events.ScreenCapture
+{
+    public class CreateScreenCaptureToolEvent
+    {
+        public CreateScreenCaptureToolEvent() { }
+    }
+
+    public class DestroyScreenCaptureToolEvent
+    {
+        public DestroyScreenCaptureToolEvent() { }
+    }
+}

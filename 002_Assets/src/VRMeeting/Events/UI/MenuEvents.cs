@@ -1,0 +1,47 @@
+namespace VRMeeting.Events.UI
+{
+    public class MenuFocusEvent
+    {
+        public readonly string menuName;
+
+        public MenuFocusEvent(string menuName)
+        {
+            this.menuName = menuName;
+        }
+    }
+
+    public class MenuLeaveFocusEvent
+    {
+        public readonly string menuName;
+
+        public MenuLeaveFocusEvent(string menuName)
+        {
+            this.menuName = menuName;
+        }
+    }
+
+    public class MenuItemSelectEvent
+    {
+        public MenuItemSelectEvent() { }
+    }
+
+    public class LobbySettingMenuCloseEvent
+    {
+        public LobbySettingMenuCloseEvent() { }
+    }
+
+    public class LoginSettingBackBtnClickEvent
+    {
+        public LoginSettingBackBtnClickEvent() { }
+    }
+
+    public class LanguageChangeEvent
+    {
+        public readonly string languageCode;
+
+        public LanguageChangeEvent(string languageCode)
+        {
+            this.languageCode = languageCode;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VRMeeting.Menu
+{
+    public enum BtnBounceType
+    {
+        HandExit,
+        Callback,
+        NoUnpress
+    }
+}

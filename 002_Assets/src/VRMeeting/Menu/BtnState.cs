@@ -1,0 +1,12 @@
+namespace VRMeeting.Menu
+{
+    public enum BtnState
+    {
+        Normal,
+        Pressed,
+        Clicked,
+        Unclicked,
+        Active,
+        Disabled
+    }
+}

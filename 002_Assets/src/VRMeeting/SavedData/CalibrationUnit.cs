@@ -1,0 +1,8 @@
+namespace VRMeeting.SavedData
+{
+    public enum CalibrationUnit
+    {
+        Metric,
+        Imperial
+    }
+}
