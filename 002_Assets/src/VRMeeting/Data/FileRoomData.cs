@@ -1,0 +1,12 @@
+using System;
+
+namespace VRMeeting.Data
+{
+    /// <summary>
+    /// The room's file-service record (its fields come with the files that read them).
+    /// </summary>
+    [Serializable]
+    public class FileRoomData
+    {
+    }
+}

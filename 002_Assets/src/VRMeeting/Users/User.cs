@@ -1,0 +1,20 @@
+using VRMeeting.Altatro.TALRATIX.OMC;
+
+namespace VRMeeting.Users
+{
+    /// <summary>
+    /// A user in the meeting: profile, presence status, role in the room and business-account info.
+    /// </summary>
+    public class User
+    {
+        public UserProfile Profile { get; set; } = new UserProfile();
+
+        public UserStatus Status { get; set; } = UserStatus.Online;
+
+        public bool IsHost { get; set; }
+
+        public bool IsGuest { get; set; }
+
+        public TalratixUserInfo MyTalratixUserInfo { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace VRMeeting.Users
+{
+    public enum UserStatus
+    {
+        Online,
+        Busy,
+        BeRightBack,
+        DoNotDisturb,
+        Offline
+    }
+}

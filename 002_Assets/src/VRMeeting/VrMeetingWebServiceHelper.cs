@@ -1,0 +1,36 @@
+using System;
+using System.Collections;
+using System.Text;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace VRMeeting
+{
+    /// <summary>
+    /// Client of the meeting web service: JSON requests to the service's base URL (a setting).
+    /// Its request methods come with the files that call them.
+    /// </summary>
+    public class VrMeetingWebServiceHelper
+    {
+        public static string WebServiceUrl { get; set; } = string.Empty;
+
+        protected IEnumerator SendJsonRequest(string route, object requestData, Action<string> onSuccess, Action<string> onError)
+        {
+            string url = WebServiceUrl.TrimEnd('/') + "/" + route.TrimStart('/');
+            using (UnityWebRequest request = new UnityWebRequest(url, UnityWebRequest.kHttpVerbPOST))
+            {
+                request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(JsonUtility.ToJson(requestData)));
+                request.downloadHandler = new DownloadHandlerBuffer();
+                request.SetRequestHeader("Content-Type", "application/json");
+                yield return request.SendWebRequest();
+                if (request.result != UnityWebRequest.Result.Success)
+                {
+                    Debug.LogError("[VrMeetingWebServiceHelper][SendJsonRequest] " + url + ": " + request.error);
+                    onError?.Invoke(request.error);
+                    yield break;
+                }
+                onSuccess?.Invoke(request.downloadHandler.text);
+            }
+        }
+    }
+}

@@ -1,0 +1,92 @@
+// The start's share of 002_Assets: the managers, the headset rig, the debug objects and a Canvas with the first screens.
+using System;
+using SmartLocalization;
+using TMPro;
+using UnityEngine;
+using VRMeeting;
+using VRMeeting.Menu;
+using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
+
+namespace Host
+{
+    public static partial class Program
+    {
+        private const int WaitDialogSeconds = 30;
+
+        static partial void JoinAssets()
+        {
+            VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
+            InstantiateNamed("Managers/AssetsManagers", null);
+            InstantiateNamed("Managers/VRSystem", null);
+            InstantiateNamed("Debug/TestChangeLanguage", null);
+            InstantiateNamed("Debug/PolygonCount", null);
+
+            GameObject canvasObj = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));
+            Transform canvas = canvasObj.transform;
+            KeyboardMenuController keyboard = InstantiateNamed("Menus/InRoomKeyboardMenu", canvas).GetComponentInChildren<KeyboardMenuController>(true);
+            HeightInformationMenuController height = InstantiateNamed("Menus/HeightInformationMenu", canvas).GetComponent<HeightInformationMenuController>();
+            LobbySettingMenuController lobbySetting = InstantiateNamed("Menus/LobbySettingMenu", canvas).GetComponent<LobbySettingMenuController>();
+            AddressBookWaitDialogController waitDialog = InstantiateNamed("Menus/AddressBookWaitDialog", canvas).GetComponent<AddressBookWaitDialogController>();
+            InstantiateNamed("UI/RoleLabel", canvas);
+            InstantiateNamed("UI/NameCard", canvas);
+
+            Transform launcher = new GameObject("Launcher").transform;
+            launcher.SetParent(canvas, false);
+            AddLauncherButton(launcher, "Keyboard", () => OpenKeyboard(keyboard));
+            AddLauncherButton(launcher, "Height", () => OpenHeight(height));
+            AddLauncherButton(launcher, "Settings", lobbySetting.Open);
+            AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
+            AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+        }
+
+        private static GameObject InstantiateNamed(string resourcePath, Transform parent)
+        {
+            GameObject prefab = Resources.Load<GameObject>(resourcePath);
+            GameObject instance = UnityEngine.Object.Instantiate(prefab, parent);
+            instance.name = prefab.name;
+            return instance;
+        }
+
+        private static void AddLauncherButton(Transform launcher, string name, Action onPressed)
+        {
+            GameObject button = new GameObject(name, typeof(InteractButton));
+            button.transform.SetParent(launcher, false);
+            button.GetComponent<InteractButton>().OnPressedUpEvent.AddListener(() => onPressed());
+        }
+
+        private static void OpenKeyboard(KeyboardMenuController keyboard)
+        {
+            keyboard.GetComponentInParent<InRoomKeyboardMenuController>(true).Open();
+            keyboard.SetKeyPressCallback((keyType, key) =>
+            {
+                if (keyType == KeyboardMenuController.KeyType.ENTER)
+                {
+                    Debug.Log("[Program][Keyboard] entered: " + keyboard.CurrentInputString);
+                }
+            });
+        }
+
+        private static void OpenHeight(HeightInformationMenuController height)
+        {
+            height.Open();
+            height.ConfirmButtonCallback = (meters, unit) => Debug.Log("[Program][Height] confirmed " + meters.ToString("0.0000") + " m (" + unit + ")");
+            height.BackButtonCallback = () => height.Close();
+        }
+
+        private static void OpenWaitDialog(AddressBookWaitDialogController waitDialog)
+        {
+            waitDialog.Open();
+            waitDialog.SetTitle(LanguageManager.Instance.GetTextValue("STRING_AddressBook2_Chat_Dialog_Prompt"));
+            waitDialog.SetMessage(LanguageManager.Instance.GetTextValue("STRING_AddressBook_WaitDialog_Message"));
+            waitDialog.SetConfirmButtonText(LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Btn_OK"));
+            waitDialog.SetCancelButtonText(LanguageManager.Instance.GetTextValue("STRING_BtnHint_Cancel"));
+            waitDialog.EnableCancelButton(true);
+            waitDialog.EnableCountdown(true);
+            waitDialog.SetConfirmButtonClickedCallback(() => Debug.Log("[Program][WaitDialog] confirmed"));
+            waitDialog.SetCancelButtonClickedCallback(() => Debug.Log("[Program][WaitDialog] cancelled"));
+            waitDialog.SetTimeOutCallback(() => Debug.Log("[Program][WaitDialog] timed out"));
+            waitDialog.StartCountdown(WaitDialogSeconds);
+        }
+    }
+}
