@@ -20,10 +20,5 @@ namespace VRMeeting.Menu
         {
             docSelectMenuView.ChangeLanguage();
         }
-
-        public void OnCloseBtnClicked()
-        {
-            Close();
-        }
     }
 }

@@ -14,17 +14,6 @@ namespace VRMeeting.Menu
         [SerializeField]
         private InteractButton deleteButton;
 
-        [SerializeField]
-        private InteractButton closeButton;
-
-        private void Awake()
-        {
-            HandMadeAvatarDebugMenuController controller = GetComponent<HandMadeAvatarDebugMenuController>();
-            selectButton.OnPressedUpEvent.AddListener(controller.OnSelectHandMadeAvatarButtonClicked);
-            deleteButton.OnPressedUpEvent.AddListener(controller.OnDeleteHandMadeAvatarButtonClicked);
-            closeButton.OnPressedUpEvent.AddListener(controller.OnCloseButtonClicked);
-        }
-
         public void ShowSelectBtn()
         {
             selectButton.gameObject.SetActive(true);

@@ -7,7 +7,7 @@ namespace VRMeeting.Menu
 {
     /// <summary>
     /// The height calibration menu: two digits with up/down buttons, their unit labels, the unit switch,
-    /// default, confirm and back buttons.
+    /// default, confirm and back buttons (wired to the controller in the prefab).
     /// </summary>
     public class HeightInformationMenuView : MenuView
     {
@@ -45,31 +45,9 @@ namespace VRMeeting.Menu
         private InteractButton digit2DownButton;
 
         [SerializeField]
-        private InteractButton unitButton;
-
-        [SerializeField]
-        private InteractButton defaultHeightButton;
-
-        [SerializeField]
-        private InteractButton confirmButton;
-
-        [SerializeField]
         private InteractButton backButton;
 
         private bool isImperial;
-
-        private void Awake()
-        {
-            HeightInformationMenuController controller = GetComponent<HeightInformationMenuController>();
-            digit1UpButton.OnPressedUpEvent.AddListener(controller.OnButtonUp1Clicked);
-            digit1DownButton.OnPressedUpEvent.AddListener(controller.OnButtonDown1Clicked);
-            digit2UpButton.OnPressedUpEvent.AddListener(controller.OnButtonUp2Clicked);
-            digit2DownButton.OnPressedUpEvent.AddListener(controller.OnButtonDown2Clicked);
-            unitButton.OnPressedUpEvent.AddListener(controller.OnUnitButtonClicked);
-            defaultHeightButton.OnPressedUpEvent.AddListener(controller.OnDefaultHeightButtonClicked);
-            confirmButton.OnPressedUpEvent.AddListener(controller.OnConfirmButtonClicked);
-            backButton.OnPressedUpEvent.AddListener(controller.OnBackButtonClicked);
-        }
 
         public void ChangeLanguage()
         {

@@ -7,7 +7,7 @@ namespace VRMeeting.Menu
 {
     /// <summary>
     /// The virtual keyboard: alphabet and mark pages of character keys, the typed text with its caret,
-    /// and the function keys, each pressed through its InteractButton.
+    /// and the function keys (wired to the controller in the prefab).
     /// </summary>
     public class KeyboardMenuView : MenuView
     {
@@ -31,28 +31,7 @@ namespace VRMeeting.Menu
         private GameObject protectedModeHint;
 
         [SerializeField]
-        private InteractButton spaceKey;
-
-        [SerializeField]
-        private InteractButton backKey;
-
-        [SerializeField]
-        private InteractButton caseKey;
-
-        [SerializeField]
-        private InteractButton markMenuKey;
-
-        [SerializeField]
-        private InteractButton alphabetMenuKey;
-
-        [SerializeField]
         private InteractButton enterKey;
-
-        [SerializeField]
-        private InteractButton cursorPreviousKey;
-
-        [SerializeField]
-        private InteractButton cursorNextKey;
 
         private string text = string.Empty;
 
@@ -71,14 +50,6 @@ namespace VRMeeting.Menu
                     key.OnPressedUpEvent.AddListener(() => controller.OnKeyEnter(label.text));
                 }
             }
-            spaceKey.OnPressedUpEvent.AddListener(controller.OnSpaceEnter);
-            backKey.OnPressedUpEvent.AddListener(controller.OnBackEnter);
-            caseKey.OnPressedUpEvent.AddListener(controller.OnUpperLowerSwitchEnter);
-            markMenuKey.OnPressedUpEvent.AddListener(controller.OnMarkMenuPressed);
-            alphabetMenuKey.OnPressedUpEvent.AddListener(controller.OnAlphabetMenuPressed);
-            enterKey.OnPressedUpEvent.AddListener(controller.OnEnterKeyPressed);
-            cursorPreviousKey.OnPressedUpEvent.AddListener(controller.OnMoveCursorPreviousPressed);
-            cursorNextKey.OnPressedUpEvent.AddListener(controller.OnMoveCursorNextPressed);
         }
 
         public void SetMaxTextLen(int maxTextLen)

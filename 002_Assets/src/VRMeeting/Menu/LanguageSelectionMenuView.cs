@@ -1,7 +1,6 @@
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
-using VRMeeting.Menu.InteractionMenu;
 
 namespace VRMeeting.Menu
 {
@@ -12,15 +11,6 @@ namespace VRMeeting.Menu
     {
         [SerializeField]
         private TextMeshProUGUI titleText;
-
-        [SerializeField]
-        private InteractButton backButton;
-
-        private void Awake()
-        {
-            LanguageSelectionMenuController controller = GetComponent<LanguageSelectionMenuController>();
-            backButton.OnPressedUpEvent.AddListener(() => controller.Close());
-        }
 
         public void ChangeLanguage()
         {

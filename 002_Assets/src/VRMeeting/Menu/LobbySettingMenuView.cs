@@ -1,7 +1,6 @@
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
-using VRMeeting.Menu.InteractionMenu;
 
 namespace VRMeeting.Menu
 {
@@ -21,26 +20,6 @@ namespace VRMeeting.Menu
 
         [SerializeField]
         private TextMeshProUGUI thirdPartyLegalInfoText;
-
-        [SerializeField]
-        private InteractButton languageButton;
-
-        [SerializeField]
-        private InteractButton thirdPartyLegalInfoButton;
-
-        [SerializeField]
-        private InteractButton backButton;
-
-        [SerializeField]
-        private LanguageSelectionMenuController languageSelectionMenu;
-
-        private void Awake()
-        {
-            LobbySettingMenuController controller = GetComponent<LobbySettingMenuController>();
-            languageButton.OnPressedUpEvent.AddListener(languageSelectionMenu.Open);
-            thirdPartyLegalInfoButton.OnPressedUpEvent.AddListener(controller.OnThirdPartyLegalInfoBtnClicked);
-            backButton.OnPressedUpEvent.AddListener(controller.OnBackBtnClicked);
-        }
 
         public void ChangeLanguage()
         {

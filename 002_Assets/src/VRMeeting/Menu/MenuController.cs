@@ -36,7 +36,12 @@ namespace VRMeeting.Menu
             OpenCompleteCallback?.Invoke();
         }
 
-        public virtual void Close(Action closeCompleteCallback = null)
+        public void Close()
+        {
+            Close(null);
+        }
+
+        public virtual void Close(Action closeCompleteCallback)
         {
             gameObject.SetActive(false);
             closeCompleteCallback?.Invoke();
