@@ -20,7 +20,7 @@ namespace Host
             InstantiateNamed("Managers/AssetsManagers", null);
             InstantiateNamed("Managers/VRSystem", null);
             InstantiateNamed("Debug/TestChangeLanguage", null);
-            InstantiateNamed("Debug/PolygonCount", null);
+            AddPolygonCountSample();
 
             GameObject canvasObj = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));
             Transform canvas = canvasObj.transform;
@@ -38,6 +38,19 @@ namespace Host
             AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+        }
+
+        private static void AddPolygonCountSample()
+        {
+            GameObject sample = new GameObject("PolygonCount");
+            GameObject quad = new GameObject("Quad", typeof(MeshFilter));
+            quad.transform.SetParent(sample.transform, false);
+            quad.GetComponent<MeshFilter>().sharedMesh = new Mesh
+            {
+                vertices = new[] { new Vector3(0f, 0f, 0f), new Vector3(1f, 0f, 0f), new Vector3(1f, 1f, 0f), new Vector3(0f, 1f, 0f) },
+                triangles = new[] { 0, 1, 2, 0, 2, 3 }
+            };
+            sample.AddComponent<PolygonCount>();
         }
 
         private static GameObject InstantiateNamed(string resourcePath, Transform parent)
