@@ -1,8 +1,10 @@
 // The start's share of 002_Assets: the managers, the headset rig, the debug objects and a Canvas with the first screens.
 using System;
+using System.Text;
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
+using UnityEngine.StandIn;
 using VRMeeting;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
@@ -17,6 +19,8 @@ namespace Host
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
+            Player.Describing -= DescribeInteractButton;
+            Player.Describing += DescribeInteractButton;
             InstantiateNamed("Managers/AssetsManagers", null);
             InstantiateNamed("Managers/VRSystem", null);
             InstantiateNamed("Debug/TestChangeLanguage", null);
@@ -38,6 +42,16 @@ namespace Host
             AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+        }
+
+        /// <summary>What show prints of the app's buttons: a disabled one says so.</summary>
+        private static void DescribeInteractButton(GameObject go, StringBuilder line)
+        {
+            InteractButton button = go.GetComponent<InteractButton>();
+            if (button != null && !button.IsEnable)
+            {
+                line.Append(" (disabled)");
+            }
         }
 
         private static void AddPolygonCountSample()

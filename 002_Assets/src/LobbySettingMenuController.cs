@@ -71,7 +71,7 @@ namespace VRMeeting.Menu
 			{
 				waitForRequestObj.SetActive(true);
 				DocSelectMenuController obj = docSelectMenuControllerMenuController;
-				obj.CloseCompleteCallback = (Action)Delegate.Combine(obj.CloseCompleteCallback, new Action(DisableWaitForRequestObj));
+				obj.CloseCompleteCallback = (Action)Delegate.Combine(Delegate.Remove(obj.CloseCompleteCallback, new Action(DisableWaitForRequestObj)), new Action(DisableWaitForRequestObj));
 				docSelectMenuControllerMenuController.Open();
 			}
 		}
