@@ -114,7 +114,7 @@ namespace FriendGraph
                         
                         watch.Reset();
                         
-                        Thread.Sleep( (20 * 1000) - rest );
+                        Thread.Sleep( Math.Max(0, (20 * 1000) - rest) );
                     }
                 } );
             wsState.KeepAliveThread.Start();
@@ -159,7 +159,7 @@ namespace FriendGraph
             wss.WebSocket.OnOpen += callback;
             wss.WebSocket.OnClose += failCallback;
             
-            wss.WebSocket.ConnectAsync();
+            System.Threading.Tasks.Task.Run(wss.WebSocket.Connect);
             wss.ReconnectCount += 1;
         }
 
