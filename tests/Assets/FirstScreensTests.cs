@@ -58,12 +58,15 @@ namespace Tests.Assets
         public void KeyboardTypesWhatTheKeysSayAndReportsEnter()
         {
             const string keys = "Canvas/InRoomKeyboardMenu/KeyboardMenu/";
+            int enabled = 0;
+            EventBus.StartListeningEvent<KeyboardEnableEvent>(e => enabled++);
             Do("click Canvas/Launcher/Keyboard", "click " + keys + "Alphabet/h", "click " + keys + "Alphabet/i",
                 "click " + keys + "Shift", "click " + keys + "Alphabet/a", "click " + keys + "MarkPage", "click " + keys + "Marks/!",
                 "click " + keys + "Enter");
 
             Assert.Equal("hiA!|", Text(keys + "CurrentText"));
             Assert.Contains("[Program][Keyboard] entered: hiA!", logs);
+            Assert.Equal(1, enabled);
         }
 
         [Fact]

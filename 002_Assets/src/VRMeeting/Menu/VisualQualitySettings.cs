@@ -22,6 +22,11 @@ namespace VRMeeting.Menu
         [SerializeField]
         private int qualityLevel = 1;
 
+        private void OnEnable()
+        {
+            SetVisualQualityText();
+        }
+
         public void SetVisualQualityText()
         {
             visualQualityText.text = LanguageManager.Instance.GetTextValue(QualityLevelKeys[qualityLevel]);
