@@ -56,6 +56,7 @@ namespace VRMeeting
         {
             Debug.Log("[VRMeetingDialogManager][OpenDialog] " + dialogId + " " + priority + " " + type + " " + titleKey);
             AddressBookWaitDialogController dialog = Instantiate(confirmDialogPrefab, dialogRoot).GetComponent<AddressBookWaitDialogController>();
+            dialog.Open();
             dialog.SetTitle(LanguageManager.Instance.GetTextValue(titleKey));
             dialog.SetMessage(LanguageManager.Instance.GetTextValue(messageKey));
             dialog.SetConfirmButtonText(LanguageManager.Instance.GetTextValue(confirmKey));
@@ -75,7 +76,6 @@ namespace VRMeeting
                 Destroy(dialog.gameObject);
                 cancelCallback?.Invoke();
             });
-            dialog.Open();
         }
 
         public bool GetDontShowAgain(string dialogId, out string optionResult)
