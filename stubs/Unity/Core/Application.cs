@@ -127,7 +127,6 @@ namespace UnityEngine
             Player.SendApplicationQuit();
             quitting?.Invoke();
             HasQuit = true;
-            Debug.Log("[Application] Quit(" + exitCode + ")");
         }
 
         public static void OpenURL(string url) => Debug.Log("[Application] OpenURL " + url);
