@@ -102,9 +102,12 @@ namespace UnityEngine
 
         public float progress
         {
-            get => isDone ? 1f : m_Progress;
+            get => isDone ? 1f : PollProgress();
             protected internal set => m_Progress = value;
         }
+
+        /// <summary>Progress of work done elsewhere (0..1) while not done.</summary>
+        internal virtual float PollProgress() => m_Progress;
 
         public int priority { get; set; }
 
