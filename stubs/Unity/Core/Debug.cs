@@ -41,7 +41,7 @@ namespace UnityEngine
     }
 
     /// <summary>Writes log lines to standard output: "Warning: ", "Error: " and "Exception: " prefix the other kinds.</summary>
-    internal sealed class ConsoleLogHandler : ILogHandler
+    internal sealed partial class ConsoleLogHandler : ILogHandler
     {
         public void LogFormat(LogType logType, Object context, string format, params object[] args)
         {

@@ -67,7 +67,7 @@ namespace UnityEngine
 
 namespace UnityEngine.StandIn
 {
-    internal static class JsonWriter
+    internal static partial class JsonWriter
     {
         public static void WriteObject(StringBuilder sb, object obj, bool pretty, int indent, int depth)
         {
@@ -173,7 +173,7 @@ namespace UnityEngine.StandIn
     }
 
     /// <summary>Reads JSON into fields as Unity does; a resolver may take over values (prefab refs).</summary>
-    internal static class JsonReader
+    internal static partial class JsonReader
     {
         public delegate bool Resolver(JsonElement element, Type type, out object value);
 

@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine.StandIn
 {
-    internal sealed class Messages
+    internal sealed partial class Messages
     {
         private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly Dictionary<Type, Messages> s_Cache = new Dictionary<Type, Messages>();

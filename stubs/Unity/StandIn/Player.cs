@@ -568,7 +568,7 @@ namespace UnityEngine.StandIn
 
         // ---- Invoke ----
 
-        private sealed class InvokeEntry
+        private sealed partial class InvokeEntry
         {
             public MonoBehaviour Owner;
             public string Method;

@@ -17,7 +17,7 @@ namespace UnityEngine.StandIn
     /// (any access), else properties with a setter (Transform: localPosition, localEulerAngles, sizeDelta...).
     /// Asset: { "type": "Full.Type.Name", "fields": { } } gives a ScriptableObject.
     /// </summary>
-    internal static class PrefabLoader
+    internal static partial class PrefabLoader
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         private static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();

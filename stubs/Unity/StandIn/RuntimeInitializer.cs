@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine.StandIn
 {
-    internal static class RuntimeInitializer
+    internal static partial class RuntimeInitializer
     {
         private static List<KeyValuePair<RuntimeInitializeLoadType, MethodInfo>> s_Methods;
         private static int s_AssemblyCount;

@@ -5,7 +5,7 @@ using System.Threading;
 
 namespace UnityEngine.StandIn
 {
-    internal sealed class StandInSynchronizationContext : SynchronizationContext
+    internal sealed partial class StandInSynchronizationContext : SynchronizationContext
     {
         private readonly Queue<KeyValuePair<SendOrPostCallback, object>> m_Queue = new Queue<KeyValuePair<SendOrPostCallback, object>>();
 

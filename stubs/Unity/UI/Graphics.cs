@@ -142,7 +142,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Text sizes estimated without fonts (stand-in helper).</summary>
-    internal static class TextMetrics
+    internal static partial class TextMetrics
     {
         public static float Width(string text, float fontSize)
         {
