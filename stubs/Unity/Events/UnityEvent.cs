@@ -35,8 +35,14 @@ namespace UnityEngine.Events
     {
         /// <summary>Listeners wired in a prefab or scene (copied by Instantiate, targets remapped).</summary>
         internal readonly List<Delegate> m_Persistent = new List<Delegate>();
-        /// <summary>Listeners added by AddListener (not copied by Instantiate, as in Unity).</summary>
+        /// <summary>Listeners added by AddListener.</summary>
         internal readonly List<Delegate> m_Runtime = new List<Delegate>();
+        /// <summary>
+        /// Runtime listeners that Instantiate copied from the original (those whose target was inside the copied
+        /// hierarchy, remapped to the copy). When a script adds the same listener again (as its Awake did on the
+        /// original), the copy gives way so that it is called once.
+        /// </summary>
+        internal readonly List<Delegate> m_Copied = new List<Delegate>();
 
         public int GetPersistentEventCount() => m_Persistent.Count;
 
@@ -46,14 +52,25 @@ namespace UnityEngine.Events
 
         public void SetPersistentListenerState(int index, UnityEventCallState state) { }
 
-        public void RemoveAllListeners() => m_Runtime.Clear();
+        public void RemoveAllListeners()
+        {
+            m_Runtime.Clear();
+            m_Copied.Clear();
+        }
 
         /// <summary>Adds a persistent listener (what the inspector wires; the prefab loader uses it).</summary>
         internal void AddPersistent(Delegate listener) => m_Persistent.Add(listener);
 
         protected void AddCall(Delegate listener)
         {
-            if (listener != null) m_Runtime.Add(listener);
+            if (listener == null) return;
+            int copied = m_Copied.FindIndex(d => d.Equals(listener));
+            if (copied >= 0)
+            {
+                m_Runtime.Remove(m_Copied[copied]);
+                m_Copied.RemoveAt(copied);
+            }
+            m_Runtime.Add(listener);
         }
 
         protected void RemoveCall(Delegate listener)
