@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using UnityEngine.StandIn;
 
 namespace UnityEngine.Events
 {
@@ -90,9 +89,9 @@ namespace UnityEngine.Events
                 {
                     d.DynamicInvoke(args);
                 }
-                catch (TargetInvocationException e)
+                catch (TargetInvocationException e) when (e.InnerException != null)
                 {
-                    Player.ReportException(e.InnerException ?? e);
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
                 }
             }
         }
