@@ -75,7 +75,7 @@ namespace UnityEngine
         public static bool runInBackground { get; set; } = true;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 
-        /// <summary>A folder of its own under the temp dir (one per process), emptied by Player.Reset.</summary>
+        /// <summary>A folder of its own under the temp dir (one per process; its files outlive Player.Reset, as the project's static caches do).</summary>
         public static string persistentDataPath => DataFolder("persistent");
         public static string temporaryCachePath => DataFolder("cache");
         public static string dataPath => DataFolder("data");
@@ -147,23 +147,6 @@ namespace UnityEngine
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             targetFrameRate = -1;
             s_StreamingAssetsPath = null;
-            if (s_DataRoot != null)
-            {
-                foreach (string name in new[] { "persistent", "cache" })
-                {
-                    string dir = Path.Combine(s_DataRoot, name);
-                    try
-                    {
-                        if (Directory.Exists(dir)) Directory.Delete(dir, true);
-                    }
-                    catch (IOException)
-                    {
-                    }
-                    catch (UnauthorizedAccessException)
-                    {
-                    }
-                }
-            }
         }
     }
 
