@@ -9,7 +9,7 @@ namespace UnityEngine.LowLevel
 
         static PlayerLoop()
         {
-            StandIn.Player.FrameEnded += () => RunPhase(typeof(global::UnityEngine.PlayerLoop.Update));
+            StandIn.Player.UpdateStarting += () => RunPhase(typeof(global::UnityEngine.PlayerLoop.Update));
         }
 
         public static PlayerLoopSystem GetDefaultPlayerLoop()
