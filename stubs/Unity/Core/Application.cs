@@ -75,7 +75,7 @@ namespace UnityEngine
         public static bool runInBackground { get; set; } = true;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 
-        /// <summary>A folder of its own under the temp dir (one per process), emptied by Player.Reset.</summary>
+        /// <summary>A folder of its own under the temp dir (one per process); like a device's storage it outlives Player.Reset.</summary>
         public static string persistentDataPath => DataFolder("persistent");
         public static string temporaryCachePath => DataFolder("cache");
         public static string dataPath => DataFolder("data");
@@ -150,7 +150,7 @@ namespace UnityEngine
             s_StreamingAssetsPath = null;
             if (s_DataRoot != null)
             {
-                foreach (string name in new[] { "persistent", "cache" })
+                foreach (string name in new[] { "cache" })
                 {
                     string dir = Path.Combine(s_DataRoot, name);
                     try

@@ -66,9 +66,16 @@ namespace Tests.Runtime.Data
             }
         }
 
-        static void WaitUntil(Func<bool> condition)
+        /// <summary>Runs the work in a frame, as a script would, so the cache's awaits resume on the main thread; then frames until the condition holds.</summary>
+        static void InFrames(Action work, Func<bool> condition)
         {
-            DataHost.Await(Task.Run(() => SpinWait.SpinUntil(condition, 5000)));
+            bool done = false;
+            Player.RunOnMainThread(() =>
+            {
+                work();
+                done = true;
+            });
+            Assert.True(Player.RunUntil(() => done && condition(), 5));
         }
 
         [Fact]
@@ -83,18 +90,20 @@ namespace Tests.Runtime.Data
             DownloadingCache.MaxDiskCacheSize = 6 * 1024 * 1024;
             try
             {
-                Insert(key, 0, 11);
-                WaitUntil(() => DownloadingCache.DiskContains(key + 0));
+                InFrames(() => Insert(key, 0, 11), () => DownloadingCache.DiskContains(key + 0));
                 string first = Path.Combine(folder, DownloadingCache.GetDiskFileName(key + 0));
                 Assert.True(new FileInfo(first).Length > 4 * 1024 * 1024);
 
-                Insert(key, 11, 20);
-                WaitUntil(() => !DownloadingCache.DiskContains(key + 0) && !File.Exists(first));
+                InFrames(() => Insert(key, 11, 20), () => !DownloadingCache.DiskContains(key + 0) && !File.Exists(first));
                 Assert.False(File.Exists(first));
                 Assert.True(DownloadingCache.DiskContains(key + 9));
                 CachingDownloader downloader = new CachingDownloader(new WebAssetCache("http://127.0.0.1:9/unused"));
-                Task<byte[]> fromDisk = downloader.RequestBytes(new FileRequest(0, 512 * 1024), key + 9);
-                DataHost.Await(downloader.FlushAsync(CancellationToken.None));
+                Task<byte[]> fromDisk = null;
+                InFrames(() =>
+                {
+                    fromDisk = downloader.RequestBytes(new FileRequest(0, 512 * 1024), key + 9);
+                    downloader.FlushAsync(CancellationToken.None);
+                }, () => fromDisk.IsCompleted);
                 Assert.All(fromDisk.Result, b => Assert.Equal(9, b));
 
                 settings.ClearDiskCache();

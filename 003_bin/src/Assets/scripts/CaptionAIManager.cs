@@ -323,7 +323,7 @@ namespace BRARIBEX.Speech
 
         }
 
-        static SpeechConfiguration speechConfiguration;
+        SpeechConfiguration speechConfiguration;
         SpeechConfiguration.SpeechProvider speechProvider = SpeechConfiguration.SpeechProvider.CLOUD_MICROSOFT_AZURE;
 
         static StreamingRecognizer streamingRecognizer;
