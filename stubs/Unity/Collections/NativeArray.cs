@@ -47,8 +47,6 @@ namespace Unity.Collections
 
         public int Length => m_Length;
 
-        public bool IsCreated => m_Buffer != null;
-
         public T this[int index]
         {
             get => AsSpan()[index];

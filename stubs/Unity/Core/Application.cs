@@ -40,14 +40,6 @@ namespace UnityEngine
         ReachableViaLocalAreaNetwork
     }
 
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian,
-        Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish,
-        Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
-    }
-
     public partial class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -57,29 +49,13 @@ namespace UnityEngine
         /// <summary>The player runs as a Linux player; tests may set it to reach platform branches.</summary>
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-        public static bool isConsolePlatform => false;
-        public static bool isFocused => true;
-        public static bool isBatchMode => true;
         public static string version { get; set; } = "1.0.0";
-        public static string unityVersion => "2022.3.0f1";
-        public static string productName { get; set; } = "VRMeeting";
-        public static string companyName { get; set; } = "VRMeeting";
-        public static string identifier { get; set; } = "com.vrmeeting.client";
-        public static string buildGUID => "00000000000000000000000000000000";
-        public static string absoluteURL => "";
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; } = true;
-        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 
         /// <summary>A folder of its own under the temp dir (one per process; its files outlive Player.Reset, as the project's static caches do).</summary>
         public static string persistentDataPath => DataFolder("persistent");
-        public static string temporaryCachePath => DataFolder("cache");
-        public static string dataPath => DataFolder("data");
-        public static string consoleLogPath => Path.Combine(DataFolder("data"), "Player.log");
 
         /// <summary>StreamingAssets: a folder of its own under the temp dir unless the start or a test sets another (stand-in setter).</summary>
         public static string streamingAssetsPath
@@ -104,11 +80,8 @@ namespace UnityEngine
 
         public static event Func<bool> wantsToQuit;
         public static event Action quitting;
-        public static event Action unloading;
-        public static event Action<bool> focusChanged;
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
-        public static event Action lowMemory;
 
         /// <summary>True once Quit went through (wantsToQuit handlers all agreed).</summary>
         public static bool HasQuit { get; private set; }
@@ -131,8 +104,6 @@ namespace UnityEngine
 
         public static void OpenURL(string url) => Debug.Log("[Application] OpenURL " + url);
 
-        public static bool CanStreamedLevelBeLoaded(string levelName) => false;
-
         internal static void RaiseLog(string message, LogType type)
         {
             logMessageReceived?.Invoke(message, "", type);
@@ -148,13 +119,5 @@ namespace UnityEngine
             targetFrameRate = -1;
             s_StreamingAssetsPath = null;
         }
-    }
-
-    public enum ThreadPriority
-    {
-        Low = 0,
-        BelowNormal = 1,
-        Normal = 2,
-        High = 4
     }
 }

@@ -36,10 +36,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed partial class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract partial class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -86,8 +82,6 @@ namespace UnityEngine
     {
         private readonly Func<bool> m_Predicate;
 
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-
         public override bool keepWaiting => m_Predicate();
     }
 
@@ -110,8 +104,6 @@ namespace UnityEngine
         internal virtual float PollProgress() => m_Progress;
 
         public int priority { get; set; }
-
-        public bool allowSceneActivation { get; set; } = true;
 
         public event Action<AsyncOperation> completed
         {

@@ -21,21 +21,10 @@ namespace UnityEngine
 
     public partial interface ILogger : ILogHandler
     {
-        ILogHandler logHandler { get; set; }
-        bool logEnabled { get; set; }
-        LogType filterLogType { get; set; }
-        bool IsLogTypeAllowed(LogType logType);
         void Log(LogType logType, object message);
         void Log(LogType logType, object message, Object context);
-        void Log(LogType logType, string tag, object message);
-        void Log(LogType logType, string tag, object message, Object context);
-        void Log(object message);
         void Log(string tag, object message);
-        void Log(string tag, object message, Object context);
-        void LogWarning(string tag, object message);
-        void LogWarning(string tag, object message, Object context);
         void LogError(string tag, object message);
-        void LogError(string tag, object message, Object context);
         void LogFormat(LogType logType, string format, params object[] args);
         void LogException(Exception exception);
     }
@@ -73,14 +62,8 @@ namespace UnityEngine
         public void Log(LogType logType, object message) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, null, "{0}", Text(message)); }
         public void Log(LogType logType, object message, Object context) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, context, "{0}", Text(message)); }
         public void Log(LogType logType, string tag, object message) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, null, "{0}: {1}", tag, Text(message)); }
-        public void Log(LogType logType, string tag, object message, Object context) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, context, "{0}: {1}", tag, Text(message)); }
-        public void Log(object message) => Log(LogType.Log, message);
         public void Log(string tag, object message) => Log(LogType.Log, tag, message);
-        public void Log(string tag, object message, Object context) => Log(LogType.Log, tag, message, context);
-        public void LogWarning(string tag, object message) => Log(LogType.Warning, tag, message);
-        public void LogWarning(string tag, object message, Object context) => Log(LogType.Warning, tag, message, context);
         public void LogError(string tag, object message) => Log(LogType.Error, tag, message);
-        public void LogError(string tag, object message, Object context) => Log(LogType.Error, tag, message, context);
         public void LogFormat(LogType logType, string format, params object[] args) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, null, format, args); }
         public void LogFormat(LogType logType, Object context, string format, params object[] args) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, context, format, args); }
         public void LogException(Exception exception) { if (logEnabled) logHandler.LogException(exception, null); }
@@ -93,7 +76,6 @@ namespace UnityEngine
 
         public static ILogger unityLogger => s_Logger;
         public static bool isDebugBuild => true;
-        public static bool developerConsoleVisible { get; set; }
 
         internal static void Write(LogType type, string message)
         {
@@ -109,29 +91,6 @@ namespace UnityEngine
         public static void LogError(object message) => s_Logger.Log(LogType.Error, message);
         public static void LogError(object message, Object context) => s_Logger.Log(LogType.Error, message, context);
         public static void LogException(Exception exception) => s_Logger.LogException(exception);
-        public static void LogException(Exception exception, Object context) => s_Logger.LogException(exception);
         public static void LogFormat(string format, params object[] args) => s_Logger.LogFormat(LogType.Log, format, args);
-        public static void LogFormat(Object context, string format, params object[] args) => s_Logger.LogFormat(LogType.Log, format, args);
-        public static void LogWarningFormat(string format, params object[] args) => s_Logger.LogFormat(LogType.Warning, format, args);
-        public static void LogWarningFormat(Object context, string format, params object[] args) => s_Logger.LogFormat(LogType.Warning, format, args);
-        public static void LogErrorFormat(string format, params object[] args) => s_Logger.LogFormat(LogType.Error, format, args);
-        public static void LogErrorFormat(Object context, string format, params object[] args) => s_Logger.LogFormat(LogType.Error, format, args);
-        public static void LogAssertion(object message) => s_Logger.Log(LogType.Assert, message);
-
-        public static void Assert(bool condition) { if (!condition) s_Logger.Log(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) s_Logger.Log(LogType.Assert, message); }
-        public static void Assert(bool condition, string message) { if (!condition) s_Logger.Log(LogType.Assert, message); }
-        public static void Assert(bool condition, object message, Object context) { if (!condition) s_Logger.Log(LogType.Assert, message, context); }
-        public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) s_Logger.LogFormat(LogType.Assert, format, args); }
-
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void Break() { }
-        public static void ClearDeveloperConsole() { }
     }
 }

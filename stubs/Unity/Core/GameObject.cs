@@ -159,28 +159,6 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = GetComponent(type);
-            return component != null;
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_Components)
-            {
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            }
-            return list.ToArray();
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -246,21 +224,6 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
-
-        public Component GetComponentInParent(Type type, bool includeInactive)
-        {
-            foreach (Component c in Collect<Component>(includeInactive, false))
-            {
-                if (type.IsInstanceOfType(c)) return c;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive) => new List<T>(Collect<T>(includeInactive, false)).ToArray();
-
         private IEnumerable<T> Collect<T>(bool includeInactive, bool down)
         {
             if (down)
@@ -304,29 +267,9 @@ namespace UnityEngine
             }
             if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>()) Messages.Call(mb, methodName, parameter);
-        }
 
         // Find: an active GameObject by name, or by path from a root ("Root/Child", "/Root/Child").
         public static GameObject Find(string name) => Player.FindGameObject(name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (Object o in Player.FindObjects(typeof(Transform), false))
-            {
-                GameObject go = ((Transform)o).m_GameObject;
-                if (go.m_Tag == tag) list.Add(go);
-            }
-            return list.ToArray();
-        }
     }
 
     public enum SendMessageOptions

@@ -18,9 +18,6 @@ namespace UnityEngine
             m_Messages = Messages.For(GetType());
         }
 
-        public bool useGUILayout { get; set; } = true;
-        public bool runInEditMode { get; set; }
-
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine, null);
@@ -58,28 +55,11 @@ namespace UnityEngine
         public void CancelInvoke() => Player.CancelInvoke(this, null);
 
         public void CancelInvoke(string methodName) => Player.CancelInvoke(this, methodName);
-
-        public bool IsInvoking() => Player.IsInvoking(this, null);
-
-        public bool IsInvoking(string methodName) => Player.IsInvoking(this, methodName);
     }
 
     public partial class UnityException : Exception
     {
         public UnityException() { }
         public UnityException(string message) : base(message) { }
-        public UnityException(string message, Exception innerException) : base(message, innerException) { }
-    }
-
-    public partial class MissingReferenceException : Exception
-    {
-        public MissingReferenceException() { }
-        public MissingReferenceException(string message) : base(message) { }
-    }
-
-    public partial class MissingComponentException : Exception
-    {
-        public MissingComponentException() { }
-        public MissingComponentException(string message) : base(message) { }
     }
 }

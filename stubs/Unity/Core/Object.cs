@@ -6,32 +6,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
-    }
-
-    public enum FindObjectsInactive
-    {
-        Exclude,
-        Include
-    }
-
-    public enum FindObjectsSortMode
-    {
-        None,
-        InstanceID
-    }
-
     public partial class Object
     {
         private static int s_NextInstanceId;
@@ -48,8 +22,6 @@ namespace UnityEngine
                 else m_Name = value ?? "";
             }
         }
-
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => m_InstanceID;
 
@@ -99,7 +71,6 @@ namespace UnityEngine
         }
         public static void DestroyImmediate(Object obj) => Player.DestroyNow(obj);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Player.DestroyNow(obj);
-        public static void DestroyObject(Object obj) => Destroy(obj);
         public static void DontDestroyOnLoad(Object target) { }
 
         // Instantiate: a deep copy of the hierarchy; references inside it point at the copies.
@@ -116,7 +87,6 @@ namespace UnityEngine
 
         // Find: objects of the scene (prefab assets are not in the scene).
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
         public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
         public static Object FindObjectOfType(Type type, bool includeInactive)
         {
@@ -130,14 +100,6 @@ namespace UnityEngine
             foreach (Object o in Player.FindObjects(typeof(T), includeInactive)) list.Add((T)o);
             return list.ToArray();
         }
-        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => new List<Object>(Player.FindObjects(type, includeInactive)).ToArray();
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindAnyObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object => FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindFirstObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object => FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>();
-        public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
     }
 
     public partial struct Pose

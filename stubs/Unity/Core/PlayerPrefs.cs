@@ -4,11 +4,6 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public partial class PlayerPrefsException : System.Exception
-    {
-        public PlayerPrefsException(string error) : base(error) { }
-    }
-
     public partial class PlayerPrefs
     {
         private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
@@ -23,26 +18,10 @@ namespace UnityEngine
             lock (s_Values) return s_Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         }
 
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue)
-        {
-            lock (s_Values) return s_Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        }
-
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue)
         {
             lock (s_Values) return s_Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        }
-
-        public static bool HasKey(string key)
-        {
-            lock (s_Values) return s_Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (s_Values) s_Values.Remove(key);
         }
 
         public static void DeleteAll()

@@ -67,39 +67,7 @@ namespace UnityEngine
             return names.TryGetValue(path.ToLowerInvariant(), out string actual) ? actual : null;
         }
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            List<T> list = new List<T>();
-            foreach (Object o in LoadAll(path, typeof(T))) list.Add((T)o);
-            return list.ToArray();
-        }
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            List<Object> list = new List<Object>();
-            path = (path ?? "").Replace('\\', '/').Trim('/');
-            foreach (string root in Player.ResourceRoots.ToArray())
-            {
-                string dir = Path.Combine(root, path);
-                if (!Directory.Exists(dir)) continue;
-                HashSet<string> seen = new HashSet<string>();
-                foreach (string file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
-                {
-                    string relative = Path.GetRelativePath(root, file).Replace('\\', '/');
-                    string name = AssetName(relative);
-                    if (name == null || !seen.Add(name)) continue;
-                    Object o = LoadFrom(root, name, systemTypeInstance ?? typeof(Object));
-                    if (o != null) list.Add(o);
-                }
-            }
-            return list.ToArray();
-        }
-
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
 
         public static ResourceRequest LoadAsync(string path, Type type)
         {
@@ -117,39 +85,6 @@ namespace UnityEngine
                     if (ReferenceEquals(p.Value, assetToUnload)) s_Cache.Remove(p.Key);
                 }
             }
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object
-        {
-            List<T> list = new List<T>(Object.FindObjectsOfType<T>(true));
-            lock (s_Cache)
-            {
-                foreach (Object o in s_Cache.Values)
-                {
-                    if (o is T t && !list.Contains(t)) list.Add(t);
-                }
-            }
-            return list.ToArray();
-        }
-
-        public static Object[] FindObjectsOfTypeAll(Type type)
-        {
-            List<Object> list = new List<Object>(Object.FindObjectsOfType(type, true));
-            lock (s_Cache)
-            {
-                foreach (Object o in s_Cache.Values)
-                {
-                    if (type.IsInstanceOfType(o) && !list.Contains(o)) list.Add(o);
-                }
-            }
-            return list.ToArray();
         }
 
         private static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml", ".fnt", ".md" };

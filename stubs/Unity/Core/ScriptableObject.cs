@@ -41,7 +41,5 @@ namespace UnityEngine
             m_Enabled = false;
             Messages.Invoke(Messages.Find(GetType(), "OnDestroy", 0), this);
         }
-
-        public void SetDirty() { }
     }
 }

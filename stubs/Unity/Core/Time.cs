@@ -20,24 +20,8 @@ namespace UnityEngine
         public static double unscaledTimeAsDouble => s_UnscaledTime;
         public static float deltaTime => Player.FrameTime * s_TimeScale;
         public static float unscaledDeltaTime => Player.FrameTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = Player.FrameTime;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float fixedTime => (float)s_Time;
-        public static float fixedUnscaledTime => (float)s_UnscaledTime;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float timeSinceLevelLoad => (float)s_Time;
-        public static double timeSinceLevelLoadAsDouble => s_Time;
         public static int frameCount => s_FrameCount;
-        public static int renderedFrameCount => s_FrameCount;
-        public static int captureFramerate { get; set; }
-        public static bool inFixedTimeStep => false;
-
-        public static float timeScale
-        {
-            get => s_TimeScale;
-            set => s_TimeScale = value < 0f ? 0f : value;
-        }
 
         /// <summary>Real-time clock: at least one FrameTime per frame, plus real time spent within the frame.</summary>
         public static float realtimeSinceStartup => (float)realtimeSinceStartupAsDouble;

@@ -36,7 +36,6 @@ namespace UnityEngine.StandIn
         private static readonly List<KeyValuePair<Object, double>> s_DestroyQueue = new List<KeyValuePair<Object, double>>();
         private static MonoBehaviour[] s_Buffer = new MonoBehaviour[64];
         [ThreadStatic] internal static bool BuildingAsset;
-        private static int s_ExternalWork;
         internal static int MainThreadId = Thread.CurrentThread.ManagedThreadId;
         internal static readonly StandInSynchronizationContext SyncContext = new StandInSynchronizationContext();
 
@@ -66,7 +65,6 @@ namespace UnityEngine.StandIn
             Exceptions.Clear();
             SyncContext.Clear();
             RuntimeInitializer.Rearm();
-            Interlocked.Exchange(ref s_ExternalWork, 0);
             MainThreadId = Thread.CurrentThread.ManagedThreadId;
             Time.ResetClock();
             Application.ResetState();
@@ -125,7 +123,7 @@ namespace UnityEngine.StandIn
             {
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
-            if (Volatile.Read(ref s_ExternalWork) > 0 || OperationsPending) PaceToRealTime();
+            if (OperationsPending) PaceToRealTime();
         }
 
         /// <summary>Raised each frame after Start and FixedUpdate, before Update (for other stand-in areas, e.g. the player loop).</summary>
@@ -161,15 +159,6 @@ namespace UnityEngine.StandIn
                 if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(Math.Min(ahead, FrameTime)));
             }
             return true;
-        }
-
-        /// <summary>Outside work in flight (HTTP, sockets): while any, frames are paced at real time.</summary>
-        public static void ExternalWorkStarted() => Interlocked.Increment(ref s_ExternalWork);
-
-        /// <summary>Ends what ExternalWorkStarted began.</summary>
-        public static void ExternalWorkFinished()
-        {
-            if (Interlocked.Decrement(ref s_ExternalWork) < 0) Interlocked.Exchange(ref s_ExternalWork, 0);
         }
 
         private static void PaceToRealTime()
@@ -220,7 +209,7 @@ namespace UnityEngine.StandIn
         }
 
         /// <summary>True while web requests or outside work are in flight or await continuations wait for a frame.</summary>
-        public static bool Busy => OperationsPending || Volatile.Read(ref s_ExternalWork) > 0 || SyncContext.HasPending;
+        public static bool Busy => OperationsPending || SyncContext.HasPending;
 
         private static bool OperationsPending
         {
@@ -589,15 +578,6 @@ namespace UnityEngine.StandIn
             {
                 if (e.Owner == (object)owner && (methodName == null || e.Method == methodName)) e.Cancelled = true;
             }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            foreach (InvokeEntry e in s_Invokes)
-            {
-                if (!e.Cancelled && e.Owner == (object)owner && (methodName == null || e.Method == methodName)) return true;
-            }
-            return false;
         }
 
         private static void RunInvokes()
