@@ -11,24 +11,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-    public enum UnityEventCallState
-    {
-        Off = 0,
-        EditorAndRuntime = 1,
-        RuntimeOnly = 2
-    }
-
-    public enum PersistentListenerMode
-    {
-        EventDefined,
-        Void,
-        Object,
-        Int,
-        Float,
-        String,
-        Bool
-    }
-
     [Serializable]
     public abstract partial class UnityEventBase
     {
@@ -42,14 +24,6 @@ namespace UnityEngine.Events
         /// original), the copy gives way so that it is called once.
         /// </summary>
         internal readonly List<Delegate> m_Copied = new List<Delegate>();
-
-        public int GetPersistentEventCount() => m_Persistent.Count;
-
-        public string GetPersistentMethodName(int index) => m_Persistent[index].Method.Name;
-
-        public Object GetPersistentTarget(int index) => m_Persistent[index].Target as Object;
-
-        public void SetPersistentListenerState(int index, UnityEventCallState state) { }
 
         public void RemoveAllListeners()
         {
@@ -153,9 +127,5 @@ namespace UnityEditor.Events
     /// <summary>Unity's editor tool that wires persistent listeners (the ones Instantiate copies).</summary>
     public static partial class UnityEventTools
     {
-        public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call) => unityEvent.AddPersistent(call);
-        public static void AddPersistentListener<T0>(UnityEngine.Events.UnityEvent<T0> unityEvent, UnityEngine.Events.UnityAction<T0> call) => unityEvent.AddPersistent(call);
-        public static void AddPersistentListener<T0, T1>(UnityEngine.Events.UnityEvent<T0, T1> unityEvent, UnityEngine.Events.UnityAction<T0, T1> call) => unityEvent.AddPersistent(call);
-        public static void RemovePersistentListener(UnityEngine.Events.UnityEventBase unityEvent, int index) => unityEvent.m_Persistent.RemoveAt(index);
     }
 }

@@ -10,13 +10,9 @@ namespace UnityEngine.UI
     {
         float minWidth { get; }
         float preferredWidth { get; }
-        float flexibleWidth { get; }
         float minHeight { get; }
         float preferredHeight { get; }
-        float flexibleHeight { get; }
         int layoutPriority { get; }
-        void CalculateLayoutInputHorizontal();
-        void CalculateLayoutInputVertical();
     }
 
     public partial interface ILayoutController
@@ -37,8 +33,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MinHeight = -1f;
         [SerializeField] private float m_PreferredWidth = -1f;
         [SerializeField] private float m_PreferredHeight = -1f;
-        [SerializeField] private float m_FlexibleWidth = -1f;
-        [SerializeField] private float m_FlexibleHeight = -1f;
         [SerializeField] private int m_LayoutPriority = 1;
 
         public virtual bool ignoreLayout { get => m_IgnoreLayout; set => m_IgnoreLayout = value; }
@@ -46,11 +40,7 @@ namespace UnityEngine.UI
         public virtual float minHeight { get => m_MinHeight; set => m_MinHeight = value; }
         public virtual float preferredWidth { get => m_PreferredWidth; set => m_PreferredWidth = value; }
         public virtual float preferredHeight { get => m_PreferredHeight; set => m_PreferredHeight = value; }
-        public virtual float flexibleWidth { get => m_FlexibleWidth; set => m_FlexibleWidth = value; }
-        public virtual float flexibleHeight { get => m_FlexibleHeight; set => m_FlexibleHeight = value; }
         public virtual int layoutPriority { get => m_LayoutPriority; set => m_LayoutPriority = value; }
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
     }
 
     [DisallowMultipleComponent]
@@ -58,10 +48,7 @@ namespace UnityEngine.UI
     public abstract partial class LayoutGroup : UIBehaviour, ILayoutElement, ILayoutGroup
     {
         [SerializeField] protected RectOffset m_Padding = new RectOffset();
-        [SerializeField] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
 
-        public RectOffset padding { get => m_Padding; set => m_Padding = value; }
-        public TextAnchor childAlignment { get => m_ChildAlignment; set => m_ChildAlignment = value; }
         protected RectTransform rectTransform => transform as RectTransform;
 
         protected List<RectTransform> rectChildren
@@ -82,13 +69,9 @@ namespace UnityEngine.UI
 
         public virtual float minWidth => LayoutUtility.Total(this, 0, false);
         public virtual float preferredWidth => LayoutUtility.Total(this, 0, true);
-        public virtual float flexibleWidth => -1f;
         public virtual float minHeight => LayoutUtility.Total(this, 1, false);
         public virtual float preferredHeight => LayoutUtility.Total(this, 1, true);
-        public virtual float flexibleHeight => -1f;
         public virtual int layoutPriority => 0;
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
         public virtual void SetLayoutHorizontal() => Arrange();
         public virtual void SetLayoutVertical() => Arrange();
 
@@ -110,33 +93,14 @@ namespace UnityEngine.UI
             ap[axis] = axis == 0 ? pos + size * rect.pivot.x : -pos - size * (1f - rect.pivot.y);
             rect.anchoredPosition = ap;
         }
-
-        protected void SetChildAlongAxis(RectTransform rect, int axis, float pos)
-        {
-            if (rect == null) return;
-            SetChildAlongAxis(rect, axis, pos, rect.sizeDelta[axis]);
-        }
     }
 
     public abstract partial class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         [SerializeField] protected float m_Spacing;
-        [SerializeField] protected bool m_ChildForceExpandWidth = true;
-        [SerializeField] protected bool m_ChildForceExpandHeight = true;
         [SerializeField] protected bool m_ChildControlWidth = true;
         [SerializeField] protected bool m_ChildControlHeight = true;
-        [SerializeField] protected bool m_ChildScaleWidth;
-        [SerializeField] protected bool m_ChildScaleHeight;
         [SerializeField] protected bool m_ReverseArrangement;
-
-        public float spacing { get => m_Spacing; set => m_Spacing = value; }
-        public bool childForceExpandWidth { get => m_ChildForceExpandWidth; set => m_ChildForceExpandWidth = value; }
-        public bool childForceExpandHeight { get => m_ChildForceExpandHeight; set => m_ChildForceExpandHeight = value; }
-        public bool childControlWidth { get => m_ChildControlWidth; set => m_ChildControlWidth = value; }
-        public bool childControlHeight { get => m_ChildControlHeight; set => m_ChildControlHeight = value; }
-        public bool childScaleWidth { get => m_ChildScaleWidth; set => m_ChildScaleWidth = value; }
-        public bool childScaleHeight { get => m_ChildScaleHeight; set => m_ChildScaleHeight = value; }
-        public bool reverseArrangement { get => m_ReverseArrangement; set => m_ReverseArrangement = value; }
 
         internal abstract int Axis { get; }
 
@@ -179,29 +143,17 @@ namespace UnityEngine.UI
         internal override int Axis => 0;
     }
 
-    public partial class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        internal override int Axis => 1;
-    }
-
     public partial class GridLayoutGroup : LayoutGroup
     {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
         public enum Axis { Horizontal, Vertical }
         public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
 
-        [SerializeField] protected Corner m_StartCorner;
         [SerializeField] protected Axis m_StartAxis;
         [SerializeField] protected Vector2 m_CellSize = new Vector2(100f, 100f);
         [SerializeField] protected Vector2 m_Spacing = Vector2.zero;
         [SerializeField] protected Constraint m_Constraint;
         [SerializeField] protected int m_ConstraintCount = 2;
 
-        public Corner startCorner { get => m_StartCorner; set => m_StartCorner = value; }
-        public Axis startAxis { get => m_StartAxis; set => m_StartAxis = value; }
-        public Vector2 cellSize { get => m_CellSize; set => m_CellSize = value; }
-        public Vector2 spacing { get => m_Spacing; set => m_Spacing = value; }
-        public Constraint constraint { get => m_Constraint; set => m_Constraint = value; }
         public int constraintCount { get => m_ConstraintCount; set => m_ConstraintCount = Math.Max(1, value); }
 
         private int Columns(int count)
@@ -243,9 +195,6 @@ namespace UnityEngine.UI
         [SerializeField] protected FitMode m_HorizontalFit;
         [SerializeField] protected FitMode m_VerticalFit;
 
-        public FitMode horizontalFit { get => m_HorizontalFit; set => m_HorizontalFit = value; }
-        public FitMode verticalFit { get => m_VerticalFit; set => m_VerticalFit = value; }
-
         public virtual void SetLayoutHorizontal() => Fit(0, m_HorizontalFit);
         public virtual void SetLayoutVertical() => Fit(1, m_VerticalFit);
 
@@ -281,13 +230,6 @@ namespace UnityEngine.UI
         }
 
         internal static float Total(LayoutGroup group, int axis, bool preferred) => group.ContentSize(axis, preferred);
-
-        public static float GetPreferredWidth(RectTransform rect) => GetSize(rect, 0, true);
-        public static float GetPreferredHeight(RectTransform rect) => GetSize(rect, 1, true);
-        public static float GetMinWidth(RectTransform rect) => GetSize(rect, 0, false);
-        public static float GetMinHeight(RectTransform rect) => GetSize(rect, 1, false);
-        public static float GetPreferredSize(RectTransform rect, int axis) => GetSize(rect, axis, true);
-        public static float GetMinSize(RectTransform rect, int axis) => GetSize(rect, axis, false);
     }
 
     public partial class LayoutRebuilder
@@ -314,49 +256,21 @@ namespace UnityEngine.UI
                 c.SetLayoutVertical();
             }
         }
-
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public partial class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler, ILayoutGroup
+    public partial class ScrollRect : UIBehaviour, ILayoutGroup
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
-        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
-
         [Serializable]
         public partial class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private bool m_Horizontal = true;
-        [SerializeField] private bool m_Vertical = true;
-        [SerializeField] private MovementType m_MovementType = MovementType.Elastic;
-        [SerializeField] private float m_Elasticity = 0.1f;
-        [SerializeField] private bool m_Inertia = true;
-        [SerializeField] private float m_DecelerationRate = 0.135f;
-        [SerializeField] private float m_ScrollSensitivity = 1f;
         [SerializeField] private RectTransform m_Viewport;
         [SerializeField] private Scrollbar m_HorizontalScrollbar;
         [SerializeField] private Scrollbar m_VerticalScrollbar;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
-        public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
-        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
-        public float elasticity { get => m_Elasticity; set => m_Elasticity = value; }
-        public bool inertia { get => m_Inertia; set => m_Inertia = value; }
-        public float decelerationRate { get => m_DecelerationRate; set => m_DecelerationRate = value; }
-        public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }
-        public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
-        public Scrollbar horizontalScrollbar { get => m_HorizontalScrollbar; set => m_HorizontalScrollbar = value; }
-        public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set => m_VerticalScrollbar = value; }
-        public ScrollbarVisibility horizontalScrollbarVisibility { get; set; }
-        public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
-        public float horizontalScrollbarSpacing { get; set; }
-        public float verticalScrollbarSpacing { get; set; }
-        public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public Vector2 velocity { get; set; }
 
         private RectTransform ViewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
 
@@ -398,33 +312,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public void StopMovement() { velocity = Vector2.zero; }
-        public virtual void Rebuild(CanvasUpdate executing) { }
         public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }
-        public virtual void OnBeginDrag(PointerEventData eventData) { }
-        public virtual void OnEndDrag(PointerEventData eventData) { }
-
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-            if (m_Content == null || !IsActive()) return;
-            Vector2 d = eventData.delta;
-            if (!m_Horizontal) d.x = 0f;
-            if (!m_Vertical) d.y = 0f;
-            m_Content.anchoredPosition += d;
-            m_OnValueChanged.Invoke(normalizedPosition);
-        }
-
-        public virtual void OnScroll(PointerEventData data)
-        {
-            if (m_Content == null || !IsActive()) return;
-            Vector2 d = data.scrollDelta * m_ScrollSensitivity;
-            d.y *= -1f;
-            if (!m_Horizontal) d.x = 0f;
-            if (!m_Vertical) d.y = 0f;
-            m_Content.anchoredPosition += d;
-            m_OnValueChanged.Invoke(normalizedPosition);
-        }
     }
 }
