@@ -68,7 +68,6 @@ namespace UnityEngine
         public float GetFloat(string name) => m_Properties.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public int GetInt(string name) => (int) GetFloat(name);
         public Color GetColor(string name) => m_Properties.TryGetValue(name, out object v) && v is Color c ? c : default;
-        public Vector4 GetVector(string name) => m_Properties.TryGetValue(name, out object v) && v is Vector4 c ? c : default;
         public Texture GetTexture(string name) => m_Properties.TryGetValue(name, out object v) ? v as Texture : null;
 
         public void EnableKeyword(string keyword) => m_Keywords.Add(keyword);

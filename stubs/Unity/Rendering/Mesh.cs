@@ -276,8 +276,6 @@ namespace UnityEngine
                 m_Store = store;
             }
 
-            public int vertexCount => m_Store.VertexCount;
-
             public IndexFormat indexFormat => m_Store.IndexFormat;
 
             public int subMeshCount
@@ -316,11 +314,6 @@ namespace UnityEngine
             public void SetSubMesh(int index, SubMeshDescriptor desc, MeshUpdateFlags flags = MeshUpdateFlags.Default)
             {
                 m_Store.SubMeshes[index] = desc;
-            }
-
-            public SubMeshDescriptor GetSubMesh(int index)
-            {
-                return m_Store.SubMeshes[index];
             }
         }
     }

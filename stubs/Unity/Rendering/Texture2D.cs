@@ -33,8 +33,6 @@ namespace UnityEngine
             System.Array.Copy(data, sourceDataStartIndex, Pixels, 0, System.Math.Min(Pixels.Length, data.Length - sourceDataStartIndex));
         }
 
-        public byte[] GetRawTextureData() => (byte[]) Pixels.Clone();
-
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
         {
             isReadable = !makeNoLongerReadable;
