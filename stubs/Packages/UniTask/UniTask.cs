@@ -16,8 +16,6 @@ namespace Cysharp.Threading.Tasks
             this.task = task;
         }
 
-        public static UniTask CompletedTask => default;
-
         public Task AsTask()
         {
             return task ?? Task.CompletedTask;
@@ -26,11 +24,6 @@ namespace Cysharp.Threading.Tasks
         public TaskAwaiter GetAwaiter()
         {
             return AsTask().GetAwaiter();
-        }
-
-        public static implicit operator UniTask(Task task)
-        {
-            return new UniTask(task);
         }
 
         public static UniTask<T> FromResult<T>(T value)
@@ -79,16 +72,6 @@ namespace Cysharp.Threading.Tasks
             }
         }
 
-        public static UniTask WhenAll(params UniTask[] tasks)
-        {
-            return new UniTask(Task.WhenAll(Array.ConvertAll(tasks, t => t.AsTask())));
-        }
-
-        public static UniTask<T[]> WhenAll<T>(params UniTask<T>[] tasks)
-        {
-            return new UniTask<T[]>(Task.WhenAll(Array.ConvertAll(tasks, t => t.AsTask())));
-        }
-
         /// <summary>Runs the task without awaiting it; a failure is logged as UniTask reports unobserved exceptions.</summary>
         public void Forget()
         {
@@ -106,11 +89,6 @@ namespace Cysharp.Threading.Tasks
             this.task = task;
         }
 
-        public UniTask(T result)
-        {
-            this.task = Task.FromResult(result);
-        }
-
         public Task<T> AsTask()
         {
             return task ?? Task.FromResult(default(T));
@@ -119,21 +97,6 @@ namespace Cysharp.Threading.Tasks
         public TaskAwaiter<T> GetAwaiter()
         {
             return AsTask().GetAwaiter();
-        }
-
-        public static implicit operator UniTask<T>(Task<T> task)
-        {
-            return new UniTask<T>(task);
-        }
-
-        public static implicit operator UniTask(UniTask<T> task)
-        {
-            return new UniTask(task.AsTask());
-        }
-
-        public void Forget()
-        {
-            ((UniTask)this).Forget();
         }
     }
 }
