@@ -51,10 +51,6 @@ namespace UnityEngine
     {
     }
 
-    public partial class Font : Object
-    {
-    }
-
     public partial class TextAsset : Object
     {
         private byte[] m_Bytes = new byte[0];

@@ -121,11 +121,3 @@ namespace UnityEngine.Events
         internal override Type ListenerType => typeof(UnityAction<T0, T1, T2, T3>);
     }
 }
-
-namespace UnityEditor.Events
-{
-    /// <summary>Unity's editor tool that wires persistent listeners (the ones Instantiate copies).</summary>
-    public static partial class UnityEventTools
-    {
-    }
-}
