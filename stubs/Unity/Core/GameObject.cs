@@ -183,28 +183,9 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (Component c in Collect<Component>(includeInactive, true))
-            {
-                if (type.IsInstanceOfType(c)) return c;
-            }
-            return null;
-        }
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => new List<T>(Collect<T>(includeInactive, true)).ToArray();
-
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(Collect<T>(includeInactive, true));
-        }
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {

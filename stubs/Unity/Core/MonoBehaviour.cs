@@ -52,8 +52,6 @@ namespace UnityEngine
             Player.AddInvoke(this, methodName, time, repeatRate);
         }
 
-        public void CancelInvoke() => Player.CancelInvoke(this, null);
-
         public void CancelInvoke(string methodName) => Player.CancelInvoke(this, methodName);
     }
 

@@ -70,7 +70,6 @@ namespace UnityEngine
             Player.QueueDestroy(obj, t);
         }
         public static void DestroyImmediate(Object obj) => Player.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Player.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) { }
 
         // Instantiate: a deep copy of the hierarchy; references inside it point at the copies.

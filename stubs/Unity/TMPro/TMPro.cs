@@ -26,8 +26,6 @@ namespace TMPro
         public void SetText(string sourceText) => text = sourceText;
         public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
         public void SetText(string sourceText, float arg0) => text = Format(sourceText, arg0);
-        public void SetText(string sourceText, float arg0, float arg1) => text = Format(sourceText, arg0, arg1);
-        public void SetText(string sourceText, float arg0, float arg1, float arg2) => text = Format(sourceText, arg0, arg1, arg2);
         public void SetText(System.Text.StringBuilder sourceText) => text = sourceText?.ToString();
         public void SetText(char[] sourceText) => text = sourceText == null ? "" : new string(sourceText);
 

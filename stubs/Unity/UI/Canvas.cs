@@ -26,10 +26,8 @@ namespace UnityEngine
     public sealed partial class CanvasRenderer : Component
     {
         private float m_Alpha = 1f;
-        private Color m_Color = Color.white;
 
         public void SetAlpha(float alpha) { m_Alpha = alpha; }
-        public void SetColor(Color color) { m_Color = color; }
         public void Clear() { }
     }
 
