@@ -18,8 +18,6 @@ namespace UnityEngine.UI
         public virtual Texture mainTexture => null;
         public RectTransform rectTransform => transform as RectTransform;
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
-
-        public virtual void SetNativeSize() { }
     }
 
     public abstract partial class MaskableGraphic : Graphic
@@ -38,25 +36,14 @@ namespace UnityEngine.UI
         public Sprite overrideSprite { get => m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; set => m_OverrideSprite = value; }
         public Type type { get => m_Type; set => m_Type = value; }
         public override Texture mainTexture => overrideSprite != null ? overrideSprite.texture : null;
-
-        public override void SetNativeSize()
-        {
-            if (overrideSprite != null && rectTransform != null) rectTransform.sizeDelta = overrideSprite.rect.size;
-        }
     }
 
     public partial class RawImage : MaskableGraphic
     {
         [SerializeField] private Texture m_Texture;
-        [SerializeField] private Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 
         public Texture texture { get => m_Texture; set => m_Texture = value; }
         public override Texture mainTexture => m_Texture;
-
-        public override void SetNativeSize()
-        {
-            if (m_Texture != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(m_Texture.width * m_UVRect.width, m_Texture.height * m_UVRect.height);
-        }
     }
 
     public partial class Text : MaskableGraphic
