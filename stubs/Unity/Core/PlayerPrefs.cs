@@ -9,7 +9,6 @@ namespace UnityEngine
         private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
 
         public static void SetInt(string key, int value) { lock (s_Values) s_Values[key] = value; }
-        public static void SetFloat(string key, float value) { lock (s_Values) s_Values[key] = value; }
         public static void SetString(string key, string value) { lock (s_Values) s_Values[key] = value ?? ""; }
 
         public static int GetInt(string key) => GetInt(key, 0);

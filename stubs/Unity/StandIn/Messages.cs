@@ -14,7 +14,7 @@ namespace UnityEngine.StandIn
         /// <summary>[DefaultExecutionOrder] of the type: lower runs Start/Update earlier.</summary>
         public int Order;
 
-        public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause, OnApplicationFocus, Reset;
+        public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause, OnApplicationFocus;
 
         public static Messages For(Type type)
         {
