@@ -52,11 +52,6 @@ namespace Cysharp.Threading.Tasks
             return new UniTask(Task.Delay(millisecondsDelay, cancellationToken));
         }
 
-        public static UniTask Delay(TimeSpan delayTimeSpan, bool ignoreTimeScale = false, CancellationToken cancellationToken = default)
-        {
-            return new UniTask(Task.Delay(delayTimeSpan, cancellationToken));
-        }
-
         /// <summary>Completes once the predicate holds, checking it every turn as UniTask checks it every frame.</summary>
         public static UniTask WaitUntil(Func<bool> predicate, CancellationToken cancellationToken = default)
         {

@@ -102,8 +102,6 @@ namespace UnityEngine
             HasQuit = true;
         }
 
-        public static void OpenURL(string url) => Debug.Log("[Application] OpenURL " + url);
-
         internal static void RaiseLog(string message, LogType type)
         {
             logMessageReceived?.Invoke(message, "", type);

@@ -59,7 +59,6 @@ namespace UnityEngine
         internal static TextAsset FromBytes(byte[] bytes) => new TextAsset { m_Bytes = bytes };
 
         public string text => Encoding.UTF8.GetString(m_Bytes);
-        public byte[] bytes => m_Bytes;
 
         public override string ToString() => text;
     }

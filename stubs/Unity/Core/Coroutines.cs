@@ -103,8 +103,6 @@ namespace UnityEngine
         /// <summary>Progress of work done elsewhere (0..1) while not done.</summary>
         internal virtual float PollProgress() => m_Progress;
 
-        public int priority { get; set; }
-
         public event Action<AsyncOperation> completed
         {
             add

@@ -82,26 +82,5 @@ namespace UnityEngine.StandIn
             object result = Invoke(method, target);
             if (result is IEnumerator routine && method.ReturnType == typeof(IEnumerator)) Player.StartCoroutine(target, routine, method.Name);
         }
-
-        /// <summary>SendMessage: calls the named method with or without the value; true when found.</summary>
-        public static bool Call(MonoBehaviour target, string name, object value)
-        {
-            MethodInfo m = Find(target.GetType(), name, 1);
-            if (m != null)
-            {
-                Send(target, m, new[] { value });
-                return true;
-            }
-            m = Find(target.GetType(), name, 0);
-            if (m == null) return false;
-            Send(target, m, null);
-            return true;
-        }
-
-        private static void Send(MonoBehaviour target, MethodInfo method, object[] args)
-        {
-            object result = Invoke(method, target, args);
-            if (result is IEnumerator routine) Player.StartCoroutine(target, routine, method.Name);
-        }
     }
 }
