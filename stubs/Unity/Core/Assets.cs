@@ -26,7 +26,6 @@ namespace UnityEngine
     {
         private Texture2D m_Texture;
         private Rect m_Rect;
-        private Vector2 m_Pivot;
         private float m_PixelsPerUnit = 100f;
 
         public Texture2D texture => m_Texture;
@@ -36,7 +35,7 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            Sprite sprite = new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot, m_PixelsPerUnit = pixelsPerUnit };
+            Sprite sprite = new Sprite { m_Texture = texture, m_Rect = rect, m_PixelsPerUnit = pixelsPerUnit };
             if (texture != null) sprite.name = texture.name;
             return sprite;
         }

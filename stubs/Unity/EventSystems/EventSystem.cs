@@ -30,9 +30,7 @@ namespace UnityEngine.EventSystems
 
     public partial class BaseEventData : AbstractEventData
     {
-        private readonly EventSystem m_EventSystem;
-
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public partial struct RaycastResult
