@@ -107,7 +107,5 @@ namespace UnityEngine
         public Quaternion rotation;
 
         public Pose(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
-
-        public static Pose identity => new Pose(Vector3.zero, Quaternion.identity);
     }
 }

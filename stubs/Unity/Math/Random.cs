@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         private static System.Random random = new System.Random();
 
-        public static float value => (float)random.NextDouble();
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
-        public static int Range(int minInclusive, int maxExclusive) => maxExclusive <= minInclusive ? minInclusive : random.Next(minInclusive, maxExclusive);
     }
 }

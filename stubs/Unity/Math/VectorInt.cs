@@ -9,10 +9,6 @@ namespace UnityEngine
         public int x;
         public int y;
 
-        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
-
-        public static Vector2Int one => new Vector2Int(1, 1);
-
         public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
         public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
         public bool Equals(Vector2Int other) => this == other;
@@ -29,8 +25,6 @@ namespace UnityEngine
         public int z;
 
         public Vector3Int(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
-
-        public static Vector3Int one => new Vector3Int(1, 1, 1);
 
         public static bool operator ==(Vector3Int a, Vector3Int b) => a.x == b.x && a.y == b.y && a.z == b.z;
         public static bool operator !=(Vector3Int a, Vector3Int b) => !(a == b);
