@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro (TMPro): text components, input field, dropdown and font assets; values kept, nothing drawn.
+// Stand-in for TextMesh Pro (TMPro): text components, input field and dropdown; values kept, nothing drawn.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -72,6 +72,7 @@ namespace Tests.Runtime.Data
             WebAssetCache cache = new WebAssetCache(url);
             ((System.Collections.IList)Static("analyticsList")).Clear();
             Static("backendUpdateLoopStarted", false);
+            Static("backendUpdateRequestIsOngoing", false);
             Static("totalTransferredBytes", WebAssetCache.maxCacheBytes - 10);
 
             DataHost.Await(cache.ReadRange(0, 100, CancellationToken.None));
