@@ -1,4 +1,4 @@
-// The start's share of 002_Assets: the managers, the headset rig, the debug objects and a Canvas with the first screens.
+// The start's share of 002_Assets: the managers, the headset rig, the debug objects, the login screen and a Canvas with the first screens.
 using System;
 using System.Text;
 using SmartLocalization;
@@ -24,13 +24,13 @@ namespace Host
             InstantiateNamed("Managers/AssetsManagers", null);
             InstantiateNamed("Managers/VRSystem", null);
             InstantiateNamed("Debug/TestChangeLanguage", null);
+            InstantiateNamed("Menus/LoginMenu", null);
             AddPolygonCountSample();
 
             GameObject canvasObj = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));
             Transform canvas = canvasObj.transform;
             KeyboardMenuController keyboard = InstantiateNamed("Menus/InRoomKeyboardMenu", canvas).GetComponentInChildren<KeyboardMenuController>(true);
             HeightInformationMenuController height = InstantiateNamed("Menus/HeightInformationMenu", canvas).GetComponent<HeightInformationMenuController>();
-            LobbySettingMenuController lobbySetting = InstantiateNamed("Menus/LobbySettingMenu", canvas).GetComponent<LobbySettingMenuController>();
             AddressBookWaitDialogController waitDialog = InstantiateNamed("Menus/AddressBookWaitDialog", canvas).GetComponent<AddressBookWaitDialogController>();
             InstantiateNamed("UI/RoleLabel", canvas);
             InstantiateNamed("UI/NameCard", canvas);
@@ -39,7 +39,6 @@ namespace Host
             launcher.SetParent(canvas, false);
             AddLauncherButton(launcher, "Keyboard", () => OpenKeyboard(keyboard));
             AddLauncherButton(launcher, "Height", () => OpenHeight(height));
-            AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
         }

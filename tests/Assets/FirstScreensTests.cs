@@ -21,39 +21,8 @@ using Xunit;
 namespace Tests.Assets
 {
     /// <summary>The first screens of 002_Assets, driven through the start's scene as the console drives them.</summary>
-    public class FirstScreensTests
+    public class FirstScreensTests : AssetsScene
     {
-        private readonly List<string> logs = new List<string>();
-
-        public FirstScreensTests()
-        {
-            Player.Reset();
-            ((IDictionary)typeof(EventBus).GetField("eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            Host.Program.BuildScene();
-            Application.logMessageReceived += (message, stackTrace, type) => logs.Add(message);
-            Player.Step();
-        }
-
-        private static string Do(params string[] commands)
-        {
-            StringWriter writer = new StringWriter();
-            foreach (string command in commands)
-            {
-                Player.Command(command, writer);
-            }
-            return writer.ToString();
-        }
-
-        private static T Find<T>(string path) where T : Component
-        {
-            return Player.FindPath(path).GetComponent<T>();
-        }
-
-        private static string Text(string path)
-        {
-            return Find<TMP_Text>(path).text;
-        }
-
         [Fact]
         public void KeyboardTypesWhatTheKeysSayAndReportsEnter()
         {
@@ -65,7 +34,7 @@ namespace Tests.Assets
                 "click " + keys + "Enter");
 
             Assert.Equal("hiA!|", Text(keys + "CurrentText"));
-            Assert.Contains("[Program][Keyboard] entered: hiA!", logs);
+            Assert.Contains("[Program][Keyboard] entered: hiA!", Logs);
             Assert.Equal(1, enabled);
         }
 
@@ -134,27 +103,27 @@ namespace Tests.Assets
         {
             string changedTo = null;
             EventBus.StartListeningEvent<LanguageChangeEvent>(e => changedTo = e.languageCode);
-            Do("click Canvas/Launcher/Settings", "click Canvas/LobbySettingMenu/Language",
-                "click Canvas/LobbySettingMenu/LanguageSelectionMenu/TraditionalChinese");
+            Do("click LoginMenu/Setting", "click LoginMenu/LobbySettingMenu(Clone)/Language",
+                "click LoginMenu/LobbySettingMenu(Clone)/LanguageSelectionMenu/TraditionalChinese");
 
             Assert.Equal("zh-TW", changedTo);
-            Assert.Equal("設定", Text("Canvas/LobbySettingMenu/Title"));
-            Assert.Equal("中", Text("Canvas/LobbySettingMenu/VisualQuality/Value"));
+            Assert.Equal("設定", Text("LoginMenu/LobbySettingMenu(Clone)/Title"));
+            Assert.Equal("中", Text("LoginMenu/LobbySettingMenu(Clone)/VisualQuality/Value"));
 
-            Do("click Canvas/LobbySettingMenu/LanguageSelectionMenu/Back", "click Canvas/LobbySettingMenu/Back");
-            Assert.False(Player.FindPath("Canvas/LobbySettingMenu").gameObject.activeSelf);
+            Do("click LoginMenu/LobbySettingMenu(Clone)/LanguageSelectionMenu/Back", "click LoginMenu/LobbySettingMenu(Clone)/Back");
+            Assert.False(Player.FindPath("LoginMenu/LobbySettingMenu(Clone)").gameObject.activeSelf);
         }
 
         [Fact]
         public void LegalInfoMenuHidesTheWaitObjectOncePerClose()
         {
-            Do("click Canvas/Launcher/Settings", "click Canvas/LobbySettingMenu/ThirdPartyLegalInfo");
-            Assert.True(Player.FindPath("Canvas/LobbySettingMenu/WaitForRequest").gameObject.activeSelf);
-            Do("click Canvas/LobbySettingMenu/DocRoot/DocSelectMenu(Clone)/Close", "click Canvas/LobbySettingMenu/ThirdPartyLegalInfo",
-                "click Canvas/LobbySettingMenu/DocRoot/DocSelectMenu(Clone)/Close");
+            Do("click LoginMenu/Setting", "click LoginMenu/LobbySettingMenu(Clone)/ThirdPartyLegalInfo");
+            Assert.True(Player.FindPath("LoginMenu/LobbySettingMenu(Clone)/WaitForRequest").gameObject.activeSelf);
+            Do("click LoginMenu/LobbySettingMenu(Clone)/DocRoot/DocSelectMenu(Clone)/Close", "click LoginMenu/LobbySettingMenu(Clone)/ThirdPartyLegalInfo",
+                "click LoginMenu/LobbySettingMenu(Clone)/DocRoot/DocSelectMenu(Clone)/Close");
 
-            Assert.False(Player.FindPath("Canvas/LobbySettingMenu/WaitForRequest").gameObject.activeSelf);
-            Assert.Equal(2, logs.FindAll(l => l == "[LobbySettingMenuController] DisableWaitForRequestObj").Count);
+            Assert.False(Player.FindPath("LoginMenu/LobbySettingMenu(Clone)/WaitForRequest").gameObject.activeSelf);
+            Assert.Equal(2, Logs.FindAll(l => l == "[LobbySettingMenuController] DisableWaitForRequestObj").Count);
         }
 
         [Fact]
@@ -166,7 +135,7 @@ namespace Tests.Assets
             Assert.Equal("00:28", Text("Canvas/AddressBookWaitDialog/Countdown"));
 
             Do("click Canvas/AddressBookWaitDialog/Confirm");
-            Assert.Contains("[Program][WaitDialog] confirmed", logs);
+            Assert.Contains("[Program][WaitDialog] confirmed", Logs);
             Assert.False(Player.FindPath("Canvas/AddressBookWaitDialog").gameObject.activeSelf);
         }
 
@@ -207,7 +176,7 @@ namespace Tests.Assets
         [Fact]
         public void PolygonCountLogsTheTriangles()
         {
-            Assert.Contains("triangles=2", logs);
+            Assert.Contains("triangles=2", Logs);
         }
 
         [Fact]

@@ -14,6 +14,12 @@ namespace VRMeeting
     {
         public static string WebServiceUrl { get; set; } = string.Empty;
 
+        /// <summary>Signs the user in to a room: the reply is a LoginOutputModel, a refusal an error code.</summary>
+        public IEnumerator LoginRequest(LoginInputModel data, Action<string> onSuccess, Action<string> onError)
+        {
+            return SendJsonRequest("login", data, onSuccess, onError);
+        }
+
         protected IEnumerator SendJsonRequest(string route, object requestData, Action<string> onSuccess, Action<string> onError)
         {
             string url = WebServiceUrl.TrimEnd('/') + "/" + route.TrimStart('/');
@@ -26,7 +32,7 @@ namespace VRMeeting
                 if (request.result != UnityWebRequest.Result.Success)
                 {
                     Debug.LogError("[VrMeetingWebServiceHelper][SendJsonRequest] " + url + ": " + request.error);
-                    onError?.Invoke(request.error);
+                    onError?.Invoke(string.IsNullOrEmpty(request.downloadHandler.text) ? request.error : request.downloadHandler.text);
                     yield break;
                 }
                 onSuccess?.Invoke(request.downloadHandler.text);

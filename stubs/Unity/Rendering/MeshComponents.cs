@@ -20,6 +20,22 @@ namespace UnityEngine
 
         public Material sharedMaterial { get; set; }
 
+        private bool m_MaterialInstanced;
+
+        /// <summary>The renderer's own copy of its material, made on first use (as Unity instantiates it).</summary>
+        public Material material
+        {
+            get
+            {
+                if (!m_MaterialInstanced)
+                {
+                    sharedMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material((Shader) null);
+                    m_MaterialInstanced = true;
+                }
+                return sharedMaterial;
+            }
+        }
+
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
     }
 

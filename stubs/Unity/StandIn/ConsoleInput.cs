@@ -190,7 +190,8 @@ namespace UnityEngine.StandIn
                         line.Append(" [input \"").Append(Escape(f.text)).Append('"').Append(f.IsInteractable() ? "" : ", disabled").Append(']');
                         break;
                     case TMP_InputField f:
-                        line.Append(" [input \"").Append(Escape(f.text)).Append('"').Append(f.IsInteractable() ? "" : ", disabled").Append(']');
+                        bool masked = f.contentType == TMP_InputField.ContentType.Password || f.contentType == TMP_InputField.ContentType.Pin;
+                        line.Append(" [input \"").Append(Escape(masked ? new string(f.asteriskChar, f.text.Length) : f.text)).Append('"').Append(f.IsInteractable() ? "" : ", disabled").Append(']');
                         break;
                     case Button button:
                         line.Append(button.IsInteractable() ? " [button]" : " [button, disabled]");

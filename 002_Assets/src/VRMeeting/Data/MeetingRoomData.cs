@@ -8,5 +8,6 @@ namespace VRMeeting.Data
     [Serializable]
     public class MeetingRoomData
     {
+        public bool IsHost { get; set; }
     }
 }

@@ -1,0 +1,23 @@
+using System;
+
+namespace VRMeeting
+{
+    /// <summary>
+    /// The web service's answer to a sign-in: the account, its access token and the room session.
+    /// </summary>
+    [Serializable]
+    public class LoginOutputModel
+    {
+        public string accountId;
+
+        public string name;
+
+        public string accessToken;
+
+        public string roomId;
+
+        public string token;
+
+        public bool isHost;
+    }
+}

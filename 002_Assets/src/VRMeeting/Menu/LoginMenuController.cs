@@ -1,0 +1,161 @@
+using CommonComponent;
+using FriendGraph;
+using SmartLocalization;
+using UnityEngine;
+using VRMeeting.Data;
+using VRMeeting.Events.UI;
+
+namespace VRMeeting.Menu
+{
+    /// <summary>
+    /// The login screen: the user name, room ID and password the user enters, checked by the meeting web service.
+    /// A sign-in keeps the user, the account's token and the room for the rest of the app, opens the account's
+    /// FriendGraph session and closes the screen; a refusal shows the view's error text.
+    /// </summary>
+    public class LoginMenuController : MenuController
+    {
+        [SerializeField]
+        private GameObject lobbySettingMenuPrefab;
+
+        private LoginMenuView loginMenuView;
+
+        private LobbySettingMenuController lobbySettingMenu;
+
+        private string userName = string.Empty;
+
+        private string roomId = string.Empty;
+
+        private string password = string.Empty;
+
+        private bool isWebBrowserOn = true;
+
+        protected override void SetMenuView(MenuView view)
+        {
+            loginMenuView = view as LoginMenuView;
+        }
+
+        protected override void CreateMenuModel()
+        {
+        }
+
+        private void OnEnable()
+        {
+            EventBus.TriggerEvent(new MenuFocusEvent(gameObject.name));
+            loginMenuView.ChangeLanguage();
+            loginMenuView.SetVersionText(Version.GetFullVersion());
+            loginMenuView.SetUserNameTextBoxFocus();
+            loginMenuView.SetWebBrowserToggleBtnOnOff(isWebBrowserOn);
+            SetLoggingIn(false);
+        }
+
+        private void OnDisable()
+        {
+            EventBus.TriggerEvent(new MenuLeaveFocusEvent(gameObject.name));
+        }
+
+        public void OnUserNameInputChanged(string text)
+        {
+            userName = text;
+            loginMenuView.SetUserNameTextBoxFocus();
+            loginMenuView.SetUserNameText(text);
+        }
+
+        public void OnRoomIdInputChanged(string text)
+        {
+            roomId = text;
+            loginMenuView.SetRoomIdTextBoxFocus();
+            loginMenuView.SetRoomIdInputText(text);
+        }
+
+        public void OnPasswordInputChanged(string text)
+        {
+            password = text;
+            loginMenuView.SetPasswordTextBoxFocus();
+            loginMenuView.SetPasswordInputText(text);
+        }
+
+        public void OnLoginButtonClicked()
+        {
+            Debug.Log("[LoginMenuController][OnLoginButtonClicked] user: " + userName + ", room: " + roomId);
+            EventBus.TriggerEvent(new MenuItemSelectEvent());
+            SetLoggingIn(true);
+            LoginInputModel data = new LoginInputModel { userName = userName, roomId = roomId, password = password };
+            StartCoroutine(new VrMeetingWebServiceHelper().LoginRequest(data, OnLoginSuccess, OnLoginFailed));
+        }
+
+        private void OnLoginSuccess(string json)
+        {
+            LoginOutputModel result = JsonUtility.FromJson<LoginOutputModel>(json);
+            Debug.Log("[LoginMenuController][OnLoginSuccess] account: " + result.accountId + ", room: " + result.roomId + ", host: " + result.isHost);
+
+            VRMeetingDataManager.instance.UsersData.Me.Profile.Id = result.accountId;
+            VRMeetingDataManager.instance.UsersData.Me.Profile.Name = result.name;
+            VRMeetingDataManager.instance.UsersData.Me.IsHost = result.isHost;
+            VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = result.roomId, token = result.token };
+            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData { IsHost = result.isHost };
+            SocialManager.instance.SetSignInAccount(result.accountId, result.accessToken);
+            Singleton<FriendGraphManager>.Instance.CreateSession(result.accountId, result.accessToken);
+
+            Close();
+        }
+
+        private void OnLoginFailed(string error)
+        {
+            Debug.LogWarning("[LoginMenuController][OnLoginFailed] " + error);
+            SetLoggingIn(false);
+            loginMenuView.SetErrorMessageText(LanguageManager.Instance.GetTextValue("STRING_FTUE_LoginMenu_ErrorMsg_Incorrect"));
+        }
+
+        private void SetLoggingIn(bool loggingIn)
+        {
+            loginMenuView.SetLogingLoadingCircleActive(loggingIn);
+            loginMenuView.SetLoginButtonActive(!loggingIn);
+        }
+
+        public void OnSettingButtonClicked()
+        {
+            EventBus.TriggerEvent(new MenuItemSelectEvent());
+            if (null == lobbySettingMenu)
+            {
+                lobbySettingMenu = Instantiate(lobbySettingMenuPrefab, transform).GetComponent<LobbySettingMenuController>();
+            }
+            lobbySettingMenu.Open();
+        }
+
+        public void OnWebBrowserToggleButtonClicked()
+        {
+            isWebBrowserOn = !isWebBrowserOn;
+            loginMenuView.SetWebBrowserToggleBtnOnOff(isWebBrowserOn);
+        }
+
+        public void OnAzureLocalServerYellowZoneButtonClicked()
+        {
+            loginMenuView.SetAzureLocalServerYellowZoneSelected();
+        }
+
+        public void OnAwsDevServerButtonClicked()
+        {
+            loginMenuView.SetAwsDevServerSelected();
+        }
+
+        public void OnAwsStgServerButtonClicked()
+        {
+            loginMenuView.SetAwsStgServerSelected();
+        }
+
+        public void OnAwsPrdServerButtonClicked()
+        {
+            loginMenuView.SetAwsPrdServerSelected();
+        }
+
+        public void OnPhotonServerLocalYellowZoneButtonClicked()
+        {
+            loginMenuView.SetPhotonServerLocalYellowZoneSelected();
+        }
+
+        public void OnPhotonServerOfficialButtonClicked()
+        {
+            loginMenuView.SetPhotonServerOfficialSelected();
+        }
+    }
+}

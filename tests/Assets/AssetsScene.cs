@@ -1,0 +1,82 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using CommonComponent;
+using FriendGraph;
+using TMPro;
+using Tests.FriendGraph;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Assets
+{
+    /// <summary>
+    /// The start's scene for 002_Assets tests: a cleared player and event bus, the scene built over the backend stand-in
+    /// (when one is given), the log, the console's commands, and signing in through the login screen.
+    /// </summary>
+    public abstract class AssetsScene : IDisposable
+    {
+        protected readonly List<string> Logs = new List<string>();
+
+        protected AssetsScene(FriendGraphBackend backend = null)
+        {
+            Player.Reset();
+            ((IDictionary)typeof(EventBus).GetField("eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            if (backend != null)
+            {
+                Host.Program.BackendUrl = backend.Url;
+            }
+            Host.Program.BuildScene();
+            Application.logMessageReceived += (message, stackTrace, type) => Logs.Add(message);
+            Player.Step();
+        }
+
+        /// <summary>Runs typed commands as the console would; returns what they printed.</summary>
+        protected static string Do(params string[] commands)
+        {
+            StringWriter writer = new StringWriter();
+            foreach (string command in commands)
+            {
+                Player.Command(command, writer);
+            }
+            return writer.ToString();
+        }
+
+        protected static T Find<T>(string path) where T : Component
+        {
+            return Player.FindPath(path).GetComponent<T>();
+        }
+
+        protected static string Text(string path)
+        {
+            return Find<TMP_Text>(path).text;
+        }
+
+        protected static bool IsActive(string path)
+        {
+            Transform t = Player.FindPath(path);
+            return t != null && t.gameObject.activeInHierarchy;
+        }
+
+        /// <summary>Types the user, room ID and password into the login screen and presses Login; true once signed in.</summary>
+        protected static bool SignIn(string user, string room, string password)
+        {
+            Do("type LoginMenu/UserName " + user, "type LoginMenu/RoomId " + room, "type LoginMenu/Password " + password, "click LoginMenu/Login");
+            Assert.True(Player.RunUntil(() => IsActive("LoginMenu/Login") || !IsActive("LoginMenu"), 10f), "no answer to the sign-in");
+            return !IsActive("LoginMenu");
+        }
+
+        public virtual void Dispose()
+        {
+            string account = SocialManager.instance != null ? SocialManager.instance.GetLoggedAccountId() : null;
+            if (!string.IsNullOrEmpty(account))
+            {
+                Singleton<FriendGraphManager>.Instance.DestorySession(account);
+            }
+            Player.Reset();
+        }
+    }
+}
