@@ -24,7 +24,8 @@ namespace Host
             InstantiateNamed("Managers/AssetsManagers", null);
             InstantiateNamed("Managers/VRSystem", null);
             InstantiateNamed("Debug/TestChangeLanguage", null);
-            InstantiateNamed("Menus/LoginMenu", null);
+            // The room the app enters once the user signs in, as the room scene would hold it.
+            InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = () => InstantiateNamed("Devices/MainMenuDevice", null);
             AddPolygonCountSample();
 
             GameObject canvasObj = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));
@@ -43,13 +44,18 @@ namespace Host
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
         }
 
-        /// <summary>What show prints of the app's buttons: a disabled one says so.</summary>
+        /// <summary>What show prints of the app's buttons: a disabled one says so, a tablet button its state other than normal.</summary>
         private static void DescribeInteractButton(GameObject go, StringBuilder line)
         {
             InteractButton button = go.GetComponent<InteractButton>();
             if (button != null && !button.IsEnable)
             {
                 line.Append(" (disabled)");
+            }
+            ContentButtonController contentButton = go.GetComponent<ContentButtonController>();
+            if (contentButton != null && contentButton.BtnState != BtnState.Normal)
+            {
+                line.Append(" (" + contentButton.BtnState + ")");
             }
         }
 

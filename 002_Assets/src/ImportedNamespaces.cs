@@ -3,3 +3,5 @@
 namespace Events.EventArguments.Authentication { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Room { internal static class ImportedNamespace { } }
 namespace UiLibrary { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }
+namespace VRMeeting.RenderUnit { internal static class ImportedNamespace { } }

@@ -1,9 +1,10 @@
 namespace CommonComponent
 {
     /// <summary>
-    /// One controller's state at the time of an input (its members come with the files that read them).
+    /// One controller's state at the time of an input: the controller it came from.
     /// </summary>
     public struct ControllerInfo
     {
+        public ControllerManager controlManager;
     }
 }

@@ -7,5 +7,9 @@ namespace CommonComponent
     /// </summary>
     public class ControllerManager : MonoBehaviour
     {
+        public GameObject ControllerObj
+        {
+            get { return gameObject; }
+        }
     }
 }

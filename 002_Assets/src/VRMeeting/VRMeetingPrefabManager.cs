@@ -13,9 +13,25 @@ namespace VRMeeting
         [SerializeField]
         private CommonPrefabs commonPrefab = new CommonPrefabs();
 
+        [SerializeField]
+        private MenuPrefabs menuPrefabsCategory = new MenuPrefabs();
+
+        [SerializeField]
+        private InMeetingPrefabs inMeetingPrefab = new InMeetingPrefabs();
+
         public CommonPrefabs CommonPrefab
         {
             get { return commonPrefab; }
+        }
+
+        public MenuPrefabs MenuPrefabsCategory
+        {
+            get { return menuPrefabsCategory; }
+        }
+
+        public InMeetingPrefabs InMeetingPrefab
+        {
+            get { return inMeetingPrefab; }
         }
 
         private void Awake()
@@ -47,6 +63,78 @@ namespace VRMeeting
         public class CommonMenuPrefabs
         {
             public GameObject docSelectMenu;
+
+            public GameObject modelMenuPrefab;
+        }
+
+        /// <summary>The tablet's parts and the menus it opens in itself.</summary>
+        [Serializable]
+        public class MenuPrefabs
+        {
+            public GameObject genieDefaultContentPrefab;
+
+            public GameObject genieTabletMeshPrefab;
+
+            public GameObject bigScreenMirrorMenuPrefab;
+
+            public GameObject webViewMirrorMenuPrefab;
+        }
+
+        [Serializable]
+        public class InMeetingPrefabs
+        {
+            [SerializeField]
+            private InMeetingMenuPrefabs menuPrefabsCategory = new InMeetingMenuPrefabs();
+
+            [SerializeField]
+            private InMeetingBtnPrefabs btnPrefabsCategory = new InMeetingBtnPrefabs();
+
+            [SerializeField]
+            private InMeetingPanelPrefabs panelPrefabsCategory = new InMeetingPanelPrefabs();
+
+            public InMeetingMenuPrefabs MenuPrefabsCategory
+            {
+                get { return menuPrefabsCategory; }
+            }
+
+            public InMeetingBtnPrefabs BtnPrefabsCategory
+            {
+                get { return btnPrefabsCategory; }
+            }
+
+            public InMeetingPanelPrefabs PanelPrefabsCategory
+            {
+                get { return panelPrefabsCategory; }
+            }
+        }
+
+        /// <summary>The Genie tablet and the viewers it opens for the content browser's files.</summary>
+        [Serializable]
+        public class InMeetingMenuPrefabs
+        {
+            public GameObject mainMenuPrefab;
+
+            public GameObject pptViewerPrefab;
+
+            public GameObject movieMenuPrefab;
+
+            public GameObject picMenuPrefab;
+
+            public GameObject pdfViewerPrefab;
+        }
+
+        [Serializable]
+        public class InMeetingBtnPrefabs
+        {
+            public GameObject contentBtn3TemplatePrefab;
+        }
+
+        [Serializable]
+        public class InMeetingPanelPrefabs
+        {
+            public GameObject panelHologramPrefab;
+
+            public GameObject panelPrefab;
         }
     }
 }

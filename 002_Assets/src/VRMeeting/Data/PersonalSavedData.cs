@@ -1,3 +1,5 @@
+using System;
+
 namespace VRMeeting.Data
 {
     /// <summary>
@@ -5,5 +7,30 @@ namespace VRMeeting.Data
     /// </summary>
     public class PersonalSavedData
     {
+        public SavedData CurrentData { get; } = new SavedData();
+
+        [Serializable]
+        public class SavedData
+        {
+            public SettingData setting = new SettingData();
+
+            public ProgressData progress = new ProgressData();
+        }
+
+        /// <summary>The user's choices: tutorials always shown, demo mode.</summary>
+        [Serializable]
+        public class SettingData
+        {
+            public bool alwaysShowTutorial;
+
+            public bool demoMode;
+        }
+
+        /// <summary>The tutorials the user has been through.</summary>
+        [Serializable]
+        public class ProgressData
+        {
+            public bool progressInMeetingTablet;
+        }
     }
 }

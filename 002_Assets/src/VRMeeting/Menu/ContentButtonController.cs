@@ -14,6 +14,17 @@ namespace VRMeeting.Menu
         [SerializeField]
         protected BtnBounceType btnBounceType = BtnBounceType.HandExit;
 
+        public BtnState BtnState
+        {
+            get { return btnState; }
+        }
+
+        public BtnBounceType BtnBounceType
+        {
+            get { return btnBounceType; }
+            set { btnBounceType = value; }
+        }
+
         public virtual void SetBtnState(BtnState state)
         {
             btnState = state;

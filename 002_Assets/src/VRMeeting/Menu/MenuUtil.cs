@@ -1,3 +1,6 @@
+using CommonComponent;
+using UnityEngine;
+
 namespace VRMeeting.Menu
 {
     /// <summary>
@@ -5,5 +8,33 @@ namespace VRMeeting.Menu
     /// </summary>
     public static class MenuUtil
     {
+        public static ControllerInfo GetControlOfHand(Hand hand, InputInfo info)
+        {
+            return hand == Hand.Left ? info.LeftControl : info.RightControl;
+        }
+
+        /// <summary>Where a menu stands at the given distance in front of the headset, relative to the headset (level, not tilted).</summary>
+        public static Vector3 GetPlayerFrontRelativePosition(float distance)
+        {
+            Vector3 forward = VRSystem.instance.HmdManager.CameraHeadObj.transform.forward;
+            forward.y = 0f;
+            return forward.normalized * distance;
+        }
+
+        public static void MoveInFrontOfPlayer(Transform menu, float distance)
+        {
+            menu.position = VRSystem.instance.HmdManager.CameraHeadObj.transform.position + GetPlayerFrontRelativePosition(distance);
+            FaceHmd(menu, Vector3.up);
+        }
+
+        /// <summary>Turns the menu's front to the headset.</summary>
+        public static void FaceHmd(Transform menu, Vector3 up)
+        {
+            Vector3 awayFromHmd = menu.position - VRSystem.instance.HmdManager.CameraHeadObj.transform.position;
+            if (awayFromHmd.sqrMagnitude > 0f)
+            {
+                menu.rotation = Quaternion.LookRotation(awayFromHmd, up);
+            }
+        }
     }
 }

@@ -9,4 +9,14 @@ namespace VRMeeting.Events.ScreenCapture
     {
         public DestroyScreenCaptureToolEvent() { }
     }
+
+    public class ScreenCaptureObjectSpawnEvent
+    {
+        public ScreenCaptureObjectSpawnEvent() { }
+    }
+
+    public class ScreenCaptureObjectDestroyEvent
+    {
+        public ScreenCaptureObjectDestroyEvent() { }
+    }
 }

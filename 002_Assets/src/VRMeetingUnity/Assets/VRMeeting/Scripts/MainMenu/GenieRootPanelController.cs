@@ -131,7 +131,7 @@ namespace VRMeeting.Menu
                 return;
             }
 
-            mainMenuView.OnWaitForRequest(VRMeetingWebProtectManager.instance.IsWaitingForRequest);
+            mainMenuView.OnWaitForRequest(VRMeetingWebProtectManager.instance.IsWaitingForRequest, string.Empty);
         }
         
         void OnDisable()
@@ -872,16 +872,16 @@ namespace VRMeeting.Menu
         {
             switch (theEvent.fileType)
             {
-                case FileType.PPT:
-                case FileType.PICTURE:
-                case FileType.MOVIE:
-                case FileType.PDF:
+                case FileType.PowerPoint:
+                case FileType.Picture:
+                case FileType.Movie:
+                case FileType.Pdf:
                     ClearScreenSharingData();
                     break;
-                case FileType.MODEL:
-                case FileType.FILE_3D_MAX:
-                case FileType.FILE_OBJ:
-                case FileType.FILE_FBX:
+                case FileType.Model_glTF:
+                case FileType.AssetBundle:
+                case FileType.Model_Obj:
+                case FileType.Model_Fbx:
                     break;
                 default:
                     ClearScreenSharingData();

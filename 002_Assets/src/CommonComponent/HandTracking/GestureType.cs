@@ -1,0 +1,8 @@
+namespace CommonComponent.HandTracking
+{
+    public enum GestureType
+    {
+        None,
+        Victory
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+namespace VRMeeting.Events.Annotation
+{
+    public class ShowEmptyAnnotationEvent
+    {
+        public readonly Transform parent;
+        public readonly Action onDestroyCallback;
+
+        public ShowEmptyAnnotationEvent(Transform parent, Action onDestroyCallback)
+        {
+            this.parent = parent;
+            this.onDestroyCallback = onDestroyCallback;
+        }
+    }
+
+    public class CloseCurrentAnnotationEvent
+    {
+        public CloseCurrentAnnotationEvent() { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VRMeeting.Events.Emoji
+{
+    public class CreateEmojiOptionMenuEvent
+    {
+        public CreateEmojiOptionMenuEvent() { }
+    }
+}

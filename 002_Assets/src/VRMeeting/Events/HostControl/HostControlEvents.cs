@@ -1,0 +1,72 @@
+namespace VRMeeting.Events.HostControl
+{
+    public class HostControlBeRequestedToLock3dDrawingEvent
+    {
+        public readonly bool isLock;
+
+        public HostControlBeRequestedToLock3dDrawingEvent(bool inIsLock)
+        {
+            isLock = inIsLock;
+        }
+    }
+
+    public class HostControlBeRequestedToLockEmojiEvent
+    {
+        public readonly bool isLock;
+
+        public HostControlBeRequestedToLockEmojiEvent(bool inIsLock)
+        {
+            isLock = inIsLock;
+        }
+    }
+
+    public class HostControlBeRequestedToLockLaserEvent
+    {
+        public readonly bool isLock;
+
+        public HostControlBeRequestedToLockLaserEvent(bool inIsLock)
+        {
+            isLock = inIsLock;
+        }
+    }
+
+    public class HostControlBeRequestedToLockSnapshotEvent
+    {
+        public readonly bool isLock;
+
+        public HostControlBeRequestedToLockSnapshotEvent(bool inIsLock)
+        {
+            isLock = inIsLock;
+        }
+    }
+
+    public class HostControlBeRequestedToLockTeamNoteEvent
+    {
+        public readonly bool isLock;
+
+        public HostControlBeRequestedToLockTeamNoteEvent(bool inIsLock)
+        {
+            isLock = inIsLock;
+        }
+    }
+
+    public class HostControlBeRequestedToMuteEvent
+    {
+        public readonly bool isMute;
+
+        public HostControlBeRequestedToMuteEvent(bool inIsMute)
+        {
+            isMute = inIsMute;
+        }
+    }
+
+    public class HostControlRequestToSetHostControlGenieBtnStatusEvent
+    {
+        public readonly bool enable;
+
+        public HostControlRequestToSetHostControlGenieBtnStatusEvent(bool inEnable)
+        {
+            enable = inEnable;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VRMeeting.Table
+{
+    public enum TableSize
+    {
+        Small,
+        Medium,
+        Large
+    }
+}
