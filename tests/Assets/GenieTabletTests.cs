@@ -259,6 +259,33 @@ namespace Tests.Assets
             Assert.Equal(before + new Vector3(0.5f, 0f, 3f), TabletMenu.transform.position);
         }
 
+        [Fact]
+        public void TabletViewsShowWhatTheirControllersSet()
+        {
+            Assert.True(SignIn("alice", "1001", "1234"));
+            Do(AppMenuButton);
+            EventBus.TriggerEvent(new WaitForRequestEvent(true, "Uploading"));
+            Assert.True(IsActive(Tablet + "/Loading"));
+            Assert.Equal("Uploading", Text(Tablet + "/Loading/Text"));
+            Assert.True(VRMeetingWebProtectManager.instance.IsWaitingForRequest);
+
+            const string mirroring = Tablet + "/MiddlePanel/MirroringMenu(Clone)";
+            Press("Mirroring");
+            Assert.Equal("Mirror web page", Text(mirroring + "/ControlPanel/Webview/ContentBtn3Template(Clone)/Hint"));
+            Do("click " + mirroring + "/ControlPanel/Webview/ContentBtn3Template(Clone)/Button");
+            Assert.True(IsActive(mirroring + "/MirrorRoot/WebViewMirrorMenu(Clone)"));
+            Do("click " + mirroring + "/ControlPanel/BigScreen/ContentBtn3Template(Clone)/Button");
+            Assert.True(IsActive(mirroring + "/MirrorRoot/BigScreenMirrorMenu(Clone)"));
+            Assert.False(IsActive(mirroring + "/MirrorRoot/WebViewMirrorMenu(Clone)"));
+            Assert.Equal(BtnState.Clicked, Find<ContentButtonController>(mirroring + "/ControlPanel/BigScreen/ContentBtn3Template(Clone)").BtnState);
+            Assert.Equal(BtnState.Normal, Find<ContentButtonController>(mirroring + "/ControlPanel/Webview/ContentBtn3Template(Clone)").BtnState);
+
+            MessageMenuController message = Object.Instantiate(Resources.Load<GameObject>("Menus/MessageMenu")).GetComponent<MessageMenuController>();
+            message.SetMessage("STRING_MessageMenu_Message_LowMemory");
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Title"), Text("MessageMenu(Clone)/Title"));
+            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Message_LowMemory"), Text("MessageMenu(Clone)/Message"));
+        }
+
         private static GameObject Template<T>(string name) where T : Component
         {
             return new GameObject(name, typeof(T));
