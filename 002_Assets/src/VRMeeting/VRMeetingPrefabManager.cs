@@ -13,9 +13,17 @@ namespace VRMeeting
         [SerializeField]
         private CommonPrefabs commonPrefab = new CommonPrefabs();
 
+        [SerializeField]
+        private InMeetingPrefabs inMeetingPrefab = new InMeetingPrefabs();
+
         public CommonPrefabs CommonPrefab
         {
             get { return commonPrefab; }
+        }
+
+        public InMeetingPrefabs InMeetingPrefab
+        {
+            get { return inMeetingPrefab; }
         }
 
         private void Awake()
@@ -37,9 +45,17 @@ namespace VRMeeting
             [SerializeField]
             private CommonMenuPrefabs menuPrefabsCategory = new CommonMenuPrefabs();
 
+            [SerializeField]
+            private CommonTBDPrefabs tbdPrefabsCategory = new CommonTBDPrefabs();
+
             public CommonMenuPrefabs MenuPrefabsCategory
             {
                 get { return menuPrefabsCategory; }
+            }
+
+            public CommonTBDPrefabs TBDPrefabsCategory
+            {
+                get { return tbdPrefabsCategory; }
             }
         }
 
@@ -47,6 +63,32 @@ namespace VRMeeting
         public class CommonMenuPrefabs
         {
             public GameObject docSelectMenu;
+        }
+
+        [Serializable]
+        public class CommonTBDPrefabs
+        {
+            public GameObject streamControllerPrefab;
+            public GameObject streamModelPrefab;
+        }
+
+        [Serializable]
+        public class InMeetingPrefabs
+        {
+            [SerializeField]
+            private InMeetingAltatroRelatedPrefabs altatrorelatedPrefabsCategory = new InMeetingAltatroRelatedPrefabs();
+
+            public InMeetingAltatroRelatedPrefabs AltatrorelatedPrefabsCategory
+            {
+                get { return altatrorelatedPrefabsCategory; }
+            }
+        }
+
+        [Serializable]
+        public class InMeetingAltatroRelatedPrefabs
+        {
+            public GameObject altatroBulletinTemplate;
+            public GameObject altatroDecoWallTemplate;
         }
     }
 }

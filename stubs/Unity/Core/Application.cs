@@ -86,6 +86,9 @@ namespace UnityEngine
         /// <summary>True once Quit went through (wantsToQuit handlers all agreed).</summary>
         public static bool HasQuit { get; private set; }
 
+        /// <summary>Stand-in: the system browser is not here; the URL is logged.</summary>
+        public static void OpenURL(string url) => Debug.Log("[Application][OpenURL] " + url);
+
         public static void Quit() => Quit(0);
 
         public static void Quit(int exitCode)

@@ -1,4 +1,4 @@
-// Stand-in of the mesh components: MeshFilter, MeshRenderer and MeshCollider hold their mesh and materials; nothing is drawn or collided.
+// Stand-in of the mesh components: MeshFilter, MeshRenderer, BoxCollider and MeshCollider hold their mesh, materials and bounds; nothing is drawn or collided.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -30,6 +30,13 @@ namespace UnityEngine
     public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
+    }
+
+    public partial class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+
+        public Vector3 size { get; set; } = Vector3.one;
     }
 
     public partial class MeshCollider : Collider

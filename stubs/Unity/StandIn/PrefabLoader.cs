@@ -106,7 +106,7 @@ namespace UnityEngine.StandIn
             SetMembers(comp, fields, root, file);
         }
 
-        private static void SetMembers(object target, JsonElement fields, GameObject root, string file)
+        internal static void SetMembers(object target, JsonElement fields, GameObject root, string file)
         {
             Type type = target.GetType();
             foreach (JsonProperty p in fields.EnumerateObject())

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace VRMeeting.Altatro.Portal
+{
+    /// <summary>A portal poster: its buttons open and close the portal to the space its deep link names.</summary>
+    public class AltatroDeeplinkPosterUiHelper : MonoBehaviour
+    {
+        private AltatroCustomSceneOpenPortalUiHelper normalBtn;
+        private Vector3 portalPosition;
+        private Vector3 portalRotation;
+        private string deepLink;
+
+        public AltatroCustomSceneOpenPortalUiHelper NormalBtn
+        {
+            get { return normalBtn; }
+        }
+
+        public void SetCustomSceneDeepLink(AltatroCustomSceneOpenPortalUiHelper defaultHelper, AltatroCustomSceneOpenPortalUiHelper openHelper, Vector3 position, Vector3 rotation, string uri, Texture2D posterTexture, string posterTitle, Transform posterRoot)
+        {
+            normalBtn = defaultHelper;
+            portalPosition = position;
+            portalRotation = rotation;
+            deepLink = uri;
+        }
+
+        public void OpenPortal()
+        {
+            Debug.Log("[AltatroDeeplinkPosterUiHelper][OpenPortal] " + deepLink + " at " + portalPosition + " " + portalRotation);
+        }
+
+        public void ClosePortal()
+        {
+            Debug.Log("[AltatroDeeplinkPosterUiHelper][ClosePortal] " + deepLink);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace VRMeeting.Teleport
+{
+    public enum TeleportingTag
+    {
+        Valid,
+        Invalid
+    }
+}
