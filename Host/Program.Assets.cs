@@ -42,6 +42,7 @@ namespace Host
             AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+            AddLauncherButton(launcher, "CustomScene", LoadCustomScene);
         }
 
         /// <summary>What show prints of the app's buttons: a disabled one says so.</summary>

@@ -23,14 +23,14 @@ namespace VRMeeting.Altatro.Portal
             deepLink = uri;
         }
 
-        public void OpenPortal()
+        public void OpenDeepLinkPortal()
         {
-            Debug.Log("[AltatroDeeplinkPosterUiHelper][OpenPortal] " + deepLink + " at " + portalPosition + " " + portalRotation);
+            Debug.Log("[AltatroDeeplinkPosterUiHelper][OpenDeepLinkPortal] " + deepLink + " at " + portalPosition + " " + portalRotation);
         }
 
-        public void ClosePortal()
+        public void CloseDeepLinkPortal()
         {
-            Debug.Log("[AltatroDeeplinkPosterUiHelper][ClosePortal] " + deepLink);
+            Debug.Log("[AltatroDeeplinkPosterUiHelper][CloseDeepLinkPortal] " + deepLink);
         }
     }
 }
