@@ -48,9 +48,9 @@ namespace Host
             EventBus.TriggerEvent(new AddTransferButton(At("Transfer"), At("Destination"), At("Transfer/Normal"), At("Transfer/Hover"), At("Transfer/Pressed")));
             EventBus.TriggerEvent(new AddTimeLineEvent("show", At("Show"), new List<InteractReaction>
             {
+                new TimeLineHideObject { theObject = At("Props/Banner"), startTime = 3f },
                 new TimeLineShowObject { theObject = At("Props/Banner"), startTime = 1f },
-                new TimeLinePlayVideo { videoPlayer = At("Props/Screen").GetComponent<VideoPlayer>(), startTime = 2f },
-                new TimeLineHideObject { theObject = At("Props/Banner"), startTime = 3f }
+                new TimeLinePlayVideo { videoPlayer = At("Props/Screen").GetComponent<VideoPlayer>(), startTime = 2f }
             }));
         }
 
