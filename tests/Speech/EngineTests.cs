@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using BRARIBEX.Speech;
@@ -35,26 +36,46 @@ namespace Tests.Speech
         }
 
         [Fact]
-        public void SP10_SpeechToSpeechTranslatorStopsAtTheSpeechServiceCredentialCheck()
+        public void SP10_SpeechToSpeechTranslatorTurnsSpeechIntoTextAndAudioWithTheTokenIssuedAtSignInOnly()
         {
             Player.Reset();
+            Host.Program.BuildScene();
+            using SpeechHub hub = new SpeechHub();
             List<string> logs = new List<string>();
             Application.logMessageReceivedThreaded += (message, stack, type) => { lock (logs) { logs.Add(message); } };
             List<Caption> texts = new List<Caption>();
             List<byte[]> audio = new List<byte[]>();
+            hub.Join("room-1", null);
+            byte[] speech = hub.Speak("hello world");
             SpeechToSpeechTranslator translator = new SpeechToSpeechTranslator();
             translator.setTranslationSourceLocale("en-US");
             translator.setTranslationTargetLocale("en", "en-US-AvaNeural");
+            bool Refused() => logs.ToArray().Any(line => line.Contains("CANCELED: ErrorCode=AuthenticationFailure"));
+            void Translate(Func<bool> done)
+            {
+                translator.init("alice", "Alice", caption => { lock (texts) { texts.Add(caption); } }, audio.Add);
+                translator.startTranslation();
+                SpeechHub.Write(translator.writeAudioData, speech);
+                SpeechHub.WaitFor(done);
+                translator.stopTranslation();
+                translator.deInit();
+            }
 
-            translator.init("alice", "Alice", texts.Add, audio.Add);
-            translator.startTranslation();
-            translator.stopTranslation();
-            translator.deInit();
+            // The first commit's placeholder key: the speech stand-in takes only hub-issued credentials.
+            SpeechToSpeechTranslator.azureSubscriptionKey = "<AZURE_SUBSCRIPTION_KEY>";
+            Translate(Refused);
+            bool refused = Refused() && texts.Count == 0 && audio.Count == 0;
+            hub.Register("alice", "alice-token");
+            CaptionAIManagerWrapper alice = new CaptionAIManagerWrapper(ok => { });
+            alice.SetProperty("microphoneSource", "pushStream");
+            alice.SetProperty("CloudSS", "disable");
+            alice.Init("alice", "Alice", "alice-token", "tw", false);
+            Translate(() => audio.Count > 0 && texts.ToArray().Any(caption => caption.isCompleted));
+            alice.DeInit();
 
-            // Its built-in key is the first commit's placeholder: the speech stand-in takes only hub-issued credentials.
-            Assert.Contains(logs.ToArray(), line => line.Contains("CANCELED: ErrorCode=AuthenticationFailure"));
-            Assert.Empty(texts);
-            Assert.Empty(audio);
+            Assert.True(refused);
+            Assert.Equal("hello world", texts.Last(caption => caption.isCompleted).translation["en"]);
+            Assert.True(audio.Single().Length > 16000);
         }
 
         [Fact]

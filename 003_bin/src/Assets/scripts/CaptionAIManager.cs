@@ -73,6 +73,9 @@ namespace BRARIBEX.Speech
 
         static int roomCaptionStatus = 0;
 
+        /// <summary>Told each speech-service token and its region that the hub issues after sign-in.</summary>
+        public static Action<string, string> azureTokenListener;
+
         static string captionUserId = "";
         static string captionUserName = "";
         static List<string> roomLocales = new List<string>();
@@ -978,6 +981,7 @@ namespace BRARIBEX.Speech
                 UnityLog.Log("refreshToken - set Token, region " + region);
                 speechConfiguration.setAzureToken(token);
                 speechConfiguration.setAzureServiceRegion(region);
+                azureTokenListener?.Invoke(token, region);
             }
             else
             {

@@ -17,6 +17,10 @@ namespace BRARIBEX.Speech
         private static SpeechConfiguration TTSspeechConfiguration = null;
         private static bool isSTSTtarted = false;
 
+        /// <summary>The speech service's key and region; the start fills them with the token the caption hub issues after sign-in.</summary>
+        public static string azureSubscriptionKey = "<AZURE_SUBSCRIPTION_KEY>";
+        public static string azureServiceRegion = "eastasia";
+
         private class speechEventHandler : IEventHandler
         {
             private SpeechToSpeechTranslator speechToSpeech;
@@ -261,8 +265,8 @@ namespace BRARIBEX.Speech
             TTSspeechConfiguration.setSpeechMode(SpeechConfiguration.SpeechMode.SYNTHESIS);
             TTSspeechConfiguration.setSpeechProvider(SpeechConfiguration.SpeechProvider.MICROSOFT_AZURE);
             TTSspeechConfiguration.setMicrophoneSource("pushStream");
-            TTSspeechConfiguration.setAzureServiceRegion("eastasia");
-            TTSspeechConfiguration.setAzureSubscriptionKey("<AZURE_SUBSCRIPTION_KEY>");
+            TTSspeechConfiguration.setAzureServiceRegion(azureServiceRegion);
+            TTSspeechConfiguration.setAzureSubscriptionKey(azureSubscriptionKey);
             speechSynthesizer.initialize(TTSspeechConfiguration);
             speechSynthesizer.SetEventListener(new speechEventHandler(this));
 
@@ -291,8 +295,8 @@ namespace BRARIBEX.Speech
             speechConfiguration.setSpeechProvider(SpeechConfiguration.SpeechProvider.MICROSOFT_AZURE);
 
             speechConfiguration.setMicrophoneSource("pushStream");
-            speechConfiguration.setAzureServiceRegion("eastasia");
-            speechConfiguration.setAzureSubscriptionKey("<AZURE_SUBSCRIPTION_KEY>");
+            speechConfiguration.setAzureServiceRegion(azureServiceRegion);
+            speechConfiguration.setAzureSubscriptionKey(azureSubscriptionKey);
 
             string endpoint = "wss://" + speechConfiguration.getAzureServiceRegion() + ".stt.speech.microsoft.com/speech/universal/v2";
             speechConfiguration.setEndPoint(endpoint);
