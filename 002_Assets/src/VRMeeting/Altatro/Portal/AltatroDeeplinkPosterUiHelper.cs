@@ -5,19 +5,12 @@ namespace VRMeeting.Altatro.Portal
     /// <summary>A portal poster: its buttons open and close the portal to the space its deep link names.</summary>
     public class AltatroDeeplinkPosterUiHelper : MonoBehaviour
     {
-        private AltatroCustomSceneOpenPortalUiHelper normalBtn;
         private Vector3 portalPosition;
         private Vector3 portalRotation;
         private string deepLink;
 
-        public AltatroCustomSceneOpenPortalUiHelper NormalBtn
-        {
-            get { return normalBtn; }
-        }
-
         public void SetCustomSceneDeepLink(AltatroCustomSceneOpenPortalUiHelper defaultHelper, AltatroCustomSceneOpenPortalUiHelper openHelper, Vector3 position, Vector3 rotation, string uri, Texture2D posterTexture, string posterTitle, Transform posterRoot)
         {
-            normalBtn = defaultHelper;
             portalPosition = position;
             portalRotation = rotation;
             deepLink = uri;
