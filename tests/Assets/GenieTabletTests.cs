@@ -81,7 +81,7 @@ namespace Tests.Assets
         public void HeldVictoryGestureOpensTheTabletSmallerAtATable()
         {
             Assert.True(SignIn("alice", "1001", "1234"));
-            new GameObject("Table", typeof(TableDevice)).transform.position = new Vector3(0f, 0.75f, 1f);
+            new GameObject("Table", typeof(Table)).transform.position = new Vector3(0f, 0.75f, 1f);
             Head.position = new Vector3(0f, 1.2f, 0f);
 
             TrackedHands.Hold(true, "Victory", false);

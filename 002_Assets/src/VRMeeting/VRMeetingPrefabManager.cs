@@ -53,9 +53,17 @@ namespace VRMeeting
             [SerializeField]
             private CommonMenuPrefabs menuPrefabsCategory = new CommonMenuPrefabs();
 
+            [SerializeField]
+            private CommonTBDPrefabs tbdPrefabsCategory = new CommonTBDPrefabs();
+
             public CommonMenuPrefabs MenuPrefabsCategory
             {
                 get { return menuPrefabsCategory; }
+            }
+
+            public CommonTBDPrefabs TBDPrefabsCategory
+            {
+                get { return tbdPrefabsCategory; }
             }
         }
 
@@ -92,6 +100,9 @@ namespace VRMeeting
             [SerializeField]
             private InMeetingPanelPrefabs panelPrefabsCategory = new InMeetingPanelPrefabs();
 
+            [SerializeField]
+            private InMeetingAltatroRelatedPrefabs altatrorelatedPrefabsCategory = new InMeetingAltatroRelatedPrefabs();
+
             public InMeetingMenuPrefabs MenuPrefabsCategory
             {
                 get { return menuPrefabsCategory; }
@@ -105,6 +116,11 @@ namespace VRMeeting
             public InMeetingPanelPrefabs PanelPrefabsCategory
             {
                 get { return panelPrefabsCategory; }
+            }
+
+            public InMeetingAltatroRelatedPrefabs AltatrorelatedPrefabsCategory
+            {
+                get { return altatrorelatedPrefabsCategory; }
             }
         }
 
@@ -135,6 +151,20 @@ namespace VRMeeting
             public GameObject panelHologramPrefab;
 
             public GameObject panelPrefab;
+        }
+
+        [Serializable]
+        public class CommonTBDPrefabs
+        {
+            public GameObject streamControllerPrefab;
+            public GameObject streamModelPrefab;
+        }
+
+        [Serializable]
+        public class InMeetingAltatroRelatedPrefabs
+        {
+            public GameObject altatroBulletinTemplate;
+            public GameObject altatroDecoWallTemplate;
         }
     }
 }

@@ -1,14 +1,11 @@
 using System;
-using CommonComponent;
-using UnityEngine;
 
 namespace VRMeeting.Table
 {
     /// <summary>
-    /// A meeting table: its size, where the tablet stands for a user at it, and whether the user is near it.
-    /// The table the user is at and the seat they sat down in are known to all.
+    /// The table the user is at (the last one entered the scene), its data, and the seat the user sat down in.
     /// </summary>
-    public class TableDevice : MonoBehaviour
+    public static class TableDevice
     {
         [Serializable]
         public class TableData
@@ -16,57 +13,13 @@ namespace VRMeeting.Table
             public TableSize tableSize;
         }
 
-        public static TableDevice CurrentTable { get; private set; }
+        public static Table CurrentTable { get; set; }
 
-        public static TableData CurrentTableData { get; private set; }
-
-        public static SeatTarget CurrentTeleportedEnterSeat { get; set; }
-
-        [SerializeField]
-        private TableData tableData = new TableData();
-
-        [SerializeField]
-        private float genieDistance = 0.8f;
-
-        [SerializeField]
-        private float genieHeight = 0.3f;
-
-        [SerializeField]
-        private float nearAreaRadius = 2f;
-
-        public float GenieDistance
+        public static TableData CurrentTableData
         {
-            get { return genieDistance; }
+            get { return null == CurrentTable ? null : CurrentTable.Data; }
         }
 
-        public float GenieHeight
-        {
-            get { return genieHeight; }
-        }
-
-        public bool IsUserAtNearArea
-        {
-            get
-            {
-                Vector3 head = VRSystem.instance.HmdManager.CameraHeadObj.transform.position;
-                head.y = transform.position.y;
-                return Vector3.Distance(head, transform.position) <= nearAreaRadius;
-            }
-        }
-
-        private void OnEnable()
-        {
-            CurrentTable = this;
-            CurrentTableData = tableData;
-        }
-
-        private void OnDisable()
-        {
-            if (CurrentTable == this)
-            {
-                CurrentTable = null;
-                CurrentTableData = null;
-            }
-        }
+        public static TeleportableSeat CurrentTeleportedEnterSeat { get; set; }
     }
 }
