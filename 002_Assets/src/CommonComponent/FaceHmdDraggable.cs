@@ -39,10 +39,6 @@ namespace CommonComponent
 
         public void OnPointerDown(PointerEventData eventData)
         {
-            if (!enabled)
-            {
-                return;
-            }
             isDragging = true;
             draggingHand = Hand.RIGHT;
             grabOffset = target.position - HandPosition();
