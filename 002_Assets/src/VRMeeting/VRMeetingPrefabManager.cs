@@ -18,6 +18,14 @@ namespace VRMeeting
             get { return commonPrefab; }
         }
 
+        [SerializeField]
+        private InMeetingPrefabs inMeetingPrefab = new InMeetingPrefabs();
+
+        public InMeetingPrefabs InMeetingPrefab
+        {
+            get { return inMeetingPrefab; }
+        }
+
         private void Awake()
         {
             instance = this;
@@ -47,6 +55,58 @@ namespace VRMeeting
         public class CommonMenuPrefabs
         {
             public GameObject docSelectMenu;
+        }
+
+        [Serializable]
+        public class InMeetingPrefabs
+        {
+            [SerializeField]
+            private InMeetingBtnPrefabs btnPrefabsCategory = new InMeetingBtnPrefabs();
+
+            [SerializeField]
+            private InMeetingPanelPrefabs panelPrefabsCategory = new InMeetingPanelPrefabs();
+
+            [SerializeField]
+            private InMeetingMenuPrefabs menuPrefabsCategory = new InMeetingMenuPrefabs();
+
+            public InMeetingBtnPrefabs BtnPrefabsCategory
+            {
+                get { return btnPrefabsCategory; }
+            }
+
+            public InMeetingPanelPrefabs PanelPrefabsCategory
+            {
+                get { return panelPrefabsCategory; }
+            }
+
+            public InMeetingMenuPrefabs MenuPrefabsCategory
+            {
+                get { return menuPrefabsCategory; }
+            }
+        }
+
+        [Serializable]
+        public class InMeetingBtnPrefabs
+        {
+            public GameObject contentBtnTemplatePrefab;
+        }
+
+        [Serializable]
+        public class InMeetingPanelPrefabs
+        {
+            public GameObject panelHologramXLPrefab;
+            public GameObject panelXLPrefab;
+            public GameObject panelHologramLPrefab;
+            public GameObject panelLPrefab;
+        }
+
+        [Serializable]
+        public class InMeetingMenuPrefabs
+        {
+            public GameObject pdfViewerPrefab;
+            public GameObject pptViewerPrefab;
+            public GameObject movieMenuPrefab;
+            public GameObject picMenuPrefab;
         }
     }
 }

@@ -93,5 +93,16 @@ namespace Cysharp.Threading.Tasks
         {
             return AsTask().GetAwaiter();
         }
+
+        /// <summary>A coroutine that waits for the task and hands its result on.</summary>
+        public System.Collections.IEnumerator ToCoroutine(Action<T> resultHandler = null)
+        {
+            Task<T> running = AsTask();
+            while (!running.IsCompleted)
+            {
+                yield return null;
+            }
+            resultHandler?.Invoke(running.Result);
+        }
     }
 }

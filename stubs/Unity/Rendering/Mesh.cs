@@ -185,6 +185,25 @@ namespace UnityEngine
             set => m_Store.Write(VertexAttribute.Normal, 3, value);
         }
 
+        /// <summary>The box around the vertices.</summary>
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3[] positions = vertices;
+                if (positions.Length == 0) return new Bounds();
+                Vector3 min = positions[0], max = positions[0];
+                foreach (Vector3 p in positions)
+                {
+                    min = Vector3.Min(min, p);
+                    max = Vector3.Max(max, p);
+                }
+                Bounds b = new Bounds();
+                b.SetMinMax(min, max);
+                return b;
+            }
+        }
+
         public Vector2[] uv => m_Store.Read<Vector2>(VertexAttribute.TexCoord0);
 
         public int[] triangles

@@ -20,6 +20,23 @@ namespace UnityEngine
 
         public Material sharedMaterial { get; set; }
 
+        /// <summary>The renderer's own copy of its material (made from sharedMaterial at first use), as Unity gives it.</summary>
+        public Material material
+        {
+            get
+            {
+                if (m_OwnMaterial == null || sharedMaterial != m_OwnMaterial)
+                {
+                    m_OwnMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material((Shader)null);
+                    sharedMaterial = m_OwnMaterial;
+                }
+                return m_OwnMaterial;
+            }
+            set => sharedMaterial = value;
+        }
+
+        private Material m_OwnMaterial;
+
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
     }
 

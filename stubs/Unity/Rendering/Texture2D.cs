@@ -38,6 +38,36 @@ namespace UnityEngine
             isReadable = !makeNoLongerReadable;
         }
 
+        /// <summary>ImageConversion.LoadImage: takes a PNG's or JPEG's size from its header (the pixels are not decoded).</summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            {
+                m_Width = BigEndian(data, 16, 4);
+                m_Height = BigEndian(data, 20, 4);
+                m_Pixels = null;
+                return true;
+            }
+            for (int i = 2; data.Length > 1 && data[0] == 0xFF && data[1] == 0xD8 && i + 9 < data.Length; i += 2 + BigEndian(data, i + 2, 2))
+            {
+                if (data[i + 1] >= 0xC0 && data[i + 1] <= 0xC3)
+                {
+                    m_Height = BigEndian(data, i + 5, 2);
+                    m_Width = BigEndian(data, i + 7, 2);
+                    m_Pixels = null;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static int BigEndian(byte[] data, int offset, int count)
+        {
+            int value = 0;
+            for (int i = 0; i < count; i++) value = (value << 8) | data[offset + i];
+            return value;
+        }
+
         private static int BytesPerPixel(TextureFormat format)
         {
             switch (format)

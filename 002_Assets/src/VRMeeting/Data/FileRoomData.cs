@@ -8,5 +8,6 @@ namespace VRMeeting.Data
     [Serializable]
     public class FileRoomData
     {
+        public string token;
     }
 }

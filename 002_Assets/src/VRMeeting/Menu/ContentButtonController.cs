@@ -1,24 +1,12 @@
 using CommonComponent;
-using UnityEngine;
 
 namespace VRMeeting.Menu
 {
     /// <summary>
     /// A menu button that keeps a state (normal, clicked, disabled) and reacts to a hand's press.
     /// </summary>
-    public class ContentButtonController : MonoBehaviour
+    public class ContentButtonController : VRMeetingButtonController
     {
-        [SerializeField]
-        protected BtnState btnState = BtnState.Normal;
-
-        [SerializeField]
-        protected BtnBounceType btnBounceType = BtnBounceType.HandExit;
-
-        public virtual void SetBtnState(BtnState state)
-        {
-            btnState = state;
-        }
-
         public virtual void OnButtonPressed(Hand hand, InputInfo info)
         {
         }

@@ -242,7 +242,7 @@ namespace VRMeeting.Menu
         private void OnBigScreenStateChange(BigScreenStateChangeEvent theEvent)
         {
             //Enable share button when movie playing finish
-            if (theEvent.stateToTransit == BigScreenState.Idle)
+            if (theEvent.stateToTransit == (int)BigScreenState.Idle)
             {
                 genieMovieMenuView.EnableShareBtn();
             }

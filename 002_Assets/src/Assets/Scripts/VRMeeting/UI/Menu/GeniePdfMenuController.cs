@@ -479,7 +479,7 @@ namespace VRMeeting.Menu
 
         private void OnBigScreenStateChange(BigScreenStateChangeEvent theEvent)
         {
-            if (theEvent.stateToTransit == BigScreenStateChangeEvent.State.Waiting)
+            if (theEvent.stateToTransit == (int)BigScreenState.Waiting)
             {
                 pdfViewerMenuView.EnableShareBtn();
             }

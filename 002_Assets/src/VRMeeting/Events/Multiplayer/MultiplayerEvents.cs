@@ -1,0 +1,58 @@
+namespace VRMeeting.Events.Multiplayer
+{
+    public class PlayerJoinedRoomEvent
+    {
+        public readonly bool isDeviceResume;
+
+        public PlayerJoinedRoomEvent(bool isDeviceResume)
+        {
+            this.isDeviceResume = isDeviceResume;
+        }
+    }
+
+    public class PlayerLeftRoomEvent
+    {
+    }
+
+    public class OtherPlayerJoinedRoomEvent
+    {
+    }
+
+    public class OtherPlayerLeftRoomEvent
+    {
+    }
+
+    public class VRMeetingMultiplayerScreenCloseEvent
+    {
+    }
+
+    public class VRMeetingMultiplayerClosePptEvent
+    {
+        public readonly string senderPlayerId;
+
+        public VRMeetingMultiplayerClosePptEvent(string senderPlayerId)
+        {
+            this.senderPlayerId = senderPlayerId;
+        }
+    }
+
+    public class VRMeetingMultiplayerCloseMovEvent
+    {
+        public readonly string senderPlayerId;
+
+        public VRMeetingMultiplayerCloseMovEvent(string senderPlayerId)
+        {
+            this.senderPlayerId = senderPlayerId;
+        }
+    }
+
+    public class VRMeetingMultiplayerClosePicEvent
+    {
+        public readonly string senderPlayerId;
+
+        public VRMeetingMultiplayerClosePicEvent(string senderPlayerId)
+        {
+            this.senderPlayerId = senderPlayerId;
+        }
+    }
+}

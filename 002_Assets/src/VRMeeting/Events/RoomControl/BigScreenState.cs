@@ -1,0 +1,9 @@
+namespace VRMeeting.Events.RoomControl
+{
+    public enum BigScreenState
+    {
+        Idle,
+        Sharing,
+        Waiting
+    }
+}

@@ -1,0 +1,10 @@
+namespace VRMeeting.Events.UI
+{
+    public enum FileType
+    {
+        Pdf,
+        PowerPoint,
+        Movie,
+        Picture
+    }
+}

@@ -1,0 +1,7 @@
+namespace VRMeeting
+{
+    public enum LaserPenColor
+    {
+        Orange
+    }
+}

@@ -1,0 +1,345 @@
+using System;
+using CommonComponent;
+using ExitGames.Client.Photon;
+using Photon.Pun;
+using Photon.Realtime;
+using UnityEngine;
+using VRMeeting.Events;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.RoomControl;
+using VRMeeting.Events.UI;
+
+namespace VRMeeting.Multiplayer
+{
+    /// <summary>
+    /// The meeting room over Photon: joins the room, keeps the room's shared state in its properties and sends the
+    /// room messages (an event code each, the content an object array); what arrives from others is raised on the EventBus.
+    /// </summary>
+    public class VRMeetingMultiplayerManager : MonoBehaviourPunCallbacks, IOnEventCallback
+    {
+        public static VRMeetingMultiplayerManager instance;
+
+        public enum MessageCode : byte
+        {
+            SharePdf = 1,
+            UnSharePdf,
+            ScaledViewerChange,
+            SharePptHls,
+            ChangePptPageHls,
+            UnSharePptHls,
+            ClosePpt,
+            PlayMovieFileRtsp,
+            PlayMovieFileHls,
+            ReplayMovieFileHls,
+            CloseMovie,
+            CloseMovieHls,
+            PlayPicFile,
+            ClosePic
+        }
+
+        // Room properties: the presenter and the big screen, and what each kind of content shares now.
+        public const string PresenterKey = "presenter";
+        public const string BigScreenStateKey = "bigScreenState";
+        public const string PdfStateKey = "pdf";
+        public const string PptStateKey = "ppt";
+        public const string MovieStateKey = "movie";
+        public const string PicStateKey = "pic";
+
+        private string currentPresenterId = string.Empty;
+
+        private void Awake()
+        {
+            instance = this;
+        }
+
+        private void OnDestroy()
+        {
+            if (instance == this)
+            {
+                instance = null;
+            }
+        }
+
+        /// <summary>Joins (or opens) the meeting room as the signed-in user.</summary>
+        public void JoinRoom(string roomId)
+        {
+            Debug.Log("[VRMeetingMultiplayerManager][JoinRoom] " + roomId);
+            PhotonNetwork.NetworkingClient.UserId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+            PhotonNetwork.NickName = VRMeetingDataManager.instance.UsersData.Me.Profile.Name;
+            PhotonNetwork.JoinOrCreateRoom(roomId);
+        }
+
+        public void LeaveRoom()
+        {
+            PhotonNetwork.LeaveRoom(false);
+        }
+
+        public int GetPlayerNumber()
+        {
+            return PhotonNetwork.InRoom ? PhotonNetwork.CurrentRoom.PlayerCount : 0;
+        }
+
+        #region Room callbacks
+        public override void OnJoinedRoom()
+        {
+            Debug.Log("[VRMeetingMultiplayerManager][OnJoinedRoom] players: " + GetPlayerNumber());
+            object presenter;
+            PhotonNetwork.CurrentRoom.CustomProperties.TryGetValue(PresenterKey, out presenter);
+            currentPresenterId = presenter as string ?? string.Empty;
+            EventBus.TriggerEvent(new PlayerJoinedRoomEvent(false));
+        }
+
+        public override void OnLeftRoom()
+        {
+            EventBus.TriggerEvent(new PlayerLeftRoomEvent());
+        }
+
+        public override void OnPlayerEnteredRoom(Photon.Realtime.Player newPlayer)
+        {
+            Debug.Log("[VRMeetingMultiplayerManager][OnPlayerEnteredRoom] " + newPlayer.UserId);
+            EventBus.TriggerEvent(new OtherPlayerJoinedRoomEvent());
+        }
+
+        public override void OnPlayerLeftRoom(Photon.Realtime.Player otherPlayer)
+        {
+            Debug.Log("[VRMeetingMultiplayerManager][OnPlayerLeftRoom] " + otherPlayer.UserId);
+            EventBus.TriggerEvent(new OtherPlayerLeftRoomEvent());
+        }
+
+        public override void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged)
+        {
+            object presenter;
+            if (!propertiesThatChanged.TryGetValue(PresenterKey, out presenter))
+            {
+                return;
+            }
+            string presenterId = presenter as string ?? string.Empty;
+            string myId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+            string previousPresenterId = currentPresenterId;
+            currentPresenterId = presenterId;
+            if (presenterId != string.Empty && presenterId != myId)
+            {
+                EventBus.TriggerEvent(new PresenterSetByOtherEvent(presenterId));
+            }
+            else if (presenterId == string.Empty && previousPresenterId != string.Empty && previousPresenterId != myId)
+            {
+                EventBus.TriggerEvent(new PresenterClearByOtherEvent());
+            }
+        }
+
+        public void OnEvent(EventData photonEvent)
+        {
+            Photon.Realtime.Player sender = PhotonNetwork.InRoom ? PhotonNetwork.CurrentRoom.GetPlayer(photonEvent.Sender) : null;
+            string senderId = sender != null ? sender.UserId : string.Empty;
+            bool fromOther = senderId != VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+            Debug.Log("[VRMeetingMultiplayerManager][OnEvent] " + (MessageCode)photonEvent.Code + " from " + senderId);
+            switch ((MessageCode)photonEvent.Code)
+            {
+                case MessageCode.SharePdf:
+                case MessageCode.SharePptHls:
+                case MessageCode.PlayMovieFileRtsp:
+                case MessageCode.PlayMovieFileHls:
+                case MessageCode.PlayPicFile:
+                    if (fromOther)
+                    {
+                        EventBus.TriggerEvent(new FileShareOverwrittenEvent());
+                    }
+                    break;
+                case MessageCode.ClosePpt:
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerClosePptEvent(senderId));
+                    break;
+                case MessageCode.CloseMovie:
+                case MessageCode.CloseMovieHls:
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerCloseMovEvent(senderId));
+                    break;
+                case MessageCode.ClosePic:
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerClosePicEvent(senderId));
+                    break;
+            }
+        }
+        #endregion
+
+        #region Presenter and big screen
+        /// <summary>Sets the big screen's state and owner in the room.</summary>
+        public void SaveBigScreenData(int state, string presenterId, CallbackDefs.VoidDelegate onComplete, CallbackDefs.StringDelegate onError)
+        {
+            if (!PhotonNetwork.InRoom)
+            {
+                onError?.Invoke("not in a room");
+                return;
+            }
+            Hashtable props = new Hashtable();
+            props[BigScreenStateKey] = state;
+            props[PresenterKey] = presenterId;
+            PhotonNetwork.CurrentRoom.SetCustomProperties(props);
+            onComplete?.Invoke();
+        }
+
+        /// <summary>Keeps the presenter (an empty id clears it) in the room and at the web service.</summary>
+        public void SaveCurrentPresenterState(string presenterId, string fileName, bool immediately, CallbackDefs.VoidDelegate onComplete = null, CallbackDefs.StringDelegate onError = null)
+        {
+            Debug.Log("[VRMeetingMultiplayerManager][SaveCurrentPresenterState] presenter: " + presenterId + ", file: " + fileName + ", immediately: " + immediately);
+            if (PhotonNetwork.InRoom)
+            {
+                Hashtable props = new Hashtable();
+                props[PresenterKey] = presenterId;
+                if (presenterId == string.Empty)
+                {
+                    props[BigScreenStateKey] = (int)BigScreenState.Idle;
+                }
+                PhotonNetwork.CurrentRoom.SetCustomProperties(props);
+            }
+            VrMeetingWebServiceHelper helper = new VrMeetingWebServiceHelper();
+            if (presenterId == string.Empty)
+            {
+                helper.ClearPresenterRequest(MyPresenterInput(), onComplete, onError);
+            }
+            else
+            {
+                helper.SetPresenterRequest(MyPresenterInput(), onComplete, onError);
+            }
+        }
+
+        internal static Data.PresenterInputData MyPresenterInput()
+        {
+            return new Data.PresenterInputData
+            {
+                token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token,
+                Uid = VRMeetingDataManager.instance.UsersData.Me.Profile.Id
+            };
+        }
+        #endregion
+
+        #region Sharing messages
+        public void SendSharePdfMessage(string filename, string underFolder, int pageIndex, float moveX, float moveY, float scale, string blobUrl)
+        {
+            object[] content = { filename, underFolder, pageIndex, moveX, moveY, scale, blobUrl };
+            SaveState(PdfStateKey, content);
+            Send(MessageCode.SharePdf, NetworkTargets.OTHERS, false, content);
+        }
+
+        public void SendUnSharePdfMessage()
+        {
+            SaveState(PdfStateKey, null);
+            Send(MessageCode.UnSharePdf, NetworkTargets.OTHERS, false);
+        }
+
+        public void SendScaledViewerChangeMessage(float moveX, float moveY, float scale)
+        {
+            Send(MessageCode.ScaledViewerChange, NetworkTargets.OTHERS, false, moveX, moveY, scale);
+        }
+
+        public void SendSharePptHlsMessage(string filename, string underFolder, int pageIndex, string hlsUrl)
+        {
+            object[] content = { filename, underFolder, pageIndex, hlsUrl };
+            SaveState(PptStateKey, content);
+            Send(MessageCode.SharePptHls, NetworkTargets.OTHERS, false, content);
+        }
+
+        public void SendChangePptPageHlsMessage(string filename, string underFolder, int pageIndex, string hlsUrl)
+        {
+            object[] content = { filename, underFolder, pageIndex, hlsUrl };
+            SaveState(PptStateKey, content);
+            Send(MessageCode.ChangePptPageHls, NetworkTargets.OTHERS, false, content);
+        }
+
+        public void SendUnSharePptHlsMessage(NetworkTargets targets)
+        {
+            SaveState(PptStateKey, null);
+            Send(MessageCode.UnSharePptHls, targets, false);
+        }
+
+        public void SendClosePptMessage(string filename, NetworkTargets targets, bool immediately)
+        {
+            SaveState(PptStateKey, null);
+            Send(MessageCode.ClosePpt, targets, immediately, filename);
+        }
+
+        public void CleanCurrentPresentationState(bool immediately)
+        {
+            SaveState(PptStateKey, null);
+        }
+
+        public void SendPlayMovieFileRtspMessage(string filename, string underFolder, string rtspUrl)
+        {
+            object[] content = { filename, underFolder, rtspUrl };
+            SaveState(MovieStateKey, content);
+            Send(MessageCode.PlayMovieFileRtsp, NetworkTargets.OTHERS, false, content);
+        }
+
+        public void SendPlayMovieFileHlsMessage(string filename, string underFolder, string hlsFilePath, string hlsUrl)
+        {
+            object[] content = { filename, underFolder, hlsFilePath, hlsUrl };
+            SaveState(MovieStateKey, content);
+            Send(MessageCode.PlayMovieFileHls, NetworkTargets.OTHERS, false, content);
+        }
+
+        public void SendReplayMovieFileHlsMessage()
+        {
+            Send(MessageCode.ReplayMovieFileHls, NetworkTargets.OTHERS, false);
+        }
+
+        public void SendCloseMovieMessage(string filename, NetworkTargets targets, bool immediately)
+        {
+            SaveState(MovieStateKey, null);
+            Send(MessageCode.CloseMovie, targets, immediately, filename);
+        }
+
+        public void SendCloseMovieHlsMessage(string filename, string underFolder, NetworkTargets targets, bool immediately)
+        {
+            SaveState(MovieStateKey, null);
+            Send(MessageCode.CloseMovieHls, targets, immediately, filename, underFolder);
+        }
+
+        public void CleanCurrentMovieFileRtspState(bool immediately)
+        {
+            SaveState(MovieStateKey, null);
+        }
+
+        public void CleanCurrentMovieFileHlsState(bool immediately)
+        {
+            SaveState(MovieStateKey, null);
+        }
+
+        public void SendPlayPicFileMessage(string filename, string underFolder, FileOpUiEvents.FileBlobInfoData blobInfoData)
+        {
+            object[] content = { filename, underFolder, blobInfoData != null ? blobInfoData.cdnServiceURL : string.Empty };
+            SaveState(PicStateKey, content);
+            Send(MessageCode.PlayPicFile, NetworkTargets.OTHERS, false, content);
+        }
+
+        public void SendClosePicMessage(string filename, string underFolder, NetworkTargets targets, bool immediately)
+        {
+            SaveState(PicStateKey, null);
+            Send(MessageCode.ClosePic, targets, immediately, filename, underFolder);
+        }
+
+        public void CleanCurrentPicFileState(bool immediately)
+        {
+            SaveState(PicStateKey, null);
+        }
+
+        /// <summary>Keeps what is shared now in the room (null removes it) for whoever joins later.</summary>
+        private void SaveState(string key, object[] content)
+        {
+            if (PhotonNetwork.InRoom)
+            {
+                Hashtable props = new Hashtable();
+                props[key] = content;
+                PhotonNetwork.CurrentRoom.SetCustomProperties(props);
+            }
+        }
+
+        /// <summary>Raises the message in the room; a message to ALL comes back to the sender too.</summary>
+        private void Send(MessageCode code, NetworkTargets targets, bool immediately, params object[] content)
+        {
+            Debug.Log("[VRMeetingMultiplayerManager][Send] " + code + " to " + targets + (immediately ? " (immediately)" : string.Empty));
+            RaiseEventOptions options = new RaiseEventOptions { Receivers = targets == NetworkTargets.ALL ? ReceiverGroup.All : ReceiverGroup.Others };
+            if (!PhotonNetwork.RaiseEvent((byte)code, content, options, SendOptions.SendReliable))
+            {
+                Debug.LogError("[VRMeetingMultiplayerManager][Send] not in a room, " + code + " not sent");
+            }
+        }
+        #endregion
+    }
+}
