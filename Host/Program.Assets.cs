@@ -5,8 +5,13 @@ using SmartLocalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
+using CommonComponent;
 using VRMeeting;
+using VRMeeting.Data;
+using VRMeeting.Events.LaserPen;
+using VRMeeting.Events.UI;
 using VRMeeting.Menu;
+using VRMeeting.Multiplayer;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
 
@@ -22,6 +27,7 @@ namespace Host
             Player.Describing -= DescribeInteractButton;
             Player.Describing += DescribeInteractButton;
             InstantiateNamed("Managers/AssetsManagers", null);
+            JoinSeededRoom("acc-alice", "Alice", "room-1");
             InstantiateNamed("Managers/VRSystem", null);
             InstantiateNamed("Debug/TestChangeLanguage", null);
             AddPolygonCountSample();
@@ -42,6 +48,50 @@ namespace Host
             AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+            JoinSharingViewers(canvas, launcher);
+        }
+
+        /// <summary>Until sign-in gives them, the start enters the meeting as a seeded user, in a seeded room.</summary>
+        private static void JoinSeededRoom(string userId, string userName, string roomId)
+        {
+            VRMeetingDataManager.instance.UsersData.Me.Profile.Id = userId;
+            VRMeetingDataManager.instance.UsersData.Me.Profile.Name = userName;
+            VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { token = roomId };
+            VRMeetingMultiplayerManager.instance.JoinRoom(roomId);
+        }
+
+        /// <summary>
+        /// The Genie tablet's part for the sharing viewers until the tablet is in: a file event opens its viewer under the
+        /// Canvas, the viewer's back button closes it; Launcher buttons raise the file events for the file host's samples,
+        /// and a remote user's laser pen on the shared screen (which nothing in the repo raises).
+        /// </summary>
+        private static void JoinSharingViewers(Transform canvas, Transform launcher)
+        {
+            VRMeetingPrefabManager.InMeetingMenuPrefabs viewers = VRMeetingPrefabManager.instance.InMeetingPrefab.MenuPrefabsCategory;
+            EventBus.StartListeningEvent<OpenPdfFileEvent>(e => OpenViewer<GeniePdfMenuController>(viewers.pdfViewerPrefab, canvas).OpenPdfFile(e.filename, e.underFolder, e.blobData));
+            EventBus.StartListeningEvent<OpenPptFileEvent>(e => OpenViewer<GeniePptMenuController>(viewers.pptViewerPrefab, canvas).OpenPptFile(e.filename, e.underFolder));
+            EventBus.StartListeningEvent<OpenMovieFileEvent>(e => OpenViewer<GenieMovieMenuController>(viewers.movieMenuPrefab, canvas).OpenThumbnail(e.filename, e.underFolder));
+            EventBus.StartListeningEvent<OpenPictureFileEvent>(e => OpenViewer<GeniePicMenuController>(viewers.picMenuPrefab, canvas).OpenPicFile(e.filename, e.underFolder, e.fileBlobInfoData));
+            EventBus.StartListeningEvent<BigScreenSharingMenuCloseBtnClickedEvent>(e => UnityEngine.Object.Destroy(e.subMenuController.gameObject));
+
+            AddLauncherButton(launcher, "Pdf", () => EventBus.TriggerEvent(new OpenPdfFileEvent("Report.pdf", SharingFolder, null)));
+            AddLauncherButton(launcher, "Ppt", () => EventBus.TriggerEvent(new OpenPptFileEvent("Deck.pptx", SharingFolder)));
+            AddLauncherButton(launcher, "Movie", () => EventBus.TriggerEvent(new OpenMovieFileEvent("Intro.mp4", SharingFolder)));
+            AddLauncherButton(launcher, "Picture", () => EventBus.TriggerEvent(new OpenPictureFileEvent("Photo.png", SharingFolder,
+                new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = BackendUrl + "/files/" + SharingFolder + "Photo.png" })));
+            AddLauncherButton(launcher, "LaserPen", () => EventBus.TriggerEvent(new MirrorLaserPenCursorEvent(true, null, new Vector2(0.75f, 0.5f), 7, "Bob")));
+            AddLauncherButton(launcher, "LaserPenStop", () => EventBus.TriggerEvent(new DestroyMirrorCursorEvent(7)));
+        }
+
+        private const string SharingFolder = "sharing/";
+
+        private static T OpenViewer<T>(GameObject prefab, Transform canvas) where T : SubMenuController
+        {
+            GameObject viewer = UnityEngine.Object.Instantiate(prefab, canvas, false);
+            viewer.name = prefab.name;
+            T controller = viewer.GetComponent<T>();
+            controller.Init();
+            return controller;
         }
 
         /// <summary>What show prints of the app's buttons: a disabled one says so.</summary>
@@ -51,6 +101,11 @@ namespace Host
             if (button != null && !button.IsEnable)
             {
                 line.Append(" (disabled)");
+            }
+            VRMeetingButtonController state = go.GetComponent<VRMeetingButtonController>();
+            if (state != null)
+            {
+                line.Append(" (" + state.BtnState + ", " + go.GetComponent<GenieButtonMenuView>().HintKey + ")");
             }
         }
 

@@ -12,7 +12,7 @@ namespace UnityEngine.StandIn
     /// Prefab: { "name", "active", "tag", "layer", "components": [ { "type": "Full.Type.Name", "enabled", "fields": { } } ], "children": [ ] }.
     /// A field value is a JSON literal/array/object (as JsonUtility reads it), { "ref": "Child/Path" } for an object of the
     /// same prefab ("" is the root; gives the GameObject, its Transform, or its first component of the field's type),
-    /// { "prefab": "Path" } for another resource (a prefab, asset or placeholder loaded with Resources.Load), and for a
+    /// { "vertices": [ ], "triangles": [ ] } for a Mesh's data, { "prefab": "Path" } for another resource (a prefab, asset or placeholder loaded with Resources.Load), and for a
     /// UnityEvent an array of { "ref": "Child/Path", "method": "Name" } persistent listeners. Fields are found by name
     /// (any access), else properties with a setter (Transform: localPosition, localEulerAngles, sizeDelta...).
     /// Asset: { "type": "Full.Type.Name", "fields": { } } gives a ScriptableObject.
@@ -158,6 +158,15 @@ namespace UnityEngine.StandIn
                 GameObject go = FindRef(root, r.GetString());
                 if (go == null) Debug.LogError("[Resources] " + file + ": no object at '" + r.GetString() + "'");
                 value = go == null ? null : type.IsAssignableFrom(typeof(GameObject)) ? go : (object)go.GetComponent(type);
+                return true;
+            }
+            if (type == typeof(Mesh) && e.TryGetProperty("vertices", out JsonElement vertices))
+            {
+                value = new Mesh
+                {
+                    vertices = (Vector3[])JsonReader.ReadValue(vertices, typeof(Vector3[]), null, null),
+                    triangles = e.TryGetProperty("triangles", out JsonElement tris) ? (int[])JsonReader.ReadValue(tris, typeof(int[]), null, null) : new int[0]
+                };
                 return true;
             }
             if (e.TryGetProperty("prefab", out JsonElement pf))

@@ -1211,7 +1211,7 @@ namespace JalveVik
             {
                 nowIdx = rnd.Next();
             }
-            if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+            if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.LinuxPlayer)
             {
                 m3u8TempPath = Application.persistentDataPath + "/temp" + nowIdx + ".m3u8";
             }

@@ -61,6 +61,7 @@ namespace VRMeeting.Menu
             MovieHlsData hls = JsonUtility.FromJson<MovieHlsData>(inStr);
             Debug.Log("[PptMenuController][PlayPage] page " + pptViewerModel.CurrentPageIndex + ": " + hls.GetHlsFullUrl());
             displayScreenMenuView.PlayVideo(hls.GetHlsFullUrl());
+            EventBus.TriggerEvent(new WaitForRequestEvent(false));
             EventBus.TriggerEvent(new PptStatusCompleteEvent());
             return hls;
         }
