@@ -1,4 +1,4 @@
-// The start's share of 002_Assets: the managers, the headset rig, the debug objects and a Canvas with the first screens.
+// The start's share of 002_Assets: the managers, the meeting room, the headset rig, the debug objects, and a Canvas with the first screens and the sharing viewers.
 using System;
 using System.Text;
 using SmartLocalization;
