@@ -48,6 +48,7 @@ namespace Host
             AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+            AddLauncherButton(launcher, "CustomScene", LoadCustomScene);
             JoinSharingViewers(canvas, launcher);
         }
 

@@ -13,13 +13,13 @@ namespace VRMeeting
         [SerializeField]
         private CommonPrefabs commonPrefab = new CommonPrefabs();
 
+        [SerializeField]
+        private InMeetingPrefabs inMeetingPrefab = new InMeetingPrefabs();
+
         public CommonPrefabs CommonPrefab
         {
             get { return commonPrefab; }
         }
-
-        [SerializeField]
-        private InMeetingPrefabs inMeetingPrefab = new InMeetingPrefabs();
 
         public InMeetingPrefabs InMeetingPrefab
         {
@@ -45,9 +45,17 @@ namespace VRMeeting
             [SerializeField]
             private CommonMenuPrefabs menuPrefabsCategory = new CommonMenuPrefabs();
 
+            [SerializeField]
+            private CommonTBDPrefabs tbdPrefabsCategory = new CommonTBDPrefabs();
+
             public CommonMenuPrefabs MenuPrefabsCategory
             {
                 get { return menuPrefabsCategory; }
+            }
+
+            public CommonTBDPrefabs TBDPrefabsCategory
+            {
+                get { return tbdPrefabsCategory; }
             }
         }
 
@@ -58,8 +66,18 @@ namespace VRMeeting
         }
 
         [Serializable]
+        public class CommonTBDPrefabs
+        {
+            public GameObject streamControllerPrefab;
+            public GameObject streamModelPrefab;
+        }
+
+        [Serializable]
         public class InMeetingPrefabs
         {
+            [SerializeField]
+            private InMeetingAltatroRelatedPrefabs altatrorelatedPrefabsCategory = new InMeetingAltatroRelatedPrefabs();
+
             [SerializeField]
             private InMeetingBtnPrefabs btnPrefabsCategory = new InMeetingBtnPrefabs();
 
@@ -68,6 +86,11 @@ namespace VRMeeting
 
             [SerializeField]
             private InMeetingMenuPrefabs menuPrefabsCategory = new InMeetingMenuPrefabs();
+
+            public InMeetingAltatroRelatedPrefabs AltatrorelatedPrefabsCategory
+            {
+                get { return altatrorelatedPrefabsCategory; }
+            }
 
             public InMeetingBtnPrefabs BtnPrefabsCategory
             {
@@ -83,6 +106,13 @@ namespace VRMeeting
             {
                 get { return menuPrefabsCategory; }
             }
+        }
+
+        [Serializable]
+        public class InMeetingAltatroRelatedPrefabs
+        {
+            public GameObject altatroBulletinTemplate;
+            public GameObject altatroDecoWallTemplate;
         }
 
         [Serializable]
