@@ -1,11 +1,15 @@
-// The start's share of 002_Assets: the managers, the headset rig, the debug objects, the login screen and a Canvas with the first screens.
+// The start's share of 002_Assets: the managers, the headset rig, the debug objects, the login screen (signing in enters the
+// room), and a Canvas with the first screens and the sharing samples.
 using System;
 using System.Text;
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
+using CommonComponent;
 using VRMeeting;
+using VRMeeting.Events.LaserPen;
+using VRMeeting.Events.UI;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
@@ -24,8 +28,8 @@ namespace Host
             InstantiateNamed("Managers/AssetsManagers", null);
             InstantiateNamed("Managers/VRSystem", null);
             InstantiateNamed("Debug/TestChangeLanguage", null);
-            // The room the app enters once the user signs in, as the room scene would hold it.
-            InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = () => InstantiateNamed("Devices/MainMenuDevice", null);
+            // The room the app enters once the user signs in, as the room scene would hold it (a custom-scene room its scene).
+            InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = EnterRoom;
             AddPolygonCountSample();
 
             GameObject canvasObj = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));
@@ -42,10 +46,39 @@ namespace Host
             AddLauncherButton(launcher, "Height", () => OpenHeight(height));
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
-            AddLauncherButton(launcher, "CustomScene", LoadCustomScene);
+            AddSharingSamples(launcher);
         }
 
-        /// <summary>What show prints of the app's buttons: a disabled one says so, a tablet button its state other than normal.</summary>
+        /// <summary>The room entered on sign-in: the tablet's device, and the room's custom scene when its data names one.</summary>
+        private static void EnterRoom()
+        {
+            InstantiateNamed("Devices/MainMenuDevice", null);
+            string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
+            if (!string.IsNullOrEmpty(customScene))
+            {
+                LoadCustomScene(customScene);
+            }
+        }
+
+        /// <summary>
+        /// The content browser's file events, which the tablet's MainMenuController opens in its middle panel: Launcher
+        /// buttons raise them for the file host's samples until the content browser is in, and a remote user's laser pen
+        /// on the shared screen (which nothing in the repo raises).
+        /// </summary>
+        private static void AddSharingSamples(Transform launcher)
+        {
+            AddLauncherButton(launcher, "Pdf", () => EventBus.TriggerEvent(new OpenPdfFileEvent("Report.pdf", SharingFolder, null)));
+            AddLauncherButton(launcher, "Ppt", () => EventBus.TriggerEvent(new OpenPptFileEvent("Deck.pptx", SharingFolder)));
+            AddLauncherButton(launcher, "Movie", () => EventBus.TriggerEvent(new OpenMovieFileEvent("Intro.mp4", SharingFolder)));
+            AddLauncherButton(launcher, "Picture", () => EventBus.TriggerEvent(new OpenPictureFileEvent("Photo.png", SharingFolder,
+                new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = BackendUrl + "/files/" + SharingFolder + "Photo.png" })));
+            AddLauncherButton(launcher, "LaserPen", () => EventBus.TriggerEvent(new MirrorLaserPenCursorEvent(true, null, new Vector2(0.75f, 0.5f), 7, "Bob")));
+            AddLauncherButton(launcher, "LaserPenStop", () => EventBus.TriggerEvent(new DestroyMirrorCursorEvent(7)));
+        }
+
+        private const string SharingFolder = "sharing/";
+
+        /// <summary>What show prints of the app's buttons: a disabled one says so, a tablet button its state other than normal, a viewer button its state and hint.</summary>
         private static void DescribeInteractButton(GameObject go, StringBuilder line)
         {
             InteractButton button = go.GetComponent<InteractButton>();
@@ -53,10 +86,11 @@ namespace Host
             {
                 line.Append(" (disabled)");
             }
-            ContentButtonController contentButton = go.GetComponent<ContentButtonController>();
-            if (contentButton != null && contentButton.BtnState != BtnState.Normal)
+            VRMeetingButtonController state = go.GetComponent<VRMeetingButtonController>();
+            GenieButtonMenuView hint = go.GetComponent<GenieButtonMenuView>();
+            if (state != null && (state.BtnState != BtnState.Normal || hint != null))
             {
-                line.Append(" (" + contentButton.BtnState + ")");
+                line.Append(" (" + state.BtnState + (hint != null ? ", " + hint.HintKey : "") + ")");
             }
         }
 

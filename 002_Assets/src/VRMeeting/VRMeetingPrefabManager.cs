@@ -142,6 +142,8 @@ namespace VRMeeting
         [Serializable]
         public class InMeetingBtnPrefabs
         {
+            public GameObject contentBtnTemplatePrefab;
+
             public GameObject contentBtn3TemplatePrefab;
         }
 
@@ -151,6 +153,14 @@ namespace VRMeeting
             public GameObject panelHologramPrefab;
 
             public GameObject panelPrefab;
+
+            public GameObject panelHologramXLPrefab;
+
+            public GameObject panelXLPrefab;
+
+            public GameObject panelHologramLPrefab;
+
+            public GameObject panelLPrefab;
         }
 
         [Serializable]

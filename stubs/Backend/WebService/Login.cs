@@ -1,5 +1,6 @@
-// Stand-in of the meeting web service's sign-in: seeded users and rooms, a new room session token per sign-in.
+// Stand-in of the meeting web service's sign-in: seeded users and rooms, one session token per room for its members.
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
@@ -11,14 +12,16 @@ namespace Backend
     {
         /// <summary>
         /// POST /webservice/login { userName, roomId, password }: the user must be seeded ("users": userName, accountId,
-        /// name, accessToken) and the password the room's ("rooms": roomId, password, host); the answer is the account,
-        /// its access token, the room, a new session token and whether the user hosts the room. A refusal is a 401 whose
+        /// name, accessToken) and the password the room's ("rooms": roomId, password, host, a custom-scene room's customScene);
+        /// the answer is the account, its access token, the room, the room's session token (made at its first sign-in, the
+        /// same for every member), its custom scene and whether the user hosts the room. A refusal is a 401 whose
         /// body is ERROR_LOGIN_USER_NOT_FOUND, ERROR_LOGIN_ROOM_NOT_FOUND or ERROR_LOGIN_WRONG_PASSWORD.
         /// </summary>
         private static void MapLogin(WebApplication app, JsonNode seed)
         {
             JsonNode[] users = seed?["users"]?.AsArray().ToArray() ?? new JsonNode[0];
             JsonNode[] rooms = seed?["rooms"]?.AsArray().ToArray() ?? new JsonNode[0];
+            ConcurrentDictionary<string, string> roomTokens = new ConcurrentDictionary<string, string>();
 
             app.MapPost("/webservice/login", (JsonNode body) =>
             {
@@ -39,7 +42,8 @@ namespace Backend
                     name = (string)user["name"],
                     accessToken = (string)user["accessToken"],
                     roomId = (string)room["roomId"],
-                    token = Guid.NewGuid().ToString("N"),
+                    token = roomTokens.GetOrAdd((string)room["roomId"], id => Guid.NewGuid().ToString("N")),
+                    customScene = (string)room["customScene"],
                     isHost = (string)room["host"] == accountId
                 });
             });

@@ -10,6 +10,7 @@ namespace Backend
         static partial void MapWebService(WebApplication app, JsonNode seed)
         {
             MapLogin(app, seed?["login"]);
+            MapSharing(app);
         }
     }
 }
