@@ -1,14 +1,22 @@
-// The start's share of 002_Assets: the managers, the headset rig, the debug objects and a Canvas with the first screens.
+// The start's share of 002_Assets: the managers, the headset rig, the devices, the debug objects and a Canvas with the first screens.
 using System;
+using System.Collections;
 using System.Text;
+using CommonComponent;
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.StandIn;
 using VRMeeting;
+using VRMeeting.DebugFunctions;
+using VRMeeting.Events.Note;
+using VRMeeting.Events.ScreenCapture;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
+using VRMeeting.Note;
+using VRMeeting.ScreenCapture;
 
 namespace Host
 {
@@ -16,13 +24,21 @@ namespace Host
     {
         private const int WaitDialogSeconds = 30;
 
+        /// <summary>Seconds the start's fade-in takes once the headset rig is built.</summary>
+        public const float StartFadeInSeconds = 1f;
+
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
             Player.Describing -= DescribeInteractButton;
             Player.Describing += DescribeInteractButton;
+            Player.Describing -= DescribeScreenFader;
+            Player.Describing += DescribeScreenFader;
             InstantiateNamed("Managers/AssetsManagers", null);
             InstantiateNamed("Managers/VRSystem", null);
+            FadeInWhenRigBuilt();
+            new GameObject("ScreenCapturer").AddComponent<ScreenCapturer>().Setting = new ScreenCapturerSetting();
+            new GameObject("NoteDevice").AddComponent<NoteDevice>();
             InstantiateNamed("Debug/TestChangeLanguage", null);
             AddPolygonCountSample();
 
@@ -42,6 +58,80 @@ namespace Host
             AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+            AddLauncherButton(launcher, "Snapshot", Snapshot);
+            AddLauncherButton(launcher, "Note", () => EventBus.TriggerEvent(new CreateNoteMenuEvent(null, canvas)));
+            AddLauncherButton(launcher, "CloseNote", () => EventBus.TriggerEvent(new CloseCurrentNoteEvent()));
+            AddLauncherButton(launcher, "CompositorFade", () => VRSystem.instance.StartCoroutine(CompositorFade()));
+            AddLauncherButton(launcher, "PrefabSettings", () => VRSystem.instance.StartCoroutine(LoadPrefabSettings()));
+        }
+
+        /// <summary>The scene loads behind a fade: covered until the headset rig is built, then uncovered (MS22).</summary>
+        private static void FadeInWhenRigBuilt()
+        {
+            VRMeetingScreenFaderManager.instance.AddScreenFader(VRSystem.instance, 0f, StartFadeInSeconds);
+            Callback<CameraRigBuiltEvent> fadeIn = null;
+            fadeIn = theEvent =>
+            {
+                EventBus.StopListeningEvent(fadeIn);
+                VRMeetingScreenFaderManager.instance.FadeFromTextureToScreen(VRSystem.instance);
+            };
+            EventBus.StartListeningEvent(fadeIn);
+        }
+
+        /// <summary>What show prints of an eye camera's fader: its alpha (1 covers the view).</summary>
+        private static void DescribeScreenFader(GameObject go, StringBuilder line)
+        {
+            ScreenFader fader = go.GetComponent<ScreenFader>();
+            if (fader != null)
+            {
+                line.Append(" [fade ").Append(fader.CurrentAlpha.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
+            }
+        }
+
+        /// <summary>The tablet's snapshot button (the Genie tablet issue) until it lands: the tool opens, the main camera's view is captured, the tool closes.</summary>
+        private static void Snapshot()
+        {
+            EventBus.TriggerEvent(new CreateScreenCaptureToolEvent());
+            Camera camera = Camera.main;
+            RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 24);
+            camera.targetTexture = renderTexture;
+            camera.Render();
+            camera.targetTexture = null;
+            EventBus.TriggerEvent(new ScreenCaptureEvent(renderTexture, ScreenCaptureMode.NormalMode));
+            EventBus.TriggerEvent(new DestroyScreenCaptureToolEvent());
+        }
+
+        /// <summary>The SteamVR compositor's loading fade, out and in again (it fades only with a headset: VRSystem.HasVRDevice).</summary>
+        private static IEnumerator CompositorFade()
+        {
+            yield return VRMeetingSteamVRCompositorController.instance.FadeOutToCompositor();
+            Debug.Log("[Program][CompositorFade] faded out: " + VRMeetingSteamVRCompositorController.instance.IsFading);
+            yield return VRMeetingSteamVRCompositorController.instance.FadeInFromCompositor();
+            Debug.Log("[Program][CompositorFade] faded in: " + !VRMeetingSteamVRCompositorController.instance.IsFading);
+        }
+
+        /// <summary>Loads each group of prefab settings, three from Resources and the lobby's as an addressable asset.</summary>
+        private static IEnumerator LoadPrefabSettings()
+        {
+            PrefabObjectInfo[] infos = new PrefabObjectInfo[4];
+            foreach (PrefabSourceType type in Enum.GetValues(typeof(PrefabSourceType)))
+            {
+                string path = "PrefabSettings/" + type + "Settings";
+                bool addressable = type == PrefabSourceType.LobbyPrefab;
+                infos[(int)type] = new PrefabObjectInfo
+                {
+                    sourceType = type,
+                    loadingSetting = addressable ? PrefabComponentLoading.FromAddressableAssets : PrefabComponentLoading.FromResources,
+                    prefabComponentsResourcePath = addressable ? null : path,
+                    prefabComponentAssets = addressable ? new AssetReference(path) : null
+                };
+            }
+            VRMeetingPrefabLoaderPolicy policy = new VRMeetingPrefabLoaderPolicy(infos);
+            foreach (PrefabObjectInfo info in infos)
+            {
+                yield return policy.LoadPrefabSourceCoroutine(info.sourceType);
+                Debug.Log("[Program][PrefabSettings] " + info.sourceType + " (" + info.loadingSetting + "): " + policy.GetPrefabAssets(info.sourceType));
+            }
         }
 
         /// <summary>What show prints of the app's buttons: a disabled one says so.</summary>

@@ -1,2 +1,7 @@
 // Namespaces of the project that first-commit files import but whose types this fragment does not hold: each holds one
 // empty marker so that the using directives compile. A namespace leaves this list once a real type lives in it.
+namespace VRMeeting.Annotation { internal static class ImportedNamespace { } }
+namespace VRMeeting.Dialog { internal static class ImportedNamespace { } }
+namespace VRMeeting.Loading { internal static class ImportedNamespace { } }
+namespace VRMeeting.Session { internal static class ImportedNamespace { } }
+namespace VRMeeting.VPersona { internal static class ImportedNamespace { } }

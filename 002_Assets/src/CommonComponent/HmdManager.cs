@@ -22,5 +22,8 @@ namespace CommonComponent
         {
             get { return cameraEyeObjs; }
         }
+
+        /// <summary>True while a spectator camera, not the headset, gives the desktop view.</summary>
+        public bool IsSpectatorViewActive { get; set; }
     }
 }

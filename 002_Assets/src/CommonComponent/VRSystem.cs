@@ -60,6 +60,11 @@ namespace CommonComponent
             instance = this;
         }
 
+        private void Start()
+        {
+            EventBus.TriggerEvent(new CameraRigBuiltEvent());
+        }
+
         private void OnDestroy()
         {
             if (instance == this)

@@ -13,9 +13,17 @@ namespace VRMeeting
         [SerializeField]
         private CommonPrefabs commonPrefab = new CommonPrefabs();
 
+        [SerializeField]
+        private NotePrefabs notePrefabsCategory = new NotePrefabs();
+
         public CommonPrefabs CommonPrefab
         {
             get { return commonPrefab; }
+        }
+
+        public NotePrefabs NotePrefabsCategory
+        {
+            get { return notePrefabsCategory; }
         }
 
         private void Awake()
@@ -47,6 +55,12 @@ namespace VRMeeting
         public class CommonMenuPrefabs
         {
             public GameObject docSelectMenu;
+        }
+
+        [Serializable]
+        public class NotePrefabs
+        {
+            public GameObject textNotePrefab;
         }
     }
 }

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Networking;
+using CommonComponent;
+using VRMeeting.Data;
 
 namespace VRMeeting
 {
@@ -31,6 +33,26 @@ namespace VRMeeting
                 }
                 onSuccess?.Invoke(request.downloadHandler.text);
             }
+        }
+
+        /// <summary>Runs a request in the scene (on the WebRequestManager).</summary>
+        protected Coroutine Run(IEnumerator request)
+        {
+            return ManagerComponent<WebRequestManager>.Instance.StartCoroutine(request);
+        }
+
+        /// <summary>The signed-in user's note storage: bytes uploaded and the limit of their plan.</summary>
+        public void GetUploadedSize(Action<GetUploadedSizeResponseData> onSuccess, Action<string> onError)
+        {
+            NoteRequestData requestData = new NoteRequestData { UserId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id };
+            Run(SendJsonRequest("note/uploaded-size", requestData, text => onSuccess(JsonUtility.FromJson<GetUploadedSizeResponseData>(text)), onError));
+        }
+
+        /// <summary>Stores a note image of the signed-in user; answers the storage after it.</summary>
+        public void UploadNoteImage(NoteRequestData requestData, Action<GetUploadedSizeResponseData> onSuccess, Action<string> onError)
+        {
+            requestData.UserId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+            Run(SendJsonRequest("note/upload", requestData, text => onSuccess(JsonUtility.FromJson<GetUploadedSizeResponseData>(text)), onError));
         }
     }
 }

@@ -5,6 +5,17 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60f;
 
+        /// <summary>Where Render writes; null for the screen.</summary>
+        public RenderTexture targetTexture { get; set; }
+
+        public float aspect => targetTexture != null ? (float)targetTexture.width / targetTexture.height : (float)Screen.width / Screen.height;
+
+        /// <summary>Nothing is drawn: the target texture is cleared to blank pixels.</summary>
+        public void Render()
+        {
+            targetTexture?.Clear();
+        }
+
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main
         {
@@ -27,6 +38,15 @@ namespace UnityEngine
         public static int width => 1920;
 
         public static int height => 1080;
+
+        /// <summary>Kept as set: no display dims here.</summary>
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+    }
+
+    public sealed partial class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
     }
 
     public static partial class Graphics

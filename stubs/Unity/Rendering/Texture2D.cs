@@ -1,4 +1,4 @@
-// Stand-in of UnityEngine.Texture2D (pixel data): format and pixel bytes held as data; nothing is uploaded.
+// Stand-in of UnityEngine.Texture2D (pixel data): format and pixel bytes held as data (rows bottom-up); nothing is uploaded.
 namespace UnityEngine
 {
     public enum TextureFormat
@@ -14,6 +14,11 @@ namespace UnityEngine
     public partial class Texture2D : Texture
     {
         private byte[] m_Pixels;
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+            : this(width, height, textureFormat, mipChain, false)
+        {
+        }
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
@@ -33,9 +38,81 @@ namespace UnityEngine
             System.Array.Copy(data, sourceDataStartIndex, Pixels, 0, System.Math.Min(Pixels.Length, data.Length - sourceDataStartIndex));
         }
 
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
+        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
         {
             isReadable = !makeNoLongerReadable;
+        }
+
+        /// <summary>Copies a rectangle of RenderTexture.active into the texture at (destX, destY).</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            RenderTexture src = RenderTexture.active;
+            byte[] from = src.Pixels;
+            byte[] to = Pixels;
+            int bpp = BytesPerPixel(format);
+            int x0 = (int)source.x, y0 = (int)source.y;
+            for (int y = 0; y < (int)source.height && y0 + y < src.height && destY + y < m_Height; y++)
+            {
+                for (int x = 0; x < (int)source.width && x0 + x < src.width && destX + x < m_Width; x++)
+                {
+                    int i = ((y0 + y) * src.width + x0 + x) * 4;
+                    WritePixel(to, ((destY + y) * m_Width + destX + x) * bpp, from[i], from[i + 1], from[i + 2], from[i + 3]);
+                }
+            }
+        }
+
+        /// <summary>The pixels as RGBA32 bytes (rows bottom-up).</summary>
+        internal byte[] GetRgba32()
+        {
+            byte[] px = Pixels;
+            int bpp = BytesPerPixel(format);
+            byte[] rgba = new byte[m_Width * m_Height * 4];
+            for (int p = 0; p < m_Width * m_Height; p++)
+            {
+                int i = p * bpp;
+                switch (format)
+                {
+                    case TextureFormat.RGB24:
+                        rgba[p * 4] = px[i]; rgba[p * 4 + 1] = px[i + 1]; rgba[p * 4 + 2] = px[i + 2]; rgba[p * 4 + 3] = 255;
+                        break;
+                    case TextureFormat.ARGB32:
+                        rgba[p * 4] = px[i + 1]; rgba[p * 4 + 1] = px[i + 2]; rgba[p * 4 + 2] = px[i + 3]; rgba[p * 4 + 3] = px[i];
+                        break;
+                    case TextureFormat.RGBA32:
+                        System.Array.Copy(px, i, rgba, p * 4, 4);
+                        break;
+                    default:
+                        throw new System.NotSupportedException("Texture2D stand-in: no RGBA view of " + format);
+                }
+            }
+            return rgba;
+        }
+
+        /// <summary>Replaces size and pixels by an RGBA32 image (rows bottom-up), as LoadImage does.</summary>
+        internal void SetRgba32(int width, int height, byte[] rgba)
+        {
+            m_Width = width;
+            m_Height = height;
+            format = TextureFormat.RGBA32;
+            m_Pixels = rgba;
+        }
+
+        private void WritePixel(byte[] to, int i, byte r, byte g, byte b, byte a)
+        {
+            switch (format)
+            {
+                case TextureFormat.RGB24:
+                    to[i] = r; to[i + 1] = g; to[i + 2] = b;
+                    break;
+                case TextureFormat.ARGB32:
+                    to[i] = a; to[i + 1] = r; to[i + 2] = g; to[i + 3] = b;
+                    break;
+                case TextureFormat.RGBA32:
+                    to[i] = r; to[i + 1] = g; to[i + 2] = b; to[i + 3] = a;
+                    break;
+                default:
+                    throw new System.NotSupportedException("Texture2D stand-in: ReadPixels into " + format);
+            }
         }
 
         private static int BytesPerPixel(TextureFormat format)

@@ -1,4 +1,4 @@
-// Stand-in for the pointer and keyboard: the click and type commands of the console and what show prints of UI objects (not Unity API).
+// Stand-in for the pointer and keyboard: the click, type and key commands of the console and what show prints of UI objects (not Unity API).
 using System;
 using System.IO;
 using System.Text;
@@ -60,6 +60,21 @@ namespace UnityEngine.StandIn
                     GameObject go = ActiveAt(path, writer);
                     if (go == null) return true;
                     if (!Type(go, text)) writer.WriteLine("error: no input field at '" + path + "'");
+                    RunUntilSettled();
+                    return true;
+                }
+                case "key":
+                {
+                    string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    float seconds = 0f;
+                    if (parts.Length == 0 || !Enum.TryParse(parts[0], true, out KeyCode key) || key == KeyCode.None
+                        || (parts.Length > 1 && !float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)))
+                    {
+                        writer.WriteLine("error: key KEY [SECONDS] (a KeyCode name such as F6 or UpArrow)");
+                        return true;
+                    }
+                    PressKey(key, seconds);
+                    Run(seconds);
                     RunUntilSettled();
                     return true;
                 }

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace VRMeeting.Events.UI
 {
     public class MenuFocusEvent
@@ -42,6 +44,35 @@ namespace VRMeeting.Events.UI
         public LanguageChangeEvent(string languageCode)
         {
             this.languageCode = languageCode;
+        }
+    }
+
+    public class GeneiButtonPressEvent
+    {
+    }
+
+    public class CloseMainMenuEvent
+    {
+        public CloseMainMenuEvent() { }
+    }
+
+    public class RetrieveMainMenuEvent
+    {
+        public readonly Transform mainMenuTrans;
+
+        public RetrieveMainMenuEvent(Transform mainMenuTrans)
+        {
+            this.mainMenuTrans = mainMenuTrans;
+        }
+    }
+
+    public class SpectatorCameraActiveEvent
+    {
+        public readonly bool isActive;
+
+        public SpectatorCameraActiveEvent(bool isActive)
+        {
+            this.isActive = isActive;
         }
     }
 }

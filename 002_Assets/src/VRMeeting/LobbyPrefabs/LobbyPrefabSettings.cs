@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VRMeeting.LobbyPrefabs
+{
+    /// <summary>Settings asset of the lobby's prefabs (PrefabSourceType.LobbyPrefab).</summary>
+    public class LobbyPrefabSettings : ScriptableObject
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace VRMeeting
+{
+    /// <summary>How a group of prefab settings is loaded.</summary>
+    public enum PrefabComponentLoading
+    {
+        FromResources,
+        FromAddressableAssets
+    }
+}
