@@ -51,7 +51,7 @@ namespace VRMeeting {
                 loadingScreen = request.asset as Texture;
             }
 
-            GetOverlayHandle(OverlayHandleName);
+            loadingScreenOverlayHandle = GetOverlayHandle(OverlayHandleName);
 
             if (showLogo) {
                 SteamVR_Skybox.SetOverride(loadingScreen, loadingScreen, background, background, background, background);

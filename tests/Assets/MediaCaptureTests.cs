@@ -1,0 +1,306 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Text;
+using CommonComponent;
+using SkiaSharp;
+using SmartLocalization;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Valve.VR;
+using VRMeeting;
+using VRMeeting.DebugFunctions;
+using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.Note;
+using VRMeeting.Events.ScreenCapture;
+using VRMeeting.Events.SpectatorCamera;
+using VRMeeting.Events.SpeechToText;
+using VRMeeting.Events.UI;
+using VRMeeting.Note;
+using VRMeeting.ScreenCapture;
+using VRMeeting.Users;
+using Tests.FriendGraph;
+using Xunit;
+
+namespace Tests.Assets
+{
+    /// <summary>Media and capture (MS7-MS9, MS21-MS24) through the start's scene over the backend stand-in.</summary>
+    public class MediaCaptureTests : IClassFixture<FriendGraphBackend>, IDisposable
+    {
+        private readonly FriendGraphBackend backend;
+        private readonly List<string> logs = new List<string>();
+
+        public MediaCaptureTests(FriendGraphBackend backend)
+        {
+            this.backend = backend;
+            Player.Reset();
+            ((IDictionary)typeof(EventBus).GetField("eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            Host.Program.BackendUrl = backend.Url;
+            Host.Program.BuildScene();
+            Application.logMessageReceived += OnLog;
+            Player.Step();
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            Player.Reset();
+        }
+
+        private void OnLog(string message, string stackTrace, LogType type)
+        {
+            lock (logs) logs.Add(message);
+        }
+
+        private bool Logged(string start)
+        {
+            lock (logs) return logs.Any(l => l.StartsWith(start, StringComparison.Ordinal));
+        }
+
+        private static string Do(string command)
+        {
+            StringWriter writer = new StringWriter();
+            Player.Command(command, writer);
+            return writer.ToString();
+        }
+
+        private static void SignIn(string userId)
+        {
+            VRMeetingDataManager.instance.UsersData.Me.Profile.Id = userId;
+        }
+
+        private long UploadedSize(string userId)
+        {
+            using HttpClient http = new HttpClient();
+            string body = http.PostAsync(backend.Url + "/webservice/note/uploaded-size",
+                new StringContent("{\"UserId\":\"" + userId + "\"}", Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
+            return JsonUtility.FromJson<GetUploadedSizeResponseData>(body).UploadedSize;
+        }
+
+        /// <summary>A render texture holding 4x2 known pixels: bottom row A B C D, top row E F G H.</summary>
+        private static RenderTexture KnownCapture()
+        {
+            Texture2D source = new Texture2D(4, 2);
+            byte[] pixels = new byte[4 * 2 * 4];
+            for (int i = 0; i < 8; i++)
+            {
+                pixels[i * 4] = (byte)(10 + i * 20);
+                pixels[i * 4 + 1] = (byte)(200 - i * 20);
+                pixels[i * 4 + 2] = (byte)(i * 7);
+                pixels[i * 4 + 3] = 255;
+            }
+            source.SetPixelData(pixels, 0);
+            RenderTexture capture = new RenderTexture(4, 2, 24);
+            Graphics.Blit(source, capture);
+            return capture;
+        }
+
+        private static SKColor Expected(int i) => new SKColor((byte)(10 + i * 20), (byte)(200 - i * 20), (byte)(i * 7), 255);
+
+        [Fact]
+        public void SelfieCaptureIsSavedAsAMirroredPngNoteAndUploaded()
+        {
+            SignIn("acc-alice");
+            long before = UploadedSize("acc-alice");
+            ScreenCaptureNoteSaveEvent saved = null;
+            EventBus.StartListeningEvent<ScreenCaptureNoteSaveEvent>(e => saved = e);
+
+            EventBus.TriggerEvent(new ScreenCaptureEvent(KnownCapture(), ScreenCaptureMode.SelfieMode));
+
+            Assert.True(Player.RunUntil(() => Logged("[NoteUploadHelper][OnUploadSucceed]")));
+            Assert.Equal(4, saved.width);
+            Assert.Equal(2, saved.height);
+            using SKBitmap png = SKBitmap.Decode(saved.pngData);
+            Assert.Equal(new[] { 7, 6, 5, 4, 3, 2, 1, 0 }.Select(Expected), new[] { (0, 0), (1, 0), (2, 0), (3, 0), (0, 1), (1, 1), (2, 1), (3, 1) }.Select(p => png.GetPixel(p.Item1, p.Item2)));
+            Assert.Equal(before + saved.pngData.Length, UploadedSize("acc-alice"));
+        }
+
+        [Fact]
+        public void CaptureOverThePlanLimitOpensTheDialogAndFailedQuotaQueriesGiveUpAfterFive()
+        {
+            SignIn("acc-bob");
+            int saves = 0;
+            EventBus.StartListeningEvent<ScreenCaptureNoteSaveEvent>(e => saves++);
+
+            Do("click Canvas/Launcher/Snapshot");
+            Assert.True(Player.RunUntil(() => Player.FindPath("AddressBookWaitDialog(Clone)") != null));
+            Assert.Equal(LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Message_exceed_storage_limitation_Lite"),
+                Player.FindPath("AddressBookWaitDialog(Clone)/Message").GetComponent<TMP_Text>().text);
+            Assert.Equal(0, saves);
+
+            SignIn(null);
+            Do("click Canvas/Launcher/Snapshot");
+            Assert.True(Player.RunUntil(() => Logged("[NoteUploadHelper][OnUploadFailed]")));
+            Assert.True(Logged("[NoteDevice::OnGetUploadedSizeFailed] Retry count: 4"));
+            Assert.True(Logged("[NoteDevice::OnGetUploadedSizeFailed] Give up! Directly try uploading."));
+            Assert.Equal(1, saves);
+        }
+
+        [Fact]
+        public void NoteMenuEventsOpenAlignFollowAndCloseTheSpeechToTextNote()
+        {
+            SignIn("acc-alice");
+            GameObject tablet = new GameObject("Tablet");
+            tablet.transform.position = new Vector3(1f, 1f, 1f);
+            EventBus.TriggerEvent(new RetrieveMainMenuEvent(tablet.transform));
+
+            Do("click Canvas/Launcher/Note");
+            SpeechToTextNoteController note = NoteDevice.Instance.LayoutHandler.NoteController;
+            Assert.True(note.gameObject.activeSelf);
+            Assert.True(note.transform.Find("Private").GetComponent<Toggle>().isOn);
+            Assert.Equal("acc-alice", note.OwnerId);
+            Assert.Equal(new Vector3(1f, 1f, 0.8f), note.transform.position);
+            Assert.Equal(new Vector3(0.7f, 0.7f, 0.7f), note.transform.localScale);
+
+            VRSystem.instance.CameraRigRoot.transform.position = new Vector3(0f, 0f, 2f);
+            EventBus.TriggerEvent(new LocalSpeechToTextCaptureEvent("hello"));
+            EventBus.TriggerEvent(new NoteStopRecordingEvent());
+            EventBus.TriggerEvent(new LocalSpeechToTextCaptureEvent("lost"));
+            Player.Step();
+            Assert.Equal(new Vector3(1f, 1f, 2.8f), note.transform.position);
+            Assert.Equal("hello", note.transform.Find("Content").GetComponent<TMP_Text>().text);
+
+            string uid = note.Uid;
+            Do("click Canvas/Launcher/CloseNote");
+            Assert.False(note.gameObject.activeSelf);
+            Do("click Canvas/Launcher/Note");
+            Assert.Same(note, NoteDevice.Instance.LayoutHandler.NoteController);
+            Assert.Equal(uid, note.Uid);
+            Assert.True(note.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void DebugCameraKeysToggleAndMoveTheSpectatorCameraAndSaveAScreenshot()
+        {
+            Camera spectator = Player.FindPath("ScreenCapturer/SpectatorCamera(Clone)").GetComponent<Camera>();
+            bool? active = null;
+            EventBus.StartListeningEvent<SpectatorCameraActiveEvent>(e => active = e.isActive);
+            string[] before = Directory.Exists("Screenshots") ? Directory.GetFiles("Screenshots") : new string[0];
+
+            Do("key F5");
+            Assert.True(spectator.enabled && ScreenCapturer.IsSpectatorCameraEnabled && VRSystem.instance.HmdManager.IsSpectatorViewActive);
+            Assert.True(active);
+            Do("key UpArrow 1");
+            Assert.Equal(1.2f, spectator.transform.position.z, 3);
+            Do("key F6");
+            string shot = Directory.GetFiles("Screenshots").Except(before).Single();
+            try
+            {
+                Assert.Matches(@"screenshot_\d{8}_\d{6}\.png$", shot);
+                using SKCodec codec = SKCodec.Create(shot);
+                Assert.Equal(new SKSizeI(1024, 1024), codec.Info.Size);
+            }
+            finally
+            {
+                File.Delete(shot);
+            }
+            Do("key F5");
+            Assert.False(spectator.enabled);
+            Assert.False(active);
+        }
+
+        [Fact]
+        public void OtherPlayersSpectatorCamerasShowAsMarkersUntilHiddenOrGone()
+        {
+            EventBus.TriggerEvent(new OtherPlayerShowSpectatorCameraEvent("acc-bob", new Vector3(1f, 2f, 3f), Quaternion.identity));
+            EventBus.TriggerEvent(new OtherPlayerShowSpectatorCameraEvent("acc-bob", new Vector3(4f, 5f, 6f), Quaternion.Euler(0f, 90f, 0f)));
+            EventBus.TriggerEvent(new OtherPlayerShowSpectatorCameraEvent("acc-carol", Vector3.zero, Quaternion.identity));
+            Transform bob = Player.FindPath("SpectatorCameraVis-acc-bob");
+            Assert.Equal(new Vector3(4f, 5f, 6f), bob.position);
+            Assert.Equal(90f, bob.eulerAngles.y, 3);
+
+            EventBus.TriggerEvent(new OtherPlayerHideSpectatorCameraEvent("acc-bob"));
+            User carol = new User();
+            carol.Profile.Id = "acc-carol";
+            EventBus.TriggerEvent(new OtherPlayerLeftRoomEvent(carol));
+            Player.Step();
+            Assert.Null(Player.FindPath("SpectatorCameraVis-acc-bob"));
+            Assert.Null(Player.FindPath("SpectatorCameraVis-acc-carol"));
+        }
+
+        [Fact]
+        public void ImageCacheDownloadsResizesAndKeepsPicturesAndReportsFailures()
+        {
+            using (SKBitmap picture = new SKBitmap(64, 32))
+            {
+                picture.Erase(new SKColor(200, 10, 20));
+                using HttpClient http = new HttpClient();
+                http.PutAsync(backend.Url + "/files/pictures/red.png", new ByteArrayContent(picture.Encode(SKEncodedImageFormat.Png, 100).ToArray())).Result.EnsureSuccessStatusCode();
+            }
+            string url = backend.Url + "/files/pictures/red.png";
+            string missing = backend.Url + "/files/pictures/none.png";
+            Texture2D downloaded = null;
+            string failed = null;
+
+            VRMeetingImageDownloadManager.instance.DownloadImage(url, VRMeetingImageDownloadManager.ResizeLevel.Width_256, (u, t) => downloaded = t, u => failed = "wrong: " + u);
+            VRMeetingImageDownloadManager.instance.DownloadImage(missing, VRMeetingImageDownloadManager.ResizeLevel.Width_512, (u, t) => failed = "downloaded", u => failed = u);
+
+            Assert.True(Player.RunUntil(() => downloaded != null && failed != null));
+            Assert.Equal(missing, failed);
+            Assert.Equal((256, 128), (downloaded.width, downloaded.height));
+            Assert.Same(downloaded, VRMeetingImageDownloadManager.instance.GetTexture(url));
+            Assert.Null(VRMeetingImageDownloadManager.instance.GetTexture(missing));
+            using SKBitmap resized = SKBitmap.Decode(downloaded.EncodeToPNG());
+            Assert.Equal(new SKColor(200, 10, 20), resized.GetPixel(128, 64));
+        }
+
+        [Fact]
+        public void StartFadesInOnceTheRigIsBuiltAndTheLogoBoxShowsWhileALogoFadeLasts()
+        {
+            GameObject leftEye = VRSystem.instance.HmdManager.CameraEyeObjs[0];
+            ScreenFader fader = leftEye.GetComponents<ScreenFader>().Single(f => f);
+            Player.Run(0.5f);
+            Assert.InRange(fader.CurrentAlpha, 0.45f, 0.55f);
+            Player.Run(0.6f);
+            Assert.Equal(0f, fader.CurrentAlpha);
+            Player.Run(2f);
+            Assert.Empty(leftEye.GetComponents<ScreenFader>());
+
+            VRMeetingScreenFaderManager.instance.AddScreenFader(leftEye, 0f, 1f, showLogo: true);
+            GameObject logoBox = Player.FindPath("AssetsManagers/ScreenFaderLogoCubebox(Clone)").gameObject;
+            Assert.True(logoBox.activeSelf);
+            VRMeetingScreenFaderManager.instance.FadeFromTextureToScreen(leftEye);
+            Assert.False(logoBox.activeSelf);
+        }
+
+        [Fact]
+        public void CompositorFadesOutAndInOnlyWithAHeadset()
+        {
+            Do("click Canvas/Launcher/CompositorFade");
+            Assert.True(Logged("[Program][CompositorFade] faded in"));
+            Assert.Equal(0f, OpenVR.Compositor.GetCurrentGridAlpha());
+
+            typeof(VRSystem).GetField("isNonVRMode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(VRSystem.instance, false);
+            VRSystem.instance.StartCoroutine(VRMeetingSteamVRCompositorController.instance.FadeOutToCompositor(0.5f));
+            Player.Run(0.6f);
+            ulong overlay = 0;
+            Assert.Equal(EVROverlayError.None, OpenVR.Overlay.FindOverlay(SteamVR_Overlay.key + ".loadingScreen", ref overlay));
+            Assert.True(OpenVR.Overlay.IsOverlayVisible(overlay));
+            Assert.Equal(1f, OpenVR.Compositor.GetCurrentGridAlpha());
+            Assert.True(SteamVR_Render.pauseRendering && VRMeetingSteamVRCompositorController.instance.IsFading);
+
+            VRSystem.instance.StartCoroutine(VRMeetingSteamVRCompositorController.instance.FadeInFromCompositor(1f));
+            Player.Run(1.1f);
+            Assert.Equal(0f, OpenVR.Compositor.GetCurrentGridAlpha());
+            Assert.False(OpenVR.Overlay.IsOverlayVisible(overlay));
+            Assert.False(SteamVR_Render.pauseRendering || VRMeetingSteamVRCompositorController.instance.IsFading);
+        }
+
+        [Fact]
+        public void PrefabSettingsLoadFromResourcesAndAsAddressableAsset()
+        {
+            Do("click Canvas/Launcher/PrefabSettings");
+
+            Assert.True(Logged("[Program][PrefabSettings] InitPrefab (FromResources): InitPrefabSettings"));
+            Assert.True(Logged("[Program][PrefabSettings] CommonPrefab (FromResources): CommonPrefabSettings"));
+            Assert.True(Logged("[Program][PrefabSettings] LobbyPrefab (FromAddressableAssets): LobbyPrefabSettings"));
+            Assert.True(Logged("[Program][PrefabSettings] InMeetingPrefab (FromResources): InMeetingPrefabSettings"));
+        }
+    }
+}
