@@ -63,6 +63,7 @@ namespace Host
             AddLauncherButton(launcher, "CloseNote", () => EventBus.TriggerEvent(new CloseCurrentNoteEvent()));
             AddLauncherButton(launcher, "CompositorFade", () => VRSystem.instance.StartCoroutine(CompositorFade()));
             AddLauncherButton(launcher, "PrefabSettings", () => VRSystem.instance.StartCoroutine(LoadPrefabSettings()));
+            AddLauncherButton(launcher, "CustomScene", LoadCustomScene);
         }
 
         /// <summary>The scene loads behind a fade: covered until the headset rig is built, then uncovered (MS22).</summary>

@@ -14,11 +14,19 @@ namespace VRMeeting
         private CommonPrefabs commonPrefab = new CommonPrefabs();
 
         [SerializeField]
+        private InMeetingPrefabs inMeetingPrefab = new InMeetingPrefabs();
+
+        [SerializeField]
         private NotePrefabs notePrefabsCategory = new NotePrefabs();
 
         public CommonPrefabs CommonPrefab
         {
             get { return commonPrefab; }
+        }
+
+        public InMeetingPrefabs InMeetingPrefab
+        {
+            get { return inMeetingPrefab; }
         }
 
         public NotePrefabs NotePrefabsCategory
@@ -45,9 +53,17 @@ namespace VRMeeting
             [SerializeField]
             private CommonMenuPrefabs menuPrefabsCategory = new CommonMenuPrefabs();
 
+            [SerializeField]
+            private CommonTBDPrefabs tbdPrefabsCategory = new CommonTBDPrefabs();
+
             public CommonMenuPrefabs MenuPrefabsCategory
             {
                 get { return menuPrefabsCategory; }
+            }
+
+            public CommonTBDPrefabs TBDPrefabsCategory
+            {
+                get { return tbdPrefabsCategory; }
             }
         }
 
@@ -55,6 +71,32 @@ namespace VRMeeting
         public class CommonMenuPrefabs
         {
             public GameObject docSelectMenu;
+        }
+
+        [Serializable]
+        public class CommonTBDPrefabs
+        {
+            public GameObject streamControllerPrefab;
+            public GameObject streamModelPrefab;
+        }
+
+        [Serializable]
+        public class InMeetingPrefabs
+        {
+            [SerializeField]
+            private InMeetingAltatroRelatedPrefabs altatrorelatedPrefabsCategory = new InMeetingAltatroRelatedPrefabs();
+
+            public InMeetingAltatroRelatedPrefabs AltatrorelatedPrefabsCategory
+            {
+                get { return altatrorelatedPrefabsCategory; }
+            }
+        }
+
+        [Serializable]
+        public class InMeetingAltatroRelatedPrefabs
+        {
+            public GameObject altatroBulletinTemplate;
+            public GameObject altatroDecoWallTemplate;
         }
 
         [Serializable]
