@@ -1,18 +1,25 @@
-// The start's share of 002_Assets: the managers, the headset rig, the debug objects, the login screen (signing in enters the
-// room), and a Canvas with the first screens and the sharing samples.
+// The start's share of 002_Assets: the managers, the headset rig, the devices, the debug objects, the login screen (signing
+// in enters the room), and a Canvas with the first screens and the sharing samples.
 using System;
+using System.Collections;
 using System.Text;
+using CommonComponent;
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.StandIn;
-using CommonComponent;
 using VRMeeting;
+using VRMeeting.DebugFunctions;
 using VRMeeting.Events.LaserPen;
+using VRMeeting.Events.Note;
+using VRMeeting.Events.ScreenCapture;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
+using VRMeeting.Note;
+using VRMeeting.ScreenCapture;
 
 namespace Host
 {
@@ -20,13 +27,20 @@ namespace Host
     {
         private const int WaitDialogSeconds = 30;
 
+        /// <summary>Seconds the start's fade-in takes once the headset rig is built.</summary>
+        public const float StartFadeInSeconds = 1f;
+
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
             Player.Describing -= DescribeInteractButton;
             Player.Describing += DescribeInteractButton;
+            Player.Describing -= DescribeScreenFader;
+            Player.Describing += DescribeScreenFader;
             InstantiateNamed("Managers/AssetsManagers", null);
             InstantiateNamed("Managers/VRSystem", null);
+            FadeInWhenRigBuilt();
+            new GameObject("ScreenCapturer").AddComponent<ScreenCapturer>().Setting = new ScreenCapturerSetting();
             InstantiateNamed("Debug/TestChangeLanguage", null);
             // The room the app enters once the user signs in, as the room scene would hold it (a custom-scene room its scene).
             InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = EnterRoom;
@@ -46,13 +60,18 @@ namespace Host
             AddLauncherButton(launcher, "Height", () => OpenHeight(height));
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+            AddLauncherButton(launcher, "Snapshot", Snapshot);
+            AddLauncherButton(launcher, "CloseNote", () => EventBus.TriggerEvent(new CloseCurrentNoteEvent()));
+            AddLauncherButton(launcher, "CompositorFade", () => VRSystem.instance.StartCoroutine(CompositorFade()));
+            AddLauncherButton(launcher, "PrefabSettings", () => VRSystem.instance.StartCoroutine(LoadPrefabSettings()));
             AddSharingSamples(launcher);
         }
 
-        /// <summary>The room entered on sign-in: the tablet's device, and the room's custom scene when its data names one.</summary>
+        /// <summary>The room entered on sign-in: the tablet's and the notes' devices, and the room's custom scene when its data names one.</summary>
         private static void EnterRoom()
         {
             InstantiateNamed("Devices/MainMenuDevice", null);
+            new GameObject("NoteDevice").AddComponent<NoteDevice>();
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
             if (!string.IsNullOrEmpty(customScene))
             {
@@ -77,6 +96,79 @@ namespace Host
         }
 
         private const string SharingFolder = "sharing/";
+
+
+        /// <summary>The scene loads behind a fade: covered until the headset rig is built, then uncovered (MS22).</summary>
+        private static void FadeInWhenRigBuilt()
+        {
+            VRMeetingScreenFaderManager.instance.AddScreenFader(VRSystem.instance, 0f, StartFadeInSeconds);
+            Callback<CameraRigBuiltEvent> fadeIn = null;
+            fadeIn = theEvent =>
+            {
+                EventBus.StopListeningEvent(fadeIn);
+                VRMeetingScreenFaderManager.instance.FadeFromTextureToScreen(VRSystem.instance);
+            };
+            EventBus.StartListeningEvent(fadeIn);
+        }
+
+        /// <summary>What show prints of an eye camera's fader: its alpha (1 covers the view).</summary>
+        private static void DescribeScreenFader(GameObject go, StringBuilder line)
+        {
+            ScreenFader fader = go.GetComponent<ScreenFader>();
+            if (fader != null)
+            {
+                line.Append(" [fade ").Append(fader.CurrentAlpha.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
+            }
+        }
+
+        /// <summary>
+        /// The screen-capture tool that the tablet's ScreenCapture button would open (the tool is not in the repo: the
+        /// button's menu is empty): the tool opens, the main camera's view is captured, the tool closes.
+        /// </summary>
+        private static void Snapshot()
+        {
+            EventBus.TriggerEvent(new CreateScreenCaptureToolEvent());
+            Camera camera = Camera.main;
+            RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 24);
+            camera.targetTexture = renderTexture;
+            camera.Render();
+            camera.targetTexture = null;
+            EventBus.TriggerEvent(new ScreenCaptureEvent(renderTexture, ScreenCaptureMode.NormalMode));
+            EventBus.TriggerEvent(new DestroyScreenCaptureToolEvent());
+        }
+
+        /// <summary>The SteamVR compositor's loading fade, out and in again (it fades only with a headset: VRSystem.HasVRDevice).</summary>
+        private static IEnumerator CompositorFade()
+        {
+            yield return VRMeetingSteamVRCompositorController.instance.FadeOutToCompositor();
+            Debug.Log("[Program][CompositorFade] faded out: " + VRMeetingSteamVRCompositorController.instance.IsFading);
+            yield return VRMeetingSteamVRCompositorController.instance.FadeInFromCompositor();
+            Debug.Log("[Program][CompositorFade] faded in: " + !VRMeetingSteamVRCompositorController.instance.IsFading);
+        }
+
+        /// <summary>Loads each group of prefab settings, three from Resources and the lobby's as an addressable asset.</summary>
+        private static IEnumerator LoadPrefabSettings()
+        {
+            PrefabObjectInfo[] infos = new PrefabObjectInfo[4];
+            foreach (PrefabSourceType type in Enum.GetValues(typeof(PrefabSourceType)))
+            {
+                string path = "PrefabSettings/" + type + "Settings";
+                bool addressable = type == PrefabSourceType.LobbyPrefab;
+                infos[(int)type] = new PrefabObjectInfo
+                {
+                    sourceType = type,
+                    loadingSetting = addressable ? PrefabComponentLoading.FromAddressableAssets : PrefabComponentLoading.FromResources,
+                    prefabComponentsResourcePath = addressable ? null : path,
+                    prefabComponentAssets = addressable ? new AssetReference(path) : null
+                };
+            }
+            VRMeetingPrefabLoaderPolicy policy = new VRMeetingPrefabLoaderPolicy(infos);
+            foreach (PrefabObjectInfo info in infos)
+            {
+                yield return policy.LoadPrefabSourceCoroutine(info.sourceType);
+                Debug.Log("[Program][PrefabSettings] " + info.sourceType + " (" + info.loadingSetting + "): " + policy.GetPrefabAssets(info.sourceType));
+            }
+        }
 
         /// <summary>What show prints of the app's buttons: a disabled one says so, a tablet button its state other than normal, a viewer button its state and hint.</summary>
         private static void DescribeInteractButton(GameObject go, StringBuilder line)

@@ -4,5 +4,10 @@ namespace ClientCommon { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Authentication { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Room { internal static class ImportedNamespace { } }
 namespace UiLibrary { internal static class ImportedNamespace { } }
+namespace VRMeeting.Annotation { internal static class ImportedNamespace { } }
+namespace VRMeeting.Dialog { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }
+namespace VRMeeting.Loading { internal static class ImportedNamespace { } }
 namespace VRMeeting.RenderUnit { internal static class ImportedNamespace { } }
+namespace VRMeeting.Session { internal static class ImportedNamespace { } }
+namespace VRMeeting.VPersona { internal static class ImportedNamespace { } }

@@ -6,6 +6,7 @@ namespace VRMeeting
         GeniePdfMenuController,
         GeniePptMenuController,
         GenieMovieMenuController,
-        GeniePicMenuController
+        GeniePicMenuController,
+        NoteDevice
     }
 }

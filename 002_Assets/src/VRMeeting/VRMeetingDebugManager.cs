@@ -3,7 +3,8 @@ using UnityEngine;
 namespace VRMeeting
 {
     /// <summary>
-    /// Debug settings of the app: RTSP instead of HLS streaming, and the players' debug panels.
+    /// Debug settings and tools of the app: RTSP instead of HLS streaming, the players' debug panels, the screen
+    /// capturer's and spectator camera's cameras and the marker shown where another player's spectator camera is.
     /// </summary>
     public class VRMeetingDebugManager : MonoBehaviour
     {
@@ -15,6 +16,15 @@ namespace VRMeeting
         [SerializeField]
         private bool showDebugInformation;
 
+        [SerializeField]
+        private GameObject screenCaptureCameraPrefab;
+
+        [SerializeField]
+        private GameObject spectatorCameraPrefab;
+
+        [SerializeField]
+        private GameObject spectatorCameraVisualizationPrefab;
+
         public bool UseRtspStreaming
         {
             get { return useRtspStreaming; }
@@ -24,6 +34,21 @@ namespace VRMeeting
         public bool ShowDebugInformation
         {
             get { return showDebugInformation; }
+        }
+
+        public GameObject ScreenCaptureCameraPrefab
+        {
+            get { return screenCaptureCameraPrefab; }
+        }
+
+        public GameObject SpectatorCameraPrefab
+        {
+            get { return spectatorCameraPrefab; }
+        }
+
+        public GameObject SpectatorCameraVisualizationPrefab
+        {
+            get { return spectatorCameraVisualizationPrefab; }
         }
 
         private void Awake()

@@ -11,6 +11,7 @@ namespace Backend
         {
             MapLogin(app, seed?["login"]);
             MapSharing(app);
+            MapNotes(app, seed?["notes"]);
         }
     }
 }

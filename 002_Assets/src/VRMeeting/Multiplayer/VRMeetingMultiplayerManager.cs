@@ -6,8 +6,11 @@ using Photon.Realtime;
 using UnityEngine;
 using VRMeeting.Events;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.Note;
 using VRMeeting.Events.RoomControl;
+using VRMeeting.Events.SpectatorCamera;
 using VRMeeting.Events.UI;
+using VRMeeting.Users;
 
 namespace VRMeeting.Multiplayer
 {
@@ -34,7 +37,10 @@ namespace VRMeeting.Multiplayer
             CloseMovie,
             CloseMovieHls,
             PlayPicFile,
-            ClosePic
+            ClosePic,
+            PublicNote,
+            ShowSpectatorCamera,
+            HideSpectatorCamera
         }
 
         // Room properties: the presenter and the big screen, and what each kind of content shares now.
@@ -103,7 +109,10 @@ namespace VRMeeting.Multiplayer
         public override void OnPlayerLeftRoom(Photon.Realtime.Player otherPlayer)
         {
             Debug.Log("[VRMeetingMultiplayerManager][OnPlayerLeftRoom] " + otherPlayer.UserId);
-            EventBus.TriggerEvent(new OtherPlayerLeftRoomEvent());
+            User user = new User();
+            user.Profile.Id = otherPlayer.UserId;
+            user.Profile.Name = otherPlayer.NickName;
+            EventBus.TriggerEvent(new OtherPlayerLeftRoomEvent(user));
         }
 
         public override void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged)
@@ -154,6 +163,16 @@ namespace VRMeeting.Multiplayer
                     break;
                 case MessageCode.ClosePic:
                     EventBus.TriggerEvent(new VRMeetingMultiplayerClosePicEvent(senderId));
+                    break;
+                case MessageCode.PublicNote:
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerPublicNoteEvent(senderId));
+                    break;
+                case MessageCode.ShowSpectatorCamera:
+                    object[] pose = (object[])photonEvent.CustomData;
+                    EventBus.TriggerEvent(new OtherPlayerShowSpectatorCameraEvent(senderId, (Vector3)pose[0], (Quaternion)pose[1]));
+                    break;
+                case MessageCode.HideSpectatorCamera:
+                    EventBus.TriggerEvent(new OtherPlayerHideSpectatorCameraEvent(senderId));
                     break;
             }
         }
@@ -317,6 +336,23 @@ namespace VRMeeting.Multiplayer
         public void CleanCurrentPicFileState(bool immediately)
         {
             SaveState(PicStateKey, null);
+        }
+
+        /// <summary>Tells the others that the public notes changed.</summary>
+        public void SendPublicNoteMessage()
+        {
+            Send(MessageCode.PublicNote, NetworkTargets.OTHERS, false);
+        }
+
+        /// <summary>Shows the others where my spectator camera is.</summary>
+        public void SendShowSpectatorCameraMessage(Transform cameraTransform)
+        {
+            Send(MessageCode.ShowSpectatorCamera, NetworkTargets.OTHERS, false, cameraTransform.position, cameraTransform.rotation);
+        }
+
+        public void SendHideSpectatorCameraMessage()
+        {
+            Send(MessageCode.HideSpectatorCamera, NetworkTargets.OTHERS, false);
         }
 
         /// <summary>Keeps what is shared now in the room (null removes it) for whoever joins later.</summary>

@@ -1,3 +1,5 @@
+using VRMeeting.Users;
+
 namespace VRMeeting.Events.Multiplayer
 {
     public class ConnectedToServerEvent
@@ -30,6 +32,12 @@ namespace VRMeeting.Events.Multiplayer
 
     public class OtherPlayerLeftRoomEvent
     {
+        public readonly User user;
+
+        public OtherPlayerLeftRoomEvent(User user)
+        {
+            this.user = user;
+        }
     }
 
     public class VRMeetingMultiplayerScreenCloseEvent
@@ -61,6 +69,16 @@ namespace VRMeeting.Events.Multiplayer
         public readonly string senderPlayerId;
 
         public VRMeetingMultiplayerClosePicEvent(string senderPlayerId)
+        {
+            this.senderPlayerId = senderPlayerId;
+        }
+    }
+
+    public class VRMeetingMultiplayerPublicNoteEvent
+    {
+        public readonly string senderPlayerId;
+
+        public VRMeetingMultiplayerPublicNoteEvent(string senderPlayerId)
         {
             this.senderPlayerId = senderPlayerId;
         }

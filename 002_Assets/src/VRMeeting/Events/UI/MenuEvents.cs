@@ -210,11 +210,11 @@ namespace VRMeeting.Events.UI
 
     public class RetrieveMainMenuEvent
     {
-        public readonly Transform mainMenu;
+        public readonly Transform mainMenuTrans;
 
-        public RetrieveMainMenuEvent(Transform mainMenu)
+        public RetrieveMainMenuEvent(Transform mainMenuTrans)
         {
-            this.mainMenu = mainMenu;
+            this.mainMenuTrans = mainMenuTrans;
         }
     }
 
@@ -518,6 +518,16 @@ namespace VRMeeting.Events.UI
         public IsBuferingEvent(bool isBuffering)
         {
             this.isBuffering = isBuffering;
+        }
+    }
+
+    public class SpectatorCameraActiveEvent
+    {
+        public readonly bool isActive;
+
+        public SpectatorCameraActiveEvent(bool isActive)
+        {
+            this.isActive = isActive;
         }
     }
 }
