@@ -1,11 +1,15 @@
 // The start's share of 002_Assets: the managers, the headset rig, the debug objects and a Canvas with the first screens.
 using System;
+using System.IO;
 using System.Text;
+using CommonComponent;
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using VRMeeting;
+using VRMeeting.Altatro.BusinessCommunity;
+using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
@@ -16,12 +20,21 @@ namespace Host
     {
         private const int WaitDialogSeconds = 30;
 
+        /// <summary>The seeded account the start signs in with (until the login signs in).</summary>
+        private const string SeededAccountId = "acc-alice";
+        private const string SeededAccessToken = "key-alice";
+
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
+            WriteServerLocationConfig();
             Player.Describing -= DescribeInteractButton;
             Player.Describing += DescribeInteractButton;
             InstantiateNamed("Managers/AssetsManagers", null);
+            SocialManager.instance.SetSignInAccount(SeededAccountId, SeededAccessToken);
+            VRMeetingDataManager.instance.UsersData.Me.Profile.Id = SeededAccountId;
+            VRMeetingTALRATIXCommunityManager.instance.InitBusinessFriendGraphSession();
+            VRMeetingTALRATIXCommunityManager.instance.GetIsUserAgreeUseCommunityService(VRMeetingTALRATIXCommunityManager.instance.RetrieveCurrentUser);
             InstantiateNamed("Managers/VRSystem", null);
             InstantiateNamed("Debug/TestChangeLanguage", null);
             AddPolygonCountSample();
@@ -42,6 +55,17 @@ namespace Host
             AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+        }
+
+        /// <summary>ServerLocationConfig.txt in StreamingAssets, its one location's OMC host at the backend.</summary>
+        private static void WriteServerLocationConfig()
+        {
+            ServerLocationConfigSets config = new ServerLocationConfigSets
+            {
+                active = "local",
+                serverSets = new[] { new ServerLocationConfigSets.ServerSet { location = "local", omcUrl = BackendUrl + "/business/admin_console/api/v1/" } }
+            };
+            File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "ServerLocationConfig.txt"), JsonUtility.ToJson(config));
         }
 
         /// <summary>What show prints of the app's buttons: a disabled one says so.</summary>

@@ -42,6 +42,7 @@ namespace Backend
             MapFriendGraph(app, seed["friendGraph"]);
             MapFileHost(app, seed["fileHost"]);
             MapWebService(app, seed["webService"]);
+            MapOmc(app, seed["omc"], seed["friendGraph"]["accounts"]);
             return app;
         }
 
@@ -50,5 +51,7 @@ namespace Backend
         static partial void MapFileHost(WebApplication app, JsonNode seed);
 
         static partial void MapWebService(WebApplication app, JsonNode seed);
+
+        static partial void MapOmc(WebApplication app, JsonNode seed, JsonNode accounts);
     }
 }

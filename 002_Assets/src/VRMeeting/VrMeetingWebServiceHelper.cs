@@ -14,6 +14,12 @@ namespace VRMeeting
     {
         public static string WebServiceUrl { get; set; } = string.Empty;
 
+        /// <summary>The avatar pictures of the users with these iris (users without one are left out).</summary>
+        public IEnumerator GetUserAvatarUrlsRequest(AddressBook.VRMeetingAddressBookAvatarUrlManager.UserAvatarUrlsInput input, Action<string> onSuccess, Action<string> onError)
+        {
+            return SendJsonRequest("addressbook/avatar_urls", input, onSuccess, onError);
+        }
+
         protected IEnumerator SendJsonRequest(string route, object requestData, Action<string> onSuccess, Action<string> onError)
         {
             string url = WebServiceUrl.TrimEnd('/') + "/" + route.TrimStart('/');

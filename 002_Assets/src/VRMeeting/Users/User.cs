@@ -16,5 +16,10 @@ namespace VRMeeting.Users
         public bool IsGuest { get; set; }
 
         public TalratixUserInfo MyTalratixUserInfo { get; set; }
+
+        /// <summary>Whether the user answered the application-usage-tracking consent, and the answer (1 agrees).</summary>
+        public bool HasSetApplicationUsageTracking { get; set; }
+
+        public int ApplicationUsageTrackingSetting { get; set; }
     }
 }

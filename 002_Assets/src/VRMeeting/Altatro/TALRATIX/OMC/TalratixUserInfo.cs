@@ -9,6 +9,12 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
     [Serializable]
     public class TalratixUserInfo
     {
+        public string acc_id;
+
+        public string name;
+
+        public string email;
+
         public List<TalratixOrgInfoBasic> org = new List<TalratixOrgInfoBasic>();
     }
 }

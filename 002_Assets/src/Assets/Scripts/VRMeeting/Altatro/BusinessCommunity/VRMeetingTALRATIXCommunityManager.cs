@@ -7,10 +7,12 @@ using ViveSR.anipal.Eye;
 using FriendGraph;
 using FriendGraph.Business;
 using FriendGraph.Model;
-using FriendGraph.Model.Configs;
+using static FriendGraph.Model.Configs;
 
 namespace VRMeeting.Altatro.BusinessCommunity
 {
+    using FriendGraph.Business;
+
     public class VRMeetingTALRATIXCommunityManager : MonoBehaviour, ISDKErrorDelegate, IDelegateListener
     {
         private static VRMeetingTALRATIXCommunityManager vrMeetingTALRATIXCommunityManager;
@@ -132,12 +134,13 @@ namespace VRMeeting.Altatro.BusinessCommunity
 
 
 
-        [SerializeField] private BE_HostType communityServerForMasterBuild = BE_HostType.STAGE;
+        [SerializeField] private BE_HostType communityServerForMasterBuild = BE_HostType.Stage;
 
         void OnEnable()
         {
             if(AddressBookUtils.IsSupportBusinessCommunity)
             {
+                CommonComponent.EventBus.StartListeningEvent<VRMeeting.Events.AddressbookReadNoteCompleteEvent>(OnAddressbookReadNoteCompleteEvent);
             }
         }
 
@@ -145,6 +148,7 @@ namespace VRMeeting.Altatro.BusinessCommunity
         {
             if(AddressBookUtils.IsSupportBusinessCommunity)
             {
+                CommonComponent.EventBus.StopListeningEvent<VRMeeting.Events.AddressbookReadNoteCompleteEvent>(OnAddressbookReadNoteCompleteEvent);
             }
         }
 
@@ -207,8 +211,8 @@ namespace VRMeeting.Altatro.BusinessCommunity
             }
 
             fgm = Singleton<FriendGraphManager>.Instance;
-            fgm.Configs.CommunityHost = BE_HostType.SERVER;
-            fgm.Configs.SyncHost = BE_HostType.SERVER;
+            fgm.Configs.CommunityHost = BE_HostType.Production;
+            fgm.Configs.SyncHost = BE_HostType.Production;
             if (fgm == null)
             {
                 Debug.LogError("[VRMeetingTALRATIXCommunityManager][Init] Null FriendGraphManager.");

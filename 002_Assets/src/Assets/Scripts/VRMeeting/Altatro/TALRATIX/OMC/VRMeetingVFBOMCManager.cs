@@ -523,7 +523,7 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
 
         public string GetOMCResourceUsageHostPath()
         {
-            return "https://" + GetOMCDomain() + _RESOURCE_USAGE_API_PATH;
+            return new System.Uri(GetOMCHostPath()).GetLeftPart(System.UriPartial.Authority) + _RESOURCE_USAGE_API_PATH;
         }
 
         private int GetDeviceType(CommonComponent.VRHeadSetDevice device)

@@ -1,0 +1,17 @@
+using System;
+
+namespace VRMeeting.Altatro.TALRATIX.OMC
+{
+    /// <summary>
+    /// A space: its id, name and type.
+    /// </summary>
+    [Serializable]
+    public class TalratixSpaceInfoBasic
+    {
+        public string space_id;
+
+        public string name;
+
+        public string type;
+    }
+}

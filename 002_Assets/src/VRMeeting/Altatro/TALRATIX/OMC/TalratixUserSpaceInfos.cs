@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace VRMeeting.Altatro.TALRATIX.OMC
+{
+    /// <summary>
+    /// The spaces a user is a member of.
+    /// </summary>
+    [Serializable]
+    public class TalratixUserSpaceInfos
+    {
+        public List<TalratixSpaceInfoBasic> spaces = new List<TalratixSpaceInfoBasic>();
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for the web service's dynamic sessions: a session is joined by its ID and its host or participant code.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace Backend
+{
+    public static partial class BackendServer
+    {
+        /// <summary>
+        /// Sessions of the seed, their times given in minutes from the server's start. validate_id_and_code answers
+        /// "invalid" unless the ID exists and the code is its host or participant code; else the session with its times.
+        /// </summary>
+        private static void MapDynamicSession(WebApplication app, JsonNode seed)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            JsonObject[] sessions = seed.AsArray().Select(s =>
+            {
+                JsonObject session = s.DeepClone().AsObject();
+                session["sessionStartTime"] = now + (long)session["startOffsetMinutes"] * 60;
+                session["sessionEndTime"] = now + (long)session["endOffsetMinutes"] * 60;
+                return session;
+            }).ToArray();
+            app.MapPost("/webservice/talratix/dynamicsession/validate_id_and_code", async (HttpContext context) =>
+            {
+                JsonNode input = await JsonNode.ParseAsync(context.Request.Body);
+                string code = (string)input["sessionCode"];
+                JsonObject session = sessions.FirstOrDefault(s => (string)s["sessionId"] == (string)input["sessionId"]
+                    && !string.IsNullOrEmpty(code) && (code == (string)s["dynamicRoomHostCode"] || code == (string)s["dynamicRoomPartCode"]));
+                return Results.Text(session == null ? "\"invalid\"" : session.ToJsonString(), "application/json");
+            });
+        }
+    }
+}
