@@ -1,2 +1,4 @@
 // Namespaces of the project that first-commit files import but whose types this fragment does not hold: each holds one
 // empty marker so that the using directives compile. A namespace leaves this list once a real type lives in it.
+namespace VRMeeting.Altatro.TALRATIX.Events { internal static class ImportedNamespace { } }
+namespace VRMeeting.AltatroHomeUI { internal static class ImportedNamespace { } }

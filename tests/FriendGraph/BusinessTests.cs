@@ -95,7 +95,8 @@ namespace Tests.FriendGraph
             Manager.RegistSDKErrorDelegate(first);
             Manager.RegistDelegate<global::FriendGraph.ISDKErrorDelegate>(second);
             Assert.Equal(new[] { first, second }, Manager.GetDelegates<global::FriendGraph.ISDKErrorDelegate>());
-            Assert.Empty(Manager.GetDelegates<global::FriendGraph.Business.ISDKErrorDelegate>());
+            // The business list holds only the start's business-community manager (signed in at the start).
+            Assert.Equal(new object[] { VRMeeting.Altatro.BusinessCommunity.VRMeetingTALRATIXCommunityManager.instance }, Manager.GetDelegates<global::FriendGraph.Business.ISDKErrorDelegate>());
 
             Manager.UnregistSDKErrorDelegate(first);
             Manager.GetSession("nobody");

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 
 namespace UnityEngine.StandIn
@@ -46,9 +47,13 @@ namespace UnityEngine.StandIn
             SynchronizationContext.SetSynchronizationContext(SyncContext);
             try
             {
-                foreach (Transform root in s_Roots.ToArray())
+                // Objects that OnDestroy handlers create while the scene goes are cleared too.
+                while (s_Roots.Any(Object.IsAlive))
                 {
-                    if (Object.IsAlive(root)) DestroyNow(root.m_GameObject, true);
+                    foreach (Transform root in s_Roots.ToArray())
+                    {
+                        if (Object.IsAlive(root)) DestroyNow(root.m_GameObject, true);
+                    }
                 }
             }
             finally

@@ -574,11 +574,11 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
             {
                 return true;
             }
-            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == Events.UI.FileType.Video)
+            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == VRMeeting.Events.UI.FileType.Video)
             {
                 return true;
             }
-            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == Events.UI.FileType.PowerPoint)
+            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == VRMeeting.Events.UI.FileType.PowerPoint)
             {
                 return true;
             }
@@ -598,11 +598,11 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
             {
                 omcContentType = ContentType.Desktop;
             }
-            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == Events.UI.FileType.Video)
+            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == VRMeeting.Events.UI.FileType.Video)
             {
                 omcContentType = ContentType.Video;
             }
-            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == Events.UI.FileType.PowerPoint)
+            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == VRMeeting.Events.UI.FileType.PowerPoint)
             {
                 omcContentType = ContentType.PPT;
             }

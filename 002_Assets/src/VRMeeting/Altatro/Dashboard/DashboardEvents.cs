@@ -1,0 +1,7 @@
+namespace VRMeeting.Altatro.Dashboard
+{
+    /// <summary>Close the dashboard.</summary>
+    public class HideDashboardEvent
+    {
+    }
+}

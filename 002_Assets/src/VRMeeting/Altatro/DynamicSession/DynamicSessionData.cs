@@ -1,0 +1,25 @@
+using System;
+
+namespace VRMeeting.Altatro.DynamicSession
+{
+    /// <summary>
+    /// A dynamic session: the room it runs in, its host and participant codes, its scene and its times (Unix seconds).
+    /// </summary>
+    [Serializable]
+    public class DynamicSessionData
+    {
+        public string dynamicRoomId;
+
+        public string dynamicRoomToken;
+
+        public string dynamicRoomHostCode;
+
+        public string dynamicRoomPartCode;
+
+        public string customScene;
+
+        public long sessionStartTime;
+
+        public long sessionEndTime;
+    }
+}

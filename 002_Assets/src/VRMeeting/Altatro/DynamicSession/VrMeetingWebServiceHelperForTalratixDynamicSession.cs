@@ -1,0 +1,16 @@
+using System;
+
+namespace VRMeeting.Altatro.DynamicSession
+{
+    /// <summary>
+    /// The web service's dynamic-session requests; each runs on the data manager and calls back with the answer's text.
+    /// </summary>
+    public class VrMeetingWebServiceHelperForTalratixDynamicSession : VrMeetingWebServiceHelper
+    {
+        /// <summary>Answers "invalid" (quoted), or the session (DynamicSessionData) whose ID and code these are.</summary>
+        public void ValidateSessionIdAndCodeRequest(ValidateSessionIdAndCodeInputModel input, Action<string> onComplete, Action<string> onFailed)
+        {
+            VRMeetingDataManager.instance.StartCoroutine(SendJsonRequest("talratix/dynamicsession/validate_id_and_code", input, onComplete, onFailed));
+        }
+    }
+}
