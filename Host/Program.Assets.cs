@@ -9,9 +9,11 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using VRMeeting;
 using VRMeeting.Altatro.BusinessCommunity;
+using VRMeeting.Altatro.Calendar;
 using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
 
 namespace Host
@@ -47,6 +49,8 @@ namespace Host
             AddressBookWaitDialogController waitDialog = InstantiateNamed("Menus/AddressBookWaitDialog", canvas).GetComponent<AddressBookWaitDialogController>();
             InstantiateNamed("UI/RoleLabel", canvas);
             InstantiateNamed("UI/NameCard", canvas);
+            AltatroCalendarInputJoinSessionController joinSession = InstantiateNamed("Menus/AltatroCalendarInputJoinSession", canvas).GetComponent<AltatroCalendarInputJoinSessionController>();
+            ViewerInRoomControlBarController controlBar = InstantiateNamed("UI/ViewerInRoomControlBar", canvas).GetComponent<ViewerInRoomControlBarController>();
 
             Transform launcher = new GameObject("Launcher").transform;
             launcher.SetParent(canvas, false);
@@ -55,6 +59,8 @@ namespace Host
             AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+            AddLauncherButton(launcher, "JoinSession", () => joinSession.OpenPanel());
+            AddLauncherButton(launcher, "ViewerControlBar", controlBar.Open);
         }
 
         /// <summary>ServerLocationConfig.txt in StreamingAssets, its one location's OMC host at the backend.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Component and Behaviour: what is attached to a GameObject.
+// Stand-in for UnityEngine.Component, Behaviour and Animator: what is attached to a GameObject.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -65,5 +65,13 @@ namespace UnityEngine
         }
 
         public bool isActiveAndEnabled => m_Enabled && (object)m_GameObject != null && !m_Destroyed && m_GameObject.activeInHierarchy;
+    }
+
+    /// <summary>Animator: takes the triggers it is set (nothing is animated).</summary>
+    public partial class Animator : Behaviour
+    {
+        public void SetTrigger(string name)
+        {
+        }
     }
 }

@@ -57,6 +57,7 @@ namespace UnityEngine.UI
         public AnimationTriggers animationTriggers { get => m_AnimationTriggers; set => m_AnimationTriggers = value; }
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
+        public Animator animator => GetComponent<Animator>();
 
         protected override void Awake()
         {

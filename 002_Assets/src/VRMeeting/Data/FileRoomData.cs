@@ -8,5 +8,7 @@ namespace VRMeeting.Data
     [Serializable]
     public class FileRoomData
     {
+        /// <summary>The room is a container space (a building), not a space of one.</summary>
+        public bool isContainer;
     }
 }
