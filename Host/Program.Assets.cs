@@ -1,14 +1,12 @@
-// The start's share of 002_Assets: the managers, the headset rig, the debug objects and a Canvas with the first screens.
+// The start's share of 002_Assets: the managers, the headset rig, the debug objects, the login screen and a Canvas with the first screens.
 using System;
 using System.IO;
 using System.Text;
-using CommonComponent;
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using VRMeeting;
-using VRMeeting.Altatro.BusinessCommunity;
 using VRMeeting.Altatro.Calendar;
 using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Menu;
@@ -22,10 +20,6 @@ namespace Host
     {
         private const int WaitDialogSeconds = 30;
 
-        /// <summary>The seeded account the start signs in with (until the login signs in).</summary>
-        private const string SeededAccountId = "acc-alice";
-        private const string SeededAccessToken = "key-alice";
-
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
@@ -33,19 +27,16 @@ namespace Host
             Player.Describing -= DescribeInteractButton;
             Player.Describing += DescribeInteractButton;
             InstantiateNamed("Managers/AssetsManagers", null);
-            SocialManager.instance.SetSignInAccount(SeededAccountId, SeededAccessToken);
-            VRMeetingDataManager.instance.UsersData.Me.Profile.Id = SeededAccountId;
-            VRMeetingTALRATIXCommunityManager.instance.InitBusinessFriendGraphSession();
-            VRMeetingTALRATIXCommunityManager.instance.GetIsUserAgreeUseCommunityService(VRMeetingTALRATIXCommunityManager.instance.RetrieveCurrentUser);
             InstantiateNamed("Managers/VRSystem", null);
             InstantiateNamed("Debug/TestChangeLanguage", null);
+            // The room the app enters once the user signs in, as the room scene would hold it.
+            InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = () => InstantiateNamed("Devices/MainMenuDevice", null);
             AddPolygonCountSample();
 
             GameObject canvasObj = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));
             Transform canvas = canvasObj.transform;
             KeyboardMenuController keyboard = InstantiateNamed("Menus/InRoomKeyboardMenu", canvas).GetComponentInChildren<KeyboardMenuController>(true);
             HeightInformationMenuController height = InstantiateNamed("Menus/HeightInformationMenu", canvas).GetComponent<HeightInformationMenuController>();
-            LobbySettingMenuController lobbySetting = InstantiateNamed("Menus/LobbySettingMenu", canvas).GetComponent<LobbySettingMenuController>();
             AddressBookWaitDialogController waitDialog = InstantiateNamed("Menus/AddressBookWaitDialog", canvas).GetComponent<AddressBookWaitDialogController>();
             InstantiateNamed("UI/RoleLabel", canvas);
             InstantiateNamed("UI/NameCard", canvas);
@@ -56,11 +47,11 @@ namespace Host
             launcher.SetParent(canvas, false);
             AddLauncherButton(launcher, "Keyboard", () => OpenKeyboard(keyboard));
             AddLauncherButton(launcher, "Height", () => OpenHeight(height));
-            AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
             AddLauncherButton(launcher, "JoinSession", () => joinSession.OpenPanel());
             AddLauncherButton(launcher, "ViewerControlBar", controlBar.Open);
+            AddLauncherButton(launcher, "CustomScene", LoadCustomScene);
         }
 
         /// <summary>ServerLocationConfig.txt in StreamingAssets, its one location's OMC host at the backend.</summary>
@@ -74,13 +65,18 @@ namespace Host
             File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "ServerLocationConfig.txt"), JsonUtility.ToJson(config));
         }
 
-        /// <summary>What show prints of the app's buttons: a disabled one says so.</summary>
+        /// <summary>What show prints of the app's buttons: a disabled one says so, a tablet button its state other than normal.</summary>
         private static void DescribeInteractButton(GameObject go, StringBuilder line)
         {
             InteractButton button = go.GetComponent<InteractButton>();
             if (button != null && !button.IsEnable)
             {
                 line.Append(" (disabled)");
+            }
+            ContentButtonController contentButton = go.GetComponent<ContentButtonController>();
+            if (contentButton != null && contentButton.BtnState != BtnState.Normal)
+            {
+                line.Append(" (" + contentButton.BtnState + ")");
             }
         }
 

@@ -8,15 +8,17 @@ using FriendGraph.Model;
 using Tests.FriendGraph;
 using UnityEngine.StandIn;
 using VRMeeting.Altatro.BusinessCommunity;
+using VRMeeting.Events.BusinessCommunity;
 using VRMeeting.Events.FriendGraph;
 using Xunit;
+using static Tests.FriendGraph.FriendGraphScene;
 
 namespace Tests.Assets
 {
     using global::FriendGraph.Business;
 
     /// <summary>AB16: the business community as the start's sign-in opens it, over the backend's FriendGraph business API.</summary>
-    public class BusinessCommunityTests : SignedInScene, IClassFixture<FriendGraphBackend>
+    public class BusinessCommunityTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
         private const string BobIri = "https://friends-api.example/users/acc-bob";
         private const string CarolIri = "https://friends-api.example/users/acc-carol";
@@ -53,8 +55,11 @@ namespace Tests.Assets
         [Fact]
         public void AB16_SignInOpensTheCommunityAndItsChats()
         {
+            bool userChanged = false;
+            EventBus.StartListeningEvent<BusinessCommunityCurrentUserDataChanged>(e => userChanged = true);
+            Assert.True(SignIn("alice", "1001", "1234"));
             Assert.True(Player.RunUntil(() => chatsChanged.Count > 0, 10f));
-            Assert.True(Logged("Trigger BusinessCommunityCurrentUserDataChanged."));
+            Assert.True(userChanged);
             Assert.Equal("Alice", Community.Me.Name);
             Assert.Equal(new[] { "org-1" }, Community.Me.OrgIds);
             Assert.Equal(2, Community.ChatsList.Count);
@@ -85,11 +90,8 @@ namespace Tests.Assets
         [Fact]
         public void ChatsComeInPagesOfFifty()
         {
+            Assert.True(SignIn("bob", "1001", "1234"));
             Assert.True(Player.RunUntil(() => chatsChanged.Count > 0, 10f));
-            Community.UninitBusinessFriendGraphSession();
-            SocialManager.instance.SetSignInAccount("acc-bob", "key-bob");
-            Community.InitBusinessFriendGraphSession();
-            Community.GetIsUserAgreeUseCommunityService();
             for (int i = 0; i < 50; i++)
             {
                 Call<IBusinessChat>((ok, fail) => Community.CreateGroupChat("Room " + i, "", new IUser[] { new UserInfo { Iri = CarolIri } }, "org-1", false, i, ok, fail));
@@ -99,9 +101,8 @@ namespace Tests.Assets
         }
 
         [Fact]
-        public void WithoutASessionCallsFailAsTheSdkWould()
+        public void BeforeTheSignInCallsFailAsTheSdkWould()
         {
-            Community.UninitBusinessFriendGraphSession();
             ErrorResponse error = Assert.IsType<ErrorResponse>(Done((ok, fail) => Community.MuteChat(BobIri, 1, ok, fail)));
             Assert.Equal((ErrorResponse.ErrorType.SDK, "NULL_FG_SESSION"), (error.errorType, error.Code));
             Assert.False(Community.HasUnreadChat());

@@ -10,11 +10,12 @@ using VRMeeting.Altatro.Events;
 using VRMeeting.AltatroHomeUI.Events;
 using VRMeeting.Notification;
 using Xunit;
+using static Tests.FriendGraph.FriendGraphScene;
 
 namespace Tests.Assets
 {
     /// <summary>AB14: joining a session by its ID and code, typed on the keyboard, checked by the backend's dynamic-session service.</summary>
-    public class JoinSessionTests : SignedInScene, IClassFixture<FriendGraphBackend>
+    public class JoinSessionTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
         private const string Panel = "Canvas/AltatroCalendarInputJoinSession/";
         private const string Keys = "MultiLanguageKeyboard/KeyboardMenu/";

@@ -7,18 +7,20 @@ using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Events.UI;
 using VRMeeting.Telemetry;
 using Xunit;
+using static Tests.FriendGraph.FriendGraphScene;
 using ErrorResponse = FriendGraph.ErrorResponse;
 
 namespace Tests.Assets
 {
     /// <summary>AB17-AB18: the OMC admin-console client and its usage telemetry, against the backend's OMC routes.</summary>
-    public class OmcTests : SignedInScene, IClassFixture<FriendGraphBackend>
+    public class OmcTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
         private readonly string backendUrl;
 
         public OmcTests(FriendGraphBackend backend) : base(backend)
         {
             backendUrl = backend.Url;
+            Assert.True(SignIn("alice", "1001", "1234"));
         }
 
         private static VRMeetingVFBOMCManager Omc => ManagerComponent<VRMeetingVFBOMCManager>.Instance;

@@ -1,6 +1,3 @@
-using System.Collections;
-using System.Reflection;
-using CommonComponent;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -11,42 +8,30 @@ using Xunit;
 namespace Tests.Assets
 {
     /// <summary>AB19: the desktop viewer's control bar in a room, opened and pressed as from the console.</summary>
-    public class ViewerControlBarTests
+    public class ViewerControlBarTests : AssetsScene
     {
         private const string Bar = "Canvas/ViewerInRoomControlBar/Bar/";
-
-        public ViewerControlBarTests()
-        {
-            Player.Reset();
-            ((IDictionary)typeof(EventBus).GetField("eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            Host.Program.BuildScene();
-            Player.Step();
-        }
-
-        private static T Find<T>(string path) where T : Component => Player.FindPath(path).GetComponent<T>();
-
-        private static bool Active(string path) => Player.FindPath(path).gameObject.activeInHierarchy;
 
         [Fact]
         public void AB19_ControlBarMutesTogglesPanelsAndSlides()
         {
-            Player.Command("click Canvas/Launcher/ViewerControlBar", System.IO.TextWriter.Null);
+            Do("click Canvas/Launcher/ViewerControlBar");
             Assert.Equal(("Unmute", "Leave space", "1"), (Find<TMP_Text>(Bar + "Mute/Label").text, Find<TMP_Text>(Bar + "Quit/Label").text, Find<TMP_Text>(Bar + "InRoomUsers/Count").text));
             Texture2D defaultIcon = Resources.Load<Texture2D>("UI/ViewerInRoomControlBar/DefaultAvatar");
             Assert.Same(defaultIcon, Find<Image>(Bar + "SelfProfile/Avatar").material.mainTexture);
 
-            Player.Command("click " + Bar + "Mute", System.IO.TextWriter.Null);
+            Do("click " + Bar + "Mute");
             Assert.Equal("Mute", Find<TMP_Text>(Bar + "Mute/Label").text);
             Assert.Same(Resources.Load<Sprite>("UI/ViewerInRoomControlBar/MicMute"), Find<Image>(Bar + "Mute/Icon").sprite);
-            Assert.True(Active(Bar + "Mute/RedDot"));
-            Player.Command("click " + Bar + "Mute", System.IO.TextWriter.Null);
-            Assert.Equal(("Unmute", false), (Find<TMP_Text>(Bar + "Mute/Label").text, Active(Bar + "Mute/RedDot")));
+            Assert.True(IsActive(Bar + "Mute/RedDot"));
+            Do("click " + Bar + "Mute");
+            Assert.Equal(("Unmute", false), (Find<TMP_Text>(Bar + "Mute/Label").text, IsActive(Bar + "Mute/RedDot")));
 
-            Player.Command("click " + Bar + "Tools", System.IO.TextWriter.Null);
-            Assert.True(Active("Canvas/ViewerInRoomControlBar/ToolsPanel"));
-            Player.Command("click " + Bar + "AddressBook", System.IO.TextWriter.Null);
+            Do("click " + Bar + "Tools");
+            Assert.True(IsActive("Canvas/ViewerInRoomControlBar/ToolsPanel"));
+            Do("click " + Bar + "AddressBook");
             Assert.True(Player.FindPath("AddressBookPanel(Clone)").gameObject.activeSelf);
-            Player.Command("click " + Bar + "AddressBook", System.IO.TextWriter.Null);
+            Do("click " + Bar + "AddressBook");
             Assert.False(Player.FindPath("AddressBookPanel(Clone)").gameObject.activeSelf);
 
             ViewerInRoomControlBarView view = Find<ViewerInRoomControlBarView>("Canvas/ViewerInRoomControlBar/Bar");
@@ -61,7 +46,7 @@ namespace Tests.Assets
             view.SetSelfSpeakingBackgroundVisible(true);
             Material wave = Find<RawImage>(Bar + "SelfProfile/SpeakingWave").material;
             Player.Run(0.6f);
-            Assert.True(Active(Bar + "SelfProfile/SpeakingWave"));
+            Assert.True(IsActive(Bar + "SelfProfile/SpeakingWave"));
             Assert.Equal(1f, wave.GetFloat("_AlphaScale"));
         }
     }

@@ -51,7 +51,7 @@ namespace Tests.FriendGraph
         }
 
         /// <summary>Starts a call and runs frames until it calls back; returns what it handed back.</summary>
-        protected static T Wait<T>(Action<Action<T>> start)
+        internal static T Wait<T>(Action<Action<T>> start)
         {
             bool done = false;
             T result = default;

@@ -11,6 +11,7 @@ namespace Backend
         {
             MapDynamicSession(app, seed["dynamicSessions"]);
             MapAddressBookAvatars(app, seed["avatars"]);
+            MapLogin(app, seed?["login"]);
         }
     }
 }

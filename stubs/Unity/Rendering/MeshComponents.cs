@@ -1,4 +1,4 @@
-// Stand-in of the mesh components: MeshFilter, MeshRenderer and MeshCollider hold their mesh and materials; nothing is drawn or collided.
+// Stand-in of the mesh components: MeshFilter, MeshRenderer, BoxCollider and MeshCollider hold their mesh, materials and bounds; nothing is drawn or collided.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -20,6 +20,22 @@ namespace UnityEngine
 
         public Material sharedMaterial { get; set; }
 
+        private bool m_MaterialInstanced;
+
+        /// <summary>The renderer's own copy of its material, made on first use (as Unity instantiates it).</summary>
+        public Material material
+        {
+            get
+            {
+                if (!m_MaterialInstanced)
+                {
+                    sharedMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material((Shader) null);
+                    m_MaterialInstanced = true;
+                }
+                return sharedMaterial;
+            }
+        }
+
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
     }
 
@@ -30,6 +46,13 @@ namespace UnityEngine
     public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
+    }
+
+    public partial class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+
+        public Vector3 size { get; set; } = Vector3.one;
     }
 
     public partial class MeshCollider : Collider

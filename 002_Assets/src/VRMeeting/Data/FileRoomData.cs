@@ -10,5 +10,9 @@ namespace VRMeeting.Data
     {
         /// <summary>The room is a container space (a building), not a space of one.</summary>
         public bool isContainer;
+
+        public string roomId;
+
+        public string token;
     }
 }

@@ -8,14 +8,13 @@ namespace VRMeeting.NoneVR.UICanvas
 {
     /// <summary>
     /// The desktop viewer's control bar in a room: its texts in the app's language, the user's avatar picture, the
-    /// number of users in the room, and the mute button, whose icon follows the local microphone.
+    /// number of users in the room, and the mute button of the voice chat, whose icon follows the local microphone.
     /// </summary>
     public class ViewerInRoomControlBarController : MenuController
     {
         [SerializeField] private Texture2D defaultAvatarIcon;
 
         private ViewerInRoomControlBarView controlBarView;
-        private bool isMute;
 
         protected override void SetMenuView(MenuView view)
         {
@@ -34,6 +33,10 @@ namespace VRMeeting.NoneVR.UICanvas
             controlBarView.OnLanguageChange();
             controlBarView.SetupAvatarTexture(VRMeetingDataManager.instance.UsersData.Me, defaultAvatarIcon);
             controlBarView.SetInRoomUsersCountText(VRMeetingDataManager.instance.UsersData.AllOnlineUsers.Length + 1);
+            if (VRMeetingVoiceChatManager.instance.IsLocalPlayerMute())
+            {
+                controlBarView.SetButtonMute();
+            }
             controlBarView.ShowIcon();
         }
 
@@ -44,29 +47,29 @@ namespace VRMeeting.NoneVR.UICanvas
             EventBus.StopListeningEvent<LanguageChangeEvent>(OnLanguageChange);
         }
 
-        /// <summary>The mute button: mutes the local microphone, or unmutes it.</summary>
+        /// <summary>The mute button: mutes the local player's microphone in the voice chat, or unmutes it.</summary>
         public void OnMuteButtonClicked()
         {
-            Debug.Log("[ViewerInRoomControlBarController][OnMuteButtonClicked] Mute: " + !isMute);
-            if (isMute)
+            bool mute = !VRMeetingVoiceChatManager.instance.IsLocalPlayerMute();
+            Debug.Log("[ViewerInRoomControlBarController][OnMuteButtonClicked] Mute: " + mute);
+            VRMeetingVoiceChatManager.instance.MuteLocalPlayer(mute);
+            if (mute)
             {
-                EventBus.TriggerEvent(new LocalMicUnmuteEvent(GetInstanceID()));
+                EventBus.TriggerEvent(new LocalMicMuteEvent(GetInstanceID()));
             }
             else
             {
-                EventBus.TriggerEvent(new LocalMicMuteEvent(GetInstanceID()));
+                EventBus.TriggerEvent(new LocalMicUnmuteEvent(GetInstanceID()));
             }
         }
 
         private void OnLocalMicMute(LocalMicMuteEvent theEvent)
         {
-            isMute = true;
             controlBarView.SetButtonMute();
         }
 
         private void OnLocalMicUnmute(LocalMicUnmuteEvent theEvent)
         {
-            isMute = false;
             controlBarView.SetButtonUnmute();
         }
 
