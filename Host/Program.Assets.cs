@@ -2,6 +2,7 @@
 // in enters the room), and a Canvas with the first screens and the sharing samples.
 using System;
 using System.Collections;
+using System.IO;
 using System.Text;
 using CommonComponent;
 using SmartLocalization;
@@ -10,6 +11,8 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.StandIn;
 using VRMeeting;
+using VRMeeting.Altatro.Calendar;
+using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.DebugFunctions;
 using VRMeeting.Events.LaserPen;
 using VRMeeting.Events.Note;
@@ -17,6 +20,7 @@ using VRMeeting.Events.ScreenCapture;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
 using VRMeeting.Note;
 using VRMeeting.ScreenCapture;
@@ -33,6 +37,7 @@ namespace Host
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
+            WriteServerLocationConfig();
             Player.Describing -= DescribeInteractButton;
             Player.Describing += DescribeInteractButton;
             Player.Describing -= DescribeScreenFader;
@@ -53,6 +58,8 @@ namespace Host
             AddressBookWaitDialogController waitDialog = InstantiateNamed("Menus/AddressBookWaitDialog", canvas).GetComponent<AddressBookWaitDialogController>();
             InstantiateNamed("UI/RoleLabel", canvas);
             InstantiateNamed("UI/NameCard", canvas);
+            AltatroCalendarInputJoinSessionController joinSession = InstantiateNamed("Menus/AltatroCalendarInputJoinSession", canvas).GetComponent<AltatroCalendarInputJoinSessionController>();
+            ViewerInRoomControlBarController controlBar = InstantiateNamed("UI/ViewerInRoomControlBar", canvas).GetComponent<ViewerInRoomControlBarController>();
 
             Transform launcher = new GameObject("Launcher").transform;
             launcher.SetParent(canvas, false);
@@ -64,6 +71,8 @@ namespace Host
             AddLauncherButton(launcher, "CloseNote", () => EventBus.TriggerEvent(new CloseCurrentNoteEvent()));
             AddLauncherButton(launcher, "CompositorFade", () => VRSystem.instance.StartCoroutine(CompositorFade()));
             AddLauncherButton(launcher, "PrefabSettings", () => VRSystem.instance.StartCoroutine(LoadPrefabSettings()));
+            AddLauncherButton(launcher, "JoinSession", () => joinSession.OpenPanel());
+            AddLauncherButton(launcher, "ViewerControlBar", controlBar.Open);
             AddSharingSamples(launcher);
         }
 
@@ -109,6 +118,17 @@ namespace Host
                 VRMeetingScreenFaderManager.instance.FadeFromTextureToScreen(VRSystem.instance);
             };
             EventBus.StartListeningEvent(fadeIn);
+        }
+
+        /// <summary>ServerLocationConfig.txt in StreamingAssets, its one location's OMC host at the backend.</summary>
+        private static void WriteServerLocationConfig()
+        {
+            ServerLocationConfigSets config = new ServerLocationConfigSets
+            {
+                active = "local",
+                serverSets = new[] { new ServerLocationConfigSets.ServerSet { location = "local", omcUrl = BackendUrl + "/business/admin_console/api/v1/" } }
+            };
+            File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "ServerLocationConfig.txt"), JsonUtility.ToJson(config));
         }
 
         /// <summary>What show prints of an eye camera's fader: its alpha (1 covers the view).</summary>

@@ -4,6 +4,8 @@ namespace ClientCommon { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Authentication { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Room { internal static class ImportedNamespace { } }
 namespace UiLibrary { internal static class ImportedNamespace { } }
+namespace VRMeeting.Altatro.TALRATIX.Events { internal static class ImportedNamespace { } }
+namespace VRMeeting.AltatroHomeUI { internal static class ImportedNamespace { } }
 namespace VRMeeting.Annotation { internal static class ImportedNamespace { } }
 namespace VRMeeting.Dialog { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }

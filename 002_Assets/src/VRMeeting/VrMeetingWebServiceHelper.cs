@@ -17,6 +17,12 @@ namespace VRMeeting
     {
         public static string WebServiceUrl { get; set; } = string.Empty;
 
+        /// <summary>The avatar pictures of the users with these iris (users without one are left out).</summary>
+        public IEnumerator GetUserAvatarUrlsRequest(AddressBook.VRMeetingAddressBookAvatarUrlManager.UserAvatarUrlsInput input, Action<string> onSuccess, Action<string> onError)
+        {
+            return SendJsonRequest("addressbook/avatar_urls", input, onSuccess, onError);
+        }
+
         /// <summary>Signs the user in to a room: the reply is a LoginOutputModel, a refusal an error code.</summary>
         public IEnumerator LoginRequest(LoginInputModel data, Action<string> onSuccess, Action<string> onError)
         {

@@ -8,6 +8,9 @@ namespace VRMeeting.Data
     [Serializable]
     public class FileRoomData
     {
+        /// <summary>The room is a container space (a building), not a space of one.</summary>
+        public bool isContainer;
+
         public string roomId;
 
         public string token;

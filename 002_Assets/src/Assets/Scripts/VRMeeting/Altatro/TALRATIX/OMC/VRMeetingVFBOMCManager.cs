@@ -523,7 +523,7 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
 
         public string GetOMCResourceUsageHostPath()
         {
-            return "https://" + GetOMCDomain() + _RESOURCE_USAGE_API_PATH;
+            return new System.Uri(GetOMCHostPath()).GetLeftPart(System.UriPartial.Authority) + _RESOURCE_USAGE_API_PATH;
         }
 
         private int GetDeviceType(CommonComponent.VRHeadSetDevice device)
@@ -574,11 +574,11 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
             {
                 return true;
             }
-            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == Events.UI.FileType.Video)
+            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == VRMeeting.Events.UI.FileType.Video)
             {
                 return true;
             }
-            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == Events.UI.FileType.PowerPoint)
+            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == VRMeeting.Events.UI.FileType.PowerPoint)
             {
                 return true;
             }
@@ -598,11 +598,11 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
             {
                 omcContentType = ContentType.Desktop;
             }
-            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == Events.UI.FileType.Video)
+            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == VRMeeting.Events.UI.FileType.Video)
             {
                 omcContentType = ContentType.Video;
             }
-            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == Events.UI.FileType.PowerPoint)
+            else if (telemetryContentCategory == Telemetry.TelemetryContentCategory.OtherContent && fileType == VRMeeting.Events.UI.FileType.PowerPoint)
             {
                 omcContentType = ContentType.PPT;
             }
