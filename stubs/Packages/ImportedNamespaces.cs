@@ -1,2 +1,7 @@
 // Stand-in namespaces of outside libraries that first-commit files import but take no type from: each holds one empty
 // marker so that the using directives compile. A namespace leaves this list once a stand-in type lives in it.
+namespace AlnoVik.Toolboxes { internal static class ImportedNamespace { } }
+namespace Photon.Pun { internal static class ImportedNamespace { } }
+namespace UniRx { internal static class ImportedNamespace { } }
+namespace UniRx.Triggers { internal static class ImportedNamespace { } }
+namespace ViveSR.SpatialAnchor { internal static class ImportedNamespace { } }

@@ -7,6 +7,7 @@ using FriendGraph.Model;
 using UnityEngine;
 using VRMeeting.Events;
 using VRMeeting.Events.FriendGraph;
+using VRMeeting.Events.NORVATEC;
 using VRMeeting.AddressBook;
 using VRMeeting.SyncUiObj;
 

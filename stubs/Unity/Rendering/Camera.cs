@@ -31,6 +31,23 @@ namespace UnityEngine
 
     public static partial class Graphics
     {
+        /// <summary>Scales the source's RGBA32 pixels (nearest pixel) into the render texture; other formats leave it blank.</summary>
+        public static void Blit(Texture source, RenderTexture dest)
+        {
+            byte[] pixels = (source as Texture2D)?.RGBA32Pixels;
+            if (pixels == null)
+            {
+                return;
+            }
+            for (int y = 0; y < dest.height; y++)
+            {
+                for (int x = 0; x < dest.width; x++)
+                {
+                    System.Array.Copy(pixels, (y * source.height / dest.height * source.width + x * source.width / dest.width) * 4, dest.m_Pixels, (y * dest.width + x) * 4, 4);
+                }
+            }
+        }
+
         /// <summary>Nothing is drawn; the call only checks its arguments.</summary>
         public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer)
         {

@@ -32,6 +32,11 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
     }
 
+    public partial class BoxCollider : Collider
+    {
+        public Vector3 size { get; set; } = Vector3.one;
+    }
+
     public partial class MeshCollider : Collider
     {
         private Mesh m_SharedMesh;

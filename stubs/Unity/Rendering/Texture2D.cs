@@ -1,4 +1,4 @@
-// Stand-in of UnityEngine.Texture2D (pixel data): format and pixel bytes held as data; nothing is uploaded.
+// Stand-in of UnityEngine.Texture2D and RenderTexture (pixel data): format and pixel bytes held as data; nothing is uploaded.
 namespace UnityEngine
 {
     public enum TextureFormat
@@ -33,10 +33,25 @@ namespace UnityEngine
             System.Array.Copy(data, sourceDataStartIndex, Pixels, 0, System.Math.Min(Pixels.Length, data.Length - sourceDataStartIndex));
         }
 
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
+        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
         {
             isReadable = !makeNoLongerReadable;
         }
+
+        /// <summary>Copies the active render texture's pixels of the rect into this RGBA32 texture at (destX, destY).</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            RenderTexture from = RenderTexture.active;
+            for (int y = 0; y < (int)source.height && y + destY < m_Height; y++)
+            {
+                for (int x = 0; x < (int)source.width && x + destX < m_Width; x++)
+                {
+                    System.Array.Copy(from.m_Pixels, (((int)source.y + y) * from.width + (int)source.x + x) * 4, Pixels, ((y + destY) * m_Width + x + destX) * 4, 4);
+                }
+            }
+        }
+
+        internal byte[] RGBA32Pixels => format == TextureFormat.RGBA32 ? Pixels : null;
 
         private static int BytesPerPixel(TextureFormat format)
         {
@@ -53,5 +68,20 @@ namespace UnityEngine
                     return 4;
             }
         }
+    }
+
+    /// <summary>An RGBA32 pixel buffer that Graphics.Blit fills and Texture2D.ReadPixels reads.</summary>
+    public partial class RenderTexture : Texture
+    {
+        internal readonly byte[] m_Pixels;
+
+        public RenderTexture(int width, int height, int depth)
+        {
+            m_Width = width;
+            m_Height = height;
+            m_Pixels = new byte[width * height * 4];
+        }
+
+        public static RenderTexture active { get; set; }
     }
 }

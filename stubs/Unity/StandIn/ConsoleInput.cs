@@ -1,4 +1,4 @@
-// Stand-in for the pointer and keyboard: the click and type commands of the console and what show prints of UI objects (not Unity API).
+// Stand-in for the pointer and keyboard: the click, type and scroll commands of the console and what show prints of UI objects (not Unity API).
 using System;
 using System.IO;
 using System.Text;
@@ -60,6 +60,26 @@ namespace UnityEngine.StandIn
                     GameObject go = ActiveAt(path, writer);
                     if (go == null) return true;
                     if (!Type(go, text)) writer.WriteLine("error: no input field at '" + path + "'");
+                    RunUntilSettled();
+                    return true;
+                }
+                case "scroll":
+                {
+                    int cut = rest.LastIndexOf(' ');
+                    if (cut <= 0 || !float.TryParse(rest.Substring(cut + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value))
+                    {
+                        writer.WriteLine("error: scroll PATH VALUE");
+                        return true;
+                    }
+                    GameObject go = ActiveAt(rest.Substring(0, cut), writer);
+                    if (go == null) return true;
+                    Scrollbar bar = go.GetComponent<Scrollbar>();
+                    if (bar == null)
+                    {
+                        writer.WriteLine("error: no scroll bar at '" + rest.Substring(0, cut) + "'");
+                        return true;
+                    }
+                    SynchronizationScope(() => bar.value = value);
                     RunUntilSettled();
                     return true;
                 }
@@ -197,6 +217,9 @@ namespace UnityEngine.StandIn
                         break;
                     case Toggle toggle:
                         line.Append(toggle.isOn ? " [toggle on" : " [toggle off").Append(toggle.IsInteractable() ? "]" : ", disabled]");
+                        break;
+                    case Scrollbar bar:
+                        line.Append(" [scrollbar ").Append(bar.value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
                         break;
                     case Slider slider:
                         line.Append(" [slider ").Append(slider.value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)).Append(slider.IsInteractable() ? "]" : ", disabled]");

@@ -271,6 +271,8 @@ namespace UnityEngine.UI
         [SerializeField] private int m_NumberOfSteps;
         [SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
 
+        public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+
         public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
         public float value
         {

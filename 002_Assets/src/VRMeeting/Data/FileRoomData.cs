@@ -8,5 +8,10 @@ namespace VRMeeting.Data
     [Serializable]
     public class FileRoomData
     {
+        public string creator;
+
+        public bool isPersonalOffice;
+
+        public int maxNumberCanJoin;
     }
 }

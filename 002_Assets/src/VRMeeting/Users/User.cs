@@ -16,5 +16,8 @@ namespace VRMeeting.Users
         public bool IsGuest { get; set; }
 
         public TalratixUserInfo MyTalratixUserInfo { get; set; }
+
+        /// <summary>The user's FriendGraph UserRelationship as JSON, as the room shares it.</summary>
+        public string CommunityUserData { get; set; }
     }
 }

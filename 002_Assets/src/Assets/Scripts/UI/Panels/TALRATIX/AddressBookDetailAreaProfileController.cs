@@ -29,6 +29,7 @@ using System.ComponentModel;
 using VRMeeting.AgoraRtm.SyncRTMCore;
 
 namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX {
+    using UserStatus = VRMeeting.Users.UserStatus;
     public class AddressBookDetailAreaProfileController : MonoBehaviour {
         [SerializeField] private AddressBookDetailAreaView addressBookDetailAreaView;
         [SerializeField] private AddressBookDialogManager addressBookDialogManager;

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VRMeeting.Menu
+{
+    /// <summary>Where a form's keyboard opens.</summary>
+    public class BaseKeyBoardSpawner : MonoBehaviour
+    {
+    }
+}

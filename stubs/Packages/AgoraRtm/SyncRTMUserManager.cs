@@ -1,0 +1,42 @@
+// Stand-in for the Agora RTM invitation service (VRMeeting.AgoraRtm): keeps the registered invitation handlers in-process.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace VRMeeting.AgoraRtm
+{
+    /// <summary>An invitation to a user's channel.</summary>
+    public class InvitationData
+    {
+    }
+}
+
+namespace VRMeeting.AgoraRtm.SyncRTMCore
+{
+    public class ConnectionStateChangedEventArgs : EventArgs
+    {
+    }
+
+    /// <summary>The signed-in user's RTM connection: the handlers of invitation and channel events.</summary>
+    public class SyncRTMUserManager
+    {
+        public static readonly SyncRTMUserManager instance = new SyncRTMUserManager();
+
+        private readonly List<Delegate[]> inviteCallbacks = new List<Delegate[]>();
+
+        public void RegisterInviteCallback(PropertyChangedEventHandler propertyChanged, EventHandler joinChannelSuccess, EventHandler joinChannelFail,
+            EventHandler<ConnectionStateChangedEventArgs> connectionStateChanged, EventHandler leaveChannel, EventHandler connectionConnected,
+            EventHandler connectionDisconnected, EventHandler<string> ownerLeftChannel)
+        {
+            inviteCallbacks.Add(new Delegate[] { propertyChanged, joinChannelSuccess, joinChannelFail, connectionStateChanged, leaveChannel, connectionConnected, connectionDisconnected, ownerLeftChannel });
+        }
+
+        public void UnRegisterInviteCallback(PropertyChangedEventHandler propertyChanged, EventHandler joinChannelSuccess, EventHandler joinChannelFail,
+            EventHandler<ConnectionStateChangedEventArgs> connectionStateChanged, EventHandler leaveChannel, EventHandler connectionConnected,
+            EventHandler connectionDisconnected, EventHandler<string> ownerLeftChannel)
+        {
+            inviteCallbacks.RemoveAll(x => Equals(x[0], propertyChanged) && Equals(x[1], joinChannelSuccess) && Equals(x[2], joinChannelFail)
+                && Equals(x[5], connectionConnected) && Equals(x[6], connectionDisconnected) && Equals(x[7], ownerLeftChannel));
+        }
+    }
+}
