@@ -1,11 +1,13 @@
-// The start's share of 002_Assets: the managers, the headset rig, the debug objects and a Canvas with the first screens.
+// The start's share of 002_Assets: the managers, the headset rig, the debug objects, a Canvas with the first screens and the address book, and the sign-in.
 using System;
 using System.Text;
+using CommonComponent;
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using VRMeeting;
+using VRMeeting.AddressBook;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
@@ -15,6 +17,11 @@ namespace Host
     public static partial class Program
     {
         private const int WaitDialogSeconds = 30;
+
+        /// <summary>The seeded backend account the start signs in (stubs/Backend/seed.json).</summary>
+        public const string SeededAccountId = "acc-alice";
+
+        public const string SeededAccessToken = "key-alice";
 
         static partial void JoinAssets()
         {
@@ -32,6 +39,7 @@ namespace Host
             HeightInformationMenuController height = InstantiateNamed("Menus/HeightInformationMenu", canvas).GetComponent<HeightInformationMenuController>();
             LobbySettingMenuController lobbySetting = InstantiateNamed("Menus/LobbySettingMenu", canvas).GetComponent<LobbySettingMenuController>();
             AddressBookWaitDialogController waitDialog = InstantiateNamed("Menus/AddressBookWaitDialog", canvas).GetComponent<AddressBookWaitDialogController>();
+            GameObject addressBook = InstantiateNamed("Menus/AddressBookPanel", canvas);
             InstantiateNamed("UI/RoleLabel", canvas);
             InstantiateNamed("UI/NameCard", canvas);
 
@@ -42,6 +50,14 @@ namespace Host
             AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+            AddLauncherButton(launcher, "AddressBook", () => addressBook.SetActive(!addressBook.activeSelf));
+        }
+
+        /// <summary>What the client does after login: the account is the signed-in one and its FriendGraph session opens.</summary>
+        public static void SignIn(string accountId, string accessToken)
+        {
+            SocialManager.instance.SetLoggedAccount(accountId, accessToken);
+            VRMeetingAddressBookDataManager.instance.InitFriendGraphSession();
         }
 
         /// <summary>What show prints of the app's buttons: a disabled one says so.</summary>

@@ -13,6 +13,7 @@ namespace Host
         public static void Main(string[] args)
         {
             BuildScene();
+            SignIn(SeededAccountId, SeededAccessToken);
             Player.Console(Console.In, Console.Out);
         }
 

@@ -41,8 +41,8 @@ namespace PolyAndCode.UI
     /// </summary>
     public class RecyclableScrollRect : MonoBehaviour
     {
-        [SerializeField] private RectTransform content;
-        [SerializeField] private RectTransform PrototypeCell;
+        [SerializeField] private Transform content;
+        [SerializeField] private GameObject PrototypeCell;
         [SerializeField] private Scrollbar verticalScrollbar;
 
         private IRecyclableScrollRectDataSource dataSource;
@@ -54,7 +54,7 @@ namespace PolyAndCode.UI
 
         private void Awake()
         {
-            PrototypeCell.gameObject.SetActive(false);
+            PrototypeCell.SetActive(false);
             verticalScrollbar.onValueChanged.AddListener(OnScrollbarValueChanged);
         }
 
@@ -97,9 +97,9 @@ namespace PolyAndCode.UI
 
         private void AddCell()
         {
-            RectTransform cellObject = Instantiate(PrototypeCell, content);
+            GameObject cellObject = Instantiate(PrototypeCell, content);
             cellObject.name = "Cell " + cells.Count;
-            cellObject.gameObject.SetActive(true);
+            cellObject.SetActive(true);
             ICell cell = cellObject.GetComponent<ICell>();
             cells.Add(cell);
             dataSource.SetCell(cell, cells.Count - 1);

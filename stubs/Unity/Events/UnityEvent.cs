@@ -16,6 +16,8 @@ namespace UnityEngine.Events
     {
         /// <summary>Listeners wired in a prefab or scene (copied by Instantiate, targets remapped).</summary>
         internal readonly List<Delegate> m_Persistent = new List<Delegate>();
+        /// <summary>Persistent listeners wired with a fixed argument (a one-parameter method), called with it.</summary>
+        internal readonly List<KeyValuePair<Delegate, object>> m_PersistentWithArgument = new List<KeyValuePair<Delegate, object>>();
         /// <summary>Listeners added by AddListener.</summary>
         internal readonly List<Delegate> m_Runtime = new List<Delegate>();
         /// <summary>
@@ -54,14 +56,15 @@ namespace UnityEngine.Events
 
         protected void InvokeCalls(params object[] args)
         {
-            Delegate[] calls = new Delegate[m_Persistent.Count + m_Runtime.Count];
-            m_Persistent.CopyTo(calls, 0);
-            m_Runtime.CopyTo(calls, m_Persistent.Count);
-            foreach (Delegate d in calls)
+            List<KeyValuePair<Delegate, object[]>> all = new List<KeyValuePair<Delegate, object[]>>();
+            foreach (Delegate d in m_Persistent) all.Add(new KeyValuePair<Delegate, object[]>(d, args));
+            foreach (KeyValuePair<Delegate, object> p in m_PersistentWithArgument) all.Add(new KeyValuePair<Delegate, object[]>(p.Key, new[] { p.Value }));
+            foreach (Delegate d in m_Runtime) all.Add(new KeyValuePair<Delegate, object[]>(d, args));
+            foreach (KeyValuePair<Delegate, object[]> call in all)
             {
                 try
                 {
-                    d.DynamicInvoke(args);
+                    call.Key.DynamicInvoke(call.Value);
                 }
                 catch (TargetInvocationException e) when (e.InnerException != null)
                 {

@@ -13,7 +13,8 @@ namespace UnityEngine.StandIn
     /// A field value is a JSON literal/array/object (as JsonUtility reads it), { "ref": "Child/Path" } for an object of the
     /// same prefab ("" is the root; gives the GameObject, its Transform, or its first component of the field's type),
     /// { "prefab": "Path" } for another resource (a prefab, asset or placeholder loaded with Resources.Load), and for a
-    /// UnityEvent an array of { "ref": "Child/Path", "method": "Name" } persistent listeners. Fields are found by name
+    /// UnityEvent an array of { "ref": "Child/Path", "method": "Name" } persistent listeners ("argument": a fixed value
+    /// for a one-parameter method). Fields are found by name
     /// (any access), else properties with a setter (Transform: localPosition, localEulerAngles, sizeDelta...).
     /// Asset: { "type": "Full.Type.Name", "fields": { } } gives a ScriptableObject.
     /// </summary>
@@ -146,6 +147,11 @@ namespace UnityEngine.StandIn
                 UnityEventBase ev = (UnityEventBase)Cloner.New(type);
                 foreach (JsonElement l in e.EnumerateArray())
                 {
+                    if (l.TryGetProperty("argument", out JsonElement argument))
+                    {
+                        ArgumentListener(ev, l, argument, root, file);
+                        continue;
+                    }
                     Delegate d = Listener(ev, l, root, file);
                     if (d != null) ev.AddPersistent(d);
                 }
@@ -195,6 +201,27 @@ namespace UnityEngine.StandIn
             }
             Debug.LogError("[Resources] " + file + ": no method '" + method + "' at '" + path + "'");
             return null;
+        }
+
+        /// <summary>A listener wired with a fixed argument: a one-parameter method of the argument's kind, called with it.</summary>
+        private static void ArgumentListener(UnityEventBase ev, JsonElement l, JsonElement argument, GameObject root, string file)
+        {
+            string path = l.TryGetProperty("ref", out JsonElement r) ? r.GetString() : "";
+            string method = l.TryGetProperty("method", out JsonElement m) ? m.GetString() : null;
+            GameObject go = FindRef(root, path);
+            foreach (Component c in go != null ? go.m_Components : new List<Component>())
+            {
+                foreach (MethodInfo mi in c.GetType().GetMethods(Members))
+                {
+                    ParameterInfo[] parameters = mi.GetParameters();
+                    if (mi.Name != method || parameters.Length != 1) continue;
+                    object value = JsonReader.ReadValue(argument, parameters[0].ParameterType, null, null);
+                    Type action = System.Linq.Expressions.Expression.GetActionType(parameters[0].ParameterType);
+                    ev.m_PersistentWithArgument.Add(new KeyValuePair<Delegate, object>(Delegate.CreateDelegate(action, c, mi), value));
+                    return;
+                }
+            }
+            Debug.LogError("[Resources] " + file + ": no one-parameter method '" + method + "' at '" + path + "'");
         }
 
         private static Type[] ConvertAll(this ParameterInfo[] parameters) => Array.ConvertAll(parameters, p => p.ParameterType);

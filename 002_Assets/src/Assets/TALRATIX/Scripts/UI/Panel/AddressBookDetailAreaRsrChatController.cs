@@ -1342,6 +1342,10 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
                 ManagerComponent<MultiLanguageKeyboardManager>.Instance.CloseKeyboard(this.gameObject.GetInstanceID());
                 addressBookDetailAreaView.DisableRsrChatMessageEditBoxCursor();
             }
+            else
+            {
+                OnViewerCanvasEnterKeyPressed(keyType, enterString);
+            }
         }
 
         private void OnViewerCanvasEnterKeyPressed(MultiLanguageKeyboardBaseController.KeyType keyType, string enterString)
@@ -1377,6 +1381,8 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
 
         private void OnKeyboardInputChange(string inStr)
         {
+            editingChatMessage = inStr;
+            addressBookDetailAreaView.SetRsrChatMessageSendButtonInteractable(inStr.Length > 0);
             addressBookDetailAreaView.SetRsrChatMessageEditBoxText(inStr);
             addressBookDetailAreaView.EnableRsrChatMessageEditBoxCursor();
         }

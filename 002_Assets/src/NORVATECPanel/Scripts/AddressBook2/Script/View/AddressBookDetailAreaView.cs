@@ -927,6 +927,7 @@ public class AddressBookDetailAreaView : MonoBehaviour
 
     public void ScrollToLatestRsrChatMessage()
     {
+        StartCoroutine(ScrollToLatestRsrChatMessageCoroutine());
     }
 
     private IEnumerator ScrollToLatestRsrChatMessageCoroutine()

@@ -10,13 +10,28 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
     /// </summary>
     public class AddressBookDialogManager : MonoBehaviour
     {
-        [SerializeField] private AddressBookWaitDialogController commonDialog;
-        [SerializeField] private AddressBookWaitDialogController privateTalkDialog;
-        [SerializeField] private AddressBookWaitDialogController waitDialog;
+        [SerializeField] private GameObject dialogPrefab;
         [SerializeField] private AddressBookEditChatNameDialogView editChatNameDialogView;
 
+        private AddressBookWaitDialogController commonDialog;
+        private AddressBookWaitDialogController privateTalkDialog;
+        private AddressBookWaitDialogController waitDialog;
         private Action<string> editChatNameConfirmCallback;
         private Action editChatNameCancelCallback;
+
+        private void Awake()
+        {
+            commonDialog = CreateDialog("ConfirmDialog");
+            privateTalkDialog = CreateDialog("PrivateTalkDialog");
+            waitDialog = CreateDialog("WaitDialog");
+        }
+
+        private AddressBookWaitDialogController CreateDialog(string dialogName)
+        {
+            GameObject dialog = Instantiate(dialogPrefab, transform);
+            dialog.name = dialogName;
+            return dialog.GetComponent<AddressBookWaitDialogController>();
+        }
 
         public void OpenCommonConfirmOrcancelDialog(string titleKey, string title, string messageKey, string message, string confirmKey, string confirm,
             string cancelKey, string cancel, Action confirmCallback, Action cancelCallback)
