@@ -77,7 +77,6 @@ namespace PolyAndCode.UI
                 Destroy(((Component)cell).gameObject);
             }
             cells.Clear();
-            verticalScrollbar.SetValueWithoutNotify(0f);
             building = StartCoroutine(BuildCells(Mathf.Max(1, cellsPerFrame), onCompleted));
         }
 

@@ -372,30 +372,50 @@ namespace VRMeeting.AddressBook
 
         #endregion
 
-        #region FriendGraph delegates
+        #region FriendGraph delegates (the manager calls them for every session; the signed-in user's are handled)
 
         public void OnNotesChanged(FriendGraphSession session, INotificationEventArgs<INoteNotification> notification)
         {
+            if (session != friendGraphSession)
+            {
+                return;
+            }
             EventBus.TriggerEvent(new FriendGraphNoteChanged(notification.EventArgs.TargetChatIri, notification.EventArgs.Note));
         }
 
         public void OnMutedNotesChanged(FriendGraphSession session, INotificationEventArgs<INoteNotification> notification)
         {
+            if (session != friendGraphSession)
+            {
+                return;
+            }
             EventBus.TriggerEvent(new FriendGraphNoteChanged(notification.EventArgs.TargetChatIri, notification.EventArgs.Note));
         }
 
         public void OnChatProfileChanged(FriendGraphSession session, INotificationEventArgs<IChatProfileNotification> notification)
         {
+            if (session != friendGraphSession)
+            {
+                return;
+            }
             session.GetChat(notification.EventArgs.TargetChatIri, Now(), (s, t, chat) => OnChatUpdated(chat, t), OnFailed("OnChatProfileChanged"));
         }
 
         public void OnChatMembersChanged(FriendGraphSession session, INotificationEventArgs<IChatNotification> notification)
         {
+            if (session != friendGraphSession)
+            {
+                return;
+            }
             session.GetChat(notification.EventArgs.TargetChatIri, Now(), (s, t, chat) => OnChatUpdated(chat, t), OnFailed("OnChatMembersChanged"));
         }
 
         public void OnJoinOrLeaveChat(FriendGraphSession session, INotificationEventArgs<IChatNotification> notification)
         {
+            if (session != friendGraphSession)
+            {
+                return;
+            }
             RetrieveChats(null);
         }
 
@@ -405,11 +425,19 @@ namespace VRMeeting.AddressBook
 
         public void OnChatListChange(FriendGraphSession session, INotificationEventArgs<IUsersListNotification> notification)
         {
+            if (session != friendGraphSession)
+            {
+                return;
+            }
             RetrieveChats(() => EventBus.TriggerEvent(new FriendGraphChatListRefresh()));
         }
 
         public void OnFriendListChange(FriendGraphSession session, INotificationEventArgs<IUsersListNotification> notification)
         {
+            if (session != friendGraphSession)
+            {
+                return;
+            }
             RetrieveFriends(null);
         }
 
@@ -419,6 +447,10 @@ namespace VRMeeting.AddressBook
 
         public void OnOtherUserOnlineStatusUpdate(FriendGraphSession session, INotificationEventArgs<IUserOnlineStatusChangeNotification> notification)
         {
+            if (session != friendGraphSession)
+            {
+                return;
+            }
             IUserOnlineStatusChangeNotification change = notification.EventArgs;
             EventBus.TriggerEvent(new FriendGraphOtherUserOnlineStatusChanged(change.Iri, ToUserStatus(change.OnlineStatus), change.Locations));
         }

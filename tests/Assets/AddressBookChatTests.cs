@@ -1,0 +1,270 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Backend;
+using CommonComponent;
+using FriendGraph;
+using Microsoft.AspNetCore.Builder;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using VRMeeting;
+using VRMeeting.Events;
+using VRMeeting.Events.TelemetryEvents;
+using VRMeeting.NORVATEC;
+using Xunit;
+
+namespace Tests.Assets
+{
+    /// <summary>AB1-AB4: the address book's chats, driven through the start's scene over an in-process backend, signed in as Alice.</summary>
+    public sealed class AddressBookChatTests : IDisposable
+    {
+        private const string Panel = "Canvas/AddressBook/";
+        private const string Chat = Panel + "DetailArea/RsrChat/";
+        private const string Keys = "AssetsManagers/InRoomKeyboardMenu/KeyboardMenu/";
+        private const string AliceIri = "https://friends-api.example/users/acc-alice";
+
+        private readonly WebApplication backend;
+        private readonly List<string> sessions = new List<string>();
+
+        public AddressBookChatTests()
+        {
+            backend = BackendServer.Start();
+            Player.Reset();
+            ((IDictionary)typeof(EventBus).GetField("eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            Host.Program.BackendUrl = BackendServer.BaseUrl(backend);
+            Host.Program.BuildScene();
+        }
+
+        public void Dispose()
+        {
+            foreach (string account in sessions)
+            {
+                Singleton<FriendGraphManager>.Instance.DestorySession(account);
+            }
+            Player.Reset();
+            backend.StopAsync().GetAwaiter().GetResult();
+        }
+
+        /// <summary>Signs in as the start does and opens the panel; waits for the chat rows.</summary>
+        private void SignInAndOpen(string account, string key, int chats)
+        {
+            sessions.Add(account);
+            Host.Program.SignIn(account, key);
+            Do("click Canvas/Launcher/AddressBook");
+            Assert.True(Player.RunUntil(() => ChatNames().Count == chats, 10f), "chat rows");
+        }
+
+        /// <summary>Another user's session, to write to the signed-in user.</summary>
+        private FriendGraphSession Other(string account)
+        {
+            sessions.Add(account);
+            return Singleton<FriendGraphManager>.Instance.CreateSession(account, "key-" + account.Substring(4));
+        }
+
+        private static void Send(FriendGraphSession from, string toIri, string text)
+        {
+            bool done = false;
+            from.CreateNote(toIri, text, 1, (s, t) => done = true, (s, t, e) => throw new Exception(e.Msg));
+            Assert.True(Player.RunUntil(() => done, 10f), "note sent");
+        }
+
+        private static string Do(params string[] commands)
+        {
+            StringWriter writer = new StringWriter();
+            foreach (string command in commands)
+            {
+                Player.Command(command, writer);
+            }
+            return writer.ToString();
+        }
+
+        private static string Text(string path)
+        {
+            return Player.FindPath(path).GetComponent<TMP_Text>().text;
+        }
+
+        private static bool Active(string path)
+        {
+            Transform t = Player.FindPath(path);
+            return t != null && t.gameObject.activeInHierarchy;
+        }
+
+        /// <summary>The chat rows top to bottom: their names, and the path of each by name.</summary>
+        private static List<string> ChatNames()
+        {
+            return Rows().Select(row => row.Find("Name").GetComponent<TMP_Text>().text).ToList();
+        }
+
+        private static IEnumerable<Transform> Rows()
+        {
+            return Player.FindPath(Panel + "ChatList/List/Items").Cast<Transform>().Where(row => row.gameObject.activeSelf);
+        }
+
+        private static string Row(string chatName)
+        {
+            return Panel + "ChatList/List/Items/" + Rows().First(row => row.Find("Name").GetComponent<TMP_Text>().text == chatName).name;
+        }
+
+        /// <summary>The conversation's cells from the newest: a note's text, or a date line's date.</summary>
+        private static List<string> Cells()
+        {
+            return Player.FindPath(Chat + "Messages/Content").Cast<Transform>().Where(cell => cell.gameObject.activeSelf)
+                .Select(cell => cell.Find("Note").gameObject.activeSelf ? cell.Find("Note/Content").GetComponent<TMP_Text>().text : "--" + cell.Find("DateLine").GetComponent<TMP_Text>().text)
+                .ToList();
+        }
+
+        private void OpenChat(string chatName, int cells)
+        {
+            Do("click " + Row(chatName));
+            Assert.True(Player.RunUntil(() => Cells().Count == cells, 10f), "conversation cells");
+        }
+
+        [Fact]
+        public void AB1_ChatListShowsTheChatsUnreadCountsAndMovesAChatUpOnANewNote()
+        {
+            SignInAndOpen("acc-alice", "key-alice", 2);
+            Assert.Equal(new[] { "Design", "Bob" }, ChatNames());
+            Assert.Equal("1", Text(Row("Bob") + "/Unread/Count"));
+            Assert.True(Active(Row("Design") + "/Group"));
+            Assert.True(Player.RunUntil(() => !Active(Panel + "ChatList/List/EmptyHistory"), 10f), "no empty history");
+
+            Send(Other("acc-bob"), AliceIri, "ping");
+            Assert.True(Player.RunUntil(() => ChatNames()[0] == "Bob", 10f), "Bob's chat moves to the top");
+            Assert.Equal(("ping", "2"), (Text(Row("Bob") + "/LastNote"), Text(Row("Bob") + "/Unread/Count")));
+
+            OpenChat("Bob", 5);
+            Assert.True(Player.RunUntil(() => !Active(Row("Bob") + "/Unread"), 10f), "read chat has no unread count");
+        }
+
+        [Fact]
+        public void AB1_UserWithoutChatsSeesTheEmptyHistory()
+        {
+            SignInAndOpen("acc-erin", "key-erin", 0);
+            Assert.True(Player.RunUntil(() => Active(Panel + "ChatList/List/EmptyHistory"), 10f));
+        }
+
+        [Fact]
+        public void AB2_ConversationPagesBackFiftyNotesAndShowsLiveNotes()
+        {
+            FriendGraphSession bob = Other("acc-bob");
+            for (int i = 1; i <= 55; i++)
+            {
+                Send(bob, AliceIri, "note " + i);
+            }
+            int reads = 0, telemetry = 0;
+            EventBus.StartListeningEvent<AddressbookReadNoteCompleteEvent>(e => reads++);
+            EventBus.StartListeningEvent<TelemetryReadChatMessageEvent>(e => telemetry++);
+            SignInAndOpen("acc-alice", "key-alice", 2);
+
+            OpenChat("Bob", 50);
+            Assert.Equal("note 55", Cells()[0]);
+            Assert.Equal(1, telemetry);
+            Assert.True(Player.RunUntil(() => reads > 0, 10f), "notes read");
+
+            Do("scroll " + Chat + "Messages/Scrollbar 1");
+            Assert.True(Player.RunUntil(() => Cells().Count == 59, 10f), "the next page");
+            List<string> cells = Cells();
+            Assert.Equal(("Hi Bob", "--" + DateTime.Now.ToString("MM/dd/yyyy")), (cells[57], cells[58]));
+
+            Send(bob, AliceIri, "live");
+            Assert.True(Player.RunUntil(() => Cells()[0] == "live", 10f), "live note at the head");
+
+            Do("scroll " + Chat + "Messages/Scrollbar 0.5");
+            OpenChat("Design", 2);
+            Assert.True(Player.RunUntil(() => Player.FindPath(Chat + "Messages/Scrollbar").GetComponent<Scrollbar>().value == 0f, 2f), "the latest note in view");
+        }
+
+        [Fact]
+        public void AB3_ViewerKeysAndEnterSendTheMessageAndTheSendOptionIsKept()
+        {
+            int sent = 0;
+            EventBus.StartListeningEvent<TelemetrySentChatMessageEvent>(e => sent++);
+            SignInAndOpen("acc-alice", "key-alice", 2);
+            OpenChat("Bob", 4);
+
+            Do("click " + Chat + "Input/EditBox", "click " + Keys + "Alphabet/h", "click " + Keys + "Alphabet/i", "click " + Keys + "Enter");
+            Assert.True(Player.RunUntil(() => Cells()[0] == "hi", 10f), "sent note in the conversation");
+            Assert.Equal(1, sent);
+
+            Do("click " + Chat + "Input/MessageOption", "click " + Chat + "Input/MessageOptions/ClickSend");
+            Assert.False(NORVATECSettingsUtils.IsChatMessageSendByEnter());
+            Assert.False(Active(Chat + "Input/MessageOptions"));
+        }
+
+        [Fact]
+        public void AB3_InVrTheKeyboardTextAndEmojisAreWhatSendSends()
+        {
+            typeof(VRSystem).GetField("isNonVRMode", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(VRSystem.instance, false);
+            SignInAndOpen("acc-alice", "key-alice", 2);
+            OpenChat("Bob", 4);
+
+            Do("click " + Chat + "Input/EditBox", "click " + Keys + "Alphabet/o", "click " + Keys + "Alphabet/k", "click " + Keys + "Enter");
+            Assert.False(Active(Keys));
+            Do("click " + Chat + "Input/Emoji", "click " + Chat + "Input/EmojiMenu/ThumbsUp");
+            Assert.Equal("ok👍", Text(Chat + "Input/EditBox/Text"));
+            Do("click " + Chat + "Input/Send");
+            Assert.True(Player.RunUntil(() => Cells()[0] == "ok👍", 10f), "sent note in the conversation");
+        }
+
+        [Fact]
+        public void AB4_MuteAndUnmuteTheChat()
+        {
+            List<string> toasts = new List<string>();
+            EventBus.StartListeningEvent<FriendGraphChatMuteCallbackEvent>(e => toasts.Add(e.theMessage));
+            EventBus.StartListeningEvent<FriendGraphChatUnmuteCallbackEvent>(e => toasts.Add(e.theMessage));
+            SignInAndOpen("acc-alice", "key-alice", 2);
+            OpenChat("Bob", 4);
+
+            Do("click " + Chat + "Options", "click " + Chat + "PeopleOptions/Mute");
+            Assert.True(Player.RunUntil(() => Active(Row("Bob") + "/Muted"), 10f), "muted mark");
+            Do("click " + Chat + "Options");
+            Assert.Equal("Unmute", Text(Chat + "PeopleOptions/Mute/Label"));
+            Do("click " + Chat + "PeopleOptions/Mute");
+            Assert.True(Player.RunUntil(() => !Active(Row("Bob") + "/Muted"), 10f), "unmuted");
+            Assert.Equal(2, toasts.Count);
+        }
+
+        [Fact]
+        public void AB4_RenameTheGroupSeeItsMembersAndInviteAFriend()
+        {
+            SignInAndOpen("acc-alice", "key-alice", 2);
+            OpenChat("Design", 2);
+
+            Do("click " + Chat + "Options", "click " + Chat + "GroupOptions/EditName", "type " + Panel + "Dialogs/EditChatName/Input Reviews",
+                "click " + Panel + "Dialogs/EditChatName/Confirm");
+            Assert.True(Player.RunUntil(() => Text(Chat + "Title") == "Reviews(3)", 10f), "renamed");
+            Assert.Equal("Reviews", ChatNames()[0]);
+
+            Do("click " + Chat + "Options", "click " + Chat + "GroupOptions/Details");
+            Assert.Equal(("Reviews(3)", "3"), (Text(Panel + "DetailArea/UserList/Title"), Text(Panel + "DetailArea/UserList/MemberCount")));
+            Do("click " + Panel + "DetailArea/UserList/AddUser");
+            Assert.False(Active(Panel + "DetailArea/EditUserList/Items/Friend_bob"));
+            Do("click " + Panel + "DetailArea/EditUserList/Items/Friend_dave", "click " + Panel + "DetailArea/EditUserList/Confirm");
+            Assert.True(Player.RunUntil(() => Active(Panel + "DetailArea/Toast"), 10f), "toast");
+            Assert.Equal("Members added", Text(Panel + "DetailArea/Toast/Text"));
+            Assert.True(Player.RunUntil(() => Text(Chat + "Title") == "Reviews(4)", 10f), "the new member counts");
+            Player.Run(2.1f);
+            Assert.False(Active(Panel + "DetailArea/Toast"));
+        }
+
+        [Fact]
+        public void AB4_DeleteHistoryAndLeaveGroupTakeTheChatsOffTheList()
+        {
+            SignInAndOpen("acc-alice", "key-alice", 2);
+            OpenChat("Design", 2);
+            Do("click " + Chat + "Options", "click " + Chat + "GroupOptions/Leave", "click " + Panel + "Dialogs/ConfirmDialog/Confirm");
+            Assert.True(Player.RunUntil(() => ChatNames().SequenceEqual(new[] { "Bob" }), 10f), "left the group");
+
+            OpenChat("Bob", 4);
+            Do("click " + Chat + "Options", "click " + Chat + "PeopleOptions/Delete");
+            Assert.Contains("Bob", Text(Panel + "Dialogs/ConfirmDialog/Title"));
+            Do("click " + Panel + "Dialogs/ConfirmDialog/Confirm");
+            Assert.True(Player.RunUntil(() => ChatNames().Count == 0 && Active(Panel + "DetailArea/ChatEmpty"), 10f), "history deleted");
+        }
+    }
+}
