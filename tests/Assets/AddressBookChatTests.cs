@@ -50,10 +50,9 @@ namespace Tests.Assets
             backend.StopAsync().GetAwaiter().GetResult();
         }
 
-        /// <summary>Signs in as the start does and opens the panel; waits for the chat rows.</summary>
+        /// <summary>Signs in as the start does (the address book's session closes with the scene) and opens the panel; waits for the chat rows.</summary>
         private void SignInAndOpen(string account, string key, int chats)
         {
-            sessions.Add(account);
             Host.Program.SignIn(account, key);
             Do("click Canvas/Launcher/AddressBook");
             Assert.True(Player.RunUntil(() => ChatNames().Count == chats, 10f), "chat rows");

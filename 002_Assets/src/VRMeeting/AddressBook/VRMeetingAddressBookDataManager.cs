@@ -385,29 +385,26 @@ namespace VRMeeting.AddressBook
 
         public void OnMutedNotesChanged(FriendGraphSession session, INotificationEventArgs<INoteNotification> notification)
         {
-            if (session != friendGraphSession)
-            {
-                return;
-            }
-            EventBus.TriggerEvent(new FriendGraphNoteChanged(notification.EventArgs.TargetChatIri, notification.EventArgs.Note));
+            OnNotesChanged(session, notification);
         }
 
         public void OnChatProfileChanged(FriendGraphSession session, INotificationEventArgs<IChatProfileNotification> notification)
         {
-            if (session != friendGraphSession)
-            {
-                return;
-            }
-            session.GetChat(notification.EventArgs.TargetChatIri, Now(), (s, t, chat) => OnChatUpdated(chat, t), OnFailed("OnChatProfileChanged"));
+            ReadChatAgain(session, notification.EventArgs.TargetChatIri);
         }
 
         public void OnChatMembersChanged(FriendGraphSession session, INotificationEventArgs<IChatNotification> notification)
+        {
+            ReadChatAgain(session, notification.EventArgs.TargetChatIri);
+        }
+
+        private void ReadChatAgain(FriendGraphSession session, string chatIri)
         {
             if (session != friendGraphSession)
             {
                 return;
             }
-            session.GetChat(notification.EventArgs.TargetChatIri, Now(), (s, t, chat) => OnChatUpdated(chat, t), OnFailed("OnChatMembersChanged"));
+            session.GetChat(chatIri, Now(), (s, t, chat) => OnChatUpdated(chat, t), OnFailed("ReadChatAgain"));
         }
 
         public void OnJoinOrLeaveChat(FriendGraphSession session, INotificationEventArgs<IChatNotification> notification)
