@@ -1,13 +1,11 @@
-// The start's share of 002_Assets: the managers, the headset rig, the debug objects, a Canvas with the first screens and the address book, and the sign-in.
+// The start's share of 002_Assets: the managers, the headset rig, the debug objects, the login screen and a Canvas with the first screens and the address book.
 using System;
 using System.Text;
-using CommonComponent;
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using VRMeeting;
-using VRMeeting.AddressBook;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
@@ -18,11 +16,6 @@ namespace Host
     {
         private const int WaitDialogSeconds = 30;
 
-        /// <summary>The seeded backend account the start signs in (stubs/Backend/seed.json).</summary>
-        public const string SeededAccountId = "acc-alice";
-
-        public const string SeededAccessToken = "key-alice";
-
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
@@ -31,13 +24,14 @@ namespace Host
             InstantiateNamed("Managers/AssetsManagers", null);
             InstantiateNamed("Managers/VRSystem", null);
             InstantiateNamed("Debug/TestChangeLanguage", null);
+            // The room the app enters once the user signs in, as the room scene would hold it.
+            InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = () => InstantiateNamed("Devices/MainMenuDevice", null);
             AddPolygonCountSample();
 
             GameObject canvasObj = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));
             Transform canvas = canvasObj.transform;
             KeyboardMenuController keyboard = InstantiateNamed("Menus/InRoomKeyboardMenu", canvas).GetComponentInChildren<KeyboardMenuController>(true);
             HeightInformationMenuController height = InstantiateNamed("Menus/HeightInformationMenu", canvas).GetComponent<HeightInformationMenuController>();
-            LobbySettingMenuController lobbySetting = InstantiateNamed("Menus/LobbySettingMenu", canvas).GetComponent<LobbySettingMenuController>();
             AddressBookWaitDialogController waitDialog = InstantiateNamed("Menus/AddressBookWaitDialog", canvas).GetComponent<AddressBookWaitDialogController>();
             GameObject addressBook = InstantiateNamed("Menus/AddressBookPanel", canvas);
             InstantiateNamed("UI/RoleLabel", canvas);
@@ -47,26 +41,24 @@ namespace Host
             launcher.SetParent(canvas, false);
             AddLauncherButton(launcher, "Keyboard", () => OpenKeyboard(keyboard));
             AddLauncherButton(launcher, "Height", () => OpenHeight(height));
-            AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
+            AddLauncherButton(launcher, "CustomScene", LoadCustomScene);
             AddLauncherButton(launcher, "AddressBook", () => addressBook.SetActive(!addressBook.activeSelf));
         }
 
-        /// <summary>What the client does after login: the account is the signed-in one and its FriendGraph session opens.</summary>
-        public static void SignIn(string accountId, string accessToken)
-        {
-            SocialManager.instance.SetLoggedAccount(accountId, accessToken);
-            VRMeetingAddressBookDataManager.instance.InitFriendGraphSession();
-        }
-
-        /// <summary>What show prints of the app's buttons: a disabled one says so.</summary>
+        /// <summary>What show prints of the app's buttons: a disabled one says so, a tablet button its state other than normal.</summary>
         private static void DescribeInteractButton(GameObject go, StringBuilder line)
         {
             InteractButton button = go.GetComponent<InteractButton>();
             if (button != null && !button.IsEnable)
             {
                 line.Append(" (disabled)");
+            }
+            ContentButtonController contentButton = go.GetComponent<ContentButtonController>();
+            if (contentButton != null && contentButton.BtnState != BtnState.Normal)
+            {
+                line.Append(" (" + contentButton.BtnState + ")");
             }
         }
 

@@ -13,7 +13,6 @@ namespace Host
         public static void Main(string[] args)
         {
             BuildScene();
-            SignIn(SeededAccountId, SeededAccessToken);
             Player.Console(Console.In, Console.Out);
         }
 

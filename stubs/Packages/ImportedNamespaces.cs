@@ -5,3 +5,5 @@ namespace Photon.Pun { internal static class ImportedNamespace { } }
 namespace UniRx { internal static class ImportedNamespace { } }
 namespace UniRx.Triggers { internal static class ImportedNamespace { } }
 namespace ViveSR.SpatialAnchor { internal static class ImportedNamespace { } }
+namespace ViveSR.anipal.Eye { internal static class ImportedNamespace { } }
+namespace ViveSR.anipal.Lip { internal static class ImportedNamespace { } }

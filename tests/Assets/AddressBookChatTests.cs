@@ -1,14 +1,11 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using Backend;
 using CommonComponent;
 using FriendGraph;
-using Microsoft.AspNetCore.Builder;
 using TMPro;
+using Tests.FriendGraph;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -20,42 +17,42 @@ using Xunit;
 
 namespace Tests.Assets
 {
-    /// <summary>AB1-AB4: the address book's chats, driven through the start's scene over an in-process backend, signed in as Alice.</summary>
-    public sealed class AddressBookChatTests : IDisposable
+    /// <summary>AB1-AB4: the address book's chats, driven through the start's scene over a backend of their own, signed in as Alice.</summary>
+    public sealed class AddressBookChatTests : AssetsScene
     {
         private const string Panel = "Canvas/AddressBook/";
         private const string Chat = Panel + "DetailArea/RsrChat/";
         private const string Keys = "AssetsManagers/InRoomKeyboardMenu/KeyboardMenu/";
         private const string AliceIri = "https://friends-api.example/users/acc-alice";
 
-        private readonly WebApplication backend;
+        private readonly FriendGraphBackend backend;
         private readonly List<string> sessions = new List<string>();
 
-        public AddressBookChatTests()
+        public AddressBookChatTests() : this(new FriendGraphBackend())
         {
-            backend = BackendServer.Start();
-            Player.Reset();
-            ((IDictionary)typeof(EventBus).GetField("eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            Host.Program.BackendUrl = BackendServer.BaseUrl(backend);
-            Host.Program.BuildScene();
         }
 
-        public void Dispose()
+        private AddressBookChatTests(FriendGraphBackend backend) : base(backend)
+        {
+            this.backend = backend;
+        }
+
+        public override void Dispose()
         {
             foreach (string account in sessions)
             {
                 Singleton<FriendGraphManager>.Instance.DestorySession(account);
             }
-            Player.Reset();
-            backend.StopAsync().GetAwaiter().GetResult();
+            base.Dispose();
+            backend.Dispose();
         }
 
-        /// <summary>Signs in as the start does (the address book's session closes with the scene) and opens the panel; waits for the chat rows.</summary>
-        private void SignInAndOpen(string account, string key, int chats)
+        /// <summary>Alice signs in at the login screen and opens the address book; waits for her two chats.</summary>
+        private void SignInAndOpen()
         {
-            Host.Program.SignIn(account, key);
+            Assert.True(SignIn("alice", "1001", "1234"));
             Do("click Canvas/Launcher/AddressBook");
-            Assert.True(Player.RunUntil(() => ChatNames().Count == chats, 10f), "chat rows");
+            Assert.True(Player.RunUntil(() => ChatNames().Count == 2, 10f), "chat rows");
         }
 
         /// <summary>Another user's session, to write to the signed-in user.</summary>
@@ -70,27 +67,6 @@ namespace Tests.Assets
             bool done = false;
             from.CreateNote(toIri, text, 1, (s, t) => done = true, (s, t, e) => throw new Exception(e.Msg));
             Assert.True(Player.RunUntil(() => done, 10f), "note sent");
-        }
-
-        private static string Do(params string[] commands)
-        {
-            StringWriter writer = new StringWriter();
-            foreach (string command in commands)
-            {
-                Player.Command(command, writer);
-            }
-            return writer.ToString();
-        }
-
-        private static string Text(string path)
-        {
-            return Player.FindPath(path).GetComponent<TMP_Text>().text;
-        }
-
-        private static bool Active(string path)
-        {
-            Transform t = Player.FindPath(path);
-            return t != null && t.gameObject.activeInHierarchy;
         }
 
         /// <summary>The chat rows top to bottom: their names, and the path of each by name.</summary>
@@ -126,25 +102,18 @@ namespace Tests.Assets
         [Fact]
         public void AB1_ChatListShowsTheChatsUnreadCountsAndMovesAChatUpOnANewNote()
         {
-            SignInAndOpen("acc-alice", "key-alice", 2);
+            SignInAndOpen();
             Assert.Equal(new[] { "Design", "Bob" }, ChatNames());
             Assert.Equal("1", Text(Row("Bob") + "/Unread/Count"));
-            Assert.True(Active(Row("Design") + "/Group"));
-            Assert.True(Player.RunUntil(() => !Active(Panel + "ChatList/List/EmptyHistory"), 10f), "no empty history");
+            Assert.True(IsActive(Row("Design") + "/Group"));
+            Assert.True(Player.RunUntil(() => !IsActive(Panel + "ChatList/List/EmptyHistory"), 10f), "no empty history");
 
             Send(Other("acc-bob"), AliceIri, "ping");
             Assert.True(Player.RunUntil(() => ChatNames()[0] == "Bob", 10f), "Bob's chat moves to the top");
             Assert.Equal(("ping", "2"), (Text(Row("Bob") + "/LastNote"), Text(Row("Bob") + "/Unread/Count")));
 
             OpenChat("Bob", 5);
-            Assert.True(Player.RunUntil(() => !Active(Row("Bob") + "/Unread"), 10f), "read chat has no unread count");
-        }
-
-        [Fact]
-        public void AB1_UserWithoutChatsSeesTheEmptyHistory()
-        {
-            SignInAndOpen("acc-erin", "key-erin", 0);
-            Assert.True(Player.RunUntil(() => Active(Panel + "ChatList/List/EmptyHistory"), 10f));
+            Assert.True(Player.RunUntil(() => !IsActive(Row("Bob") + "/Unread"), 10f), "read chat has no unread count");
         }
 
         [Fact]
@@ -158,7 +127,7 @@ namespace Tests.Assets
             int reads = 0, telemetry = 0;
             EventBus.StartListeningEvent<AddressbookReadNoteCompleteEvent>(e => reads++);
             EventBus.StartListeningEvent<TelemetryReadChatMessageEvent>(e => telemetry++);
-            SignInAndOpen("acc-alice", "key-alice", 2);
+            SignInAndOpen();
 
             OpenChat("Bob", 50);
             Assert.Equal("note 55", Cells()[0]);
@@ -183,7 +152,7 @@ namespace Tests.Assets
         {
             int sent = 0;
             EventBus.StartListeningEvent<TelemetrySentChatMessageEvent>(e => sent++);
-            SignInAndOpen("acc-alice", "key-alice", 2);
+            SignInAndOpen();
             OpenChat("Bob", 4);
 
             Do("click " + Chat + "Input/EditBox", "click " + Keys + "Alphabet/h", "click " + Keys + "Alphabet/i", "click " + Keys + "Enter");
@@ -192,18 +161,18 @@ namespace Tests.Assets
 
             Do("click " + Chat + "Input/MessageOption", "click " + Chat + "Input/MessageOptions/ClickSend");
             Assert.False(NORVATECSettingsUtils.IsChatMessageSendByEnter());
-            Assert.False(Active(Chat + "Input/MessageOptions"));
+            Assert.False(IsActive(Chat + "Input/MessageOptions"));
         }
 
         [Fact]
         public void AB3_InVrTheKeyboardTextAndEmojisAreWhatSendSends()
         {
             typeof(VRSystem).GetField("isNonVRMode", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(VRSystem.instance, false);
-            SignInAndOpen("acc-alice", "key-alice", 2);
+            SignInAndOpen();
             OpenChat("Bob", 4);
 
             Do("click " + Chat + "Input/EditBox", "click " + Keys + "Alphabet/o", "click " + Keys + "Alphabet/k", "click " + Keys + "Enter");
-            Assert.False(Active(Keys));
+            Assert.False(IsActive(Keys));
             Do("click " + Chat + "Input/Emoji", "click " + Chat + "Input/EmojiMenu/ThumbsUp");
             Assert.Equal("ok👍", Text(Chat + "Input/EditBox/Text"));
             Do("click " + Chat + "Input/Send");
@@ -216,22 +185,22 @@ namespace Tests.Assets
             List<string> toasts = new List<string>();
             EventBus.StartListeningEvent<FriendGraphChatMuteCallbackEvent>(e => toasts.Add(e.theMessage));
             EventBus.StartListeningEvent<FriendGraphChatUnmuteCallbackEvent>(e => toasts.Add(e.theMessage));
-            SignInAndOpen("acc-alice", "key-alice", 2);
+            SignInAndOpen();
             OpenChat("Bob", 4);
 
             Do("click " + Chat + "Options", "click " + Chat + "PeopleOptions/Mute");
-            Assert.True(Player.RunUntil(() => Active(Row("Bob") + "/Muted"), 10f), "muted mark");
+            Assert.True(Player.RunUntil(() => IsActive(Row("Bob") + "/Muted"), 10f), "muted mark");
             Do("click " + Chat + "Options");
             Assert.Equal("Unmute", Text(Chat + "PeopleOptions/Mute/Label"));
             Do("click " + Chat + "PeopleOptions/Mute");
-            Assert.True(Player.RunUntil(() => !Active(Row("Bob") + "/Muted"), 10f), "unmuted");
+            Assert.True(Player.RunUntil(() => !IsActive(Row("Bob") + "/Muted"), 10f), "unmuted");
             Assert.Equal(2, toasts.Count);
         }
 
         [Fact]
         public void AB4_RenameTheGroupSeeItsMembersAndInviteAFriend()
         {
-            SignInAndOpen("acc-alice", "key-alice", 2);
+            SignInAndOpen();
             OpenChat("Design", 2);
 
             Do("click " + Chat + "Options", "click " + Chat + "GroupOptions/EditName", "type " + Panel + "Dialogs/EditChatName/Input Reviews",
@@ -242,19 +211,19 @@ namespace Tests.Assets
             Do("click " + Chat + "Options", "click " + Chat + "GroupOptions/Details");
             Assert.Equal(("Reviews(3)", "3"), (Text(Panel + "DetailArea/UserList/Title"), Text(Panel + "DetailArea/UserList/MemberCount")));
             Do("click " + Panel + "DetailArea/UserList/AddUser");
-            Assert.False(Active(Panel + "DetailArea/EditUserList/Items/Friend_bob"));
+            Assert.False(IsActive(Panel + "DetailArea/EditUserList/Items/Friend_bob"));
             Do("click " + Panel + "DetailArea/EditUserList/Items/Friend_dave", "click " + Panel + "DetailArea/EditUserList/Confirm");
-            Assert.True(Player.RunUntil(() => Active(Panel + "DetailArea/Toast"), 10f), "toast");
+            Assert.True(Player.RunUntil(() => IsActive(Panel + "DetailArea/Toast"), 10f), "toast");
             Assert.Equal("Members added", Text(Panel + "DetailArea/Toast/Text"));
             Assert.True(Player.RunUntil(() => Text(Chat + "Title") == "Reviews(4)", 10f), "the new member counts");
             Player.Run(2.1f);
-            Assert.False(Active(Panel + "DetailArea/Toast"));
+            Assert.False(IsActive(Panel + "DetailArea/Toast"));
         }
 
         [Fact]
         public void AB4_DeleteHistoryAndLeaveGroupTakeTheChatsOffTheList()
         {
-            SignInAndOpen("acc-alice", "key-alice", 2);
+            SignInAndOpen();
             OpenChat("Design", 2);
             Do("click " + Chat + "Options", "click " + Chat + "GroupOptions/Leave", "click " + Panel + "Dialogs/ConfirmDialog/Confirm");
             Assert.True(Player.RunUntil(() => ChatNames().SequenceEqual(new[] { "Bob" }), 10f), "left the group");
@@ -263,7 +232,8 @@ namespace Tests.Assets
             Do("click " + Chat + "Options", "click " + Chat + "PeopleOptions/Delete");
             Assert.Contains("Bob", Text(Panel + "Dialogs/ConfirmDialog/Title"));
             Do("click " + Panel + "Dialogs/ConfirmDialog/Confirm");
-            Assert.True(Player.RunUntil(() => ChatNames().Count == 0 && Active(Panel + "DetailArea/ChatEmpty"), 10f), "history deleted");
+            Assert.True(Player.RunUntil(() => ChatNames().Count == 0 && IsActive(Panel + "DetailArea/ChatEmpty"), 10f), "history deleted");
+            Assert.True(IsActive(Panel + "ChatList/List/EmptyHistory"));
         }
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace CommonComponent
 {
     /// <summary>
-    /// The signed-in BRARIBEX account: its id and access token, as the sign-in leaves them for the app's services.
+    /// The signed-in account: its id and the access token the social and business services take.
     /// </summary>
     public class SocialManager : MonoBehaviour
     {
@@ -26,9 +26,9 @@ namespace CommonComponent
             }
         }
 
-        public void SetLoggedAccount(string accountId, string token)
+        public void SetSignInAccount(string accountId, string token)
         {
-            Debug.Log("[SocialManager][SetLoggedAccount] " + VRMeeting.SyncStringUtils.GetHideString(accountId, 3));
+            Debug.Log("[SocialManager][SetSignInAccount] " + accountId);
             loggedAccountId = accountId;
             accessToken = token;
         }
@@ -45,7 +45,7 @@ namespace CommonComponent
 
         public bool IsSignInAccount(string accountId)
         {
-            return !string.IsNullOrEmpty(accountId) && accountId == loggedAccountId;
+            return !string.IsNullOrEmpty(loggedAccountId) && loggedAccountId == accountId;
         }
     }
 }

@@ -13,9 +13,25 @@ namespace VRMeeting
         [SerializeField]
         private CommonPrefabs commonPrefab = new CommonPrefabs();
 
+        [SerializeField]
+        private MenuPrefabs menuPrefabsCategory = new MenuPrefabs();
+
+        [SerializeField]
+        private InMeetingPrefabs inMeetingPrefab = new InMeetingPrefabs();
+
         public CommonPrefabs CommonPrefab
         {
             get { return commonPrefab; }
+        }
+
+        public MenuPrefabs MenuPrefabsCategory
+        {
+            get { return menuPrefabsCategory; }
+        }
+
+        public InMeetingPrefabs InMeetingPrefab
+        {
+            get { return inMeetingPrefab; }
         }
 
         private void Awake()
@@ -37,9 +53,17 @@ namespace VRMeeting
             [SerializeField]
             private CommonMenuPrefabs menuPrefabsCategory = new CommonMenuPrefabs();
 
+            [SerializeField]
+            private CommonTBDPrefabs tbdPrefabsCategory = new CommonTBDPrefabs();
+
             public CommonMenuPrefabs MenuPrefabsCategory
             {
                 get { return menuPrefabsCategory; }
+            }
+
+            public CommonTBDPrefabs TBDPrefabsCategory
+            {
+                get { return tbdPrefabsCategory; }
             }
         }
 
@@ -47,6 +71,100 @@ namespace VRMeeting
         public class CommonMenuPrefabs
         {
             public GameObject docSelectMenu;
+
+            public GameObject modelMenuPrefab;
+        }
+
+        /// <summary>The tablet's parts and the menus it opens in itself.</summary>
+        [Serializable]
+        public class MenuPrefabs
+        {
+            public GameObject genieDefaultContentPrefab;
+
+            public GameObject genieTabletMeshPrefab;
+
+            public GameObject bigScreenMirrorMenuPrefab;
+
+            public GameObject webViewMirrorMenuPrefab;
+        }
+
+        [Serializable]
+        public class InMeetingPrefabs
+        {
+            [SerializeField]
+            private InMeetingMenuPrefabs menuPrefabsCategory = new InMeetingMenuPrefabs();
+
+            [SerializeField]
+            private InMeetingBtnPrefabs btnPrefabsCategory = new InMeetingBtnPrefabs();
+
+            [SerializeField]
+            private InMeetingPanelPrefabs panelPrefabsCategory = new InMeetingPanelPrefabs();
+
+            [SerializeField]
+            private InMeetingAltatroRelatedPrefabs altatrorelatedPrefabsCategory = new InMeetingAltatroRelatedPrefabs();
+
+            public InMeetingMenuPrefabs MenuPrefabsCategory
+            {
+                get { return menuPrefabsCategory; }
+            }
+
+            public InMeetingBtnPrefabs BtnPrefabsCategory
+            {
+                get { return btnPrefabsCategory; }
+            }
+
+            public InMeetingPanelPrefabs PanelPrefabsCategory
+            {
+                get { return panelPrefabsCategory; }
+            }
+
+            public InMeetingAltatroRelatedPrefabs AltatrorelatedPrefabsCategory
+            {
+                get { return altatrorelatedPrefabsCategory; }
+            }
+        }
+
+        /// <summary>The Genie tablet and the viewers it opens for the content browser's files.</summary>
+        [Serializable]
+        public class InMeetingMenuPrefabs
+        {
+            public GameObject mainMenuPrefab;
+
+            public GameObject pptViewerPrefab;
+
+            public GameObject movieMenuPrefab;
+
+            public GameObject picMenuPrefab;
+
+            public GameObject pdfViewerPrefab;
+        }
+
+        [Serializable]
+        public class InMeetingBtnPrefabs
+        {
+            public GameObject contentBtn3TemplatePrefab;
+        }
+
+        [Serializable]
+        public class InMeetingPanelPrefabs
+        {
+            public GameObject panelHologramPrefab;
+
+            public GameObject panelPrefab;
+        }
+
+        [Serializable]
+        public class CommonTBDPrefabs
+        {
+            public GameObject streamControllerPrefab;
+            public GameObject streamModelPrefab;
+        }
+
+        [Serializable]
+        public class InMeetingAltatroRelatedPrefabs
+        {
+            public GameObject altatroBulletinTemplate;
+            public GameObject altatroDecoWallTemplate;
         }
     }
 }

@@ -53,7 +53,7 @@ namespace VRMeeting.AddressBook
         public List<IUserRelationship> FriendList { get { return friendList; } }
         public List<IUserRelationship> FavoriteList { get { return friendList.Where(x => x.Favorite).ToList(); } }
 
-        /// <summary>Opens the signed-in account's community session and reads the user, their friends and chats.</summary>
+        /// <summary>Opens the signed-in account's community session (at sign-in) and reads the user, their friends and chats.</summary>
         public void InitFriendGraphSession()
         {
             fgm = Singleton<FriendGraphManager>.Instance;
@@ -96,7 +96,6 @@ namespace VRMeeting.AddressBook
                 fgm.UnregistChatListUpdateDelegate(this);
                 fgm.UnregistFriendListChangedDelegate(this);
                 fgm.UnregistUserOnlineStatusUpdateDelegate(this);
-                fgm.DestorySession(accountID);
             }
         }
 

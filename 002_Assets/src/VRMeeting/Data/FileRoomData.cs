@@ -8,6 +8,10 @@ namespace VRMeeting.Data
     [Serializable]
     public class FileRoomData
     {
+        public string roomId;
+
+        public string token;
+
         public string creator;
 
         public bool isPersonalOffice;
