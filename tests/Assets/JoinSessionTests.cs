@@ -18,7 +18,7 @@ namespace Tests.Assets
     public class JoinSessionTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
         private const string Panel = "Canvas/AltatroCalendarInputJoinSession/";
-        private const string Keys = "MultiLanguageKeyboard/KeyboardMenu/";
+        private const string Keys = "AssetsManagers/InRoomKeyboardMenu/KeyboardMenu/";
 
         public JoinSessionTests(FriendGraphBackend backend) : base(backend)
         {

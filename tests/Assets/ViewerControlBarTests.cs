@@ -30,9 +30,9 @@ namespace Tests.Assets
             Do("click " + Bar + "Tools");
             Assert.True(IsActive("Canvas/ViewerInRoomControlBar/ToolsPanel"));
             Do("click " + Bar + "AddressBook");
-            Assert.True(Player.FindPath("AddressBookPanel(Clone)").gameObject.activeSelf);
+            Assert.True(Player.FindPath("AddressBook(Clone)").gameObject.activeSelf);
             Do("click " + Bar + "AddressBook");
-            Assert.False(Player.FindPath("AddressBookPanel(Clone)").gameObject.activeSelf);
+            Assert.False(Player.FindPath("AddressBook(Clone)").gameObject.activeSelf);
 
             ViewerInRoomControlBarView view = Find<ViewerInRoomControlBarView>("Canvas/ViewerInRoomControlBar/Bar");
             RectTransform bar = Find<RectTransform>("Canvas/ViewerInRoomControlBar/Bar");

@@ -16,5 +16,11 @@ namespace VRMeeting.Data
         public string token;
 
         public string customScene;
+
+        public string creator;
+
+        public bool isPersonalOffice;
+
+        public int maxNumberCanJoin;
     }
 }

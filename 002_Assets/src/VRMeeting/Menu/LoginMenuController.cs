@@ -1,7 +1,7 @@
 using CommonComponent;
-using FriendGraph;
 using SmartLocalization;
 using UnityEngine;
+using VRMeeting.AddressBook;
 using VRMeeting.Altatro.BusinessCommunity;
 using VRMeeting.Data;
 using VRMeeting.Events.UI;
@@ -97,7 +97,7 @@ namespace VRMeeting.Menu
             VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = result.roomId, token = result.token, customScene = result.customScene };
             VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData { IsHost = result.isHost };
             SocialManager.instance.SetSignInAccount(result.accountId, result.accessToken);
-            Singleton<FriendGraphManager>.Instance.CreateSession(result.accountId, result.accessToken);
+            VRMeetingAddressBookDataManager.instance.InitFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.InitBusinessFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.GetIsUserAgreeUseCommunityService(VRMeetingTALRATIXCommunityManager.instance.RetrieveCurrentUser);
             VRMeetingMultiplayerManager.instance.JoinRoom(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);

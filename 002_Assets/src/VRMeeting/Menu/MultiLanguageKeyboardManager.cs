@@ -5,65 +5,81 @@ using UnityEngine;
 namespace VRMeeting.Menu
 {
     /// <summary>
-    /// The one keyboard that panels open for their inputs (the in-room keyboard menu), reporting its keys to the panel
-    /// that opened it last. The viewer layout hands on each key; the others hand on the text when Enter is pressed.
+    /// The app's one keyboard (the in-room keyboard menu), opened for one owner at a time. With the in-room layout the
+    /// keys edit the keyboard's own text, each change reported to the owner, and Enter outputs the text (OUTPUT); with
+    /// the viewer-canvas layout each key is reported as it is pressed (BACKSPACE, ENTER, and a character as CHAR through
+    /// the IME, or as OUTPUT once the owner turned the IME off).
     /// </summary>
     public class MultiLanguageKeyboardManager : ManagerComponent<MultiLanguageKeyboardManager>
     {
-        [SerializeField] private GameObject keyboardPrefab;
+        [SerializeField] private GameObject keyboardMenuPrefab;
+
+        [SerializeField] private int maxInputLength = 190;
 
         private InRoomKeyboardMenuController keyboardMenu;
         private KeyboardMenuController keyboard;
         private int ownerId;
-        private KeyboardLanguageType language;
+        private bool isOpen;
+        private KeyboardLanguageType languageType = KeyboardLanguageType.ENG;
+        private bool isIMEActive = true;
+        private Action closeCallback;
         private Action<MultiLanguageKeyboardBaseController.KeyType, string> keyPressedCallback;
         private Action<bool> inputDirtyCallback;
+        private Action<string> inputStringChangedCallback;
 
-        /// <summary>Opens the keyboard for the owner at the pose; resetText clears what it held.</summary>
-        public void CreateOrReOpenKeyboard(int ownerId, Vector3 position, Vector3 scale, Vector3 eulerAngles, CurrentKeyboardPlace place, bool resetText,
-            Action onCloseClicked, Action<MultiLanguageKeyboardBaseController.KeyType, string> onKeyPressed = null, Action<bool> onInputDirty = null,
-            Action<string> onInputStringChanged = null, Action onOpened = null)
+        public void CreateOrReOpenKeyboard(int ownerId, Vector3 position, Vector3 scale, Vector3 rotation, CurrentKeyboardPlace place, bool showCurrentText,
+            Action closeCallback, Action<MultiLanguageKeyboardBaseController.KeyType, string> keyPressedCallback, Action<bool> inputDirtyCallback = null,
+            Action<string> inputStringChangedCallback = null, Action openedCallback = null)
         {
-            Debug.Log("[MultiLanguageKeyboardManager][CreateOrReOpenKeyboard] Owner: " + ownerId + ", place: " + place);
+            Debug.Log("[MultiLanguageKeyboardManager][CreateOrReOpenKeyboard] owner:" + ownerId + " place:" + place);
             if (keyboardMenu == null)
             {
-                keyboardMenu = Instantiate(keyboardPrefab).GetComponent<InRoomKeyboardMenuController>();
-                keyboardMenu.name = "MultiLanguageKeyboard";
+                keyboardMenu = Instantiate(keyboardMenuPrefab, transform).GetComponent<InRoomKeyboardMenuController>();
+                keyboardMenu.name = keyboardMenuPrefab.name;
                 keyboard = keyboardMenu.GetComponentInChildren<KeyboardMenuController>(true);
-                keyboard.SetKeyPressCallback(OnKeyPressed);
             }
-            this.ownerId = ownerId;
-            keyPressedCallback = onKeyPressed;
-            inputDirtyCallback = onInputDirty;
-            keyboard.SetInputStringChangedCallback(onInputStringChanged);
             keyboardMenu.transform.position = position;
-            keyboardMenu.transform.eulerAngles = eulerAngles;
             keyboardMenu.transform.localScale = scale;
-            keyboardMenu.Open();
-            if (resetText)
+            keyboardMenu.transform.eulerAngles = rotation;
+            this.ownerId = ownerId;
+            this.closeCallback = closeCallback;
+            this.keyPressedCallback = keyPressedCallback;
+            this.inputDirtyCallback = inputDirtyCallback;
+            this.inputStringChangedCallback = inputStringChangedCallback;
+            languageType = KeyboardLanguageType.ENG;
+            isIMEActive = true;
+            if (!isOpen)
             {
-                keyboard.CurrentInputString = string.Empty;
+                keyboardMenu.Open();
+                isOpen = true;
             }
-            onOpened?.Invoke();
+            keyboard.MaxStringLength = maxInputLength;
+            keyboard.SetCurrentTextVisible(showCurrentText);
+            keyboard.SetInputStringChangedCallback(OnInputStringChanged);
+            keyboard.SetKeyPressCallback(OnKeyPress);
+            openedCallback?.Invoke();
         }
 
-        /// <summary>Closes the keyboard if the owner is the one it is open for.</summary>
         public void CloseKeyboard(int ownerId)
         {
-            if (keyboardMenu != null && ownerId == this.ownerId)
+            if (!isOpen || ownerId != this.ownerId)
             {
-                keyboardMenu.Close();
+                return;
             }
+            Debug.Log("[MultiLanguageKeyboardManager][CloseKeyboard] owner:" + ownerId);
+            isOpen = false;
+            keyboardMenu.Close();
+            Action closed = closeCallback;
+            closeCallback = null;
+            keyPressedCallback = null;
+            inputStringChangedCallback = null;
+            inputDirtyCallback = null;
+            closed?.Invoke();
         }
 
-        public void SetKeyboardLanguage(KeyboardLanguageType language)
+        public void SetKeyboardLanguage(KeyboardLanguageType type)
         {
-            this.language = language;
-        }
-
-        public void SetKeyPressedCallback(Action<MultiLanguageKeyboardBaseController.KeyType, string> callback)
-        {
-            keyPressedCallback = callback;
+            languageType = type;
         }
 
         public void SetText(string text)
@@ -73,7 +89,20 @@ namespace VRMeeting.Menu
 
         public void SetPrivate(bool value)
         {
-            keyboard.SetPrivate(value);
+            if (keyboard != null)
+            {
+                keyboard.SetPrivate(value);
+            }
+        }
+
+        public void SetInputStringChangedCallback(Action<string> callback)
+        {
+            inputStringChangedCallback = callback;
+        }
+
+        public void SetKeyPressedCallback(Action<MultiLanguageKeyboardBaseController.KeyType, string> callback)
+        {
+            keyPressedCallback = callback;
         }
 
         public void SetEnterKeyPressed(bool enabled)
@@ -93,7 +122,12 @@ namespace VRMeeting.Menu
             keyboard.transform.Find("Space").gameObject.SetActive(enabled);
         }
 
-        // The in-room keyboard has one language, no close key, no settings button and no IME.
+        public void ActiveIME(bool active)
+        {
+            isIMEActive = active;
+        }
+
+        // The in-room keyboard has one language and no settings button.
         public void SetLanguageChangeEnable(bool enabled)
         {
         }
@@ -102,32 +136,37 @@ namespace VRMeeting.Menu
         {
         }
 
-        public void ActiveIME(bool active)
+        private void OnInputStringChanged(string text)
         {
+            if (languageType == KeyboardLanguageType.VIEWER_CANVAS)
+            {
+                return;
+            }
+            inputDirtyCallback?.Invoke(true);
+            inputStringChangedCallback?.Invoke(text);
         }
 
-        private void OnKeyPressed(KeyboardMenuController.KeyType keyType, string key)
+        private void OnKeyPress(KeyboardMenuController.KeyType keyType, string key)
         {
-            inputDirtyCallback?.Invoke(keyboard.CurrentInputString.Length > 0);
-            if (language != KeyboardLanguageType.VIEWER_CANVAS)
+            if (languageType != KeyboardLanguageType.VIEWER_CANVAS)
             {
                 if (keyType == KeyboardMenuController.KeyType.ENTER)
                 {
-                    keyPressedCallback?.Invoke(MultiLanguageKeyboardBaseController.KeyType.ENTER, keyboard.CurrentInputString);
+                    keyPressedCallback?.Invoke(MultiLanguageKeyboardBaseController.KeyType.OUTPUT, keyboard.CurrentInputString);
                 }
                 return;
             }
-            if (keyType == KeyboardMenuController.KeyType.BACKSPACE)
+            switch (keyType)
             {
-                keyPressedCallback?.Invoke(MultiLanguageKeyboardBaseController.KeyType.BACKSPACE, key);
-            }
-            else if (keyType == KeyboardMenuController.KeyType.ENTER)
-            {
-                keyPressedCallback?.Invoke(MultiLanguageKeyboardBaseController.KeyType.ENTER, key);
-            }
-            else
-            {
-                keyPressedCallback?.Invoke(MultiLanguageKeyboardBaseController.KeyType.OUTPUT, key);
+                case KeyboardMenuController.KeyType.BACKSPACE:
+                    keyPressedCallback?.Invoke(MultiLanguageKeyboardBaseController.KeyType.BACKSPACE, key);
+                    break;
+                case KeyboardMenuController.KeyType.ENTER:
+                    keyPressedCallback?.Invoke(MultiLanguageKeyboardBaseController.KeyType.ENTER, keyboard.CurrentInputString);
+                    break;
+                default:
+                    keyPressedCallback?.Invoke(isIMEActive ? MultiLanguageKeyboardBaseController.KeyType.CHAR : MultiLanguageKeyboardBaseController.KeyType.OUTPUT, key);
+                    break;
             }
         }
     }

@@ -21,5 +21,8 @@ namespace VRMeeting.Users
         public bool HasSetApplicationUsageTracking { get; set; }
 
         public int ApplicationUsageTrackingSetting { get; set; }
+
+        /// <summary>The user's FriendGraph UserRelationship as JSON, as the room shares it.</summary>
+        public string CommunityUserData { get; set; }
     }
 }

@@ -2,19 +2,19 @@ using UnityEngine;
 
 namespace VRMeeting.Altatro.OmniInputCursor
 {
-    /// <summary>
-    /// The blinking cursor of a text input, shown after the text being entered.
-    /// </summary>
+    /// <summary>The caret shown at the end of an edit box's text while the user types into it.</summary>
     public class TextInputCursor : MonoBehaviour
     {
+        [SerializeField] private GameObject cursor;
+
         public void EnableCursor(string text)
         {
-            gameObject.SetActive(true);
+            cursor.SetActive(true);
         }
 
         public void DisableCursor()
         {
-            gameObject.SetActive(false);
+            cursor.SetActive(false);
         }
     }
 }

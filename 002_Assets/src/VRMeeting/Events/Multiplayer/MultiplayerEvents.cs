@@ -26,6 +26,11 @@ namespace VRMeeting.Events.Multiplayer
     {
     }
 
+    /// <summary>The local player joined the room again after losing it.</summary>
+    public class PlayerReJoinedRoomEvent
+    {
+    }
+
     public class OtherPlayerJoinedRoomEvent
     {
     }
