@@ -1,2 +1,6 @@
 // Namespaces of the project that first-commit files import but whose types this fragment does not hold: each holds one
 // empty marker so that the using directives compile. A namespace leaves this list once a real type lives in it.
+namespace VRMeeting.Avatar { internal static class ImportedNamespace { } }
+namespace VRMeeting.FbxLoader { internal static class ImportedNamespace { } }
+namespace VRMeeting.Streaming { internal static class ImportedNamespace { } }
+namespace VRMeeting.Thumbnail { internal static class ImportedNamespace { } }

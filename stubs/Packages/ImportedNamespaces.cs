@@ -1,2 +1,3 @@
 // Stand-in namespaces of outside libraries that first-commit files import but take no type from: each holds one empty
 // marker so that the using directives compile. A namespace leaves this list once a stand-in type lives in it.
+namespace AvatarSDK.MetaPerson.Loader { internal static class ImportedNamespace { } }

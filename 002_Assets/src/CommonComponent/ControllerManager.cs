@@ -7,5 +7,15 @@ namespace CommonComponent
     /// </summary>
     public class ControllerManager : MonoBehaviour
     {
+        /// <summary>Whether this is the hand the user points with.</summary>
+        public bool isDominantHand;
+
+        [SerializeField]
+        private VRControllerRenderModelType renderModelType = VRControllerRenderModelType.Controller;
+
+        public VRControllerRenderModelType GetRenderModelType()
+        {
+            return renderModelType;
+        }
     }
 }

@@ -25,6 +25,9 @@ namespace CommonComponent
         [SerializeField]
         private bool isNonVRMode = true;
 
+        [SerializeField]
+        private bool isCurrentDeviceSupportHandTracking;
+
         public GameObject CameraRigRoot
         {
             get { return cameraRigRoot; }
@@ -48,6 +51,11 @@ namespace CommonComponent
         public bool IsNonVRMode
         {
             get { return isNonVRMode; }
+        }
+
+        public bool IsCurrentDeviceSupportHandTracking
+        {
+            get { return isCurrentDeviceSupportHandTracking; }
         }
 
         public bool HasVRDevice

@@ -70,6 +70,7 @@ namespace VRMeeting
         {
             public GameObject streamControllerPrefab;
             public GameObject streamModelPrefab;
+            public GameObject modelLoadingMenuPrefab;
         }
 
         [Serializable]

@@ -3,6 +3,10 @@ using System.Collections;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Networking;
+using CommonComponent;
+using VRMeeting.Data;
+using VRMeeting.Events.UI;
+using VRMeeting.Session;
 
 namespace VRMeeting
 {
@@ -30,6 +34,88 @@ namespace VRMeeting
                     yield break;
                 }
                 onSuccess?.Invoke(request.downloadHandler.text);
+            }
+        }
+
+        /// <summary>Runs a request in the scene (on the WebRequestManager).</summary>
+        protected Coroutine Run(IEnumerator request)
+        {
+            return ManagerComponent<WebRequestManager>.Instance.StartCoroutine(request);
+        }
+
+        /// <summary>Adds a model record to the room's content; answers the content with the added record (a RequestRoomDataEvent).</summary>
+        public void AddContentRoomMultipleModelDataRequest(UpdateContentRoomData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("content-room/models/add", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        public void UpdateContentRoomMultipleModelDataRequest(UpdateContentRoomDataCoOwnerIds inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("content-room/models/update", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        /// <summary>The room's content with its model records (a RequestRoomDataEvent).</summary>
+        public void GetContentRoomDataRequest(RetrieveContentRoomData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("content-room", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        /// <summary>The files of the room under a folder.</summary>
+        public void GetFileListRequest(FileAndTokenData inputData, Action<FileOpUiEvents.ShowFileListEvent> inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("file/list", inputData, str => inCb?.Invoke(JsonUtility.FromJson<FileOpUiEvents.ShowFileListEvent>(str)), str => inErrCb?.Invoke(str)));
+        }
+
+        /// <summary>Downloads a file of the room from the web service (by its token); it lands at the data's landingPath.</summary>
+        public Coroutine DownloadFileWithTokenRequestEx(FileAndTokenData inputData, FileOpUiEvents.DownloadFileBtnClickEvent downloadData, CallbackDefs.StringDelegate inCb,
+            WebRequestDownloadComplete inDataCb, CallbackDefs.StringDelegate inErrCb, int maxDownloadSeconds = 0, bool needToBufferData = true, Action<float> onDownloadProgress = null)
+        {
+            UnityWebRequest request = new UnityWebRequest(WebServiceUrl.TrimEnd('/') + "/file/download", UnityWebRequest.kHttpVerbPOST);
+            request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(JsonUtility.ToJson(inputData)));
+            request.SetRequestHeader("Content-Type", "application/json");
+            return Run(Download(request, downloadData, inCb, inDataCb, inErrCb, maxDownloadSeconds, needToBufferData, onDownloadProgress, null));
+        }
+
+        /// <summary>Downloads a file by URL, reporting its progress; it lands at tempPath, else at the data's landingPath when one is set.</summary>
+        public Coroutine DownloadFromUrl(string url, FileOpUiEvents.DownloadFileBtnClickEvent downloadData, CallbackDefs.StringDelegate inCb, WebRequestDownloadComplete inDataCb,
+            CallbackDefs.StringDelegate inErrCb, int maxDownloadSeconds = 0, bool needToBufferData = true, Action<float> onDownloadProgress = null, string tempPath = null)
+        {
+            return Run(Download(new UnityWebRequest(url, UnityWebRequest.kHttpVerbGET), downloadData, inCb, inDataCb, inErrCb, maxDownloadSeconds, needToBufferData, onDownloadProgress, tempPath));
+        }
+
+        public void CancelDownloadImmediately(Coroutine download)
+        {
+            ManagerComponent<WebRequestManager>.Instance.StopCoroutine(download);
+        }
+
+        private IEnumerator Download(UnityWebRequest request, FileOpUiEvents.DownloadFileBtnClickEvent downloadData, CallbackDefs.StringDelegate inCb, WebRequestDownloadComplete inDataCb,
+            CallbackDefs.StringDelegate inErrCb, int maxDownloadSeconds, bool needToBufferData, Action<float> onDownloadProgress, string tempPath)
+        {
+            using (request)
+            {
+                request.downloadHandler = new DownloadHandlerBuffer();
+                request.timeout = maxDownloadSeconds;
+                UnityWebRequestAsyncOperation operation = request.SendWebRequest();
+                while (!operation.isDone)
+                {
+                    onDownloadProgress?.Invoke(request.downloadProgress);
+                    yield return null;
+                }
+                if (request.result != UnityWebRequest.Result.Success)
+                {
+                    Debug.LogError("[VrMeetingWebServiceHelper][Download] " + request.url + ": " + request.error);
+                    inErrCb?.Invoke(request.error);
+                    yield break;
+                }
+                onDownloadProgress?.Invoke(1f);
+                byte[] data = request.downloadHandler.data;
+                string path = tempPath ?? downloadData.landingPath;
+                if (!string.IsNullOrEmpty(path))
+                {
+                    System.IO.File.WriteAllBytes(path, data);
+                }
+                inCb?.Invoke(path);
+                inDataCb?.Invoke(needToBufferData ? data : null, path);
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click.
+// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button, GUI.Label): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click; a label as "GUI/Label X,Y" with its text.
 using System;
 using System.Reflection;
 using UnityEngine.EventSystems;
@@ -10,6 +10,11 @@ namespace UnityEngine
         public static bool Button(Rect position, string text)
         {
             return StandIn.ImmediateGui.Button(text);
+        }
+
+        public static void Label(Rect position, string text)
+        {
+            StandIn.ImmediateGui.Label(position, text);
         }
     }
 }
@@ -61,6 +66,14 @@ namespace UnityEngine.StandIn
             bool pressed = button.pressed;
             button.pressed = false;
             return pressed;
+        }
+
+        /// <summary>A label stands as the object "GUI/Label X,Y" (its place) with a Text of what it shows.</summary>
+        public static void Label(Rect position, string text)
+        {
+            GameObject labelObj = Child(Child(s_Current.transform, "GUI"), "Label " + (int)position.x + "," + (int)position.y).gameObject;
+            UI.Text label = labelObj.GetComponent<UI.Text>() ?? labelObj.AddComponent<UI.Text>();
+            label.text = text;
         }
 
         private static Transform Child(Transform parent, string name)

@@ -18,7 +18,19 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
 
-        public Material sharedMaterial { get; set; }
+        private Material[] m_Materials = new Material[0];
+
+        public Material sharedMaterial
+        {
+            get => m_Materials.Length > 0 ? m_Materials[0] : null;
+            set => m_Materials = value == null ? new Material[0] : new[] { value };
+        }
+
+        public Material[] sharedMaterials
+        {
+            get => (Material[])m_Materials.Clone();
+            set => m_Materials = value ?? new Material[0];
+        }
 
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
     }

@@ -1,4 +1,7 @@
 // Stand-in of UnityEngine.Texture2D (pixel data): format and pixel bytes held as data; nothing is uploaded.
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UnityEngine
 {
     public enum TextureFormat
@@ -53,5 +56,39 @@ namespace UnityEngine
                     return 4;
             }
         }
+    }
+}
+
+namespace UnityEngine.Experimental.Rendering
+{
+    public enum GraphicsFormat
+    {
+        None = 0,
+        R8G8B8A8_UNorm = 8
+    }
+}
+
+namespace UnityEngine
+{
+    public partial class Texture
+    {
+        public UnityEngine.Experimental.Rendering.GraphicsFormat graphicsFormat => UnityEngine.Experimental.Rendering.GraphicsFormat.R8G8B8A8_UNorm;
+
+        public int mipmapCount => 1;
+
+        /// <summary>The bytes of the distinct textures that the scene's renderers' materials use (four bytes a pixel).</summary>
+        public static ulong currentTextureMemory => (ulong)Object.FindObjectsOfType<Renderer>(true).SelectMany(r => r.sharedMaterials).Where(m => m != null)
+            .SelectMany(m => m.Textures).Distinct().Sum(t => 4L * t.width * t.height);
+    }
+
+    public partial class Material
+    {
+        internal IEnumerable<Texture> Textures => m_Properties.Values.OfType<Texture>();
+    }
+
+    /// <summary>The device's graphics memory, in MB (a headset's by default).</summary>
+    public static partial class SystemInfo
+    {
+        public static int graphicsMemorySize => 4096;
     }
 }

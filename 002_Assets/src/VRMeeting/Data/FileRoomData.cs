@@ -8,5 +8,8 @@ namespace VRMeeting.Data
     [Serializable]
     public class FileRoomData
     {
+        public string roomId;
+
+        public string token;
     }
 }

@@ -395,7 +395,7 @@ namespace VRMeeting.Menu
                             return;
                         }
 
-                        LimitationForMobile.Limitation limitationOfTexturesSize = LimitationForMobile.CheckTextureSizeInMB(totalTextureSize);
+                        LimitationForMobile.Limitation limitationOfTexturesSize = LimitationForMobile.CheckTextureSizeInMB(totalTextureSizeInMBytes);
                         if (LimitationForMobile.Limitation.Error == limitationOfTexturesSize)
                         {
                             UnityEngine.Debug.LogError("[ModelLoader][OnLoadObjectComplete] too many texture error, file: " + sharedModel.metadata.fileName);

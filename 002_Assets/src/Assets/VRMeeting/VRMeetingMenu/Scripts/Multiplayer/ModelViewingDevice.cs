@@ -80,7 +80,7 @@ namespace VRMeeting.Menu {
                 VRMeeting.Session.UpdateContentRoomDataCoOwnerIds updateRoomFile3DModel = new VRMeeting.Session.UpdateContentRoomDataCoOwnerIds();
                 updateRoomFile3DModel.roomId = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId;
                 updateRoomFile3DModel.token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
-                updateRoomFile3DModel.id = id;
+                updateRoomFile3DModel.id = ID;
                 updateRoomFile3DModel.coOwnerIds = metadata.modelCoOwnerData.coOwnerIds;
 
                 VRMeeting.Multiplayer.VRMeeting3DModelState vrModelState =

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+namespace VRMeeting.Events.Multiplayer
+{
+    /// <summary>A shared 3D model of the room to show: where it is kept, who shares it and how it is placed.</summary>
+    public class VRMeetingMultiplayerPlay3DModelEvent
+    {
+        public readonly string senderPlayerId;
+        public readonly string fileId;
+        public readonly string underFolder;
+        public readonly string objectName;
+        public readonly bool isOriginalModel;
+        public readonly string[] coOwnerIds;
+        public readonly bool isPublishedByRoomCreator;
+        public readonly Vector3 position;
+        public readonly Quaternion rotation;
+        public readonly Vector3 scale;
+        public readonly string[] areaKeys;
+        public readonly string[] urls;
+        public readonly string cdnUrl;
+        public readonly string polygonStreamingUrl;
+        public readonly bool isVisible;
+        public readonly bool isLocked;
+        public readonly bool isAutoRotating;
+        public readonly long createTimeStamp;
+        public readonly string ownerName;
+        public readonly long lastWriteTimeStamp;
+        public readonly int id;
+
+        public VRMeetingMultiplayerPlay3DModelEvent(string senderPlayerId, string fileId, string underFolder, string objectName, bool isOriginalModel,
+            string[] coOwnerIds, bool isPublishedByRoomCreator, Vector3 position, Quaternion rotation, Vector3 scale, string[] areaKeys, string[] urls,
+            string cdnUrl, string polygonStreamingUrl, bool isVisible, bool isLocked, bool isAutoRotating, long createTimeStamp, string ownerName,
+            long lastWriteTimeStamp, int id)
+        {
+            this.senderPlayerId = senderPlayerId;
+            this.fileId = fileId;
+            this.underFolder = underFolder;
+            this.objectName = objectName;
+            this.isOriginalModel = isOriginalModel;
+            this.coOwnerIds = coOwnerIds;
+            this.isPublishedByRoomCreator = isPublishedByRoomCreator;
+            this.position = position;
+            this.rotation = rotation;
+            this.scale = scale;
+            this.areaKeys = areaKeys;
+            this.urls = urls;
+            this.cdnUrl = cdnUrl;
+            this.polygonStreamingUrl = polygonStreamingUrl;
+            this.isVisible = isVisible;
+            this.isLocked = isLocked;
+            this.isAutoRotating = isAutoRotating;
+            this.createTimeStamp = createTimeStamp;
+            this.ownerName = ownerName;
+            this.lastWriteTimeStamp = lastWriteTimeStamp;
+            this.id = id;
+        }
+    }
+}

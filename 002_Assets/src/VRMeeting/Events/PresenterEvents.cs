@@ -1,0 +1,12 @@
+namespace VRMeeting.Events
+{
+    public class StopAllMySharingEvent
+    {
+        public readonly bool immediately;
+
+        public StopAllMySharingEvent(bool immediately)
+        {
+            this.immediately = immediately;
+        }
+    }
+}
