@@ -43,6 +43,7 @@ namespace Host
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
             AddLauncherButton(launcher, "CustomScene", LoadCustomScene);
+            JoinModels(canvas, launcher);
         }
 
         /// <summary>What show prints of the app's buttons: a disabled one says so.</summary>

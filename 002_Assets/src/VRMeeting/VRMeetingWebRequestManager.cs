@@ -18,7 +18,7 @@ namespace VRMeeting
             return fastAreaKey;
         }
 
-        /// <summary>The file's size in bytes (a HEAD request; -1 when the host does not tell it).</summary>
+        /// <summary>The file's size in bytes (the total of a request for its first byte; -1 when the host does not tell it).</summary>
         public void GetContentLength(string url, Action<long> onLength)
         {
             StartCoroutine(RequestContentLength(url, onLength));
@@ -26,11 +26,13 @@ namespace VRMeeting
 
         private IEnumerator RequestContentLength(string url, Action<long> onLength)
         {
-            using (UnityWebRequest request = UnityWebRequest.Head(url))
+            using (UnityWebRequest request = UnityWebRequest.Get(url))
             {
+                request.SetRequestHeader("Range", "bytes=0-0");
                 yield return request.SendWebRequest();
+                string range = request.GetResponseHeader("Content-Range");
                 long length;
-                onLength(long.TryParse(request.GetResponseHeader("Content-Length"), out length) ? length : -1);
+                onLength(null != range && long.TryParse(range.Substring(range.LastIndexOf('/') + 1), out length) ? length : -1);
             }
         }
     }

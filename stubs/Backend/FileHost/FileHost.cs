@@ -1,4 +1,4 @@
-// Stand-in of the file/blob host that serves polygon-streaming model files by HTTP Range and takes their transfer statistics.
+// Stand-in of the file/blob host that serves polygon-streaming model files by HTTP Range, takes their transfer statistics, and serves the meeting's shared files.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -11,16 +11,19 @@ namespace Backend
 {
     public static partial class BackendServer
     {
+        private static readonly ConcurrentDictionary<string, byte[]> fileHostUploads = new ConcurrentDictionary<string, byte[]>();
+        private static string[] fileHostRoots = new string[0];
+
         /// <summary>
-        /// GET /files/{path}: a file of the seed folder ("folder", from the checkout's root) or one uploaded by PUT,
+        /// GET /files/{path}: a file of the seed folders ("folders", from the checkout's root) or one uploaded by PUT,
         /// with Range support (206, Content-Range); POST /api/cache-report: a CacheReport, kept per URL;
         /// GET /api/cache-report?url=: what is kept for that URL.
         /// </summary>
         static partial void MapFileHost(WebApplication app, JsonNode seed)
         {
-            string folder = seed?["folder"]?.GetValue<string>();
-            string root = folder == null ? null : Path.GetFullPath(Path.Combine(FileHostCheckoutRoot(), folder));
-            ConcurrentDictionary<string, byte[]> uploads = new ConcurrentDictionary<string, byte[]>();
+            fileHostRoots = (seed?["folders"]?.AsArray() ?? new JsonArray()).Select(f => Path.GetFullPath(Path.Combine(FileHostCheckoutRoot(), f.GetValue<string>()))).ToArray();
+            ConcurrentDictionary<string, byte[]> uploads = fileHostUploads;
+            uploads.Clear();
             ConcurrentDictionary<string, ConcurrentQueue<JsonNode>> reports = new ConcurrentDictionary<string, ConcurrentQueue<JsonNode>>();
 
             app.MapGet("/files/{**path}", (string path) =>
@@ -29,8 +32,8 @@ namespace Backend
                 {
                     return Results.Bytes(data, "application/octet-stream", enableRangeProcessing: true);
                 }
-                string file = root == null ? null : Path.GetFullPath(Path.Combine(root, path));
-                if (file == null || !file.StartsWith(root + Path.DirectorySeparatorChar) || !File.Exists(file))
+                string file = FileHostFile(path);
+                if (file == null)
                 {
                     return Results.NotFound();
                 }
@@ -70,6 +73,31 @@ namespace Backend
                 ["entries"] = entries.Length,
                 ["bytes"] = entries.Sum(e => e["length"].GetValue<long>())
             };
+        }
+
+        /// <summary>The file of a seed folder at the path (the first folder that holds it), or null.</summary>
+        private static string FileHostFile(string path)
+        {
+            foreach (string root in fileHostRoots)
+            {
+                string file = Path.GetFullPath(Path.Combine(root, path));
+                if (file.StartsWith(root + Path.DirectorySeparatorChar) && File.Exists(file))
+                {
+                    return file;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The bytes of a hosted file (uploaded or of a seed folder), or null.</summary>
+        private static byte[] FileHostRead(string path)
+        {
+            if (fileHostUploads.TryGetValue(path, out byte[] data))
+            {
+                return data;
+            }
+            string file = FileHostFile(path);
+            return file == null ? null : File.ReadAllBytes(file);
         }
 
         /// <summary>The nearest folder above the server that holds Program.sln (the working folder if none).</summary>

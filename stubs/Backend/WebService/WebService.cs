@@ -9,6 +9,7 @@ namespace Backend
         /// <summary>Maps each feature's routes under /webservice over its part of the seed's "webService".</summary>
         static partial void MapWebService(WebApplication app, JsonNode seed)
         {
+            MapContentRoomModels(app);
         }
     }
 }

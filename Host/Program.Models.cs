@@ -1,0 +1,52 @@
+// The start's share of the 3D models: the user and room until sign-in gives them, and Launcher buttons that open the
+// seeded models as the content browser does (Open3DModelFileEvent) and the model debug tools.
+using System.IO;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting;
+using VRMeeting.Data;
+using VRMeeting.Events.UI;
+
+namespace Host
+{
+    public static partial class Program
+    {
+        /// <summary>The file host's folder of the seeded models (the folder the debug tools name).</summary>
+        public const string ModelFolder = "7e1selx042k4l08xsqfq1waw505k8mznbywdcj7xs22zvltu7n";
+
+        private static void JoinModels(Transform canvas, Transform launcher)
+        {
+            if (string.IsNullOrEmpty(VRMeetingDataManager.instance.UsersData.Me.Profile.Id))
+            {
+                VRMeetingDataManager.instance.UsersData.Me.Profile.Id = "acc-alice";
+                VRMeetingDataManager.instance.UsersData.Me.Profile.Name = "Alice";
+                VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = "room-1", token = "session-room-1" };
+            }
+            string files = BackendUrl + "/files/" + ModelFolder + "/";
+            AddLauncherButton(launcher, "ModelZip", () => OpenModel("Cat.zip", new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = files + "Cat.zip" }, new Vector3(1f, 0f, 2f)));
+            AddLauncherButton(launcher, "ModelBundle", () => OpenModel("Chair_windows.ab", new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = files + "Chair_windows.ab" }, new Vector3(-1f, 0f, 2f)));
+            AddLauncherButton(launcher, "ModelStream", () => OpenModel("sample", new FileOpUiEvents.FileBlobInfoData
+            {
+                polygonService = new FileOpUiEvents.PolygonServiceData { fileUrl = BackendUrl + "/webservice/polygon-streaming/sample" }
+            }, new Vector3(0f, 0f, 3f)));
+
+            string localFolder = Path.Combine(RepositoryRoot(), "stubs", "Backend", "FileHost", "Files", ModelFolder) + "/";
+            AddLauncherButton(launcher, "TestDownloadModel", () => InstantiateNamed("Debug/TestDownloadModel", null));
+            AddLauncherButton(launcher, "TestLoadModel", () => InstantiateNamed("Debug/TestLoadModel", null));
+            AddLauncherButton(launcher, "TestLoadAssetBoundle", () => OpenDebugTool("Debug/TestLoadAssetBoundle", "{\"bundlePath\":\"" + localFolder + "Chair_windows.ab\"}"));
+            AddLauncherButton(launcher, "TestLoadLocalModel", () => OpenDebugTool("Debug/TestLoadLocalModel", "{\"path\":\"" + localFolder + "\"}"));
+        }
+
+        private static void OpenModel(string fileName, FileOpUiEvents.FileBlobInfoData blobData, Vector3 position)
+        {
+            EventBus.TriggerEvent(new Open3DModelFileEvent(fileName, fileName == "sample" ? string.Empty : ModelFolder, blobData, position, 0L, null));
+        }
+
+        /// <summary>A debug tool whose paths (serialized fields) point at the checkout's seeded model files.</summary>
+        private static void OpenDebugTool(string resourcePath, string paths)
+        {
+            // set before the tool's Start, which runs in the next frame
+            JsonUtility.FromJsonOverwrite(paths, InstantiateNamed(resourcePath, null).GetComponent<MonoBehaviour>());
+        }
+    }
+}
