@@ -74,12 +74,12 @@ namespace Backend
                             files.Add(FileEntry(Path.GetDirectoryName(under).Replace('\\', '/'), Path.GetFileName(dir), Path.Combine(dir, "model.xrg"), new JsonObject { ["polygonService"] = new JsonObject { ["fileUrl"] = polygonUrl } }));
                             continue;
                         }
-                        foreach (string file in Directory.GetFiles(dir))
+                        foreach (string file in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
                         {
                             string url = request.Scheme + "://" + request.Host + "/files/" + (under.Length > 0 ? under + "/" : string.Empty) + Path.GetFileName(file);
                             files.Add(FileEntry(under, Path.GetFileName(file), file, new JsonObject { ["cdnServiceURL"] = url }));
                         }
-                        foreach (string sub in Directory.GetDirectories(dir))
+                        foreach (string sub in Directory.GetDirectories(dir).OrderByDescending(d => d, StringComparer.Ordinal))
                         {
                             dirs.Push(sub);
                         }

@@ -509,6 +509,16 @@ namespace VRMeeting.Menu
             sharedModel.loadingBoard.GetComponent<ModelLoadingBoardMenuController>().SetRequestByName(theEvent.ownerName);
             sharedModel.downloader = new ModelDownloader(sharedModel, theEvent, theEvent.ownerName);
             sharedModel.downloader.StartDownload(OnDownloadSuccess, OnDownloadError);
+            if (SharedModel.State.WaitForClone == sharedModel.CurrentState && SharedModel.State.Using == sharedModel.downloader.sameSource.CurrentState)
+            {
+                CloneFrom(sharedModel.downloader.sameSource, sharedModel);
+            }
+        }
+
+        private void CloneFrom(SharedModel source, SharedModel waiting)
+        {
+            waiting.metadata.fileType = source.metadata.fileType;
+            OnLoadSuccess(Instantiate(source.model), waiting);
         }
 
         private void OnDownloadSuccess(byte[] inData, string inLandingPath, SharedModel sharedModel)
@@ -572,8 +582,7 @@ namespace VRMeeting.Menu
 
             foreach (SharedModel waiting in sharedModels.Values.Where(m => SharedModel.State.WaitForClone == m.CurrentState && m.downloader.sameSource == sharedModel).ToList())
             {
-                waiting.metadata.fileType = sharedModel.metadata.fileType;
-                OnLoadSuccess(Instantiate(rawModel), waiting);
+                CloneFrom(sharedModel, waiting);
             }
         }
 
