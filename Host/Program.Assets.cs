@@ -1,4 +1,4 @@
-// The start's share of 002_Assets: the managers, the headset rig, the debug objects and a Canvas with the first screens.
+// The start's share of 002_Assets: the managers, the headset rig, the debug objects, the login screen and a Canvas with the first screens.
 using System;
 using System.Text;
 using SmartLocalization;
@@ -24,13 +24,14 @@ namespace Host
             InstantiateNamed("Managers/AssetsManagers", null);
             InstantiateNamed("Managers/VRSystem", null);
             InstantiateNamed("Debug/TestChangeLanguage", null);
+            // The room the app enters once the user signs in, as the room scene would hold it.
+            InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = () => InstantiateNamed("Devices/MainMenuDevice", null);
             AddPolygonCountSample();
 
             GameObject canvasObj = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));
             Transform canvas = canvasObj.transform;
             KeyboardMenuController keyboard = InstantiateNamed("Menus/InRoomKeyboardMenu", canvas).GetComponentInChildren<KeyboardMenuController>(true);
             HeightInformationMenuController height = InstantiateNamed("Menus/HeightInformationMenu", canvas).GetComponent<HeightInformationMenuController>();
-            LobbySettingMenuController lobbySetting = InstantiateNamed("Menus/LobbySettingMenu", canvas).GetComponent<LobbySettingMenuController>();
             AddressBookWaitDialogController waitDialog = InstantiateNamed("Menus/AddressBookWaitDialog", canvas).GetComponent<AddressBookWaitDialogController>();
             InstantiateNamed("UI/RoleLabel", canvas);
             InstantiateNamed("UI/NameCard", canvas);
@@ -39,20 +40,24 @@ namespace Host
             launcher.SetParent(canvas, false);
             AddLauncherButton(launcher, "Keyboard", () => OpenKeyboard(keyboard));
             AddLauncherButton(launcher, "Height", () => OpenHeight(height));
-            AddLauncherButton(launcher, "Settings", lobbySetting.Open);
             AddLauncherButton(launcher, "WaitDialog", () => OpenWaitDialog(waitDialog));
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
             AddLauncherButton(launcher, "CustomScene", LoadCustomScene);
             JoinModels(canvas, launcher);
         }
 
-        /// <summary>What show prints of the app's buttons: a disabled one says so.</summary>
+        /// <summary>What show prints of the app's buttons: a disabled one says so, a tablet button its state other than normal.</summary>
         private static void DescribeInteractButton(GameObject go, StringBuilder line)
         {
             InteractButton button = go.GetComponent<InteractButton>();
             if (button != null && !button.IsEnable)
             {
                 line.Append(" (disabled)");
+            }
+            ContentButtonController contentButton = go.GetComponent<ContentButtonController>();
+            if (contentButton != null && contentButton.BtnState != BtnState.Normal)
+            {
+                line.Append(" (" + contentButton.BtnState + ")");
             }
         }
 

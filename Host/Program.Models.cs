@@ -1,10 +1,9 @@
-// The start's share of the 3D models: the user and room until sign-in gives them, and Launcher buttons that open the
-// seeded models as the content browser does (Open3DModelFileEvent) and the model debug tools.
+// The start's share of the 3D models (once signed in): Launcher buttons that open the seeded models as the content
+// browser does (Open3DModelFileEvent), and the model debug tools.
 using System.IO;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting;
-using VRMeeting.Data;
 using VRMeeting.Events.UI;
 
 namespace Host
@@ -16,12 +15,6 @@ namespace Host
 
         private static void JoinModels(Transform canvas, Transform launcher)
         {
-            if (string.IsNullOrEmpty(VRMeetingDataManager.instance.UsersData.Me.Profile.Id))
-            {
-                VRMeetingDataManager.instance.UsersData.Me.Profile.Id = "acc-alice";
-                VRMeetingDataManager.instance.UsersData.Me.Profile.Name = "Alice";
-                VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = "room-1", token = "session-room-1" };
-            }
             string files = BackendUrl + "/files/" + ModelFolder + "/";
             AddLauncherButton(launcher, "ModelZip", () => OpenModel("Cat.zip", new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = files + "Cat.zip" }, new Vector3(1f, 0f, 2f)));
             AddLauncherButton(launcher, "ModelBundle", () => OpenModel("Chair_windows.ab", new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = files + "Chair_windows.ab" }, new Vector3(-1f, 0f, 2f)));

@@ -53,7 +53,14 @@ namespace Tests.Assets
             ((IDictionary)typeof(EventBus).GetField("eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             Host.Program.BackendUrl = backendUrl;
             Host.Program.BuildScene();
-            VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = roomId, token = "session-" + roomId };
+            Player.Step();
+            foreach (string command in new[] { "type LoginMenu/UserName alice", "type LoginMenu/RoomId 1001", "type LoginMenu/Password 1234", "click LoginMenu/Login" })
+            {
+                Player.Command(command, new StringWriter());
+            }
+            Assert.True(Player.RunUntil(() => !Find("LoginMenu").activeInHierarchy, 10f), "not signed in");
+            // the signed-in session in a room of the test's own, so that the room's content is only what the test adds
+            VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId = roomId;
             Application.logMessageReceived += (message, stackTrace, type) => logs.Add(message);
             EventBus.StartListeningEvent<FileRequestErrorEvent>(e => errors.Add(e.msg));
             Player.Step();
@@ -71,7 +78,7 @@ namespace Tests.Assets
 
         private JsonArray RoomModels()
         {
-            string body = "{\"roomId\":\"" + roomId + "\",\"token\":\"session-" + roomId + "\"}";
+            string body = "{\"roomId\":\"" + roomId + "\",\"token\":\"" + VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token + "\"}";
             string answer = http.PostAsync(backendUrl + "/webservice/content-room", new StringContent(body, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
             return JsonNode.Parse((string)JsonNode.Parse(answer)["data"])["models"].AsArray();
         }

@@ -7,6 +7,11 @@ namespace CommonComponent
     /// </summary>
     public class ControllerManager : MonoBehaviour
     {
+        public GameObject ControllerObj
+        {
+            get { return gameObject; }
+        }
+
         /// <summary>Whether this is the hand the user points with.</summary>
         public bool isDominantHand;
 

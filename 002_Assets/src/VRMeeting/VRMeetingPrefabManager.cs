@@ -14,11 +14,19 @@ namespace VRMeeting
         private CommonPrefabs commonPrefab = new CommonPrefabs();
 
         [SerializeField]
+        private MenuPrefabs menuPrefabsCategory = new MenuPrefabs();
+
+        [SerializeField]
         private InMeetingPrefabs inMeetingPrefab = new InMeetingPrefabs();
 
         public CommonPrefabs CommonPrefab
         {
             get { return commonPrefab; }
+        }
+
+        public MenuPrefabs MenuPrefabsCategory
+        {
+            get { return menuPrefabsCategory; }
         }
 
         public InMeetingPrefabs InMeetingPrefab
@@ -63,6 +71,86 @@ namespace VRMeeting
         public class CommonMenuPrefabs
         {
             public GameObject docSelectMenu;
+
+            public GameObject modelMenuPrefab;
+        }
+
+        /// <summary>The tablet's parts and the menus it opens in itself.</summary>
+        [Serializable]
+        public class MenuPrefabs
+        {
+            public GameObject genieDefaultContentPrefab;
+
+            public GameObject genieTabletMeshPrefab;
+
+            public GameObject bigScreenMirrorMenuPrefab;
+
+            public GameObject webViewMirrorMenuPrefab;
+        }
+
+        [Serializable]
+        public class InMeetingPrefabs
+        {
+            [SerializeField]
+            private InMeetingMenuPrefabs menuPrefabsCategory = new InMeetingMenuPrefabs();
+
+            [SerializeField]
+            private InMeetingBtnPrefabs btnPrefabsCategory = new InMeetingBtnPrefabs();
+
+            [SerializeField]
+            private InMeetingPanelPrefabs panelPrefabsCategory = new InMeetingPanelPrefabs();
+
+            [SerializeField]
+            private InMeetingAltatroRelatedPrefabs altatrorelatedPrefabsCategory = new InMeetingAltatroRelatedPrefabs();
+
+            public InMeetingMenuPrefabs MenuPrefabsCategory
+            {
+                get { return menuPrefabsCategory; }
+            }
+
+            public InMeetingBtnPrefabs BtnPrefabsCategory
+            {
+                get { return btnPrefabsCategory; }
+            }
+
+            public InMeetingPanelPrefabs PanelPrefabsCategory
+            {
+                get { return panelPrefabsCategory; }
+            }
+
+            public InMeetingAltatroRelatedPrefabs AltatrorelatedPrefabsCategory
+            {
+                get { return altatrorelatedPrefabsCategory; }
+            }
+        }
+
+        /// <summary>The Genie tablet and the viewers it opens for the content browser's files.</summary>
+        [Serializable]
+        public class InMeetingMenuPrefabs
+        {
+            public GameObject mainMenuPrefab;
+
+            public GameObject pptViewerPrefab;
+
+            public GameObject movieMenuPrefab;
+
+            public GameObject picMenuPrefab;
+
+            public GameObject pdfViewerPrefab;
+        }
+
+        [Serializable]
+        public class InMeetingBtnPrefabs
+        {
+            public GameObject contentBtn3TemplatePrefab;
+        }
+
+        [Serializable]
+        public class InMeetingPanelPrefabs
+        {
+            public GameObject panelHologramPrefab;
+
+            public GameObject panelPrefab;
         }
 
         [Serializable]
@@ -71,18 +159,6 @@ namespace VRMeeting
             public GameObject streamControllerPrefab;
             public GameObject streamModelPrefab;
             public GameObject modelLoadingMenuPrefab;
-        }
-
-        [Serializable]
-        public class InMeetingPrefabs
-        {
-            [SerializeField]
-            private InMeetingAltatroRelatedPrefabs altatrorelatedPrefabsCategory = new InMeetingAltatroRelatedPrefabs();
-
-            public InMeetingAltatroRelatedPrefabs AltatrorelatedPrefabsCategory
-            {
-                get { return altatrorelatedPrefabsCategory; }
-            }
         }
 
         [Serializable]

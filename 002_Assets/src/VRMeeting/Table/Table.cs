@@ -7,6 +7,40 @@ namespace VRMeeting.Table
     {
         [SerializeField] private bool isCustomShapeAndSize = false;
         [SerializeField] private TeleportableSeat[] seats = new TeleportableSeat[0];
+        [SerializeField] private TableDevice.TableData tableData = new TableDevice.TableData();
+        [SerializeField] private float genieDistance = 0.8f;
+        [SerializeField] private float genieHeight = 0.3f;
+        [SerializeField] private float nearAreaRadius = 2f;
+
+        public TableDevice.TableData Data => tableData;
+
+        /// <summary>How far in front of a user near the table, and how high above the floor, the tablet stands.</summary>
+        public float GenieDistance => genieDistance;
+
+        public float GenieHeight => genieHeight;
+
+        public bool IsUserAtNearArea
+        {
+            get
+            {
+                Vector3 head = CommonComponent.VRSystem.instance.HmdManager.CameraHeadObj.transform.position;
+                head.y = transform.position.y;
+                return Vector3.Distance(head, transform.position) <= nearAreaRadius;
+            }
+        }
+
+        private void OnEnable()
+        {
+            TableDevice.CurrentTable = this;
+        }
+
+        private void OnDisable()
+        {
+            if (TableDevice.CurrentTable == this)
+            {
+                TableDevice.CurrentTable = null;
+            }
+        }
 
         public void ForceSetShapeAndSizeToCustom()
         {

@@ -2,6 +2,16 @@ using UnityEngine;
 
 namespace VRMeeting.Events.Multiplayer
 {
+    public class ConnectedToServerEvent
+    {
+        public readonly int serverId;
+
+        public ConnectedToServerEvent(int serverId)
+        {
+            this.serverId = serverId;
+        }
+    }
+
     /// <summary>A shared 3D model of the room to show: where it is kept, who shares it and how it is placed.</summary>
     public class VRMeetingMultiplayerPlay3DModelEvent
     {
