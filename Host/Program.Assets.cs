@@ -74,6 +74,7 @@ namespace Host
             AddLauncherButton(launcher, "JoinSession", () => joinSession.OpenPanel());
             AddLauncherButton(launcher, "ViewerControlBar", controlBar.Open);
             AddSharingSamples(launcher);
+            JoinModels(canvas, launcher);
         }
 
         /// <summary>The room entered on sign-in: the tablet's and the notes' devices, and the room's custom scene when its data names one.</summary>

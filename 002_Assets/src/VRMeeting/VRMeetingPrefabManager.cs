@@ -176,6 +176,7 @@ namespace VRMeeting
         {
             public GameObject streamControllerPrefab;
             public GameObject streamModelPrefab;
+            public GameObject modelLoadingMenuPrefab;
         }
 
         [Serializable]

@@ -18,8 +18,6 @@ namespace UnityEngine
         /// <summary>The texture that ReadPixels reads.</summary>
         public static RenderTexture active { get; set; }
 
-        public GraphicsFormat graphicsFormat => GraphicsFormat.R8G8B8A8_UNorm;
-
         /// <summary>RGBA32 bytes, rows bottom-up.</summary>
         internal byte[] Pixels => m_Pixels ??= new byte[m_Width * m_Height * 4];
 
@@ -42,6 +40,7 @@ namespace UnityEngine.Experimental.Rendering
 {
     public enum GraphicsFormat
     {
+        None = 0,
         R8G8B8A8_SRGB = 8,
         R8G8B8A8_UNorm = 4
     }

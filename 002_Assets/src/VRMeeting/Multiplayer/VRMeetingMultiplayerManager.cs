@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using CommonComponent;
 using ExitGames.Client.Photon;
 using Photon.Pun;
@@ -8,8 +9,10 @@ using VRMeeting.Events;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.RoomControl;
+using VRMeeting.Events.RoomDataEvents;
 using VRMeeting.Events.SpectatorCamera;
 using VRMeeting.Events.UI;
+using VRMeeting.Session;
 using VRMeeting.Users;
 
 namespace VRMeeting.Multiplayer
@@ -17,6 +20,8 @@ namespace VRMeeting.Multiplayer
     /// <summary>
     /// The meeting room over Photon: joins the room, keeps the room's shared state in its properties and sends the
     /// room messages (an event code each, the content an object array); what arrives from others is raised on the EventBus.
+    /// The shared 3D models: a Play3DModel or AskToRefresh3DModelData message makes each receiver read the room's model
+    /// records from the web service and raise a VRMeetingMultiplayerPlay3DModelEvent for each.
     /// </summary>
     public class VRMeetingMultiplayerManager : MonoBehaviourPunCallbacks, IOnEventCallback
     {
@@ -40,7 +45,9 @@ namespace VRMeeting.Multiplayer
             ClosePic,
             PublicNote,
             ShowSpectatorCamera,
-            HideSpectatorCamera
+            HideSpectatorCamera,
+            Play3DModel = 101,
+            AskToRefresh3DModelData
         }
 
         // Room properties: the presenter and the big screen, and what each kind of content shares now.
@@ -52,6 +59,12 @@ namespace VRMeeting.Multiplayer
         public const string PicStateKey = "pic";
 
         private string currentPresenterId = string.Empty;
+
+        [Serializable]
+        private class ContentRoomModels
+        {
+            public UpdateContentRoomDataCoOwnerIds[] models;
+        }
 
         private void Awake()
         {
@@ -173,6 +186,10 @@ namespace VRMeeting.Multiplayer
                     break;
                 case MessageCode.HideSpectatorCamera:
                     EventBus.TriggerEvent(new OtherPlayerHideSpectatorCameraEvent(senderId));
+                    break;
+                case MessageCode.Play3DModel:
+                case MessageCode.AskToRefresh3DModelData:
+                    OnMessage((MessageCode)photonEvent.Code, senderId);
                     break;
             }
         }
@@ -355,6 +372,16 @@ namespace VRMeeting.Multiplayer
             Send(MessageCode.HideSpectatorCamera, NetworkTargets.OTHERS, false);
         }
 
+        public void SendPlay3DModelMessage(NetworkTargets targets)
+        {
+            Send(MessageCode.Play3DModel, targets, false);
+        }
+
+        public void SendAskToRefresh3DModelDataMessage()
+        {
+            Send(MessageCode.AskToRefresh3DModelData, NetworkTargets.OTHERS, false);
+        }
+
         /// <summary>Keeps what is shared now in the room (null removes it) for whoever joins later.</summary>
         private void SaveState(string key, object[] content)
         {
@@ -374,6 +401,47 @@ namespace VRMeeting.Multiplayer
             if (!PhotonNetwork.RaiseEvent((byte)code, content, options, SendOptions.SendReliable))
             {
                 Debug.LogError("[VRMeetingMultiplayerManager][Send] not in a room, " + code + " not sent");
+            }
+        }
+        #endregion
+
+        #region Shared 3D models
+        private void OnMessage(MessageCode code, string senderId)
+        {
+            Debug.Log("[VRMeetingMultiplayerManager][OnMessage] " + code + " from " + senderId);
+            switch (code)
+            {
+                case MessageCode.Play3DModel:
+                case MessageCode.AskToRefresh3DModelData:
+                    Request3DModels();
+                    break;
+            }
+        }
+
+        /// <summary>Reads the room's model records and raises the play event of each.</summary>
+        private void Request3DModels()
+        {
+            RetrieveContentRoomData input = new RetrieveContentRoomData();
+            input.roomId = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId;
+            input.token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
+            new VrMeetingWebServiceHelper().GetContentRoomDataRequest(input, OnContentRoomData,
+                (string err) => Debug.LogError("[VRMeetingMultiplayerManager][Request3DModels] " + err));
+        }
+
+        private void OnContentRoomData(string inData)
+        {
+            RequestRoomDataEvent roomData = JsonUtility.FromJson<RequestRoomDataEvent>(inData);
+            ContentRoomModels contentRoom = JsonUtility.FromJson<ContentRoomModels>(roomData.data);
+            foreach (UpdateContentRoomDataCoOwnerIds model in contentRoom.models ?? new UpdateContentRoomDataCoOwnerIds[0])
+            {
+                VRMeeting3DModelState state = new VRMeeting3DModelState();
+                state.FromJson(model.data);
+                FileOpUiEvents.FileBlobInfoData blob = state.AssetBundleBlobInfo;
+                FileOpUiEvents.BlobServiceUrlData[] blobUrls = blob?.blobServiceURL ?? new FileOpUiEvents.BlobServiceUrlData[0];
+                EventBus.TriggerEvent(new VRMeetingMultiplayerPlay3DModelEvent(state.ownerId, state.fileName, state.underFolder, state.objectName, state.isOriginalModel,
+                    model.coOwnerIds, false, state.modelInitPosition, Quaternion.identity, Vector3.one, blobUrls.Select(b => b.location).ToArray(), blobUrls.Select(b => b.url).ToArray(),
+                    blob?.cdnServiceURL, blob?.polygonService?.fileUrl, true, state.isLocked, state.isAutoRotating, state.createTimeStamp, state.ownerName,
+                    state.lastWriteTimeStamp, model.id));
             }
         }
         #endregion
