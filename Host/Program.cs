@@ -14,6 +14,8 @@ namespace Host
         {
             BuildScene();
             Player.Console(Console.In, Console.Out);
+            // The player's process ends with it, whatever threads its libraries started (the caption SDK's audio thread).
+            Environment.Exit(0);
         }
 
         /// <summary>Creates the app's root objects as a scene would hold them; the tests call it too.</summary>

@@ -20,6 +20,9 @@ namespace VRMeeting
 
         public string customScene;
 
+        /// <summary>The organisation whose room it is (empty for a room of no organisation).</summary>
+        public string orgId;
+
         public bool isHost;
     }
 }

@@ -1,38 +1,59 @@
+using CommonComponent;
+using Photon.Voice;
+using Photon.Voice.PUN;
 using UnityEngine;
+using VRMeeting.Multiplayer;
 
 namespace VRMeeting
 {
     /// <summary>
-    /// The meeting's voice chat: whether the local player's microphone is muted.
+    /// The meeting's voice chat (VoiceChatManager over Photon Voice): the local player is the signed-in user, a mute is
+    /// shared with the room, and the recorded voice also feeds the live captions (a post-processor of the recorder).
     /// </summary>
-    public class VRMeetingVoiceChatManager : MonoBehaviour
+    public class VRMeetingVoiceChatManager : VoiceChatManager, IProcessor<float>
     {
-        public static VRMeetingVoiceChatManager instance;
-
-        private bool isLocalPlayerMute;
+        public static new VRMeetingVoiceChatManager instance;
 
         private void Awake()
         {
             instance = this;
         }
 
-        private void OnDestroy()
+        protected override void Start()
         {
+            base.Start();
+            PunVoiceClient.Instance.PrimaryRecorder.AddPostProcessor(this);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
             if (instance == this)
             {
                 instance = null;
             }
         }
 
-        public void MuteLocalPlayer(bool isMute)
+        protected override string GetLocalPlayerId()
         {
-            Debug.Log("[VRMeetingVoiceChatManager][MuteLocalPlayer] " + isMute);
-            isLocalPlayerMute = isMute;
+            return VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
         }
 
-        public bool IsLocalPlayerMute()
+        protected override void OnLocalPlayerMute(bool isMute)
         {
-            return isLocalPlayerMute;
+            Debug.Log("[VRMeetingVoiceChatManager][OnLocalPlayerMute] " + isMute);
+            NetworkManager.instance.SetPlayerInfo(VRMeetingMultiplayerManager.instance.GetLocalPlayerInfo());
+        }
+
+        /// <summary>Each recorded frame of the microphone goes to the live captions as well.</summary>
+        public float[] Process(float[] buf)
+        {
+            CaptionManager.instance.WriteAudioFromVoiceProcessor(buf);
+            return buf;
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

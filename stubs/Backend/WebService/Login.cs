@@ -12,9 +12,9 @@ namespace Backend
     {
         /// <summary>
         /// POST /webservice/login { userName, roomId, password }: the user must be seeded ("users": userName, accountId,
-        /// name, accessToken) and the password the room's ("rooms": roomId, password, host, a custom-scene room's customScene);
+        /// name, accessToken) and the password the room's ("rooms": roomId, password, host, a custom-scene room's customScene, an organisation's room its orgId);
         /// the answer is the account, its access token, the room, the room's session token (made at its first sign-in, the
-        /// same for every member), its custom scene and whether the user hosts the room. A refusal is a 401 whose
+        /// same for every member), its custom scene, its organisation and whether the user hosts the room. A refusal is a 401 whose
         /// body is ERROR_LOGIN_USER_NOT_FOUND, ERROR_LOGIN_ROOM_NOT_FOUND or ERROR_LOGIN_WRONG_PASSWORD.
         /// </summary>
         private static void MapLogin(WebApplication app, JsonNode seed)
@@ -44,6 +44,7 @@ namespace Backend
                     roomId = (string)room["roomId"],
                     token = roomTokens.GetOrAdd((string)room["roomId"], id => Guid.NewGuid().ToString("N")),
                     customScene = (string)room["customScene"],
+                    orgId = (string)room["orgId"],
                     isHost = (string)room["host"] == accountId
                 });
             });

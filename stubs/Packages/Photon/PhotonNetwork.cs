@@ -85,5 +85,9 @@ namespace Photon.Pun
         public virtual void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged)
         {
         }
+
+        public virtual void OnPlayerPropertiesUpdate(Realtime.Player targetPlayer, Hashtable changedProps)
+        {
+        }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for Photon Realtime and Photon's cloud: clients join in-process rooms that keep players and room properties and deliver raised events.
+// Stand-in for Photon Realtime and Photon's cloud: clients join in-process rooms that keep players, room and player properties
+// and deliver raised events.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +35,9 @@ namespace Photon.Realtime
     public class RaiseEventOptions
     {
         public ReceiverGroup Receivers;
+
+        /// <summary>0 reaches everyone; another group only the clients that listen to it (OpChangeGroups).</summary>
+        public byte InterestGroup;
     }
 
     public class EnterRoomParams
@@ -55,6 +59,8 @@ namespace Photon.Realtime
         void OnPlayerLeftRoom(Player otherPlayer);
 
         void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged);
+
+        void OnPlayerPropertiesUpdate(Player targetPlayer, Hashtable changedProps);
     }
 
     public interface IOnEventCallback
@@ -73,6 +79,26 @@ namespace Photon.Realtime
         public string NickName { get; internal set; }
 
         public bool IsLocal { get; internal set; }
+
+        public Hashtable CustomProperties { get; } = new Hashtable();
+
+        /// <summary>Sets the player's properties (a null value removes one) and tells every player in the room of the change.</summary>
+        public bool SetCustomProperties(Hashtable propertiesToSet)
+        {
+            Hashtable changed = new Hashtable();
+            foreach (KeyValuePair<object, object> p in propertiesToSet)
+            {
+                if (p.Value == null) CustomProperties.Remove(p.Key);
+                else CustomProperties[p.Key] = p.Value;
+                changed[p.Key] = p.Value;
+            }
+            Player target = this;
+            foreach (LoadBalancingClient client in Client.CurrentRoom?.Clients ?? new LoadBalancingClient[0])
+            {
+                client.Enqueue(t => (t as IInRoomCallbacks)?.OnPlayerPropertiesUpdate(target, changed), null);
+            }
+            return true;
+        }
     }
 
     /// <summary>A room of the stand-in cloud: its players by actor number and its custom properties.</summary>
@@ -153,6 +179,7 @@ namespace Photon.Realtime
     {
         private readonly List<object> callbackTargets = new List<object>();
         private readonly Queue<KeyValuePair<Action<object>, EventData>> incoming = new Queue<KeyValuePair<Action<object>, EventData>>();
+        private readonly HashSet<byte> interestGroups = new HashSet<byte>();
 
         public string UserId { get; set; }
 
@@ -213,10 +240,20 @@ namespace Photon.Realtime
             if (!InRoom) return false;
             EventData data = new EventData { Code = eventCode, Sender = LocalPlayer.ActorNumber, CustomData = customEventContent };
             bool all = raiseEventOptions != null && raiseEventOptions.Receivers == ReceiverGroup.All;
-            foreach (LoadBalancingClient client in CurrentRoom.Clients.Where(c => all || c != this))
+            byte group = raiseEventOptions != null ? raiseEventOptions.InterestGroup : (byte)0;
+            foreach (LoadBalancingClient client in CurrentRoom.Clients.Where(c => (all || c != this) && (group == 0 || c.interestGroups.Contains(group))))
             {
                 client.Enqueue(t => (t as IOnEventCallback)?.OnEvent(data), data);
             }
+            return true;
+        }
+
+        /// <summary>Stops and starts listening to interest groups (an empty array of groups to remove: all of them).</summary>
+        public bool OpChangeGroups(byte[] groupsToRemove, byte[] groupsToAdd)
+        {
+            if (groupsToRemove != null && groupsToRemove.Length == 0) interestGroups.Clear();
+            foreach (byte g in groupsToRemove ?? new byte[0]) interestGroups.Remove(g);
+            foreach (byte g in groupsToAdd ?? new byte[0]) interestGroups.Add(g);
             return true;
         }
 

@@ -1,4 +1,5 @@
-// Stand-in of UnityEngine.Input (keys): no keyboard device; keys are pressed by Player.PressKey (the console's key command).
+// Stand-in of UnityEngine.Input (keys, mouse, touch): no devices; keys and the mouse button are pressed by Player.PressKey and
+// Player.PressMouse (the console's key and mouse commands); no touches.
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
@@ -29,15 +30,31 @@ namespace UnityEngine
         F10 = 291
     }
 
+    public struct Touch
+    {
+        public Vector2 position { get; set; }
+    }
+
     public partial class Input
     {
         /// <summary>Per key: the frame it goes down and the first frame it is up again.</summary>
         internal static readonly Dictionary<KeyCode, (int down, int up)> s_Presses = new Dictionary<KeyCode, (int, int)>();
 
+        /// <summary>The mouse button 0: where it is held, the frame it goes down and the first frame it is up again.</summary>
+        internal static (Vector3 position, int down, int up) s_Mouse;
+
         static Input()
         {
-            Player.Resetting += () => s_Presses.Clear();
+            Player.Resetting += () => { s_Presses.Clear(); s_Mouse = default; };
         }
+
+        public static Vector3 mousePosition => s_Mouse.position;
+
+        public static bool GetMouseButton(int button) => button == 0 && s_Mouse.down <= Time.frameCount && Time.frameCount < s_Mouse.up;
+
+        public static int touchCount => 0;
+
+        public static Touch GetTouch(int index) => throw new System.ArgumentException("Index out of bounds.");
 
         public static bool GetKeyDown(KeyCode key) => s_Presses.TryGetValue(key, out var p) && p.down == Time.frameCount;
 
@@ -54,6 +71,13 @@ namespace UnityEngine.StandIn
         {
             int down = Time.frameCount + 1;
             Input.s_Presses[key] = (down, down + System.Math.Max(1, (int)System.Math.Round(seconds / FrameTime)));
+        }
+
+        /// <summary>Holds the mouse button 0 at the screen position from the next frame, for that much game time.</summary>
+        public static void PressMouse(Vector2 position, float seconds)
+        {
+            int down = Time.frameCount + 1;
+            Input.s_Mouse = (new Vector3(position.x, position.y, 0f), down, down + System.Math.Max(1, (int)System.Math.Round(seconds / FrameTime)));
         }
     }
 }

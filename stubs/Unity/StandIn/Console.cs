@@ -1,4 +1,4 @@
-// Stand-in for the input devices: typed commands (show, click, type, scroll, key, wait, quit) driving the scene (not Unity API).
+// Stand-in for the input devices: typed commands (show, click, type, scroll, key, mouse, wait, quit) driving the scene (not Unity API).
 using System;
 using System.Globalization;
 using System.IO;
@@ -66,7 +66,7 @@ namespace UnityEngine.StandIn
                     RunUntil(() => false, seconds);
                     return;
                 default:
-                    if (!InputCommand(verb, rest, writer)) writer.WriteLine("error: unknown command '" + verb + "' (show [PATH], click PATH, type PATH TEXT, scroll PATH VALUE, key KEY [SECONDS], wait SECONDS, quit)");
+                    if (!InputCommand(verb, rest, writer)) writer.WriteLine("error: unknown command '" + verb + "' (show [PATH], click PATH, type PATH TEXT, scroll PATH VALUE, key KEY [SECONDS], mouse X Y [SECONDS], wait SECONDS, quit)");
                     return;
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for the pointer and keyboard: the click, type, scroll and key commands of the console and what show prints of UI objects (not Unity API).
+// Stand-in for the pointer and keyboard: the click, type, scroll, key and mouse commands of the console and what show prints of UI objects (not Unity API).
 using System;
 using System.IO;
 using System.Text;
@@ -75,6 +75,24 @@ namespace UnityEngine.StandIn
                     }
                     PressKey(key, seconds);
                     Run(seconds);
+                    RunUntilSettled();
+                    return true;
+                }
+                case "mouse":
+                {
+                    string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    float[] values = new float[3];
+                    for (int i = 0; i < parts.Length && i < 3; i++)
+                    {
+                        if (!float.TryParse(parts[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out values[i])) parts = new string[0];
+                    }
+                    if (parts.Length < 2 || parts.Length > 3)
+                    {
+                        writer.WriteLine("error: mouse X Y [SECONDS]");
+                        return true;
+                    }
+                    PressMouse(new Vector2(values[0], values[1]), values[2]);
+                    Run(values[2]);
                     RunUntilSettled();
                     return true;
                 }

@@ -13,6 +13,7 @@ using VRMeeting.Users;
 using VRMeeting.Altatro.TALRATIX.Events;
 using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Session;
+using VRMeeting.Data;
 using VRMeeting.Multiplayer;
 using VRMeeting.Events;
 using VRMeeting.Events.AvatarEvents;
@@ -346,7 +347,7 @@ namespace VRMeeting
         {
             Debug.Log($"{TAG}, OnMeetingStatusUpdateFromSDK, status={status}, reason={reason}");
             // Abnormal case: meeting session expired, we must clear meeting
-            if (isMeeting && status == MeetingStatus.DONE && reason == MeetingStatusChangedReason.SESSION_EXPIRED)
+            if (isMeeting && status == MeetingStatus.STOPPED && reason == MeetingStatusChangedReason.SESSION_EXPIRED)
             {
                 Debug.Log(TAG + ", OnMeetingStatusUpdateFromSDK, session expired, close meeting ui and update room properties");
                 SetMeetingStateUiOnly(SetMeetingStateUiSource.ROOM_PROPERTIES_UPDATE);
@@ -357,7 +358,7 @@ namespace VRMeeting
         private void OnSttStatusEventFromSDK(SttStatus status)
         {
             Debug.Log($"{TAG}, OnSttStatusEventFromSDK, status={status}");
-            if (status == SttStatus.PLAYING)
+            if (status == SttStatus.START)
             {
                 if (captionTranslationAIUsageReporter == null)
                 {
@@ -584,7 +585,7 @@ namespace VRMeeting
                 Debug.LogWarning(TAG + ", JoinRoom captionAIManagerWrapper is null");
                 return;
             }
-            MicStatus micStatus = isMute ? MicStatus.LOCAL_MIC_STATUS_MUTED : MicStatus.LOCAL_MIC_STATUS_ACTIVATED;
+            MicStatus micStatus = isMute ? MicStatus.MUTE : MicStatus.UNMUTE;
             captionAIManagerWrapper.SetupMicrophone(micStatus);
             Debug.Log(TAG + ", JoinRoom");
             captionAIManagerWrapper.JoinRoom(roomid);
@@ -822,10 +823,10 @@ namespace VRMeeting
         private void OnSilenceDetector(int eventCode)
         {
             Debug.Log($"{TAG}, OnSilenceDetector eventCode={eventCode}");
-            if (eventCode == (int)SilenceDetectorStatus.NOT_DETECTED_AND_MIC_STATUS_MUTED)
+            if (eventCode == (int)SilenceDetectorStatus.SILENCE_DETECTOR_EXECUTE)
             {
-                Debug.Log($"{TAG}, OnSilenceDetector eventCode {SilenceDetectorStatus.NOT_DETECTED_AND_MIC_STATUS_MUTED}");
-                EventBus.TriggerEvent(new LocalMicMuteEvent(LocalMicMuteEvent.Reason.SILENT));
+                Debug.Log($"{TAG}, OnSilenceDetector eventCode {SilenceDetectorStatus.SILENCE_DETECTOR_EXECUTE}");
+                EventBus.TriggerEvent(new LocalMicMuteEvent(GetInstanceID()));
             }
         }
 

@@ -93,6 +93,8 @@ namespace VRMeeting.Menu
 
             VRMeetingDataManager.instance.UsersData.Me.Profile.Id = result.accountId;
             VRMeetingDataManager.instance.UsersData.Me.Profile.Name = result.name;
+            VRMeetingDataManager.instance.UsersData.Me.Profile.OrgId = result.orgId;
+            VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = result.accessToken;
             VRMeetingDataManager.instance.UsersData.Me.IsHost = result.isHost;
             VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = result.roomId, token = result.token, customScene = result.customScene };
             VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData { IsHost = result.isHost };

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using CommonComponent;
 using ExitGames.Client.Photon;
@@ -6,6 +7,8 @@ using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
 using VRMeeting.Events;
+using VRMeeting.Events.Caption;
+using VRMeeting.Events.LiveCaption;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.RoomControl;
@@ -22,6 +25,8 @@ namespace VRMeeting.Multiplayer
     /// room messages (an event code each, the content an object array); what arrives from others is raised on the EventBus.
     /// The shared 3D models: a Play3DModel or AskToRefresh3DModelData message makes each receiver read the room's model
     /// records from the web service and raise a VRMeetingMultiplayerPlay3DModelEvent for each.
+    /// Entering and leaving the room starts and ends the live captions; each player's caption state is shared through
+    /// the player properties, and a transcription started by another through the room's StartTranscribe* properties.
     /// </summary>
     public class VRMeetingMultiplayerManager : MonoBehaviourPunCallbacks, IOnEventCallback
     {
@@ -57,6 +62,12 @@ namespace VRMeeting.Multiplayer
         public const string PptStateKey = "ppt";
         public const string MovieStateKey = "movie";
         public const string PicStateKey = "pic";
+
+        // Player properties: the player's caption language, whether their captions are on, and whether captions or
+        // transcription are available to them.
+        public const string CaptionLanguageKey = "captionLanguage";
+        public const string CaptionStartedKey = "isCaptionStarted";
+        public const string CaptionOrMeetingAvailableKey = "isCaptionOrMeetingAvailable";
 
         private string currentPresenterId = string.Empty;
 
@@ -106,11 +117,56 @@ namespace VRMeeting.Multiplayer
             PhotonNetwork.CurrentRoom.CustomProperties.TryGetValue(PresenterKey, out presenter);
             currentPresenterId = presenter as string ?? string.Empty;
             EventBus.TriggerEvent(new PlayerJoinedRoomEvent(false));
+            CaptionManager.instance.InitByAltatro();
+            CaptionManager.instance.JoinRoomByAltatro();
         }
 
         public override void OnLeftRoom()
         {
             EventBus.TriggerEvent(new PlayerLeftRoomEvent());
+            CaptionManager.instance.LeaveRoomByAltatro();
+            CaptionManager.instance.DeinitByAltatro();
+        }
+
+        /// <summary>The local player as the room shares it: the user, the voice chat's mute and the caption state.</summary>
+        public PlayerInfo GetLocalPlayerInfo()
+        {
+            PlayerInfo info = new PlayerInfo
+            {
+                playerId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id,
+                playerName = VRMeetingDataManager.instance.UsersData.Me.Profile.Name,
+                isMute = VRMeetingVoiceChatManager.instance.IsLocalPlayerMute()
+            };
+            info.properties[CaptionLanguageKey] = (int)CaptionUtils.GetCaptionLanguageCode();
+            info.properties[CaptionStartedKey] = CaptionManager.instance.IsCaptionUiOpened();
+            info.properties[CaptionOrMeetingAvailableKey] = CaptionManager.instance.IsCaptionAvailable() || CaptionManager.instance.IsMeetingAvailable();
+            return info;
+        }
+
+        public override void OnPlayerPropertiesUpdate(Photon.Realtime.Player targetPlayer, Hashtable changedProps)
+        {
+            if (!targetPlayer.IsLocal && changedProps.TryGetValue(CaptionOrMeetingAvailableKey, out object available))
+            {
+                EventBus.TriggerEvent(new OtherPlayerIsCaptionOrMeetingAvailableUpdateEvent(targetPlayer.UserId, (bool)available));
+            }
+        }
+
+        public Dictionary<string, object> GetRoomProperties()
+        {
+            return PhotonNetwork.InRoom ? PhotonNetwork.CurrentRoom.CustomProperties.ToDictionary(p => (string)p.Key, p => p.Value) : new Dictionary<string, object>();
+        }
+
+        public void SetRoomProperties(Dictionary<string, object> properties)
+        {
+            if (PhotonNetwork.InRoom)
+            {
+                Hashtable props = new Hashtable();
+                foreach (KeyValuePair<string, object> property in properties)
+                {
+                    props[property.Key] = property.Value;
+                }
+                PhotonNetwork.CurrentRoom.SetCustomProperties(props);
+            }
         }
 
         public override void OnPlayerEnteredRoom(Photon.Realtime.Player newPlayer)
@@ -130,6 +186,11 @@ namespace VRMeeting.Multiplayer
 
         public override void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged)
         {
+            if (propertiesThatChanged.TryGetValue("StartTranscribeUserId", out object transcribeUserId))
+            {
+                EventBus.TriggerEvent(new TranscribeStateUpdateEvent((string)transcribeUserId, (string)propertiesThatChanged["StartTranscribeUserName"],
+                    (long)propertiesThatChanged["StartTranscribeTimestamp"]));
+            }
             object presenter;
             if (!propertiesThatChanged.TryGetValue(PresenterKey, out presenter))
             {

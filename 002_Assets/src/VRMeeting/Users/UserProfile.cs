@@ -3,7 +3,7 @@ using System;
 namespace VRMeeting.Users
 {
     /// <summary>
-    /// Who a user is: account id, display name and organisation.
+    /// Who a user is: account id, display name, organisation and platform sign-in.
     /// </summary>
     [Serializable]
     public class UserProfile
@@ -15,5 +15,8 @@ namespace VRMeeting.Users
         public string OrgId { get; set; }
 
         public string ViveportId { get; set; }
+
+        /// <summary>The sign-in token the caption service takes as the user's platform token.</summary>
+        public string ViveportToken { get; set; }
     }
 }

@@ -1,5 +1,7 @@
 using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events.Caption;
+using VRMeeting.Events.LiveCaption;
 using VRMeeting.Events.LocalMic;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;
@@ -8,7 +10,8 @@ namespace VRMeeting.NoneVR.UICanvas
 {
     /// <summary>
     /// The desktop viewer's control bar in a room: its texts in the app's language, the user's avatar picture, the
-    /// number of users in the room, and the mute button of the voice chat, whose icon follows the local microphone.
+    /// number of users in the room, the mute button of the voice chat, whose icon follows the local microphone, and the
+    /// live-caption button of the tools, shown while captions are available to the user's organisation.
     /// </summary>
     public class ViewerInRoomControlBarController : MenuController
     {
@@ -30,7 +33,9 @@ namespace VRMeeting.NoneVR.UICanvas
             EventBus.StartListeningEvent<LocalMicMuteEvent>(OnLocalMicMute);
             EventBus.StartListeningEvent<LocalMicUnmuteEvent>(OnLocalMicUnmute);
             EventBus.StartListeningEvent<LanguageChangeEvent>(OnLanguageChange);
+            EventBus.StartListeningEvent<CaptionAvailableStateUpdateEvent>(OnCaptionAvailableStateUpdate);
             controlBarView.OnLanguageChange();
+            controlBarView.SetLiveCaptionButtonVisible(CaptionManager.instance.IsCaptionAvailable());
             controlBarView.SetupAvatarTexture(VRMeetingDataManager.instance.UsersData.Me, defaultAvatarIcon);
             controlBarView.SetInRoomUsersCountText(VRMeetingDataManager.instance.UsersData.AllOnlineUsers.Length + 1);
             if (VRMeetingVoiceChatManager.instance.IsLocalPlayerMute())
@@ -45,6 +50,27 @@ namespace VRMeeting.NoneVR.UICanvas
             EventBus.StopListeningEvent<LocalMicMuteEvent>(OnLocalMicMute);
             EventBus.StopListeningEvent<LocalMicUnmuteEvent>(OnLocalMicUnmute);
             EventBus.StopListeningEvent<LanguageChangeEvent>(OnLanguageChange);
+            EventBus.StopListeningEvent<CaptionAvailableStateUpdateEvent>(OnCaptionAvailableStateUpdate);
+        }
+
+        /// <summary>The live-caption button: opens the captions, or closes them.</summary>
+        public void OnLiveCaptionButtonClicked()
+        {
+            bool isOpen = CaptionManager.instance.IsCaptionUiOpened();
+            Debug.Log("[ViewerInRoomControlBarController][OnLiveCaptionButtonClicked] Open: " + !isOpen);
+            if (isOpen)
+            {
+                EventBus.TriggerEvent(new DestroyLiveCaptionEvent());
+            }
+            else
+            {
+                EventBus.TriggerEvent(new CreateLiveCaptionEvent());
+            }
+        }
+
+        private void OnCaptionAvailableStateUpdate(CaptionAvailableStateUpdateEvent theEvent)
+        {
+            controlBarView.SetLiveCaptionButtonVisible(CaptionManager.instance.IsCaptionAvailable());
         }
 
         /// <summary>The mute button: mutes the local player's microphone in the voice chat, or unmutes it.</summary>

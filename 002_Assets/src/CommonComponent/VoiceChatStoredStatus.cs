@@ -1,0 +1,8 @@
+namespace CommonComponent
+{
+    /// <summary>What the voice chat keeps over an app pause to restore when it joins again.</summary>
+    public class VoiceChatStoredStatus
+    {
+        public bool isLocalPlayerMute;
+    }
+}

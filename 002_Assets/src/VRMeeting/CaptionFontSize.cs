@@ -1,0 +1,10 @@
+namespace VRMeeting
+{
+    /// <summary>The caption UI's text size.</summary>
+    public enum CaptionFontSize
+    {
+        SMALL,
+        MEDIUM,
+        LARGE
+    }
+}

@@ -1,0 +1,13 @@
+namespace VRMeeting.Events.AvatarEvents
+{
+    /// <summary>An avatar was made in the room (isLocal: the user's own).</summary>
+    public class CreateAvatarEvent
+    {
+        public readonly bool isLocal;
+
+        public CreateAvatarEvent(bool isLocal)
+        {
+            this.isLocal = isLocal;
+        }
+    }
+}
