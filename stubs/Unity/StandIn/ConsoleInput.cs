@@ -1,4 +1,4 @@
-// Stand-in for the pointer and keyboard: the click, type, scroll, key and mouse commands of the console and what show prints of UI objects (not Unity API).
+// Stand-in for the pointer and keyboard: the click, type, scroll, key and mouse commands of the console and what show prints of UI objects and playing audio sources (not Unity API).
 using System;
 using System.IO;
 using System.Text;
@@ -263,6 +263,9 @@ namespace UnityEngine.StandIn
                         break;
                     case TMP_Dropdown dropdown:
                         line.Append(" [dropdown ").Append(dropdown.value).Append(dropdown.IsInteractable() ? "]" : ", disabled]");
+                        break;
+                    case AudioSource source:
+                        if (source.isPlaying) line.Append(" [playing ").Append(source.clip != null ? source.clip.name : "").Append(']');
                         break;
                 }
             }

@@ -19,4 +19,14 @@ namespace VRMeeting.Events.Annotation
     {
         public CloseCurrentAnnotationEvent() { }
     }
+
+    /// <summary>The annotation's speech-to-text recording started.</summary>
+    public class AnnotationStartRecordingEvent
+    {
+    }
+
+    /// <summary>The annotation's speech-to-text recording stopped.</summary>
+    public class AnnotationStopRecordingEvent
+    {
+    }
 }

@@ -10,4 +10,15 @@ namespace VRMeeting.Events.AvatarEvents
             this.isLocal = isLocal;
         }
     }
+
+    /// <summary>An avatar leaves the room.</summary>
+    public class DestroyAvatarEvent
+    {
+        public readonly VRMeetingAvatar avatar;
+
+        public DestroyAvatarEvent(VRMeetingAvatar avatar)
+        {
+            this.avatar = avatar;
+        }
+    }
 }

@@ -4,4 +4,9 @@ namespace VRMeeting.Events.Emoji
     {
         public CreateEmojiOptionMenuEvent() { }
     }
+
+    /// <summary>The user sent an emoji.</summary>
+    public class CreateEmojiEvent
+    {
+    }
 }

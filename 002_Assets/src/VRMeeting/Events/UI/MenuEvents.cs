@@ -566,4 +566,29 @@ namespace VRMeeting.Events.UI
             this.msg = msg;
         }
     }
+
+    /// <summary>The user confirmed in a menu.</summary>
+    public class ConfirmationEvent
+    {
+    }
+
+    /// <summary>The user changed a volume.</summary>
+    public class AdjustVolumeEvent
+    {
+    }
+
+    /// <summary>The user moved a playback forward or back.</summary>
+    public class AudioManipulationEvent
+    {
+    }
+
+    /// <summary>The speech-to-text recording button was pressed to start.</summary>
+    public class StartRecordingButtonClickEvent
+    {
+    }
+
+    /// <summary>The speech-to-text recording button was pressed to stop.</summary>
+    public class StopRecordingButtonClickEvent
+    {
+    }
 }

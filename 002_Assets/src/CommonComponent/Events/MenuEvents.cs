@@ -1,0 +1,7 @@
+namespace CommonComponent.Events
+{
+    /// <summary>The pointer hovers a menu item.</summary>
+    public class MenuHoverEvent
+    {
+    }
+}
