@@ -60,6 +60,7 @@ namespace Host
             InstantiateNamed("UI/NameCard", canvas);
             AltatroCalendarInputJoinSessionController joinSession = InstantiateNamed("Menus/AltatroCalendarInputJoinSession", canvas).GetComponent<AltatroCalendarInputJoinSessionController>();
             ViewerInRoomControlBarController controlBar = InstantiateNamed("UI/ViewerInRoomControlBar", canvas).GetComponent<ViewerInRoomControlBarController>();
+            InstantiateNamed("UI/VRMeeting2DMenu", canvas);
 
             Transform launcher = new GameObject("Launcher").transform;
             launcher.SetParent(canvas, false);

@@ -12,6 +12,7 @@ namespace VRMeeting.AltatroHomeUI { internal static class ImportedNamespace { } 
 namespace VRMeeting.Annotation { internal static class ImportedNamespace { } }
 namespace VRMeeting.Avatar { internal static class ImportedNamespace { } }
 namespace VRMeeting.AvatarPlatform.CustomerService { internal static class ImportedNamespace { } }
+namespace VRMeeting.Cage { internal static class ImportedNamespace { } }
 namespace VRMeeting.Dialog { internal static class ImportedNamespace { } }
 namespace VRMeeting.Draw3D { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }
@@ -20,6 +21,8 @@ namespace VRMeeting.FbxLoader { internal static class ImportedNamespace { } }
 namespace VRMeeting.GraphDefineVariable { internal static class ImportedNamespace { } }
 namespace VRMeeting.Loading { internal static class ImportedNamespace { } }
 namespace VRMeeting.NORVATEC.UI.Panel.MeetingOptions { internal static class ImportedNamespace { } }
+namespace VRMeeting.NoneVR.UserInterface { internal static class ImportedNamespace { } }
+namespace VRMeeting.PlatformNetworkSystem { internal static class ImportedNamespace { } }
 namespace VRMeeting.RenderUnit { internal static class ImportedNamespace { } }
 namespace VRMeeting.SessionEvents { internal static class ImportedNamespace { } }
 namespace VRMeeting.Streaming { internal static class ImportedNamespace { } }

@@ -129,6 +129,18 @@ namespace VRMeeting
             Run(SendJsonRequest("note/upload", requestData, text => onSuccess(JsonUtility.FromJson<GetUploadedSizeResponseData>(text)), onError));
         }
 
+        /// <summary>Uploads the app's log for support; answers {ticketNumber}, the ticket it is filed under.</summary>
+        public void UploadLogRequest(LogUploadData data, Action<string> onSuccess, Action<string> onError)
+        {
+            Run(SendJsonRequest("log/upload", data, onSuccess, onError));
+        }
+
+        /// <summary>Keeps the signed-in user's saved data on the server.</summary>
+        public void SavePersonalDataRequest(PersonalSavedData.ServerData data, Action<string> onSuccess, Action<string> onError)
+        {
+            Run(SendJsonRequest("personal-data/save", data, onSuccess, onError));
+        }
+
         /// <summary>Adds a model record to the room's content; answers the content with the added record (a RequestRoomDataEvent).</summary>
         public void AddContentRoomMultipleModelDataRequest(UpdateContentRoomData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
         {

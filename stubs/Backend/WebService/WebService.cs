@@ -15,6 +15,8 @@ namespace Backend
             MapSharing(app);
             MapNotes(app, seed?["notes"]);
             MapContentRoomModels(app);
+            MapLogs(app);
+            MapPersonalData(app);
         }
     }
 }

@@ -115,6 +115,7 @@ namespace JalveVik
         public bool GetMute() => mute;
         public void SetVolume(float fVolume) => volume = fVolume;
         public float GetVolume() => volume;
+        public string DebugString() => "playing: " + playing + ", position: " + positionMs + "/" + durationMs + " ms, volume: " + volume + ", mute: " + mute;
         public void SetLooping(bool bLoop) => looping = bLoop;
         public bool IsLooping() => looping;
         public int GetWidth() => texture.width;

@@ -1,4 +1,4 @@
-// Stand-in of UnityEngine.Camera, Screen and Graphics: a viewpoint with a field of view and a fixed screen size; nothing is drawn.
+// Stand-in of UnityEngine.Camera, Screen, QualitySettings and Graphics: a viewpoint with a field of view and a fixed screen size; nothing is drawn.
 namespace UnityEngine
 {
     public partial class Camera : Behaviour
@@ -31,6 +31,12 @@ namespace UnityEngine
                 return null;
             }
         }
+    }
+
+    /// <summary>The quality settings as set (nothing is rendered).</summary>
+    public static class QualitySettings
+    {
+        public static int antiAliasing { get; set; }
     }
 
     public static partial class Screen

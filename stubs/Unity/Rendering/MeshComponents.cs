@@ -1,4 +1,5 @@
-// Stand-in of the mesh components: MeshFilter, MeshRenderer, BoxCollider and MeshCollider hold their mesh, materials and bounds; nothing is drawn or collided.
+// Stand-in of the mesh components: MeshFilter, MeshRenderer, BoxCollider and MeshCollider hold their mesh, materials and bounds,
+// a LineRenderer its positions; nothing is drawn or collided.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -82,6 +83,26 @@ namespace UnityEngine
                 m_SharedMesh = value;
                 m_Set = true;
             }
+        }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        private Vector3[] m_Positions = new Vector3[0];
+
+        public int positionCount
+        {
+            get => m_Positions.Length;
+            set => System.Array.Resize(ref m_Positions, value);
+        }
+
+        public void SetPositions(Vector3[] positions) => m_Positions = (Vector3[])positions.Clone();
+
+        public int GetPositions(Vector3[] positions)
+        {
+            int count = System.Math.Min(positions.Length, m_Positions.Length);
+            System.Array.Copy(m_Positions, positions, count);
+            return count;
         }
     }
 }

@@ -22,6 +22,8 @@ using VRMeeting.NewLobby.Events.UI;
 using VRMeeting.NoneVR;
 using VRMeeting.NoneVR.UserInterface;
 using VRMeeting.PlatformNetworkSystem;
+using LogManager = CommonComponent.LogManager;
+using LogUploadResult = CommonComponent.LogManager.LogManager.UploadLogErrorCode;
 
 namespace VRMeeting.NoneVR.UICanvas
 {

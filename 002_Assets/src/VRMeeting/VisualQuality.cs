@@ -1,0 +1,10 @@
+namespace VRMeeting
+{
+    /// <summary>The viewer's visual quality levels.</summary>
+    public enum VisualQuality
+    {
+        Low,
+        Mid,
+        High
+    }
+}
