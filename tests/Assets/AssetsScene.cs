@@ -45,6 +45,34 @@ namespace Tests.Assets
             return writer.ToString();
         }
 
+        /// <summary>The events of a type raised from now on.</summary>
+        protected static List<T> Record<T>()
+        {
+            List<T> raised = new List<T>();
+            EventBus.StartListeningEvent<T>(raised.Add);
+            return raised;
+        }
+
+        /// <summary>A WAV file of 16 kHz 16-bit mono PCM, for the microphone stand-in.</summary>
+        protected static string WriteWav(byte[] pcm)
+        {
+            string path = Path.GetTempFileName();
+            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write("RIFF".ToCharArray());
+                writer.Write(36 + pcm.Length);
+                writer.Write("WAVEfmt ".ToCharArray());
+                writer.Write(new byte[] { 16, 0, 0, 0, 1, 0, 1, 0 });
+                writer.Write(16000);
+                writer.Write(32000);
+                writer.Write(new byte[] { 2, 0, 16, 0 });
+                writer.Write("data".ToCharArray());
+                writer.Write(pcm.Length);
+                writer.Write(pcm);
+            }
+            return path;
+        }
+
         /// <summary>Whether a line of the log holds the text.</summary>
         protected bool Logged(string text)
         {
@@ -77,6 +105,11 @@ namespace Tests.Assets
 
         public virtual void Dispose()
         {
+            if (Player.MicrophoneWav != null)
+            {
+                File.Delete(Player.MicrophoneWav);
+                Player.MicrophoneWav = null;
+            }
             string account = SocialManager.instance != null ? SocialManager.instance.GetLoggedAccountId() : null;
             if (!string.IsNullOrEmpty(account))
             {

@@ -45,13 +45,6 @@ namespace Tests.Assets
             return Find<ContentButtonController>(Tablet + "/Buttons/" + button).BtnState;
         }
 
-        private List<T> Record<T>()
-        {
-            List<T> raised = new List<T>();
-            EventBus.StartListeningEvent<T>(e => raised.Add(e));
-            return raised;
-        }
-
         [Fact]
         public void AppMenuButtonOpensTheTabletInFrontAndClosesIt()
         {

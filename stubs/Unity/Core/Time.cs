@@ -19,6 +19,7 @@ namespace UnityEngine
         public static float unscaledTime => (float)s_UnscaledTime;
         public static double unscaledTimeAsDouble => s_UnscaledTime;
         public static float deltaTime => Player.FrameTime * s_TimeScale;
+        public static float timeScale { get => s_TimeScale; set => s_TimeScale = value; }
         public static float unscaledDeltaTime => Player.FrameTime;
         public static float fixedDeltaTime { get; set; } = Player.FrameTime;
         public static int frameCount => s_FrameCount;

@@ -177,13 +177,11 @@ namespace UnityEngine.StandIn
 
         internal static void SendApplicationQuit()
         {
-            int count = SnapshotBehaviours();
-            for (int i = 0; i < count; i++)
+            // Its own copy: Quit may come in the middle of a frame, whose snapshot stays in use.
+            foreach (MonoBehaviour b in s_Behaviours.ToArray())
             {
-                MonoBehaviour b = s_Buffer[i];
                 if (b.m_Messages.OnApplicationQuit != null && !b.m_Destroyed) Messages.Invoke(b.m_Messages.OnApplicationQuit, b);
             }
-            Array.Clear(s_Buffer, 0, count);
         }
 
         internal static void ReportException(Exception e)
