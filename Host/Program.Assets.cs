@@ -30,7 +30,11 @@ namespace Host
             InstantiateNamed("Managers/VRSystem", null);
             InstantiateNamed("Debug/TestChangeLanguage", null);
             // The room the app enters once the user signs in, as the room scene would hold it.
-            InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = () => InstantiateNamed("Devices/MainMenuDevice", null);
+            InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = () =>
+            {
+                InstantiateNamed("Devices/MainMenuDevice", null);
+                InstantiateNamed("Devices/MinimapDevice", null);
+            };
             AddPolygonCountSample();
 
             GameObject canvasObj = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));

@@ -3,7 +3,15 @@
 namespace Events.EventArguments.Authentication { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Room { internal static class ImportedNamespace { } }
 namespace UiLibrary { internal static class ImportedNamespace { } }
-namespace VRMeeting.Altatro.TALRATIX.Events { internal static class ImportedNamespace { } }
+namespace VRMeeting.Altatro.GroupInvite { internal static class ImportedNamespace { } }
+namespace VRMeeting.Altatro.TALRATIX.Storage { internal static class ImportedNamespace { } }
 namespace VRMeeting.AltatroHomeUI { internal static class ImportedNamespace { } }
+namespace VRMeeting.Avatar { internal static class ImportedNamespace { } }
+namespace VRMeeting.Dialog { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }
+namespace VRMeeting.HMD { internal static class ImportedNamespace { } }
+namespace VRMeeting.Logger { internal static class ImportedNamespace { } }
+namespace VRMeeting.Recorder { internal static class ImportedNamespace { } }
 namespace VRMeeting.RenderUnit { internal static class ImportedNamespace { } }
+namespace VRMeeting.Utils { internal static class ImportedNamespace { } }
+namespace VRMeeting.XDim.RecordSystem { internal static class ImportedNamespace { } }

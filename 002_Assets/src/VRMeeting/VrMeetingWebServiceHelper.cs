@@ -26,6 +26,18 @@ namespace VRMeeting
             return SendJsonRequest("login", data, onSuccess, onError);
         }
 
+        /// <summary>The rooms (OrgMeetingAndTypeModels) of the organisations the account belongs to.</summary>
+        public IEnumerator RetrieveOrgMeetingsRequest(Altatro.TALRATIX.OMC.AccountId<string> input, Action<string> onSuccess, Action<string> onError)
+        {
+            return SendJsonRequest("talratix/orgmeeting/list", input, onSuccess, onError);
+        }
+
+        /// <summary>Whether the room is locked: true or false.</summary>
+        public IEnumerator CheckMeetingRoomLockedRequest(Altatro.TALRATIX.OMC.RoomToken<string> input, Action<string> onSuccess, Action<string> onError)
+        {
+            return SendJsonRequest("talratix/orgmeeting/locked", input, onSuccess, onError);
+        }
+
         protected IEnumerator SendJsonRequest(string route, object requestData, Action<string> onSuccess, Action<string> onError)
         {
             string url = WebServiceUrl.TrimEnd('/') + "/" + route.TrimStart('/');

@@ -12,6 +12,7 @@ namespace Backend
         /// <summary>
         /// Sessions of the seed, their times given in minutes from the server's start. validate_id_and_code answers
         /// "invalid" unless the ID exists and the code is its host or participant code; else the session with its times.
+        /// retrieve_time_period answers the sessions of a room token that overlap a period (Unix seconds).
         /// </summary>
         private static void MapDynamicSession(WebApplication app, JsonNode seed)
         {
@@ -30,6 +31,13 @@ namespace Backend
                 JsonObject session = sessions.FirstOrDefault(s => (string)s["sessionId"] == (string)input["sessionId"]
                     && !string.IsNullOrEmpty(code) && (code == (string)s["dynamicRoomHostCode"] || code == (string)s["dynamicRoomPartCode"]));
                 return Results.Text(session == null ? "\"invalid\"" : session.ToJsonString(), "application/json");
+            });
+            app.MapPost("/webservice/talratix/dynamicsession/retrieve_time_period", (JsonNode input) =>
+            {
+                JsonNode[] found = sessions.Where(s => (string)s["dynamicRoomToken"] == (string)input["token"]
+                    && (long)s["sessionStartTime"] <= (long)input["endTimestamp"] && (long)s["sessionEndTime"] >= (long)input["startTimestamp"])
+                    .Select(s => s.DeepClone()).ToArray();
+                return Results.Json(new JsonObject { ["sessions"] = new JsonArray(found) });
             });
         }
     }

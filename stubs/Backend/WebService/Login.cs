@@ -1,4 +1,4 @@
-// Stand-in of the meeting web service's sign-in: seeded users and rooms, a new room session token per sign-in.
+// Stand-in of the meeting web service's sign-in: seeded users and rooms, the room's token (a new one per sign-in if it has none).
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -11,9 +11,10 @@ namespace Backend
     {
         /// <summary>
         /// POST /webservice/login { userName, roomId, password }: the user must be seeded ("users": userName, accountId,
-        /// name, accessToken) and the password the room's ("rooms": roomId, password, host); the answer is the account,
-        /// its access token, the room, a new session token and whether the user hosts the room. A refusal is a 401 whose
-        /// body is ERROR_LOGIN_USER_NOT_FOUND, ERROR_LOGIN_ROOM_NOT_FOUND or ERROR_LOGIN_WRONG_PASSWORD.
+        /// name, accessToken) and the password the room's ("rooms": roomId, password, host, token); the answer is the
+        /// account, its access token, the room, the room's token (else a new session token) and whether the user hosts the
+        /// room. A refusal is a 401 whose body is ERROR_LOGIN_USER_NOT_FOUND, ERROR_LOGIN_ROOM_NOT_FOUND or
+        /// ERROR_LOGIN_WRONG_PASSWORD.
         /// </summary>
         private static void MapLogin(WebApplication app, JsonNode seed)
         {
@@ -39,7 +40,7 @@ namespace Backend
                     name = (string)user["name"],
                     accessToken = (string)user["accessToken"],
                     roomId = (string)room["roomId"],
-                    token = Guid.NewGuid().ToString("N"),
+                    token = (string)room["token"] ?? Guid.NewGuid().ToString("N"),
                     isHost = (string)room["host"] == accountId
                 });
             });

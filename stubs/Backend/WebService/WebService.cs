@@ -12,6 +12,7 @@ namespace Backend
             MapDynamicSession(app, seed["dynamicSessions"]);
             MapAddressBookAvatars(app, seed["avatars"]);
             MapLogin(app, seed?["login"]);
+            MapOrgMeeting(app, seed.Root["omc"]);
         }
     }
 }

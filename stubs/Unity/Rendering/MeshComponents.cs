@@ -1,4 +1,4 @@
-// Stand-in of the mesh components: MeshFilter, MeshRenderer, BoxCollider and MeshCollider hold their mesh, materials and bounds; nothing is drawn or collided.
+// Stand-in of the mesh components: MeshFilter, MeshRenderer, BoxCollider and MeshCollider hold their mesh, materials and bounds, RaycastHit its point; nothing is drawn or collided.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -46,6 +46,11 @@ namespace UnityEngine
     public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
     }
 
     public partial class BoxCollider : Collider

@@ -9,12 +9,21 @@ namespace VRMeeting.Data
     {
         public SavedData CurrentData { get; } = new SavedData();
 
+        public TotalSavedData TotalData { get; } = new TotalSavedData();
+
         [Serializable]
         public class SavedData
         {
             public SettingData setting = new SettingData();
 
             public ProgressData progress = new ProgressData();
+        }
+
+        /// <summary>What holds for every account on the device: the minimap enters rooms without asking.</summary>
+        [Serializable]
+        public class TotalSavedData
+        {
+            public bool MapSkipConfirmDialog;
         }
 
         /// <summary>The user's choices: tutorials always shown, demo mode.</summary>

@@ -10,6 +10,11 @@ namespace VRMeeting.Altatro.Bulletin
 
         private string uiTag;
 
+        public string UITag
+        {
+            get { return uiTag; }
+        }
+
         public void SetUITag(string tag)
         {
             uiTag = tag;

@@ -3,7 +3,8 @@ using System;
 namespace VRMeeting.Altatro.DynamicSession
 {
     /// <summary>
-    /// A dynamic session: the room it runs in, its host and participant codes, its scene and its times (Unix seconds).
+    /// A dynamic session: the room it runs in, its host and participant codes, its scene, its times (Unix seconds) and
+    /// whether it was removed.
     /// </summary>
     [Serializable]
     public class DynamicSessionData
@@ -21,5 +22,7 @@ namespace VRMeeting.Altatro.DynamicSession
         public long sessionStartTime;
 
         public long sessionEndTime;
+
+        public bool removed;
     }
 }

@@ -12,5 +12,11 @@ namespace VRMeeting.Altatro.DynamicSession
         {
             VRMeetingDataManager.instance.StartCoroutine(SendJsonRequest("talratix/dynamicsession/validate_id_and_code", input, onComplete, onFailed));
         }
+
+        /// <summary>Answers the sessions (DynamicSessionDataArray) of the room token that overlap the period.</summary>
+        public void RetrieveDynamicSessionTimePeriodRequest(RetrieveDynamicSessionTimePreiodInputModel input, Action<string> onComplete, Action<string> onFailed)
+        {
+            VRMeetingDataManager.instance.StartCoroutine(SendJsonRequest("talratix/dynamicsession/retrieve_time_period", input, onComplete, onFailed));
+        }
     }
 }

@@ -1,19 +1,39 @@
+using CommonComponent;
 using UnityEngine;
+using VRMeeting.Data;
 
 namespace VRMeeting.Altatro.Portal
 {
-    /// <summary>A portal poster: its buttons open and close the portal to the space its deep link names.</summary>
+    /// <summary>
+    /// A portal poster: its buttons open and close the portal to the space its deep link names; its normal button holds
+    /// the versions of that space (the organisation's rooms of that deep link).
+    /// </summary>
     public class AltatroDeeplinkPosterUiHelper : MonoBehaviour
     {
         private Vector3 portalPosition;
         private Vector3 portalRotation;
         private string deepLink;
 
+        public AltatroCustomSceneOpenPortalUiHelper NormalBtn { get; private set; }
+
         public void SetCustomSceneDeepLink(AltatroCustomSceneOpenPortalUiHelper defaultHelper, AltatroCustomSceneOpenPortalUiHelper openHelper, Vector3 position, Vector3 rotation, string uri, Texture2D posterTexture, string posterTitle, Transform posterRoot)
         {
             portalPosition = position;
             portalRotation = rotation;
             deepLink = uri;
+            NormalBtn = defaultHelper;
+            VRMeetingAltatroForBusinessManager business = ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance;
+            business.RetrieveOrgMeetings(() =>
+            {
+                NormalBtn.Data.Clear();
+                foreach (OrgMeetingAndTypeModel meeting in business.OrgMeetings)
+                {
+                    if (meeting.deepLink == deepLink)
+                    {
+                        NormalBtn.Data.Add(new AltatroSuperAppPortalModel { RoomId = meeting.roomId, RoomToken = meeting.roomToken, sceneKey = meeting.customScene });
+                    }
+                }
+            }, (string error) => Debug.LogError("[AltatroDeeplinkPosterUiHelper][SetCustomSceneDeepLink] " + error));
         }
 
         public void OpenDeepLinkPortal()

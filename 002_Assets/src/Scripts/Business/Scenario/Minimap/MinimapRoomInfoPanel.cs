@@ -105,7 +105,7 @@ namespace VRMeeting.Minimap
         #endregion
         private void OnLanguageSettingsChanged(Events.NORVATEC.NORVATECSettingsChangedEvent theEvent)
         {
-            if (theEvent.settingItemId == SettingsItemId.Language)
+            if (theEvent.settingItemId == Events.NORVATEC.SettingsItemId.Language)
             {
                 Debug.Log("[ScreenCaptureController::OnLanguageSettingsChanged]");
                 ChangeLanguage();

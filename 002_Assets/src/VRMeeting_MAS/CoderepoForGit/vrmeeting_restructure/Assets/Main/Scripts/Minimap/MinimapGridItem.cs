@@ -426,11 +426,11 @@ namespace VRMeeting.Minimap
 
             if (roomLockIcon != null)
             {
-                roomLockIcon.SetActive(false);
+                roomLockIcon.SetActive(true);
             }
             if (roomNoPermissionIcon != null)
             {
-                roomNoPermissionIcon.SetActive(true);
+                roomNoPermissionIcon.SetActive(false);
             }
             if (roomAvailableIcon != null)
             {

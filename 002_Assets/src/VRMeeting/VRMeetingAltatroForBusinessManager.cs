@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using CommonComponent;
+using UnityEngine;
+using VRMeeting.Altatro.TALRATIX.OMC;
+using VRMeeting.Data;
+
+namespace VRMeeting
+{
+    /// <summary>
+    /// The organisation's rooms (container spaces and the spaces in them) by room token, with their type; whether the
+    /// user may enter a room, and whether it is locked.
+    /// </summary>
+    public class VRMeetingAltatroForBusinessManager : ManagerComponent<VRMeetingAltatroForBusinessManager>
+    {
+        public readonly string ORG_MEETING_CONTAINER = "container";
+        public readonly string ORG_MEETING_PERSISTENT = "persistent";
+        public readonly string ORG_MEETING_DYNAMIC = "dynamic";
+
+        private readonly Dictionary<string, OrgMeetingAndTypeModel> orgMeetings = new Dictionary<string, OrgMeetingAndTypeModel>();
+
+        public IEnumerable<OrgMeetingAndTypeModel> OrgMeetings
+        {
+            get { return orgMeetings.Values; }
+        }
+
+        /// <summary>Asks the web service for the rooms of the signed-in user's organisations and keeps them.</summary>
+        public void RetrieveOrgMeetings(Action onComplete, CallbackDefs.StringDelegate onFailed)
+        {
+            string accountId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+            StartCoroutine(new VrMeetingWebServiceHelper().RetrieveOrgMeetingsRequest(new AccountId<string>(accountId), (string json) =>
+            {
+                OrgMeetingAndTypeModels result = JsonUtility.FromJson<OrgMeetingAndTypeModels>(json);
+                orgMeetings.Clear();
+                foreach (OrgMeetingAndTypeModel meeting in result.meetings)
+                {
+                    orgMeetings[meeting.roomToken] = meeting;
+                }
+                Debug.Log("[VRMeetingAltatroForBusinessManager][RetrieveOrgMeetings] " + orgMeetings.Count + " rooms");
+                onComplete();
+            }, (string error) => onFailed(error)));
+        }
+
+        public OrgMeetingAndTypeModel GetOrgMeetingData(string roomToken)
+        {
+            OrgMeetingAndTypeModel meeting;
+            return roomToken != null && orgMeetings.TryGetValue(roomToken, out meeting) ? meeting : null;
+        }
+
+        public string GetOrgMeetingType(string roomToken)
+        {
+            OrgMeetingAndTypeModel meeting = GetOrgMeetingData(roomToken);
+            return meeting != null ? meeting.orgMeetingType : string.Empty;
+        }
+
+        /// <summary>Whether the user is a member of the container space (building) or persistent space.</summary>
+        public void CheckUserValidationOfContainerOrPersistentSpace(string roomToken, Action<bool> onComplete, CallbackDefs.StringDelegate onFailed)
+        {
+            CheckMembership(roomToken, GetOrgMeetingType(roomToken) == ORG_MEETING_CONTAINER, onComplete, onFailed);
+        }
+
+        /// <summary>Whether the user is a member of the dynamic space, and so enters it without a session's ID and code.</summary>
+        public void CheckUserValidationOfCurrentDynamicSpace(string roomToken, Action<bool> onComplete, CallbackDefs.StringDelegate onFailed)
+        {
+            CheckMembership(roomToken, false, onComplete, onFailed);
+        }
+
+        public void CheckMeetingRoomLocked(string roomToken, Action<bool> onComplete, CallbackDefs.StringDelegate onFailed)
+        {
+            StartCoroutine(new VrMeetingWebServiceHelper().CheckMeetingRoomLockedRequest(new RoomToken<string>(roomToken),
+                (string answer) => onComplete(bool.Parse(answer)), (string error) => onFailed(error)));
+        }
+
+        private void CheckMembership(string roomToken, bool isBuilding, Action<bool> onComplete, CallbackDefs.StringDelegate onFailed)
+        {
+            string accountId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+            ManagerComponent<VRMeetingVFBOMCManager>.Instance.IsUserSpaceMember(accountId, roomToken, isBuilding,
+                (TalratixUserIsSpaceMember answer) => onComplete(answer.is_member), (ErrorResponse error) => onFailed(error.Msg));
+        }
+    }
+}
