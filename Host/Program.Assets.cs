@@ -1,18 +1,29 @@
-// The start's share of 002_Assets: the managers, the headset rig, the debug objects, the login screen and a Canvas with the first screens.
+// The start's share of 002_Assets: the managers, the headset rig, the devices, the debug objects, the login screen (signing
+// in enters the room), and a Canvas with the first screens and the sharing samples.
 using System;
+using System.Collections;
 using System.IO;
 using System.Text;
+using CommonComponent;
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.StandIn;
 using VRMeeting;
 using VRMeeting.Altatro.Calendar;
 using VRMeeting.Altatro.TALRATIX.OMC;
+using VRMeeting.DebugFunctions;
+using VRMeeting.Events.LaserPen;
+using VRMeeting.Events.Note;
+using VRMeeting.Events.ScreenCapture;
+using VRMeeting.Events.UI;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
+using VRMeeting.Note;
+using VRMeeting.ScreenCapture;
 
 namespace Host
 {
@@ -20,21 +31,24 @@ namespace Host
     {
         private const int WaitDialogSeconds = 30;
 
+        /// <summary>Seconds the start's fade-in takes once the headset rig is built.</summary>
+        public const float StartFadeInSeconds = 1f;
+
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
             WriteServerLocationConfig();
             Player.Describing -= DescribeInteractButton;
             Player.Describing += DescribeInteractButton;
+            Player.Describing -= DescribeScreenFader;
+            Player.Describing += DescribeScreenFader;
             InstantiateNamed("Managers/AssetsManagers", null);
             InstantiateNamed("Managers/VRSystem", null);
+            FadeInWhenRigBuilt();
+            new GameObject("ScreenCapturer").AddComponent<ScreenCapturer>().Setting = new ScreenCapturerSetting();
             InstantiateNamed("Debug/TestChangeLanguage", null);
-            // The room the app enters once the user signs in, as the room scene would hold it.
-            InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = () =>
-            {
-                InstantiateNamed("Devices/MainMenuDevice", null);
-                InstantiateNamed("Devices/MinimapDevice", null);
-            };
+            // The room the app enters once the user signs in, as the room scene would hold it (a custom-scene room its scene).
+            InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = EnterRoom;
             AddPolygonCountSample();
 
             GameObject canvasObj = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));
@@ -55,7 +69,24 @@ namespace Host
             AddLauncherButton(launcher, "AvatarDebug", () => InstantiateNamed("Menus/HandMadeAvatarDebugMenu", canvas));
             AddLauncherButton(launcher, "JoinSession", () => joinSession.OpenPanel());
             AddLauncherButton(launcher, "ViewerControlBar", controlBar.Open);
-            AddLauncherButton(launcher, "CustomScene", LoadCustomScene);
+            AddLauncherButton(launcher, "Snapshot", Snapshot);
+            AddLauncherButton(launcher, "CloseNote", () => EventBus.TriggerEvent(new CloseCurrentNoteEvent()));
+            AddLauncherButton(launcher, "CompositorFade", () => VRSystem.instance.StartCoroutine(CompositorFade()));
+            AddLauncherButton(launcher, "PrefabSettings", () => VRSystem.instance.StartCoroutine(LoadPrefabSettings()));
+            AddSharingSamples(launcher);
+        }
+
+        /// <summary>The room entered on sign-in: the tablet's, the notes' and the minimap's devices, and the room's custom scene when its data names one.</summary>
+        private static void EnterRoom()
+        {
+            InstantiateNamed("Devices/MainMenuDevice", null);
+            InstantiateNamed("Devices/MinimapDevice", null);
+            new GameObject("NoteDevice").AddComponent<NoteDevice>();
+            string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
+            if (!string.IsNullOrEmpty(customScene))
+            {
+                LoadCustomScene(customScene);
+            }
         }
 
         /// <summary>ServerLocationConfig.txt in StreamingAssets, its one location's OMC host at the backend.</summary>
@@ -69,7 +100,98 @@ namespace Host
             File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "ServerLocationConfig.txt"), JsonUtility.ToJson(config));
         }
 
-        /// <summary>What show prints of the app's buttons: a disabled one says so, a tablet button its state other than normal.</summary>
+        /// <summary>
+        /// The content browser's file events, which the tablet's MainMenuController opens in its middle panel: Launcher
+        /// buttons raise them for the file host's samples until the content browser is in, and a remote user's laser pen
+        /// on the shared screen (which nothing in the repo raises).
+        /// </summary>
+        private static void AddSharingSamples(Transform launcher)
+        {
+            AddLauncherButton(launcher, "Pdf", () => EventBus.TriggerEvent(new OpenPdfFileEvent("Report.pdf", SharingFolder, null)));
+            AddLauncherButton(launcher, "Ppt", () => EventBus.TriggerEvent(new OpenPptFileEvent("Deck.pptx", SharingFolder)));
+            AddLauncherButton(launcher, "Movie", () => EventBus.TriggerEvent(new OpenMovieFileEvent("Intro.mp4", SharingFolder)));
+            AddLauncherButton(launcher, "Picture", () => EventBus.TriggerEvent(new OpenPictureFileEvent("Photo.png", SharingFolder,
+                new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = BackendUrl + "/files/" + SharingFolder + "Photo.png" })));
+            AddLauncherButton(launcher, "LaserPen", () => EventBus.TriggerEvent(new MirrorLaserPenCursorEvent(true, null, new Vector2(0.75f, 0.5f), 7, "Bob")));
+            AddLauncherButton(launcher, "LaserPenStop", () => EventBus.TriggerEvent(new DestroyMirrorCursorEvent(7)));
+        }
+
+        private const string SharingFolder = "sharing/";
+
+
+        /// <summary>The scene loads behind a fade: covered until the headset rig is built, then uncovered (MS22).</summary>
+        private static void FadeInWhenRigBuilt()
+        {
+            VRMeetingScreenFaderManager.instance.AddScreenFader(VRSystem.instance, 0f, StartFadeInSeconds);
+            Callback<CameraRigBuiltEvent> fadeIn = null;
+            fadeIn = theEvent =>
+            {
+                EventBus.StopListeningEvent(fadeIn);
+                VRMeetingScreenFaderManager.instance.FadeFromTextureToScreen(VRSystem.instance);
+            };
+            EventBus.StartListeningEvent(fadeIn);
+        }
+
+        /// <summary>What show prints of an eye camera's fader: its alpha (1 covers the view).</summary>
+        private static void DescribeScreenFader(GameObject go, StringBuilder line)
+        {
+            ScreenFader fader = go.GetComponent<ScreenFader>();
+            if (fader != null)
+            {
+                line.Append(" [fade ").Append(fader.CurrentAlpha.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
+            }
+        }
+
+        /// <summary>
+        /// The screen-capture tool that the tablet's ScreenCapture button would open (the tool is not in the repo: the
+        /// button's menu is empty): the tool opens, the main camera's view is captured, the tool closes.
+        /// </summary>
+        private static void Snapshot()
+        {
+            EventBus.TriggerEvent(new CreateScreenCaptureToolEvent());
+            Camera camera = Camera.main;
+            RenderTexture renderTexture = new RenderTexture(Screen.width, Screen.height, 24);
+            camera.targetTexture = renderTexture;
+            camera.Render();
+            camera.targetTexture = null;
+            EventBus.TriggerEvent(new ScreenCaptureEvent(renderTexture, ScreenCaptureMode.NormalMode));
+            EventBus.TriggerEvent(new DestroyScreenCaptureToolEvent());
+        }
+
+        /// <summary>The SteamVR compositor's loading fade, out and in again (it fades only with a headset: VRSystem.HasVRDevice).</summary>
+        private static IEnumerator CompositorFade()
+        {
+            yield return VRMeetingSteamVRCompositorController.instance.FadeOutToCompositor();
+            Debug.Log("[Program][CompositorFade] faded out: " + VRMeetingSteamVRCompositorController.instance.IsFading);
+            yield return VRMeetingSteamVRCompositorController.instance.FadeInFromCompositor();
+            Debug.Log("[Program][CompositorFade] faded in: " + !VRMeetingSteamVRCompositorController.instance.IsFading);
+        }
+
+        /// <summary>Loads each group of prefab settings, three from Resources and the lobby's as an addressable asset.</summary>
+        private static IEnumerator LoadPrefabSettings()
+        {
+            PrefabObjectInfo[] infos = new PrefabObjectInfo[4];
+            foreach (PrefabSourceType type in Enum.GetValues(typeof(PrefabSourceType)))
+            {
+                string path = "PrefabSettings/" + type + "Settings";
+                bool addressable = type == PrefabSourceType.LobbyPrefab;
+                infos[(int)type] = new PrefabObjectInfo
+                {
+                    sourceType = type,
+                    loadingSetting = addressable ? PrefabComponentLoading.FromAddressableAssets : PrefabComponentLoading.FromResources,
+                    prefabComponentsResourcePath = addressable ? null : path,
+                    prefabComponentAssets = addressable ? new AssetReference(path) : null
+                };
+            }
+            VRMeetingPrefabLoaderPolicy policy = new VRMeetingPrefabLoaderPolicy(infos);
+            foreach (PrefabObjectInfo info in infos)
+            {
+                yield return policy.LoadPrefabSourceCoroutine(info.sourceType);
+                Debug.Log("[Program][PrefabSettings] " + info.sourceType + " (" + info.loadingSetting + "): " + policy.GetPrefabAssets(info.sourceType));
+            }
+        }
+
+        /// <summary>What show prints of the app's buttons: a disabled one says so, a tablet button its state other than normal, a viewer button its state and hint.</summary>
         private static void DescribeInteractButton(GameObject go, StringBuilder line)
         {
             InteractButton button = go.GetComponent<InteractButton>();
@@ -77,10 +199,11 @@ namespace Host
             {
                 line.Append(" (disabled)");
             }
-            ContentButtonController contentButton = go.GetComponent<ContentButtonController>();
-            if (contentButton != null && contentButton.BtnState != BtnState.Normal)
+            VRMeetingButtonController state = go.GetComponent<VRMeetingButtonController>();
+            GenieButtonMenuView hint = go.GetComponent<GenieButtonMenuView>();
+            if (state != null && (state.BtnState != BtnState.Normal || hint != null))
             {
-                line.Append(" (" + contentButton.BtnState + ")");
+                line.Append(" (" + state.BtnState + (hint != null ? ", " + hint.HintKey : "") + ")");
             }
         }
 

@@ -24,11 +24,11 @@ namespace Tests.Assets
         {
         }
 
-        /// <summary>Signs in to the building's room, loads its scene and presses the bulletin; runs until the agenda has its answers.</summary>
+        /// <summary>Signs in to the building's room (its scene loads), presses the bulletin and runs until the agenda has its answers.</summary>
         private void OpenAgenda(string user, string bulletin, string lastAnswer)
         {
-            Assert.True(SignIn(user, "1001", "1234"));
-            Do("click Canvas/Launcher/CustomScene", "click " + bulletin);
+            Assert.True(SignIn(user, "2002", "abcd"));
+            Do("click " + bulletin);
             Assert.True(Player.RunUntil(() => Logged("[CheckMeetingRoomLockedSuccess]") && Logged(lastAnswer)));
         }
 

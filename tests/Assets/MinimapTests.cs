@@ -31,11 +31,10 @@ namespace Tests.Assets
             get { return VRSystem.instance.HmdManager.CameraHeadObj.transform; }
         }
 
-        /// <summary>Signs in to the building's room, loads its scene and opens the minimap from the tablet.</summary>
+        /// <summary>Signs in to the building's room (its scene loads) and opens the minimap from the tablet.</summary>
         private void OpenMinimap(string user)
         {
-            Assert.True(SignIn(user, "1001", "1234"));
-            Do("click Canvas/Launcher/CustomScene");
+            Assert.True(SignIn(user, "2002", "abcd"));
             Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<AltatroDeeplinkPosterUiHelper>().All(p => p.NormalBtn.Data.Count > 0)));
             Head.position = new Vector3(1f, 1.6f, 0f);
             Do("click VRSystem/CameraRig/RightController/AppMenuButton", "click MainMenuDevice/MainMenu(Clone)/Buttons/Minimap/Button");

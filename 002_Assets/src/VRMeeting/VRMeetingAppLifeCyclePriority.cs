@@ -6,10 +6,10 @@ namespace VRMeeting
     public enum VRMeetingAppLifeCyclePriority
     {
         CaptionManager,
-        GenieMovieMenuController,
         GeniePdfMenuController,
-        GeniePicMenuController,
         GeniePptMenuController,
+        GenieMovieMenuController,
+        GeniePicMenuController,
         NoteDevice,
         TALRATIXCommunityManager,
     }

@@ -19,6 +19,9 @@ namespace VRMeeting
         [SerializeField]
         private InMeetingPrefabs inMeetingPrefab = new InMeetingPrefabs();
 
+        [SerializeField]
+        private NotePrefabs notePrefabsCategory = new NotePrefabs();
+
         public CommonPrefabs CommonPrefab
         {
             get { return commonPrefab; }
@@ -32,6 +35,11 @@ namespace VRMeeting
         public InMeetingPrefabs InMeetingPrefab
         {
             get { return inMeetingPrefab; }
+        }
+
+        public NotePrefabs NotePrefabsCategory
+        {
+            get { return notePrefabsCategory; }
         }
 
         private void Awake()
@@ -142,6 +150,8 @@ namespace VRMeeting
         [Serializable]
         public class InMeetingBtnPrefabs
         {
+            public GameObject contentBtnTemplatePrefab;
+
             public GameObject contentBtn3TemplatePrefab;
         }
 
@@ -151,6 +161,14 @@ namespace VRMeeting
             public GameObject panelHologramPrefab;
 
             public GameObject panelPrefab;
+
+            public GameObject panelHologramXLPrefab;
+
+            public GameObject panelXLPrefab;
+
+            public GameObject panelHologramLPrefab;
+
+            public GameObject panelLPrefab;
         }
 
         [Serializable]
@@ -165,6 +183,12 @@ namespace VRMeeting
         {
             public GameObject altatroBulletinTemplate;
             public GameObject altatroDecoWallTemplate;
+        }
+
+        [Serializable]
+        public class NotePrefabs
+        {
+            public GameObject textNotePrefab;
         }
     }
 }

@@ -12,6 +12,8 @@ namespace Backend
             MapDynamicSession(app, seed["dynamicSessions"]);
             MapAddressBookAvatars(app, seed["avatars"]);
             MapLogin(app, seed?["login"]);
+            MapSharing(app);
+            MapNotes(app, seed?["notes"]);
             MapOrgMeeting(app, seed.Root["omc"]);
         }
     }

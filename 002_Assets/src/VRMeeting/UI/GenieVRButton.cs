@@ -1,6 +1,4 @@
 using CommonComponent;
-using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using VRMeeting.Menu;
 
@@ -10,19 +8,9 @@ namespace VRMeeting.UI
     /// The pressable part of a tablet button: a hand's press goes to the button's controller above it
     /// (its state and event) and to OnPressedEvent.
     /// </summary>
-    public class GenieVRButton : MonoBehaviour, IPointerClickHandler
+    public class GenieVRButton : VRMeetingButton
     {
-        [SerializeField]
-        private MeshFilter meshFilter;
-
-        public UnityEvent OnPressedEvent = new UnityEvent();
-
-        public void SetMesh(Mesh mesh)
-        {
-            meshFilter.sharedMesh = mesh;
-        }
-
-        public void OnPointerClick(PointerEventData eventData)
+        public override void OnPointerClick(PointerEventData eventData)
         {
             ContentButtonController controller = GetComponentInParent<ContentButtonController>(false);
             if (null != controller)
@@ -34,7 +22,7 @@ namespace VRMeeting.UI
                 };
                 controller.OnButtonPressed(Hand.RIGHT, info);
             }
-            OnPressedEvent.Invoke();
+            base.OnPointerClick(eventData);
         }
     }
 }
