@@ -77,10 +77,11 @@ namespace Host
             JoinModels(canvas, launcher);
         }
 
-        /// <summary>The room entered on sign-in: the tablet's and the notes' devices, and the room's custom scene when its data names one.</summary>
+        /// <summary>The room entered on sign-in: the tablet's, the notes' and the minimap's devices, and the room's custom scene when its data names one.</summary>
         private static void EnterRoom()
         {
             InstantiateNamed("Devices/MainMenuDevice", null);
+            InstantiateNamed("Devices/MinimapDevice", null);
             new GameObject("NoteDevice").AddComponent<NoteDevice>();
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
             if (!string.IsNullOrEmpty(customScene))

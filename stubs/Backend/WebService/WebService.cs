@@ -15,6 +15,7 @@ namespace Backend
             MapSharing(app);
             MapNotes(app, seed?["notes"]);
             MapContentRoomModels(app);
+            MapOrgMeeting(app, seed.Root["omc"]);
         }
     }
 }

@@ -12,8 +12,8 @@ namespace VRMeeting.Menu
     /// <summary>
     /// The login screen: the user name, room ID and password the user enters, checked by the meeting web service.
     /// A sign-in keeps the user, the account's token and the room for the rest of the app, opens the account's
-    /// FriendGraph session and business community, joins the meeting room and closes the screen; a refusal shows the
-    /// view's error text.
+    /// FriendGraph session and business community, joins the meeting room, reads the organisation's rooms (whether the
+    /// room is a container space) and closes the screen; a refusal shows the view's error text.
     /// </summary>
     public class LoginMenuController : MenuController
     {
@@ -101,6 +101,7 @@ namespace VRMeeting.Menu
             VRMeetingTALRATIXCommunityManager.instance.InitBusinessFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.GetIsUserAgreeUseCommunityService(VRMeetingTALRATIXCommunityManager.instance.RetrieveCurrentUser);
             VRMeetingMultiplayerManager.instance.JoinRoom(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
+            ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.RetrieveOrgMeetings(() => VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.isContainer = ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.IsMeetingOrgTypeContainer(result.token), Debug.LogWarning);
 
             Close();
         }
