@@ -13,6 +13,7 @@ namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNam
 namespace VRMeeting.Events.VRM { internal static class ImportedNamespace { } }
 namespace VRMeeting.GraphDefineVariable { internal static class ImportedNamespace { } }
 namespace VRMeeting.NORVATEC.UI.Panel.MeetingOptions { internal static class ImportedNamespace { } }
+namespace VRMeeting.NORVATEC.UI.Panel.PA { internal static class ImportedNamespace { } }
 namespace VRMeeting.RenderUnit { internal static class ImportedNamespace { } }
 namespace VRMeeting.SessionEvents { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.Lobby { internal static class ImportedNamespace { } }

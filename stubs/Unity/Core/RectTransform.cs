@@ -84,6 +84,17 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The rectangle's corners in world space: bottom-left, top-left, top-right, bottom-right.</summary>
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            Rect r = rect;
+            Matrix4x4 m = localToWorldMatrix;
+            fourCornersArray[0] = m.MultiplyPoint3x4(new Vector3(r.xMin, r.yMin, 0f));
+            fourCornersArray[1] = m.MultiplyPoint3x4(new Vector3(r.xMin, r.yMax, 0f));
+            fourCornersArray[2] = m.MultiplyPoint3x4(new Vector3(r.xMax, r.yMax, 0f));
+            fourCornersArray[3] = m.MultiplyPoint3x4(new Vector3(r.xMax, r.yMin, 0f));
+        }
+
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             int i = (int)axis;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI layout (layout groups, LayoutElement, ContentSizeFitter, LayoutRebuilder) and ScrollRect: children stacked by preferred size.
+// Stand-in for UnityEngine.UI layout (layout groups, LayoutElement, ContentSizeFitter, LayoutRebuilder, the layout pass at the end of each frame) and ScrollRect: children stacked by preferred size.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -143,6 +143,11 @@ namespace UnityEngine.UI
         internal override int Axis => 0;
     }
 
+    public partial class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+        internal override int Axis => 1;
+    }
+
     public partial class GridLayoutGroup : LayoutGroup
     {
         public enum Axis { Horizontal, Vertical }
@@ -258,6 +263,28 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>Unity's layout pass before the canvases are drawn: at the end of each frame every outermost active layout group lays out its subtree (stand-in, not Unity API).</summary>
+    internal static class CanvasLayoutUpdate
+    {
+        [RuntimeInitializeOnLoadMethod]
+        private static void Hook()
+        {
+            StandIn.Player.FrameEnded -= PerformLayout;
+            StandIn.Player.FrameEnded += PerformLayout;
+        }
+
+        private static void PerformLayout()
+        {
+            foreach (LayoutGroup group in Object.FindObjectsOfType<LayoutGroup>())
+            {
+                if (group.isActiveAndEnabled && (group.transform.parent == null || group.transform.parent.GetComponentInParent<LayoutGroup>(false) == null))
+                {
+                    LayoutRebuilder.ForceRebuildLayoutImmediate(group.transform as RectTransform);
+                }
+            }
+        }
+    }
+
     [RequireComponent(typeof(RectTransform))]
     public partial class ScrollRect : UIBehaviour, ILayoutGroup
     {
@@ -271,6 +298,18 @@ namespace UnityEngine.UI
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
+
+        protected override void OnEnable()
+        {
+            if (m_VerticalScrollbar != null) m_VerticalScrollbar.onValueChanged.AddListener(SetVerticalNormalizedPosition);
+        }
+
+        protected override void OnDisable()
+        {
+            if (m_VerticalScrollbar != null) m_VerticalScrollbar.onValueChanged.RemoveListener(SetVerticalNormalizedPosition);
+        }
+
+        private void SetVerticalNormalizedPosition(float value) => SetNormalized(value, 1);
 
         private RectTransform ViewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
 
