@@ -1242,6 +1242,9 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
                 addressBookDetailAreaView.changeRightViewLayoutWidthForChat();
             };
             addressBookNewChatController.OnNewChatButtonPress();
+            addressBookDetailAreaEditChatMemberListController.NextButtonCallback = OnStartAChatNextButtonPress;
+            addressBookDetailAreaEditChatMemberListController.ClearItems();
+            OnGeneratePurposeFriendListCompleted(VRMeetingAddressBookDataManager.instance.FriendList);
         }
 
         public void OnStartAGroupChatButtonPress()

@@ -97,8 +97,9 @@ namespace Backend.FriendGraph
             Post(Community + "/users/online/get", request => UsersByIris(request));
             Post(Community + "/user/profile", request =>
             {
-                JsonObject profile = Store.UserJson(request.Account, Store.UserByIri(request.Str("targetActorIri")));
-                profile["snapshotDataUrl"] = "";
+                FgUser target = Store.UserByIri(request.Str("targetActorIri"));
+                JsonObject profile = Store.UserJson(request.Account, target);
+                profile["snapshotDataUrl"] = Store.FileUrl(target.SnapshotDataUrl);
                 return profile;
             });
             Post(Community + "/users/search", request => SearchUsers(request, u => u.Searchable));

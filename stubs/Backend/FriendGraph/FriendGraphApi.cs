@@ -70,6 +70,7 @@ namespace Backend.FriendGraph
         {
             App.Map(Community + "/ws", ServeSocket);
             App.Lifetime.ApplicationStopping.Register(Hub.CloseAll);
+            App.Lifetime.ApplicationStarted.Register(() => Store.FilesUrl = BackendServer.BaseUrl(App) + "/files/");
             MapBusiness();
             MapChats(Business);
             MapChats(Community);

@@ -57,7 +57,7 @@ namespace Backend.FriendGraph
             json["userId"] = user.AccountId;
             json["orgIds"] = new JsonArray(user.OrgIds.Select(id => (JsonNode)id).ToArray());
             json["createTime"] = user.CreateTime;
-            json["headIconDataUrl"] = user.HeadIconDataUrl;
+            json["headIconDataUrl"] = FileUrl(user.HeadIconDataUrl);
             json["status"] = self ? "none" : Relationship(viewer, user);
             json["onlineStatus"] = self || user.ShowOnlineStatus ? user.OnlineStatus : "offline";
             json["onlineLocation"] = self || user.ShowOnlineLocation ? user.OnlineLocation : "";

@@ -20,6 +20,7 @@ namespace Backend.FriendGraph
         public string Phone = "";
         public string DomainName = "";
         public string HeadIconDataUrl = "";
+        public string SnapshotDataUrl = "";
         public string[] OrgIds = new string[0];
         public bool Isused = true;
         public bool UploadAccept;
@@ -103,6 +104,15 @@ namespace Backend.FriendGraph
         public readonly Dictionary<string, (string Email, string Password)> Registrations = new Dictionary<string, (string, string)>();
         private long _clock = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
+        /// <summary>Where the file host serves the pictures that users' data names by a relative path (set once the server runs).</summary>
+        public string FilesUrl = "";
+
+        /// <summary>A picture's address as clients fetch it: a relative path is one of the file host's files.</summary>
+        public string FileUrl(string path)
+        {
+            return path == "" || path.Contains("://") ? path : FilesUrl + path;
+        }
+
         public FriendGraphStore(JsonNode seed)
         {
             foreach (JsonNode account in seed?["accounts"]?.AsArray() ?? new JsonArray())
@@ -116,6 +126,10 @@ namespace Backend.FriendGraph
                 created.Email = (string)user["email"] ?? "";
                 created.Title = (string)user["title"] ?? "";
                 created.OrgIds = user["orgIds"]?.AsArray().Select(id => (string)id).ToArray() ?? new string[0];
+                created.HeadIconDataUrl = (string)user["headIconDataUrl"] ?? "";
+                created.SnapshotDataUrl = (string)user["snapshotDataUrl"] ?? "";
+                created.OnlineStatus = (string)user["onlineStatus"] ?? created.OnlineStatus;
+                created.OnlineLocation = (string)user["onlineLocation"] ?? "";
             }
             foreach (JsonNode pair in seed?["friends"]?.AsArray() ?? new JsonArray())
             {

@@ -156,6 +156,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX {
             addressBookDetailAreaView.DisableUserProfileOptionsMenu();
             addressBookDetailAreaView.SetTargetUser(currentUser);
             GetUserProfile(tab, currentUser);
+            RefreshFriendOnlineStatusAndLocation();
         }
 
         public void ClearCallbacks() {

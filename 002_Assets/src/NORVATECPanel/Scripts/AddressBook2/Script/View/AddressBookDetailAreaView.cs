@@ -496,7 +496,7 @@ public class AddressBookDetailAreaView : MonoBehaviour
 
     public void EnableProfilePrivateTalkButton()
     {
-
+        SetGameObjectActive(profileTalkButton, true);
     }
 
     public void EnableUserProfileOptionsUIRoot()

@@ -70,9 +70,24 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
         public void SetStatusDoNotDistrub() => SetStatus("STRING_SettingsMenu_Privacy_DoNotDisturb");
         public void SetStatusUnknown() => SetStatus("Unknown");
 
+        /// <summary>"inspace|space name|..." reads "In space name", "athome_...|..." "At home"; other locations as they are.</summary>
         public void SetLocationInfo(string location)
         {
-            AddressBookCommonUtils.SetText(locationText, location ?? "");
+            string[] parts = (location ?? "").Split('|');
+            string text = location ?? "";
+            if (parts.Length > 1 && parts[1] != "" && text.StartsWith("inspace"))
+            {
+                text = string.Format(LanguageManager.Instance.GetTextValue("STRING_AddressBook_Location_Info_At_Someone_Space"), parts[1]);
+            }
+            else if (parts.Length > 1 && parts[1] != "" && text.StartsWith("athome_"))
+            {
+                text = LanguageManager.Instance.GetTextValue("STRING_AddressBook_Location_Info_At_Home");
+            }
+            else if (text == "unknown|")
+            {
+                text = "";
+            }
+            AddressBookCommonUtils.SetText(locationText, text);
         }
 
         public void SetRelationshipIcon(RelationshipIcon icon)

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
 {
     /// <summary>
-    /// The address-book panel: which tab, chat page and right-hand view show, for the panel's parts to ask; opening the
-    /// panel opens its chat tab.
+    /// The address-book panel: which tab, chat page and right-hand view show, for the panel's parts to ask; its tab
+    /// buttons switch the tabs, and opening the panel opens its chat tab.
     /// </summary>
     public class NORVATECPanelAddressBookController : MonoBehaviour
     {
@@ -46,7 +46,9 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
         /// <summary>Whether the contact rows show for adding friends (their add buttons).</summary>
         public static bool showingAddFriendUI;
 
+        [SerializeField] private NORVATECPanelAddressBookView norvaTecPanelAddressBookView;
         [SerializeField] private AddressBookChatListController addressBookChatListController;
+        [SerializeField] private AddressBookDetailAreaProfileController addressBookDetailAreaProfileController;
 
         public static bool isTab(ActiveTab tab)
         {
@@ -60,6 +62,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
 
         private void OnEnable()
         {
+            norvaTecPanelAddressBookView.ChangeLanguage();
             OnChatTabPress();
         }
 
@@ -74,7 +77,22 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
         {
             Debug.Log("[NORVATECPanelAddressBookController][OnChatTabPress]");
             CurrentActiveTab = ActiveTab.Chat;
+            norvaTecPanelAddressBookView.EnableChatTab();
+            norvaTecPanelAddressBookView.SetChatListTitle();
             addressBookChatListController.EnableChatList();
+        }
+
+        /// <summary>The search tab: the chat list goes and the right view waits, empty, for a user to show.</summary>
+        public void OnSearchTabPress()
+        {
+            Debug.Log("[NORVATECPanelAddressBookController][OnSearchTabPress]");
+            addressBookChatListController.DisableChatList();
+            CurrentActiveTab = ActiveTab.Search;
+            showingAddFriendUI = false;
+            norvaTecPanelAddressBookView.EnableSearchTab();
+            norvaTecPanelAddressBookView.SetGlobalSearchTitle();
+            norvaTecPanelAddressBookView.SetSearchTextByLocalizationKey("STRING_AddressBook_GlobalSearch_Title");
+            addressBookDetailAreaProfileController.EnableEmptyProfileUI(ActiveTab.Search);
         }
     }
 }
