@@ -17,8 +17,8 @@ using Xunit;
 
 namespace Tests.Assets
 {
-    /// <summary>AB1-AB4: the address book's chats, driven through the start's scene over a backend of their own, signed in as Alice.</summary>
-    public sealed class AddressBookChatTests : AssetsScene
+    /// <summary>AB1-AB4 (the contacts, AB5-AB11, in AddressBookContactsTests.cs): the address book's chats, driven through the start's scene over a backend of their own, signed in as Alice.</summary>
+    public sealed partial class AddressBookTests : AssetsScene
     {
         private const string Panel = "Canvas/AddressBook/";
         private const string Chat = Panel + "DetailArea/RsrChat/";
@@ -28,11 +28,11 @@ namespace Tests.Assets
         private readonly FriendGraphBackend backend;
         private readonly List<string> sessions = new List<string>();
 
-        public AddressBookChatTests() : this(new FriendGraphBackend())
+        public AddressBookTests() : this(new FriendGraphBackend())
         {
         }
 
-        private AddressBookChatTests(FriendGraphBackend backend) : base(backend)
+        private AddressBookTests(FriendGraphBackend backend) : base(backend)
         {
             this.backend = backend;
         }

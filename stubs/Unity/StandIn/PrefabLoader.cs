@@ -14,7 +14,7 @@ namespace UnityEngine.StandIn
     /// same prefab ("" is the root; gives the GameObject, its Transform, or its first component of the field's type),
     /// { "prefab": "Path" } for another resource (a prefab, asset or placeholder loaded with Resources.Load), and for a
     /// UnityEvent an array of { "ref": "Child/Path", "method": "Name" } persistent listeners ("argument": a fixed value
-    /// for a one-parameter method). Fields are found by name
+    /// for a one-parameter method; "type": the full name of the component whose method it is, where several have it). Fields are found by name
     /// (any access), else properties with a setter (Transform: localPosition, localEulerAngles, sizeDelta...).
     /// Asset: { "type": "Full.Type.Name", "fields": { } } gives a ScriptableObject.
     /// </summary>
@@ -191,10 +191,12 @@ namespace UnityEngine.StandIn
             GameObject go = FindRef(root, path);
             Type listenerType = ev.ListenerType;
             int args = listenerType.GetMethod("Invoke").GetParameters().Length;
+            string component = l.TryGetProperty("type", out JsonElement ct) ? ct.GetString() : null;
             if (go != null && method != null)
             {
                 foreach (Component c in go.m_Components)
                 {
+                    if (component != null && c.GetType().FullName != component) continue;
                     MethodInfo mi = c.GetType().GetMethod(method, Members, null, listenerType.GetMethod("Invoke").GetParameters().ConvertAll(), null);
                     if (mi != null && mi.GetParameters().Length == args) return Delegate.CreateDelegate(listenerType, c, mi);
                 }

@@ -889,6 +889,11 @@ public class AddressBookDetailAreaView : MonoBehaviour
             GameObject.Destroy(itemObject);
         }
         idAndRsristItemDictionary.Clear();
+        if (IsRsrRecycleScrollRect() && _recyclableScrollRect.IsInitialized)
+        {
+            _recycleDatasetHelper.UpdateList(null, new List<INote>());
+            _recyclableScrollRect.ReloadData(_recycleDatasetHelper, null, 5);
+        }
     }
 
     public void SetRsrChatContentViewTitle(string title)
