@@ -28,14 +28,14 @@ namespace Host
         };
 
         /// <summary>
-        /// Loads the sample custom scene as entering a custom-scene room does: its graphs run when it starts, and the
-        /// entries that the Unity side of the scene raises are raised here.
+        /// Loads the custom scene of the room entered (the sample's key, SampleCustomScene): its graphs run when it
+        /// starts, and the entries that the Unity side of the sample scene raises are raised here.
         /// </summary>
-        private static void LoadCustomScene()
+        private static void LoadCustomScene(string sceneKey)
         {
             Player.Describing -= DescribeCustomScenePart;
             Player.Describing += DescribeCustomScenePart;
-            Transform scene = InstantiateNamed("CustomScenes/SampleCustomScene", null).transform;
+            Transform scene = InstantiateNamed("CustomScenes/" + sceneKey, null).transform;
             scene.Find("Model").GetComponent<PolygonStreamingModelData>().sourceURL = BackendUrl + "/files/sample";
             GameObject At(string path) => scene.Find(path).gameObject;
             List<GameObject> Under(string path) => scene.Find(path).Cast<Transform>().Select(child => child.gameObject).ToList();

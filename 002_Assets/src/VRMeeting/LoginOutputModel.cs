@@ -18,6 +18,8 @@ namespace VRMeeting
 
         public string token;
 
+        public string customScene;
+
         public bool isHost;
     }
 }

@@ -10,6 +10,8 @@ namespace Backend
         static partial void MapWebService(WebApplication app, JsonNode seed)
         {
             MapLogin(app, seed?["login"]);
+            MapSharing(app);
+            MapNotes(app, seed?["notes"]);
         }
     }
 }

@@ -5,6 +5,17 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60f;
 
+        /// <summary>Where Render writes; null for the screen.</summary>
+        public RenderTexture targetTexture { get; set; }
+
+        public float aspect => targetTexture != null ? (float)targetTexture.width / targetTexture.height : (float)Screen.width / Screen.height;
+
+        /// <summary>Nothing is drawn: the target texture is cleared to blank pixels.</summary>
+        public void Render()
+        {
+            targetTexture?.Clear();
+        }
+
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main
         {
@@ -27,27 +38,19 @@ namespace UnityEngine
         public static int width => 1920;
 
         public static int height => 1080;
+
+        /// <summary>Kept as set: no display dims here.</summary>
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+    }
+
+    public sealed partial class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
     }
 
     public static partial class Graphics
     {
-        /// <summary>Scales the source's RGBA32 pixels (nearest pixel) into the render texture; other formats leave it blank.</summary>
-        public static void Blit(Texture source, RenderTexture dest)
-        {
-            byte[] pixels = (source as Texture2D)?.RGBA32Pixels;
-            if (pixels == null)
-            {
-                return;
-            }
-            for (int y = 0; y < dest.height; y++)
-            {
-                for (int x = 0; x < dest.width; x++)
-                {
-                    System.Array.Copy(pixels, (y * source.height / dest.height * source.width + x * source.width / dest.width) * 4, dest.m_Pixels, (y * dest.width + x) * 4, 4);
-                }
-            }
-        }
-
         /// <summary>Nothing is drawn; the call only checks its arguments.</summary>
         public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer)
         {

@@ -20,21 +20,22 @@ namespace UnityEngine
 
         public Material sharedMaterial { get; set; }
 
-        private bool m_MaterialInstanced;
-
-        /// <summary>The renderer's own copy of its material, made on first use (as Unity instantiates it).</summary>
+        /// <summary>The renderer's own copy of its material (made from sharedMaterial at first use), as Unity gives it.</summary>
         public Material material
         {
             get
             {
-                if (!m_MaterialInstanced)
+                if (m_OwnMaterial == null || sharedMaterial != m_OwnMaterial)
                 {
-                    sharedMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material((Shader) null);
-                    m_MaterialInstanced = true;
+                    m_OwnMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material((Shader)null);
+                    sharedMaterial = m_OwnMaterial;
                 }
-                return sharedMaterial;
+                return m_OwnMaterial;
             }
+            set => sharedMaterial = value;
         }
+
+        private Material m_OwnMaterial;
 
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
     }

@@ -17,5 +17,7 @@ namespace VRMeeting.Data
         public bool isPersonalOffice;
 
         public int maxNumberCanJoin;
+
+        public string customScene;
     }
 }

@@ -1,3 +1,5 @@
+// The host-lock events of the host-control events (Assets/1.VRMeeting/7.Features/19.HostControl/HostControlEvents.cs) that
+// the tablet and the sharing viewers use, copied until that file joins the build with host control; it replaces these then.
 namespace VRMeeting.Events.HostControl
 {
     public class HostControlBeRequestedToLock3dDrawingEvent
@@ -25,6 +27,16 @@ namespace VRMeeting.Events.HostControl
         public readonly bool isLock;
 
         public HostControlBeRequestedToLockLaserEvent(bool inIsLock)
+        {
+            isLock = inIsLock;
+        }
+    }
+
+    public class HostControlBeRequestedToLockShareEvent
+    {
+        public readonly bool isLock;
+
+        public HostControlBeRequestedToLockShareEvent(bool inIsLock)
         {
             isLock = inIsLock;
         }
@@ -67,6 +79,21 @@ namespace VRMeeting.Events.HostControl
         public HostControlRequestToSetHostControlGenieBtnStatusEvent(bool inEnable)
         {
             enable = inEnable;
+        }
+    }
+
+    public class HostControlUiRequestShareStatusEvent
+    {
+        public HostControlUiRequestShareStatusEvent() { }
+    }
+
+    public class HostControlUpdateUiShareStatusEvent
+    {
+        public readonly bool isBeLockedShare;
+
+        public HostControlUpdateUiShareStatusEvent(bool inLock)
+        {
+            isBeLockedShare = inLock;
         }
     }
 }

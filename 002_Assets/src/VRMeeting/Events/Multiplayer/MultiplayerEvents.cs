@@ -1,3 +1,5 @@
+using VRMeeting.Users;
+
 namespace VRMeeting.Events.Multiplayer
 {
     public class ConnectedToServerEvent
@@ -10,8 +12,17 @@ namespace VRMeeting.Events.Multiplayer
         }
     }
 
-    /// <summary>The local player joined a room.</summary>
     public class PlayerJoinedRoomEvent
+    {
+        public readonly bool isDeviceResume;
+
+        public PlayerJoinedRoomEvent(bool isDeviceResume)
+        {
+            this.isDeviceResume = isDeviceResume;
+        }
+    }
+
+    public class PlayerLeftRoomEvent
     {
     }
 
@@ -20,13 +31,61 @@ namespace VRMeeting.Events.Multiplayer
     {
     }
 
-    /// <summary>Another player joined the room.</summary>
     public class OtherPlayerJoinedRoomEvent
     {
     }
 
-    /// <summary>Another player left the room.</summary>
     public class OtherPlayerLeftRoomEvent
     {
+        public readonly User user;
+
+        public OtherPlayerLeftRoomEvent(User user)
+        {
+            this.user = user;
+        }
+    }
+
+    public class VRMeetingMultiplayerScreenCloseEvent
+    {
+    }
+
+    public class VRMeetingMultiplayerClosePptEvent
+    {
+        public readonly string senderPlayerId;
+
+        public VRMeetingMultiplayerClosePptEvent(string senderPlayerId)
+        {
+            this.senderPlayerId = senderPlayerId;
+        }
+    }
+
+    public class VRMeetingMultiplayerCloseMovEvent
+    {
+        public readonly string senderPlayerId;
+
+        public VRMeetingMultiplayerCloseMovEvent(string senderPlayerId)
+        {
+            this.senderPlayerId = senderPlayerId;
+        }
+    }
+
+    public class VRMeetingMultiplayerClosePicEvent
+    {
+        public readonly string senderPlayerId;
+
+        public VRMeetingMultiplayerClosePicEvent(string senderPlayerId)
+        {
+            this.senderPlayerId = senderPlayerId;
+        }
+    }
+
+    public class VRMeetingMultiplayerPublicNoteEvent
+    {
+        public readonly string senderPlayerId;
+
+        public VRMeetingMultiplayerPublicNoteEvent(string senderPlayerId)
+        {
+            this.senderPlayerId = senderPlayerId;
+        }
     }
 }

@@ -19,4 +19,39 @@ namespace VRMeeting.Events.Note
     {
         public CloseCurrentNoteEvent() { }
     }
+
+    public class CloseNoteMenuEvent
+    {
+        public readonly GameObject targetGo;
+
+        public CloseNoteMenuEvent(GameObject targetGo)
+        {
+            this.targetGo = targetGo;
+        }
+    }
+
+    public class UpdatePublicNoteEvent
+    {
+        public UpdatePublicNoteEvent() { }
+    }
+
+    public class NoteStartRecordingEvent
+    {
+        public readonly string uid;
+
+        public NoteStartRecordingEvent(string uid)
+        {
+            this.uid = uid;
+        }
+    }
+
+    public class NoteStopRecordingEvent
+    {
+        public NoteStopRecordingEvent() { }
+    }
+
+    public class SpecificNoteBeSelectedEvent
+    {
+        public SpecificNoteBeSelectedEvent() { }
+    }
 }

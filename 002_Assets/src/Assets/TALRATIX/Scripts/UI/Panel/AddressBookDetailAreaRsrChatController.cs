@@ -26,6 +26,7 @@ using System.Linq;
 
 namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
 {
+    using Note = FriendGraph.Model.Note;
     public class AddressBookDetailAreaRsrChatController : MonoBehaviour
     {
         [SerializeField] private AddressBookDetailAreaProfileController addressBookDetailAreaProfileController;

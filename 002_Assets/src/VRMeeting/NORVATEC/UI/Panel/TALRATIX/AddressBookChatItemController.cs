@@ -101,7 +101,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
         public IChat GenerateIChat()
         {
             ChatMembers members = new ChatMembers(chatMembers.OfType<UserRelationship>().ToList(), chatMemberTotal);
-            return new Chat(members, ChatName, ChatNote as Note, ChatSummary, ChatType, ChatActorIri, ChatReadStatus);
+            return new Chat(members, ChatName, ChatNote as FriendGraph.Model.Note, ChatSummary, ChatType, ChatActorIri, ChatReadStatus);
         }
 
         public void OnChatPressed()
