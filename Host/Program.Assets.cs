@@ -37,6 +37,7 @@ namespace Host
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
+            PeopleAroundYouListController.SampleHeadIconHost = BackendUrl + "/files/";
             WriteServerLocationConfig();
             Player.Describing -= DescribeInteractButton;
             Player.Describing += DescribeInteractButton;

@@ -23,6 +23,7 @@ namespace VRMeeting.HMD { internal static class ImportedNamespace { } }
 namespace VRMeeting.Loading { internal static class ImportedNamespace { } }
 namespace VRMeeting.Logger { internal static class ImportedNamespace { } }
 namespace VRMeeting.NORVATEC.UI.Panel.MeetingOptions { internal static class ImportedNamespace { } }
+namespace VRMeeting.NORVATEC.UI.Panel.PA { internal static class ImportedNamespace { } }
 namespace VRMeeting.Recorder { internal static class ImportedNamespace { } }
 namespace VRMeeting.RenderUnit { internal static class ImportedNamespace { } }
 namespace VRMeeting.SessionEvents { internal static class ImportedNamespace { } }
