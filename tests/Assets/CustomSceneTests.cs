@@ -1,7 +1,4 @@
-using System.Collections;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using CommonComponent;
 using GarveRex.Events;
 using GarveRex.Models;
@@ -18,31 +15,17 @@ using Xunit;
 
 namespace Tests.Assets
 {
-    /// <summary>The custom scenes (VS1-VS15): the start's sample custom scene, built by AltatroCustomSceneManager from its units and entries.</summary>
-    public class CustomSceneTests : IClassFixture<FriendGraphBackend>
+    /// <summary>The custom scenes (VS1-VS15): the sample custom scene the start loads on entering a custom-scene room, built by AltatroCustomSceneManager from its units and entries.</summary>
+    public class CustomSceneTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
         private const string Scene = "SampleCustomScene/";
-        private readonly List<string> logs = new List<string>();
 
-        public CustomSceneTests(FriendGraphBackend backend)
+        public CustomSceneTests(FriendGraphBackend backend) : base(backend)
         {
-            Player.Reset();
-            ((IDictionary)typeof(EventBus).GetField("eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-            Host.Program.BackendUrl = backend.Url;
-            Host.Program.BuildScene();
-            Application.logMessageReceived += (message, stackTrace, type) => logs.Add(message);
-            Player.Step();
         }
 
-        private static void Do(params string[] commands)
-        {
-            foreach (string command in commands)
-            {
-                Player.Command(command, new StringWriter());
-            }
-        }
-
-        private static void Load() => Do("click Canvas/Launcher/CustomScene");
+        /// <summary>Enters the seeded custom-scene room (2002), whose sign-in loads its scene.</summary>
+        private static void Load() => Assert.True(SignIn("bob", "2002", "abcd"));
 
         private static GameObject At(string path) => Player.FindPath(Scene + path)?.gameObject;
 
@@ -103,8 +86,8 @@ namespace Tests.Assets
             Transform screens = Player.FindPath(Scene + "Screens");
             Assert.Equal(new[] { "ScreenC", "BigScreenRoot(Clone)", "BigScreenRoot(Clone)" }, Names(screens));
             Assert.Equal(new Vector3(-2f, 1.5f, 4f), At("Screens/BigScreenRoot(Clone)").transform.localPosition);
-            Assert.Contains("[AltatroCustomSceneManager]:[OnAddBigScreen]: index : 1", logs);
-            Assert.Contains("[AltatroCustomSceneManager]:[OnAddBigScreen]: max limit", logs);
+            Assert.Contains("[AltatroCustomSceneManager]:[OnAddBigScreen]: index : 1", Logs);
+            Assert.Contains("[AltatroCustomSceneManager]:[OnAddBigScreen]: max limit", Logs);
         }
 
         [Fact]
@@ -152,7 +135,7 @@ namespace Tests.Assets
             Assert.Null(At("PortalSpot"));
             Assert.Equal(new[] { "Normal" }, Names(Player.FindPath(Scene + "Portal")));
             Do("click " + Scene + portal + "Closed");
-            Assert.Contains("[AltatroDeeplinkPosterUiHelper][OpenDeepLinkPortal] deeplinktag7 at (0.00, 0.00, 8.00) (0.00, 0.00, 0.00)", logs);
+            Assert.Contains("[AltatroDeeplinkPosterUiHelper][OpenDeepLinkPortal] deeplinktag7 at (0.00, 0.00, 8.00) (0.00, 0.00, 0.00)", Logs);
             Assert.Equal(new[] { "OpenedNormal" }, Names(Player.FindPath(Scene + "Portal")));
             Do("click " + Scene + portal + "Opened");
             Assert.Equal(new[] { "Normal" }, Names(Player.FindPath(Scene + "Portal")));
@@ -174,8 +157,8 @@ namespace Tests.Assets
             Assert.Equal(new Vector3(0.4f, 0.2f, 0.1f), links[0].GetComponent<BoxCollider>().size);
             Player.Click(links[0].gameObject);
             Player.Click(links[1].gameObject);
-            Assert.Contains("[Application][OpenURL] https://example.com/agenda", logs);
-            Assert.Contains("[Application][OpenURL] market://launch?id=com.example.whiteboard", logs);
+            Assert.Contains("[Application][OpenURL] https://example.com/agenda", Logs);
+            Assert.Contains("[Application][OpenURL] market://launch?id=com.example.whiteboard", Logs);
         }
 
         [Fact]
@@ -211,14 +194,14 @@ namespace Tests.Assets
             Do("click " + Scene + button);
             Assert.True(At("Props/Light").activeSelf);
             Assert.True(At("Props/Music").GetComponent<AudioSource>().isPlaying);
-            Assert.Contains("[TimeLineEventController][StartTimeLine] show", logs);
+            Assert.Contains("[TimeLineEventController][StartTimeLine] show", Logs);
         }
 
         [Fact]
         public void VS13_TheAreaTriggerFiresOnEnteringAndAgainOnlyAfterLeavingBeyondTheResetRadius()
         {
             Load();
-            int fired() => logs.FindAll(l => l == "[AreaTriggerController][Trigger] stage").Count;
+            int fired() => Logs.FindAll(l => l == "[AreaTriggerController][Trigger] stage").Count;
 
             RigPosition = new Vector3(6f, 0f, 5f);
             Player.Run(0.1f);

@@ -208,18 +208,19 @@ namespace Tests.Assets
             Assert.True(SignIn("alice", "1001", "1234"));
             Do(AppMenuButton);
 
-            EventBus.TriggerEvent(new OpenPdfFileEvent("a.pdf", "docs/", new FileOpUiEvents.FileBlobInfoData()));
-            Assert.True(IsActive(Tablet + "/MiddlePanel/GeniePdfMenu(Clone)"));
-            Assert.Contains("[GeniePdfMenuController][OpenPdfFile] docs/a.pdf", Logs);
-            EventBus.TriggerEvent(new ScreenPreShareEvent("a.pdf", "docs/"));
+            const string opened = "[GeniePdfMenuController::OpenPdfFile] file name : Report.pdf, under folder : sharing/";
+            EventBus.TriggerEvent(new OpenPdfFileEvent("Report.pdf", "sharing/", new FileOpUiEvents.FileBlobInfoData()));
+            Assert.True(IsActive(Tablet + "/MiddlePanel/PdfViewer(Clone)"));
+            Assert.Contains(opened, Logs);
+            EventBus.TriggerEvent(new ScreenPreShareEvent("Report.pdf", "sharing/"));
 
-            EventBus.TriggerEvent(new OpenPictureFileEvent("b.png", "pics/", new FileOpUiEvents.FileBlobInfoData()));
-            Assert.True(IsActive(Tablet + "/MiddlePanel/GeniePicMenu(Clone)"));
-            Assert.False(IsActive(Tablet + "/MiddlePanel/GeniePdfMenu(Clone)"));
+            EventBus.TriggerEvent(new OpenPictureFileEvent("Photo.png", "sharing/", new FileOpUiEvents.FileBlobInfoData()));
+            Assert.True(IsActive(Tablet + "/MiddlePanel/PicViewer(Clone)"));
+            Assert.False(IsActive(Tablet + "/MiddlePanel/PdfViewer(Clone)"));
 
-            EventBus.TriggerEvent(new OpenPdfFileEvent("a.pdf", "docs/", new FileOpUiEvents.FileBlobInfoData()));
-            Assert.Single(Logs.FindAll(l => l == "[GeniePdfMenuController][OpenPdfFile] docs/a.pdf"));
-            Assert.True(IsActive(Tablet + "/MiddlePanel/GeniePdfMenu(Clone)"));
+            EventBus.TriggerEvent(new OpenPdfFileEvent("Report.pdf", "sharing/", new FileOpUiEvents.FileBlobInfoData()));
+            Assert.Single(Logs.FindAll(l => l == opened));
+            Assert.True(IsActive(Tablet + "/MiddlePanel/PdfViewer(Clone)"));
 
             GameObject model = new GameObject("Model");
             EventBus.TriggerEvent(new OpenModelMenuEvent("acc-alice", true, 2f, model, FileType.Model_Fbx));

@@ -19,6 +19,14 @@ namespace VRMeeting
             instance = this;
         }
 
+        private void OnDestroy()
+        {
+            if (instance == this)
+            {
+                instance = null;
+            }
+        }
+
         public void RegisterApplicationPauseCallback(VRMeetingAppLifeCyclePriority priority, Action<bool> callback)
         {
             pauseCallbacks.TryGetValue(priority, out Action<bool> callbacks);

@@ -14,5 +14,7 @@ namespace VRMeeting.Data
         public string roomId;
 
         public string token;
+
+        public string customScene;
     }
 }

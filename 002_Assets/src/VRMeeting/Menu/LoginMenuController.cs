@@ -5,13 +5,15 @@ using UnityEngine;
 using VRMeeting.Altatro.BusinessCommunity;
 using VRMeeting.Data;
 using VRMeeting.Events.UI;
+using VRMeeting.Multiplayer;
 
 namespace VRMeeting.Menu
 {
     /// <summary>
     /// The login screen: the user name, room ID and password the user enters, checked by the meeting web service.
     /// A sign-in keeps the user, the account's token and the room for the rest of the app, opens the account's
-    /// FriendGraph session and business community and closes the screen; a refusal shows the view's error text.
+    /// FriendGraph session and business community, joins the meeting room and closes the screen; a refusal shows the
+    /// view's error text.
     /// </summary>
     public class LoginMenuController : MenuController
     {
@@ -92,12 +94,13 @@ namespace VRMeeting.Menu
             VRMeetingDataManager.instance.UsersData.Me.Profile.Id = result.accountId;
             VRMeetingDataManager.instance.UsersData.Me.Profile.Name = result.name;
             VRMeetingDataManager.instance.UsersData.Me.IsHost = result.isHost;
-            VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = result.roomId, token = result.token };
+            VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = result.roomId, token = result.token, customScene = result.customScene };
             VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData { IsHost = result.isHost };
             SocialManager.instance.SetSignInAccount(result.accountId, result.accessToken);
             Singleton<FriendGraphManager>.Instance.CreateSession(result.accountId, result.accessToken);
             VRMeetingTALRATIXCommunityManager.instance.InitBusinessFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.GetIsUserAgreeUseCommunityService(VRMeetingTALRATIXCommunityManager.instance.RetrieveCurrentUser);
+            VRMeetingMultiplayerManager.instance.JoinRoom(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
 
             Close();
         }
