@@ -87,10 +87,11 @@ namespace Host
             File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "ServerLocationConfig.txt"), JsonUtility.ToJson(config));
         }
 
-        /// <summary>The room entered on sign-in: the tablet's and the notes' devices, and the room's custom scene when its data names one.</summary>
+        /// <summary>The room entered on sign-in: the tablet's, the profile's and the notes' devices, and the room's custom scene when its data names one.</summary>
         private static void EnterRoom()
         {
             InstantiateNamed("Devices/MainMenuDevice", null);
+            InstantiateNamed("Devices/UserProfileDevice", null);
             new GameObject("NoteDevice").AddComponent<NoteDevice>();
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
             if (!string.IsNullOrEmpty(customScene))

@@ -2,3 +2,4 @@
 // marker so that the using directives compile. A namespace leaves this list once a stand-in type lives in it.
 namespace ViveSR.anipal.Eye { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Lip { internal static class ImportedNamespace { } }
+namespace zipTie { internal static class ImportedNamespace { } }

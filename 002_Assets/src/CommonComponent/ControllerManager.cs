@@ -11,5 +11,17 @@ namespace CommonComponent
         {
             get { return gameObject; }
         }
+
+        /// <summary>Whether this is the hand the user points with.</summary>
+        public bool isDominantHand;
+
+        [SerializeField]
+        private ControllerTrackingType trackingType = ControllerTrackingType.Tracking6Dof;
+
+        /// <summary>Whether the controller tracks rotation only (3DoF) or also position (6DoF).</summary>
+        public ControllerTrackingType TrackingType()
+        {
+            return trackingType;
+        }
     }
 }

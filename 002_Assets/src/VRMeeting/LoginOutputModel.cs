@@ -3,7 +3,7 @@ using System;
 namespace VRMeeting
 {
     /// <summary>
-    /// The web service's answer to a sign-in: the account, its access token and the room session.
+    /// The web service's answer to a sign-in: the account, its access token, the room session and its organisation.
     /// </summary>
     [Serializable]
     public class LoginOutputModel
@@ -19,6 +19,9 @@ namespace VRMeeting
         public string token;
 
         public string customScene;
+
+        /// <summary>The organisation whose room it is (empty for a room of no organisation).</summary>
+        public string orgId;
 
         public bool isHost;
     }

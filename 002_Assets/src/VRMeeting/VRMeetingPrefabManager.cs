@@ -145,6 +145,8 @@ namespace VRMeeting
             public GameObject picMenuPrefab;
 
             public GameObject pdfViewerPrefab;
+
+            public GameObject brbMenuPrefab;
         }
 
         [Serializable]
@@ -183,6 +185,7 @@ namespace VRMeeting
         {
             public GameObject altatroBulletinTemplate;
             public GameObject altatroDecoWallTemplate;
+            public GameObject altatroTalratixContainerEntryBtnDoorTemplate;
         }
 
         [Serializable]

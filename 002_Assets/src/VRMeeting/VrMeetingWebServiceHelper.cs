@@ -29,6 +29,12 @@ namespace VRMeeting
             return SendJsonRequest("login", data, onSuccess, onError);
         }
 
+        /// <summary>The meetings of an organisation and their types: an OrgMeetingAndTypeModels.</summary>
+        public IEnumerator GetOrgMeetingsRequest(VRMeetingAltatroForBusinessManager.OrgMeetingsInput input, Action<string> onSuccess, Action<string> onError)
+        {
+            return SendJsonRequest("org/meetings", input, onSuccess, onError);
+        }
+
         protected IEnumerator SendJsonRequest(string route, object requestData, Action<string> onSuccess, Action<string> onError)
         {
             string url = WebServiceUrl.TrimEnd('/') + "/" + route.TrimStart('/');

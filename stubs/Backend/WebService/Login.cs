@@ -1,4 +1,4 @@
-// Stand-in of the meeting web service's sign-in: seeded users and rooms, one session token per room for its members.
+// Stand-in of the meeting web service's sign-in: seeded users and rooms, one session token per room (an org room's own).
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
@@ -12,10 +12,11 @@ namespace Backend
     {
         /// <summary>
         /// POST /webservice/login { userName, roomId, password }: the user must be seeded ("users": userName, accountId,
-        /// name, accessToken) and the password the room's ("rooms": roomId, password, host, a custom-scene room's customScene);
-        /// the answer is the account, its access token, the room, the room's session token (made at its first sign-in, the
-        /// same for every member), its custom scene and whether the user hosts the room. A refusal is a 401 whose
-        /// body is ERROR_LOGIN_USER_NOT_FOUND, ERROR_LOGIN_ROOM_NOT_FOUND or ERROR_LOGIN_WRONG_PASSWORD.
+        /// name, accessToken) and the password the room's ("rooms": roomId, password, host, a custom-scene room's customScene,
+        /// an organisation's room its token and orgId); the answer is the account, its access token, the room, the room's
+        /// session token (its own, else made at its first sign-in, the same for every member), its custom scene, its
+        /// organisation and whether the user hosts the room. A refusal is a 401 whose body is ERROR_LOGIN_USER_NOT_FOUND,
+        /// ERROR_LOGIN_ROOM_NOT_FOUND or ERROR_LOGIN_WRONG_PASSWORD.
         /// </summary>
         private static void MapLogin(WebApplication app, JsonNode seed)
         {
@@ -42,8 +43,9 @@ namespace Backend
                     name = (string)user["name"],
                     accessToken = (string)user["accessToken"],
                     roomId = (string)room["roomId"],
-                    token = roomTokens.GetOrAdd((string)room["roomId"], id => Guid.NewGuid().ToString("N")),
+                    token = (string)room["token"] ?? roomTokens.GetOrAdd((string)room["roomId"], id => Guid.NewGuid().ToString("N")),
                     customScene = (string)room["customScene"],
+                    orgId = (string)room["orgId"],
                     isHost = (string)room["host"] == accountId
                 });
             });

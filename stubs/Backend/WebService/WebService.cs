@@ -14,6 +14,7 @@ namespace Backend
             MapLogin(app, seed?["login"]);
             MapSharing(app);
             MapNotes(app, seed?["notes"]);
+            MapOrgMeetings(app, seed?["orgMeetings"]);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click.
+// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button, GUILayout.Button): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click.
 using System;
 using System.Reflection;
 using UnityEngine.EventSystems;
@@ -8,6 +8,14 @@ namespace UnityEngine
     public partial class GUI
     {
         public static bool Button(Rect position, string text)
+        {
+            return StandIn.ImmediateGui.Button(text);
+        }
+    }
+
+    public static partial class GUILayout
+    {
+        public static bool Button(string text)
         {
             return StandIn.ImmediateGui.Button(text);
         }

@@ -11,6 +11,9 @@ namespace VRMeeting.Data
         /// <summary>The room is a container space (a building), not a space of one.</summary>
         public bool isContainer;
 
+        /// <summary>The room is the user's personal office.</summary>
+        public bool isPersonalOffice;
+
         public string roomId;
 
         public string token;

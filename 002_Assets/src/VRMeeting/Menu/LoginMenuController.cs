@@ -3,17 +3,19 @@ using FriendGraph;
 using SmartLocalization;
 using UnityEngine;
 using VRMeeting.Altatro.BusinessCommunity;
+using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Data;
 using VRMeeting.Events.UI;
 using VRMeeting.Multiplayer;
+using VRMeeting.Users;
 
 namespace VRMeeting.Menu
 {
     /// <summary>
     /// The login screen: the user name, room ID and password the user enters, checked by the meeting web service.
     /// A sign-in keeps the user, the account's token and the room for the rest of the app, opens the account's
-    /// FriendGraph session and business community, joins the meeting room and closes the screen; a refusal shows the
-    /// view's error text.
+    /// FriendGraph session and business community, joins the meeting room, keeps the user's business account (their OMC
+    /// record, the organisation of the room and its meetings) and closes the screen; a refusal shows the view's error text.
     /// </summary>
     public class LoginMenuController : MenuController
     {
@@ -93,6 +95,7 @@ namespace VRMeeting.Menu
 
             VRMeetingDataManager.instance.UsersData.Me.Profile.Id = result.accountId;
             VRMeetingDataManager.instance.UsersData.Me.Profile.Name = result.name;
+            VRMeetingDataManager.instance.UsersData.Me.Profile.OrgId = result.orgId;
             VRMeetingDataManager.instance.UsersData.Me.IsHost = result.isHost;
             VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = result.roomId, token = result.token, customScene = result.customScene };
             VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData { IsHost = result.isHost };
@@ -102,7 +105,22 @@ namespace VRMeeting.Menu
             VRMeetingTALRATIXCommunityManager.instance.GetIsUserAgreeUseCommunityService(VRMeetingTALRATIXCommunityManager.instance.RetrieveCurrentUser);
             VRMeetingMultiplayerManager.instance.JoinRoom(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
 
-            Close();
+            // The business account before the room opens: the user's OMC record (their organisations), then the meetings of the room's organisation.
+            ManagerComponent<VRMeetingVFBOMCManager>.Instance.GetUserInfoByAccountId(new[] { result.accountId }, OnGetUserInfoComplete, error => RetrieveOrgMeetings());
+        }
+
+        private void OnGetUserInfoComplete(TalratixUserInfos infos)
+        {
+            User me = VRMeetingDataManager.instance.UsersData.Me;
+            me.MyTalratixUserInfo = infos.members.Find(info => info.acc_id == me.Profile.Id);
+            TalratixOrgInfoBasic org = me.MyTalratixUserInfo != null ? me.MyTalratixUserInfo.org.Find(o => o.org_id == me.Profile.OrgId) : null;
+            me.Profile.OrgName = org != null ? org.name : null;
+            RetrieveOrgMeetings();
+        }
+
+        private void RetrieveOrgMeetings()
+        {
+            ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.RetrieveContainerMeetings(json => Close(), error => Close());
         }
 
         private void OnLoginFailed(string error)

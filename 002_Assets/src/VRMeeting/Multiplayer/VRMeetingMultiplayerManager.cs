@@ -40,7 +40,8 @@ namespace VRMeeting.Multiplayer
             ClosePic,
             PublicNote,
             ShowSpectatorCamera,
-            HideSpectatorCamera
+            HideSpectatorCamera,
+            StandingHeightUpdate
         }
 
         // Room properties: the presenter and the big screen, and what each kind of content shares now.
@@ -353,6 +354,12 @@ namespace VRMeeting.Multiplayer
         public void SendHideSpectatorCameraMessage()
         {
             Send(MessageCode.HideSpectatorCamera, NetworkTargets.OTHERS, false);
+        }
+
+        /// <summary>Tells the others my calibrated headset heights (m), standing and sitting.</summary>
+        public void SendStandingHeightUpdateMessage(float standPoseHmdHeight, float sitPoseHmdHeight)
+        {
+            Send(MessageCode.StandingHeightUpdate, NetworkTargets.OTHERS, false, standPoseHmdHeight, sitPoseHmdHeight);
         }
 
         /// <summary>Keeps what is shared now in the room (null removes it) for whoever joins later.</summary>

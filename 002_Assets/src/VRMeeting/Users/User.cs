@@ -17,6 +17,11 @@ namespace VRMeeting.Users
 
         public TalratixUserInfo MyTalratixUserInfo { get; set; }
 
+        /// <summary>The headset's height (m) when the user stands and when they sit, as calibration keeps them.</summary>
+        public float StandPoseHmdHeight { get; set; }
+
+        public float SitPoseHmdHeight { get; set; }
+
         /// <summary>Whether the user answered the application-usage-tracking consent, and the answer (1 agrees).</summary>
         public bool HasSetApplicationUsageTracking { get; set; }
 

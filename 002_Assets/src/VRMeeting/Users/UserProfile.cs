@@ -13,5 +13,7 @@ namespace VRMeeting.Users
         public string Name { get; set; }
 
         public string OrgId { get; set; }
+
+        public string OrgName { get; set; }
     }
 }

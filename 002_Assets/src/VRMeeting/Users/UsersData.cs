@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events;
 
 namespace VRMeeting.Users
 {
@@ -32,6 +34,7 @@ namespace VRMeeting.Users
         {
             Debug.Log("[UsersData][SetMyStatus] " + status);
             Me.Status = status;
+            EventBus.TriggerEvent(new LocalUserStatusChangedEvent(status));
         }
     }
 }

@@ -4,4 +4,9 @@ namespace VRMeeting.Altatro.Dashboard
     public class HideDashboardEvent
     {
     }
+
+    /// <summary>Bring the dashboard back once a panel that covered it closes.</summary>
+    public class ReboundDashboardEvent
+    {
+    }
 }

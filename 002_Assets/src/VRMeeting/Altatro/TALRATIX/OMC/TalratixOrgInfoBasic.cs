@@ -11,6 +11,11 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
     {
         public string org_id;
 
+        public string name;
+
+        /// <summary>The organisation's picture (a URL), when it was asked for.</summary>
+        public string image;
+
         public List<string> roles = new List<string>();
     }
 }

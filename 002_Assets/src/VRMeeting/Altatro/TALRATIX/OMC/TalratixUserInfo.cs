@@ -15,6 +15,8 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
 
         public string email;
 
+        public string job_title;
+
         public List<TalratixOrgInfoBasic> org = new List<TalratixOrgInfoBasic>();
     }
 }

@@ -73,6 +73,7 @@ namespace VRMeeting.UsersProfile {
       var avatarData = VRMeetingAvatarCreatorManager.instance.CurrentAvatarData;
       avatarController.GenerateAvatar(avatarData);
       heightAdjustController.enabled = false;
+      userStatusController.StatusChangedCallback = OnStatusChanged;
       panelView.SetLoadingObjActive(true);
       var talratixUserInfo = user.MyTalratixUserInfo;
       if (talratixUserInfo != null) {

@@ -1,6 +1,7 @@
 #region
 
 using System;
+using CommonComponent;
 using SmartLocalization;
 using UnityEngine;
 using VRMeeting.Events;

@@ -171,7 +171,7 @@ namespace VRMeeting.UsersProfile
                 EventBus.TriggerEvent(new LeaveRoomCauseEvent(LeaveRoomCauseEvent.LeaveRoomCause.LeaveButton));
                 EventBus.TriggerEvent(new MenuItemSelectEvent());
                 
-                StateToChangeEvent stateToChange = new StateToChangeEvent(global::VRMeeting.VRMeeting.State.SPACE_CHOOSING);
+                StateToChangeEvent stateToChange = new StateToChangeEvent(global::VRMeeting.SessionState.States.SPACE_CHOOSING);
                 EventBus.TriggerEvent(stateToChange);
                 return;
             }

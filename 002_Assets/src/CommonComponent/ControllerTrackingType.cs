@@ -1,0 +1,8 @@
+namespace CommonComponent
+{
+    public enum ControllerTrackingType
+    {
+        Tracking3Dof,
+        Tracking6Dof
+    }
+}

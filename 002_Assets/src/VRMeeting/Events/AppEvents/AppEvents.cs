@@ -1,0 +1,31 @@
+using VRMeeting.SessionState;
+
+namespace VRMeeting.Events.AppEvents
+{
+    /// <summary>Why the user is about to leave the room.</summary>
+    public class LeaveRoomCauseEvent
+    {
+        public enum LeaveRoomCause
+        {
+            LeaveButton
+        }
+
+        public readonly LeaveRoomCause cause;
+
+        public LeaveRoomCauseEvent(LeaveRoomCause cause)
+        {
+            this.cause = cause;
+        }
+    }
+
+    /// <summary>Move the app to another state.</summary>
+    public class StateToChangeEvent
+    {
+        public readonly int stateToTransit;
+
+        public StateToChangeEvent(States state)
+        {
+            stateToTransit = (int)state;
+        }
+    }
+}

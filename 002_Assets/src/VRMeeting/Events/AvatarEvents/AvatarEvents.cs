@@ -1,0 +1,24 @@
+namespace VRMeeting.Events.AvatarEvents
+{
+    /// <summary>An avatar was made in the room (isLocal: the user's own).</summary>
+    public class CreateAvatarEvent
+    {
+        public readonly bool isLocal;
+
+        public CreateAvatarEvent(bool isLocal)
+        {
+            this.isLocal = isLocal;
+        }
+    }
+
+    /// <summary>An avatar could not be made (isLocal: the user's own).</summary>
+    public class LoadAvatarFailedEvent
+    {
+        public readonly bool isLocal;
+
+        public LoadAvatarFailedEvent(bool isLocal)
+        {
+            this.isLocal = isLocal;
+        }
+    }
+}
