@@ -9,3 +9,4 @@ namespace UniRx.Triggers { internal static class ImportedNamespace { } }
 namespace ViveSR.SpatialAnchor { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Eye { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Lip { internal static class ImportedNamespace { } }
+namespace zipTie { internal static class ImportedNamespace { } }

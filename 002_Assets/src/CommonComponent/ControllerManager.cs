@@ -18,9 +18,18 @@ namespace CommonComponent
         [SerializeField]
         private VRControllerRenderModelType renderModelType = VRControllerRenderModelType.Controller;
 
+        [SerializeField]
+        private ControllerTrackingType trackingType = ControllerTrackingType.Tracking6Dof;
+
         public VRControllerRenderModelType GetRenderModelType()
         {
             return renderModelType;
+        }
+
+        /// <summary>Whether the controller tracks rotation only (3DoF) or also position (6DoF).</summary>
+        public ControllerTrackingType TrackingType()
+        {
+            return trackingType;
         }
     }
 }

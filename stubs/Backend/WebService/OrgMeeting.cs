@@ -10,8 +10,8 @@ namespace Backend
     {
         /// <summary>
         /// The rooms of the organisations an account belongs to, from the OMC seed: a building is a "container" room, a
-        /// space a room of its type in its building's organisation; roomId, versionInfo, customScene, deepLink and
-        /// bulletinTag are the seed's. locked answers whether a room is locked.
+        /// space a room of its type in its building's organisation (belongToContainer names the building); roomId,
+        /// versionInfo, customScene, deepLink and bulletinTag are the seed's. locked answers whether a room is locked.
         /// </summary>
         private static void MapOrgMeeting(WebApplication app, JsonNode omc)
         {
@@ -43,6 +43,7 @@ namespace Backend
                 ["roomToken"] = token,
                 ["orgId"] = orgId,
                 ["orgMeetingType"] = type,
+                ["belongToContainer"] = type == "container" ? null : (string)place["building_id"],
                 ["versionInfo"] = (string)place["versionInfo"],
                 ["customScene"] = (string)place["customScene"],
                 ["deepLink"] = (string)place["deepLink"],

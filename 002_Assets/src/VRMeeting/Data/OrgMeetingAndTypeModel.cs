@@ -3,8 +3,9 @@ using System;
 namespace VRMeeting.Data
 {
     /// <summary>
-    /// A room of the organisation: a container space (a building) or a space in one (persistent, dynamic), its version
-    /// and scene, its codes, and the deep link and bulletin tag that a custom scene's portals and bulletins name it by.
+    /// A room of the organisation: a container space (a building) or a space in one (persistent, dynamic) and its building,
+    /// its version and scene, its codes, and the deep link and bulletin tag that a custom scene's portals and bulletins name
+    /// it by.
     /// </summary>
     [Serializable]
     public class OrgMeetingAndTypeModel
@@ -18,6 +19,9 @@ namespace VRMeeting.Data
         public string orgId;
 
         public string orgMeetingType;
+
+        /// <summary>The room token of the building a space belongs to.</summary>
+        public string belongToContainer;
 
         public string versionInfo;
 

@@ -14,6 +14,8 @@ namespace VRMeeting.Users
 
         public string OrgId { get; set; }
 
+        public string OrgName { get; set; }
+
         public string ViveportId { get; set; }
     }
 }
