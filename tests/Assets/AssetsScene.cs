@@ -45,6 +45,12 @@ namespace Tests.Assets
             return writer.ToString();
         }
 
+        /// <summary>The headset's head.</summary>
+        protected static Transform Head
+        {
+            get { return VRSystem.instance.HmdManager.CameraHeadObj.transform; }
+        }
+
         /// <summary>The events of a type raised from now on.</summary>
         protected static List<T> Record<T>()
         {

@@ -25,11 +25,6 @@ namespace Tests.Assets
         {
         }
 
-        private static Transform Head
-        {
-            get { return VRSystem.instance.HmdManager.CameraHeadObj.transform; }
-        }
-
         private static MainMenuController TabletMenu
         {
             get { return Find<MainMenuController>(Tablet); }

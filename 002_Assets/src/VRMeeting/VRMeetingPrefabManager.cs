@@ -145,6 +145,8 @@ namespace VRMeeting
             public GameObject picMenuPrefab;
 
             public GameObject pdfViewerPrefab;
+
+            public GameObject brbMenuPrefab;
         }
 
         [Serializable]
@@ -184,6 +186,7 @@ namespace VRMeeting
         {
             public GameObject altatroBulletinTemplate;
             public GameObject altatroDecoWallTemplate;
+            public GameObject altatroTalratixContainerEntryBtnDoorTemplate;
         }
 
         [Serializable]

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button, GUI.Label): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click; a label as "GUI/Label X,Y" with its text.
+// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button, GUILayout.Button, GUI.Label): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click; a label as "GUI/Label X,Y" with its text.
 using System;
 using System.Reflection;
 using UnityEngine.EventSystems;
@@ -15,6 +15,14 @@ namespace UnityEngine
         public static void Label(Rect position, string text)
         {
             StandIn.ImmediateGui.Label(position, text);
+        }
+    }
+
+    public static partial class GUILayout
+    {
+        public static bool Button(string text)
+        {
+            return StandIn.ImmediateGui.Button(text);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in of the mesh components: MeshFilter, MeshRenderer, BoxCollider and MeshCollider hold their mesh, materials and bounds,
-// a LineRenderer its positions; nothing is drawn or collided.
+// RaycastHit its point, a LineRenderer its positions; nothing is drawn or collided.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -60,6 +60,11 @@ namespace UnityEngine
     public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
     }
 
     public partial class BoxCollider : Collider

@@ -29,19 +29,6 @@ namespace VRMeeting.Data
             public TotalSavedData totalData;
         }
 
-        /// <summary>What the user went through over all runs: the tutorials, the legal information, the upload hint.</summary>
-        [Serializable]
-        public class TotalSavedData
-        {
-            public bool SurvivalGuideTutorialPassed;
-
-            public bool SurvivalGuideTutorialForPersonalSpacePassed;
-
-            public bool AgreeLegalInformation;
-
-            public bool ClosedUploadFileHint;
-        }
-
         [Serializable]
         public class SavedData
         {
@@ -54,6 +41,24 @@ namespace VRMeeting.Data
                 setting = new SettingData();
                 progress = new ProgressData();
             }
+        }
+
+        /// <summary>
+        /// What holds for every account on the device: the minimap enters rooms without asking; the tutorials, the legal
+        /// information and the upload hint the user went through.
+        /// </summary>
+        [Serializable]
+        public class TotalSavedData
+        {
+            public bool MapSkipConfirmDialog;
+
+            public bool SurvivalGuideTutorialPassed;
+
+            public bool SurvivalGuideTutorialForPersonalSpacePassed;
+
+            public bool AgreeLegalInformation;
+
+            public bool ClosedUploadFileHint;
         }
 
         /// <summary>The user's choices: tutorials always shown, demo mode.</summary>

@@ -3,17 +3,20 @@ using SmartLocalization;
 using UnityEngine;
 using VRMeeting.AddressBook;
 using VRMeeting.Altatro.BusinessCommunity;
+using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Data;
 using VRMeeting.Events.UI;
 using VRMeeting.Multiplayer;
+using VRMeeting.Users;
 
 namespace VRMeeting.Menu
 {
     /// <summary>
     /// The login screen: the user name, room ID and password the user enters, checked by the meeting web service.
     /// A sign-in keeps the user, the account's token and the room for the rest of the app, opens the account's
-    /// FriendGraph session and business community, joins the meeting room and closes the screen; a refusal shows the
-    /// view's error text.
+    /// FriendGraph session and business community, keeps the user's business account (their OMC record, their
+    /// organisations' rooms, the room's organisation and whether the room is a container space), then joins the meeting
+    /// room and closes the screen; a refusal shows the view's error text.
     /// </summary>
     public class LoginMenuController : MenuController
     {
@@ -93,7 +96,6 @@ namespace VRMeeting.Menu
 
             VRMeetingDataManager.instance.UsersData.Me.Profile.Id = result.accountId;
             VRMeetingDataManager.instance.UsersData.Me.Profile.Name = result.name;
-            VRMeetingDataManager.instance.UsersData.Me.Profile.OrgId = result.orgId;
             VRMeetingDataManager.instance.UsersData.Me.Profile.ViveportToken = result.accessToken;
             VRMeetingDataManager.instance.UsersData.Me.IsHost = result.isHost;
             VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = result.roomId, token = result.token, customScene = result.customScene };
@@ -102,8 +104,39 @@ namespace VRMeeting.Menu
             VRMeetingAddressBookDataManager.instance.InitFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.InitBusinessFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.GetIsUserAgreeUseCommunityService(VRMeetingTALRATIXCommunityManager.instance.RetrieveCurrentUser);
-            VRMeetingMultiplayerManager.instance.JoinRoom(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
 
+            // The business account before the room opens: the user's OMC record (their organisations), then their organisations' rooms.
+            ManagerComponent<VRMeetingVFBOMCManager>.Instance.GetUserInfoByAccountId(new[] { result.accountId }, OnGetUserInfoComplete, error => RetrieveOrgMeetings());
+        }
+
+        private void OnGetUserInfoComplete(TalratixUserInfos infos)
+        {
+            User me = VRMeetingDataManager.instance.UsersData.Me;
+            me.MyTalratixUserInfo = infos.members.Find(info => info.acc_id == me.Profile.Id);
+            RetrieveOrgMeetings();
+        }
+
+        /// <summary>The room's organisation is the one whose rooms hold its token (none for a room of no organisation).</summary>
+        private void RetrieveOrgMeetings()
+        {
+            VRMeetingAltatroForBusinessManager business = ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance;
+            business.RetrieveOrgMeetings(() =>
+            {
+                User me = VRMeetingDataManager.instance.UsersData.Me;
+                FileRoomData room = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData;
+                OrgMeetingAndTypeModel meeting = business.GetOrgMeetingData(room.token);
+                TalratixOrgInfoBasic org = meeting != null && me.MyTalratixUserInfo != null ? me.MyTalratixUserInfo.org.Find(o => o.org_id == meeting.orgId) : null;
+                me.Profile.OrgId = meeting != null ? meeting.orgId : null;
+                me.Profile.OrgName = org != null ? org.name : null;
+                room.isContainer = business.IsMeetingOrgTypeContainer(room.token);
+                JoinRoomAndClose();
+            }, error => JoinRoomAndClose());
+        }
+
+        /// <summary>Enters the meeting room once its organisation is known (the room's live captions follow its AI switches).</summary>
+        private void JoinRoomAndClose()
+        {
+            VRMeetingMultiplayerManager.instance.JoinRoom(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
             Close();
         }
 

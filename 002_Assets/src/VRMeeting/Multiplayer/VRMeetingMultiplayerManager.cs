@@ -51,6 +51,7 @@ namespace VRMeeting.Multiplayer
             PublicNote,
             ShowSpectatorCamera,
             HideSpectatorCamera,
+            StandingHeightUpdate,
             Play3DModel = 101,
             AskToRefresh3DModelData
         }
@@ -441,6 +442,12 @@ namespace VRMeeting.Multiplayer
         public void SendAskToRefresh3DModelDataMessage()
         {
             Send(MessageCode.AskToRefresh3DModelData, NetworkTargets.OTHERS, false);
+        }
+
+        /// <summary>Tells the others my calibrated headset heights (m), standing and sitting.</summary>
+        public void SendStandingHeightUpdateMessage(float standPoseHmdHeight, float sitPoseHmdHeight)
+        {
+            Send(MessageCode.StandingHeightUpdate, NetworkTargets.OTHERS, false, standPoseHmdHeight, sitPoseHmdHeight);
         }
 
         /// <summary>Keeps what is shared now in the room (null removes it) for whoever joins later.</summary>

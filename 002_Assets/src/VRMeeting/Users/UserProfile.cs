@@ -14,6 +14,8 @@ namespace VRMeeting.Users
 
         public string OrgId { get; set; }
 
+        public string OrgName { get; set; }
+
         public string ViveportId { get; set; }
 
         /// <summary>The sign-in token the caption service takes as the user's platform token.</summary>

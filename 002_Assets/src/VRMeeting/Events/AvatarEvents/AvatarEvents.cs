@@ -11,6 +11,17 @@ namespace VRMeeting.Events.AvatarEvents
         }
     }
 
+    /// <summary>An avatar could not be made (isLocal: the user's own).</summary>
+    public class LoadAvatarFailedEvent
+    {
+        public readonly bool isLocal;
+
+        public LoadAvatarFailedEvent(bool isLocal)
+        {
+            this.isLocal = isLocal;
+        }
+    }
+
     /// <summary>An avatar leaves the room.</summary>
     public class DestroyAvatarEvent
     {
