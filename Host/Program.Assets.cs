@@ -8,15 +8,18 @@ using SmartLocalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.Networking;
 using UnityEngine.StandIn;
 using VRMeeting;
 using VRMeeting.DebugFunctions;
 using VRMeeting.Events.LaserPen;
+using VRMeeting.Events.NORVATEC.UI.ContentWindow;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.ScreenCapture;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.NORVATEC.UI.ContentWindow;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
 using VRMeeting.Note;
 using VRMeeting.ScreenCapture;
@@ -72,6 +75,7 @@ namespace Host
         {
             InstantiateNamed("Devices/MainMenuDevice", null);
             new GameObject("NoteDevice").AddComponent<NoteDevice>();
+            InstantiateNamed("Devices/NORVATECStackUiDevice", null);
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
             if (!string.IsNullOrEmpty(customScene))
             {
@@ -93,6 +97,22 @@ namespace Host
                 new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = BackendUrl + "/files/" + SharingFolder + "Photo.png" })));
             AddLauncherButton(launcher, "LaserPen", () => EventBus.TriggerEvent(new MirrorLaserPenCursorEvent(true, null, new Vector2(0.75f, 0.5f), 7, "Bob")));
             AddLauncherButton(launcher, "LaserPenStop", () => EventBus.TriggerEvent(new DestroyMirrorCursorEvent(7)));
+            AddLauncherButton(launcher, "PicWindow", () => VRSystem.instance.StartCoroutine(OpenPicWindow()));
+            AddLauncherButton(launcher, "PdfWindow", () => EventBus.TriggerEvent(new NORVATECCreatePdfFileWindowEvent(Hand.RIGHT, null,
+                new NORVATECPdfDataPackage(new FileOpUiEvents.SingleFileData { name = "Report.pdf", underFolder = SharingFolder }))));
+        }
+
+        /// <summary>What the picture displayer's Open does (the displayers come later): the file host's picture, decoded, opens a window.</summary>
+        private static IEnumerator OpenPicWindow()
+        {
+            using (UnityWebRequest request = UnityWebRequest.Get(BackendUrl + "/files/" + SharingFolder + "Photo.png"))
+            {
+                yield return request.SendWebRequest();
+                Texture2D texture = new Texture2D(2, 2);
+                texture.LoadImage(request.downloadHandler.data);
+                FileOpUiEvents.SingleFileData file = new FileOpUiEvents.SingleFileData { name = "Photo.png", underFolder = SharingFolder };
+                EventBus.TriggerEvent(new NORVATECCreatePicFileWindowEvent(Hand.RIGHT, null, new NORVATECPicDataPackage(file, texture, false)));
+            }
         }
 
         private const string SharingFolder = "sharing/";

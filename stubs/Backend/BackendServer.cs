@@ -16,9 +16,9 @@ namespace Backend
     public static partial class BackendServer
     {
         /// <summary>Starts the server on the given URL (port 0 picks a free one); the bound address is in BaseUrl(app).</summary>
-        public static WebApplication Start(string url = "http://127.0.0.1:0")
+        public static WebApplication Start(string url = "http://127.0.0.1:0", Action<JsonNode> editSeed = null)
         {
-            WebApplication app = Build(new[] { "--urls", url });
+            WebApplication app = Build(new[] { "--urls", url }, editSeed);
             app.Start();
             return app;
         }
@@ -28,7 +28,8 @@ namespace Backend
             return app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
         }
 
-        public static WebApplication Build(string[] args)
+        /// <summary>The server over seed.json (a test may edit its own copy of the seed first).</summary>
+        public static WebApplication Build(string[] args, Action<JsonNode> editSeed = null)
         {
             WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions
             {
@@ -39,6 +40,7 @@ namespace Backend
             WebApplication app = builder.Build();
             app.UseWebSockets();
             JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            editSeed?.Invoke(seed);
             MapFriendGraph(app, seed["friendGraph"]);
             MapFileHost(app, seed["fileHost"]);
             MapWebService(app, seed["webService"]);

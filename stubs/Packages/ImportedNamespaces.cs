@@ -1,4 +1,5 @@
 // Stand-in namespaces of outside libraries that first-commit files import but take no type from: each holds one empty
 // marker so that the using directives compile. A namespace leaves this list once a stand-in type lives in it.
+namespace UnityThreading { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Eye { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Lip { internal static class ImportedNamespace { } }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
 using Backend;
 using FriendGraph;
 using Microsoft.AspNetCore.Builder;
@@ -11,9 +12,14 @@ namespace Tests.FriendGraph
     /// <summary>The backend stand-in, started once for a test class.</summary>
     public sealed class FriendGraphBackend : IDisposable
     {
-        public FriendGraphBackend()
+        public FriendGraphBackend() : this(null)
         {
-            App = BackendServer.Start();
+        }
+
+        /// <summary>The backend over the test's own copy of the seed.</summary>
+        internal FriendGraphBackend(Action<JsonNode> editSeed)
+        {
+            App = BackendServer.Start(editSeed: editSeed);
             Url = BackendServer.BaseUrl(App);
         }
 

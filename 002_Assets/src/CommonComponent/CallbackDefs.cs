@@ -1,3 +1,6 @@
+// First-commit files of the VRMeeting namespaces name CallbackDefs without importing CommonComponent.
+global using CallbackDefs = CommonComponent.CallbackDefs;
+
 namespace CommonComponent
 {
     public static class CallbackDefs

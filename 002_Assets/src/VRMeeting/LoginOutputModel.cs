@@ -21,5 +21,8 @@ namespace VRMeeting
         public string customScene;
 
         public bool isHost;
+
+        /// <summary>The account's plan.</summary>
+        public ESyncPaidType paidType;
     }
 }

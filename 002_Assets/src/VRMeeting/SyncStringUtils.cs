@@ -1,21 +1,17 @@
 namespace VRMeeting
 {
     /// <summary>
-    /// Log helpers for personal data: a string is shown by its first and last character only.
+    /// Strings for the log: private values (ids, names, URLs) shown only by their first characters.
     /// </summary>
     public static class SyncStringUtils
     {
-        public static string GetHideString(string inStr)
+        public static string GetHideString(this string value, int showLength = 1)
         {
-            if (string.IsNullOrEmpty(inStr))
+            if (string.IsNullOrEmpty(value) || value.Length <= showLength)
             {
-                return inStr;
+                return value;
             }
-            if (inStr.Length <= 2)
-            {
-                return new string('*', inStr.Length);
-            }
-            return inStr[0] + new string('*', inStr.Length - 2) + inStr[inStr.Length - 1];
+            return value.Substring(0, showLength) + new string('*', value.Length - showLength);
         }
     }
 }

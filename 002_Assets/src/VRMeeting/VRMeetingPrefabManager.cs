@@ -94,6 +94,8 @@ namespace VRMeeting
             public GameObject bigScreenMirrorMenuPrefab;
 
             public GameObject webViewMirrorMenuPrefab;
+
+            public GameObject requestWindowControlUiPrefab;
         }
 
         [Serializable]
@@ -145,6 +147,8 @@ namespace VRMeeting
             public GameObject picMenuPrefab;
 
             public GameObject pdfViewerPrefab;
+
+            public GameObject waitingRequestWindowControlUiPrefab;
         }
 
         [Serializable]

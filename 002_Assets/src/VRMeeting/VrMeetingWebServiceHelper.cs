@@ -108,6 +108,33 @@ namespace VRMeeting
             Run(SendJsonRequest("media/token", new FileAndTokenData { filepath = assetInfoId }, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
         }
 
+        /// <summary>Keeps a published content window (by its guid) for the room; answers the kept window as JSON.</summary>
+        public void PublishContentWindowRequest(PublishedContentWindowData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("contentWindow/publish", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        public void UnpublishContentWindowRequest(PublishedContentWindowData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("contentWindow/unpublish", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        /// <summary>Locks a published window's decoration: the window as kept (JSON). The sign-in reminder is the app's (not here).</summary>
+        public void UpdateContentWindowLockedRequest(UpdateContentWindowLockedInputData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb, bool inRemindSignIn)
+        {
+            Run(SendJsonRequest("contentWindow/locked", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        public void UpdateContentWindowFlatRequest(UpdateContentWindowFlatInputData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb, bool inRemindSignIn)
+        {
+            Run(SendJsonRequest("contentWindow/flat", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        public void UpdateContentWindowLockTransformRequest(UpdateContentWindowLockTransformInputData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb, bool inRemindSignIn)
+        {
+            Run(SendJsonRequest("contentWindow/lockTransform", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
         /// <summary>Downloads a file by URL; it lands at the data's landingPath when one is set.</summary>
         public Coroutine DownloadFromUrl(string url, FileOpUiEvents.DownloadFileBtnClickEvent downloadData, CallbackDefs.StringDelegate inCb, WebRequestDownloadComplete inDataCb, CallbackDefs.StringDelegate inErrCb)
         {

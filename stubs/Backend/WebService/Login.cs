@@ -44,7 +44,11 @@ namespace Backend
                     roomId = (string)room["roomId"],
                     token = roomTokens.GetOrAdd((string)room["roomId"], id => Guid.NewGuid().ToString("N")),
                     customScene = (string)room["customScene"],
-                    isHost = (string)room["host"] == accountId
+                    isHost = (string)room["host"] == accountId,
+                    isPersonal = (bool?)room["isPersonal"] ?? false,
+                    isPersonalOffice = (bool?)room["isPersonalOffice"] ?? false,
+                    permanentPublicWindows = (bool?)room["permanentPublicWindows"] ?? false,
+                    paidType = (string)user["paidType"] ?? "Free"
                 });
             });
         }

@@ -12,6 +12,7 @@ namespace Backend
             MapLogin(app, seed?["login"]);
             MapSharing(app);
             MapNotes(app, seed?["notes"]);
+            MapContentWindows(app);
         }
     }
 }

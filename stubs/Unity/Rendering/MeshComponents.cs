@@ -1,4 +1,4 @@
-// Stand-in of the mesh components: MeshFilter, MeshRenderer, BoxCollider and MeshCollider hold their mesh, materials and bounds; nothing is drawn or collided.
+// Stand-in of the mesh components: MeshFilter, MeshRenderer, SpriteRenderer, BoxCollider and MeshCollider hold their mesh, materials and bounds; nothing is drawn or collided (Physics rays hit nothing).
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -35,6 +35,9 @@ namespace UnityEngine
             set => sharedMaterial = value;
         }
 
+        /// <summary>The renderer's own materials (one in this stand-in).</summary>
+        public Material[] materials => new[] { material };
+
         private Material m_OwnMaterial;
 
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
@@ -44,9 +47,24 @@ namespace UnityEngine
     {
     }
 
+    public partial class SpriteRenderer : Renderer
+    {
+    }
+
     public partial class Collider : Component
     {
         public bool enabled { get; set; } = true;
+    }
+
+    public partial struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+    }
+
+    /// <summary>Nothing collides in this stand-in: a ray hits nothing.</summary>
+    public static partial class Physics
+    {
+        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance, int layerMask) => 0;
     }
 
     public partial class BoxCollider : Collider

@@ -13,5 +13,13 @@ namespace VRMeeting.Data
         public string token;
 
         public string customScene;
+
+        /// <summary>A room of one: nothing in it is published or shared.</summary>
+        public bool isPersonal;
+
+        public bool isPersonalOffice;
+
+        /// <summary>Windows published in the room stay (an office's): the permanent-room rules of the windows apply.</summary>
+        public bool permanentPublicWindows;
     }
 }

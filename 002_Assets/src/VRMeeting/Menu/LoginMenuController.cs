@@ -92,7 +92,8 @@ namespace VRMeeting.Menu
             VRMeetingDataManager.instance.UsersData.Me.Profile.Id = result.accountId;
             VRMeetingDataManager.instance.UsersData.Me.Profile.Name = result.name;
             VRMeetingDataManager.instance.UsersData.Me.IsHost = result.isHost;
-            VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = result.roomId, token = result.token, customScene = result.customScene };
+            VRMeetingDataManager.instance.UsersData.Me.UserPaidType = result.paidType;
+            VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = JsonUtility.FromJson<FileRoomData>(json);
             VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData { IsHost = result.isHost };
             SocialManager.instance.SetSignInAccount(result.accountId, result.accessToken);
             Singleton<FriendGraphManager>.Instance.CreateSession(result.accountId, result.accessToken);

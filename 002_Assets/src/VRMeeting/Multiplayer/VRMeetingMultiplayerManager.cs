@@ -40,7 +40,14 @@ namespace VRMeeting.Multiplayer
             ClosePic,
             PublicNote,
             ShowSpectatorCamera,
-            HideSpectatorCamera
+            HideSpectatorCamera,
+            NORVATECPublishContentWindow,
+            NORVATECUnpublishContentWindow,
+            NORVATECChangeContentWindowScale,
+            NORVATECChangeContentWindowTransform,
+            NORVATECRequestControlContentWindow,
+            NORVATECUnrequestControlContentWindow,
+            NORVATECRejectRequestControlContentWindow
         }
 
         // Room properties: the presenter and the big screen, and what each kind of content shares now.
@@ -92,6 +99,13 @@ namespace VRMeeting.Multiplayer
             object presenter;
             PhotonNetwork.CurrentRoom.CustomProperties.TryGetValue(PresenterKey, out presenter);
             currentPresenterId = presenter as string ?? string.Empty;
+            foreach (Photon.Realtime.Player player in PhotonNetwork.CurrentRoom.Players.Values)
+            {
+                if (player.UserId != VRMeetingDataManager.instance.UsersData.Me.Profile.Id)
+                {
+                    AddOnlineUser(player);
+                }
+            }
             EventBus.TriggerEvent(new PlayerJoinedRoomEvent(false));
         }
 
@@ -103,6 +117,7 @@ namespace VRMeeting.Multiplayer
         public override void OnPlayerEnteredRoom(Photon.Realtime.Player newPlayer)
         {
             Debug.Log("[VRMeetingMultiplayerManager][OnPlayerEnteredRoom] " + newPlayer.UserId);
+            AddOnlineUser(newPlayer);
             EventBus.TriggerEvent(new OtherPlayerJoinedRoomEvent());
         }
 
@@ -112,7 +127,17 @@ namespace VRMeeting.Multiplayer
             User user = new User();
             user.Profile.Id = otherPlayer.UserId;
             user.Profile.Name = otherPlayer.NickName;
+            VRMeetingDataManager.instance.UsersData.RemoveOnlineUser(otherPlayer.UserId);
             EventBus.TriggerEvent(new OtherPlayerLeftRoomEvent(user));
+        }
+
+        /// <summary>A member of the room is a user online with the signed-in one.</summary>
+        private static void AddOnlineUser(Photon.Realtime.Player player)
+        {
+            User user = new User();
+            user.Profile.Id = player.UserId;
+            user.Profile.Name = player.NickName;
+            VRMeetingDataManager.instance.UsersData.SetOnlineUser(user);
         }
 
         public override void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged)
@@ -173,6 +198,15 @@ namespace VRMeeting.Multiplayer
                     break;
                 case MessageCode.HideSpectatorCamera:
                     EventBus.TriggerEvent(new OtherPlayerHideSpectatorCameraEvent(senderId));
+                    break;
+                case MessageCode.NORVATECPublishContentWindow:
+                case MessageCode.NORVATECUnpublishContentWindow:
+                case MessageCode.NORVATECChangeContentWindowScale:
+                case MessageCode.NORVATECChangeContentWindowTransform:
+                case MessageCode.NORVATECRequestControlContentWindow:
+                case MessageCode.NORVATECUnrequestControlContentWindow:
+                case MessageCode.NORVATECRejectRequestControlContentWindow:
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerNORVATECContentWindowEvent((MessageCode)photonEvent.Code, senderId, (object[])photonEvent.CustomData));
                     break;
             }
         }
@@ -375,6 +409,46 @@ namespace VRMeeting.Multiplayer
             {
                 Debug.LogError("[VRMeetingMultiplayerManager][Send] not in a room, " + code + " not sent");
             }
+        }
+        #endregion
+
+        #region Content windows
+        /// <summary>A content window published (or changed) by its owner: its data as JSON.</summary>
+        public void SendNORVATECPublishContentWindowMessage(VRMeeting.Data.PublishedContentWindowData data)
+        {
+            Send(MessageCode.NORVATECPublishContentWindow, NetworkTargets.OTHERS, false, JsonUtility.ToJson(data));
+        }
+
+        public void SendNORVATECUnpublishContentWindowMessage(string guid)
+        {
+            Send(MessageCode.NORVATECUnpublishContentWindow, NetworkTargets.OTHERS, false, guid);
+        }
+
+        public void SendNORVATECChangeContentWindowScaleMessage(string guid, Vector3 scale)
+        {
+            Send(MessageCode.NORVATECChangeContentWindowScale, NetworkTargets.OTHERS, false, guid, scale);
+        }
+
+        public void SendNORVATECChangeContentWindowTransformMessage(string guid, Vector3 position, Quaternion rotation, Vector3 scale)
+        {
+            Send(MessageCode.NORVATECChangeContentWindowTransform, NetworkTargets.OTHERS, false, guid, position, rotation, scale);
+        }
+
+        /// <summary>A room member asks the window's owner for control of it.</summary>
+        public void SendNORVATECRequestControlContentWindowMessage(string guid, string ownerId, string requesterId)
+        {
+            Send(MessageCode.NORVATECRequestControlContentWindow, NetworkTargets.OTHERS, false, guid, ownerId, requesterId);
+        }
+
+        /// <summary>The requester takes the request (or the co-ownership) back.</summary>
+        public void SendNORVATECUnrequestControlContentWindowMessage(string guid, string ownerId, string requesterId)
+        {
+            Send(MessageCode.NORVATECUnrequestControlContentWindow, NetworkTargets.OTHERS, false, guid, ownerId, requesterId);
+        }
+
+        public void SendNORVATECRejectRequestControlContentWindowMessage(string guid, string ownerId, string requesterId)
+        {
+            Send(MessageCode.NORVATECRejectRequestControlContentWindow, NetworkTargets.OTHERS, false, guid, ownerId, requesterId);
         }
         #endregion
     }

@@ -7,6 +7,11 @@ namespace VRMeeting.NORVATECBigScreen
     {
         [SerializeField] private int screenIndex;
 
+        public int ScreenIndex
+        {
+            get { return screenIndex; }
+        }
+
         public void SetScreenIndex(int index)
         {
             screenIndex = index;

@@ -16,5 +16,11 @@ namespace VRMeeting.Users
         public bool IsGuest { get; set; }
 
         public TalratixUserInfo MyTalratixUserInfo { get; set; }
+
+        /// <summary>The user's plan, as the sign-in answers it (unpaid until it says otherwise).</summary>
+        public ESyncPaidType UserPaidType { get; set; }
+
+        /// <summary>Whether others may ask the user for control of the user's windows.</summary>
+        public bool AllowPermissionRequest { get; set; } = true;
     }
 }

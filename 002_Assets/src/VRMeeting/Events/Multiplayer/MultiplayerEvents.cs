@@ -83,4 +83,37 @@ namespace VRMeeting.Events.Multiplayer
             this.senderPlayerId = senderPlayerId;
         }
     }
+
+    /// <summary>A user's name changed in the room.</summary>
+    public class VRMeetingMultiplayerUpdateUserNameEvent
+    {
+        public readonly string senderPlayerId;
+        public readonly string userName;
+
+        public VRMeetingMultiplayerUpdateUserNameEvent(string senderPlayerId, string userName)
+        {
+            this.senderPlayerId = senderPlayerId;
+            this.userName = userName;
+        }
+    }
+
+    /// <summary>The room's permanent-window status (FileRoomData.permanentPublicWindows) changed.</summary>
+    public class VRMeetingMultiplayerUpdateMeetingRoomPermanentStatusEvent
+    {
+    }
+
+    /// <summary>A content-window message from a room member (publish, scale, transform, request control): the message's code and content.</summary>
+    public class VRMeetingMultiplayerNORVATECContentWindowEvent
+    {
+        public readonly VRMeeting.Multiplayer.VRMeetingMultiplayerManager.MessageCode code;
+        public readonly string senderPlayerId;
+        public readonly object[] content;
+
+        public VRMeetingMultiplayerNORVATECContentWindowEvent(VRMeeting.Multiplayer.VRMeetingMultiplayerManager.MessageCode code, string senderPlayerId, object[] content)
+        {
+            this.code = code;
+            this.senderPlayerId = senderPlayerId;
+            this.content = content;
+        }
+    }
 }

@@ -1,7 +1,7 @@
 namespace VRMeeting.Events.UI
 {
     /// <summary>
-    /// The file operations' data: where a file is kept (its blob) and where a download lands.
+    /// The file operations' data: the room's files (name, folder, where each is kept) and where a download lands.
     /// </summary>
     public class FileOpUiEvents
     {
@@ -9,6 +9,14 @@ namespace VRMeeting.Events.UI
         public class FileBlobInfoData
         {
             public string cdnServiceURL;
+        }
+
+        [System.Serializable]
+        public class SingleFileData
+        {
+            public string name;
+            public string underFolder;
+            public FileBlobInfoData blobData;
         }
 
         public class DownloadFileBtnClickEvent
