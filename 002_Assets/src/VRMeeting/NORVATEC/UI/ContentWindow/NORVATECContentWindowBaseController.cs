@@ -45,18 +45,6 @@ namespace VRMeeting.NORVATEC.UI.ContentWindow
             }
         }
 
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            EventBus.StartListeningEvent<NORVATECContentWindowShareToBigScreenEvent>(OnNORVATECContentWindowShareToBigScreenEvent);
-        }
-
-        protected override void OnDisable()
-        {
-            base.OnDisable();
-            EventBus.StopListeningEvent<NORVATECContentWindowShareToBigScreenEvent>(OnNORVATECContentWindowShareToBigScreenEvent);
-        }
-
         protected override void OnDestroy()
         {
             base.OnDestroy();
@@ -249,14 +237,6 @@ namespace VRMeeting.NORVATEC.UI.ContentWindow
                 myPublishedContentWindowData.guid, transform.position, transform.rotation, transform.localScale);
         }
 
-        private void OnNORVATECContentWindowShareToBigScreenEvent(NORVATECContentWindowShareToBigScreenEvent inEvent)
-        {
-            if (inEvent.goId != gameObject.GetInstanceID() && inEvent.screenIndex == castScreenIndex)
-            {
-                Debug.Log("[NORVATECContentWindowBaseController][OnNORVATECContentWindowShareToBigScreenEvent] Another window took the screen");
-                UncastFromBigScreen();
-            }
-        }
         #endregion
     }
 }
