@@ -147,7 +147,7 @@ namespace Tests.Assets
                 underFolder = "sharing/", posX = 1f, isPublishedByRoomCreator = byRoomCreator
             };
             BobSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(data));
-            Until(() => Player.FindPath(contentType == "pic" ? "PicWindow" : "PdfWindow") != null);
+            Until(() => Player.FindPath(char.ToUpper(contentType[0]) + contentType.Substring(1) + "Window") != null);
         }
 
         private string Post(string route, string json)
@@ -422,6 +422,42 @@ namespace Tests.Assets
             BobPublishes("pdf", "Report.pdf");
             Assert.True(Player.RunUntil(() => Text(PdfBar + "PageText") == "1 / 3", 10f));
             Assert.Equal((true, false, false, false), (IsActive(PdfBar + "PageText"), IsActive(PdfBar + "PageInput"), IsActive(PdfBar + "ControlBar/NextPage"), IsActive(PdfBar + "ControlBar")));
+        }
+
+        [Fact]
+        public void NV9_MovieBarKeepsThePlayBarForViewersMirrorsTheSphereBarAndHoldsRequestsIn360Mode()
+        {
+            Enter();
+            BobPublishes("mov", "Intro.mp4");
+            const string bar = "MovWindow/StatusBar/";
+            Assert.Equal((true, true, false, false), (IsActive(bar + "RequesterBar"), IsActive(bar + "PlayBar/Play"), IsActive(bar + "PlayBar/Stop"), IsActive(bar + "ControlBar")));
+            Assert.Equal("Shared by Bob", JalveVik.Video360SphereManager.Instance.ControlView.transform.Find("OwnerNameBg/OwnerName").GetComponent<TMPro.TMP_Text>().text);
+            Assert.True(Enabled(bar + "RequesterBar/RequestControl"));
+
+            NORVATECStatusBarForMovWindowView view = Find<NORVATECStatusBarForMovWindowView>("MovWindow/StatusBar");
+            view.SetVideoIs360(true);
+            Assert.True(Player.FindPath(bar + "ControlBar/Enter360").gameObject.activeSelf);
+            Assert.False(Enabled(bar + "RequesterBar/RequestControl"));
+            PublishedContentWindowData accepted = JsonUtility.FromJson<PublishedContentWindowData>(JsonUtility.ToJson(Window("MovWindow").MyPublishedContentWindowData));
+            accepted.coOwnerIds = "acc-alice";
+            BobSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(accepted));
+            Until(() => IsActive(bar + "ControlBar"));
+            Assert.Equal((true, true, false), (IsActive(bar + "PlayBar/Stop"), IsActive(bar + "ControlBar/UnRequestControl"), Enabled(bar + "ControlBar/UnRequestControl")));
+        }
+
+        [Fact]
+        public void NV10_TheViewersBackOpensTheFileBrowserPanelWithItsTitle()
+        {
+            const string back = "MainMenuDevice/MainMenu(Clone)/MiddlePanel/PdfViewer(Clone)/View/Back/ContentBtnTemplate(Clone)/Button";
+            Enter();
+            Do("click VRSystem/CameraRig/RightController/AppMenuButton");
+            EventBus.TriggerEvent(new OpenPdfFileEvent("Report.pdf", "sharing/", null));
+            Until(() => IsActive(back));
+            Click(back);
+            Until(() => IsActive("FileBrowser"));
+            Assert.Equal(("Files", true), (Text("FileBrowser/StatusBar/Title"), IsActive("FileBrowser/FocusFrame")));
+            Do("click TestChangeLanguage/GUI/繁體中文");
+            Assert.Equal("檔案", Text("FileBrowser/StatusBar/Title"));
         }
 
         [Fact]

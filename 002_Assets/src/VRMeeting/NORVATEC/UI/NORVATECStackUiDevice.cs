@@ -13,7 +13,7 @@ namespace VRMeeting.NORVATEC.UI
 {
     /// <summary>
     /// The room's device of the NORVATEC UI: opens the content windows that the file displayers ask for (in the stack of
-    /// the panel they were opened from, or at a place), the windows the room's members publish, passes the room's
+    /// the panel they were opened from, or at a place), the windows the room's members publish (movie windows too), the file browser panel, passes the room's
     /// window messages (changes, requests for control) to their windows, and keeps one window in focus.
     /// </summary>
     public class NORVATECStackUiDevice : MonoBehaviour
@@ -22,11 +22,16 @@ namespace VRMeeting.NORVATEC.UI
         private GameObject picWindowPrefab;
         [SerializeField]
         private GameObject pdfWindowPrefab;
+        [SerializeField]
+        private GameObject movWindowPrefab;
+        [SerializeField]
+        private GameObject fileBrowserPrefab;
         // Where each window of a stack stands from the one under it.
         [SerializeField]
         private Vector3 stackOffset = new Vector3(0.0f, 0.0f, -0.05f);
 
         private readonly StackUiHandler stackUiHandler = new StackUiHandler();
+        private NORVATECUiStackObj fileBrowser;
 
         public StackUiHandler StackUiHandler
         {
@@ -42,6 +47,7 @@ namespace VRMeeting.NORVATEC.UI
             EventBus.StartListeningEvent<NORVATECCreatePdfFileWindowEvent>(OnNORVATECCreatePdfFileWindowEvent);
             EventBus.StartListeningEvent<NORVATECSetFocusUiEvent>(OnNORVATECSetFocusUiEvent);
             EventBus.StartListeningEvent<VRMeetingMultiplayerNORVATECContentWindowEvent>(OnContentWindowMessage);
+            EventBus.StartListeningEvent<FileBrowserOpenCommandEvent>(OnFileBrowserOpenCommandEvent);
         }
 
         private void OnDisable()
@@ -50,6 +56,20 @@ namespace VRMeeting.NORVATEC.UI
             EventBus.StopListeningEvent<NORVATECCreatePdfFileWindowEvent>(OnNORVATECCreatePdfFileWindowEvent);
             EventBus.StopListeningEvent<NORVATECSetFocusUiEvent>(OnNORVATECSetFocusUiEvent);
             EventBus.StopListeningEvent<VRMeetingMultiplayerNORVATECContentWindowEvent>(OnContentWindowMessage);
+            EventBus.StopListeningEvent<FileBrowserOpenCommandEvent>(OnFileBrowserOpenCommandEvent);
+        }
+
+        /// <summary>The file browser panel: opened once, the root of the stack of the windows opened from it.</summary>
+        private void OnFileBrowserOpenCommandEvent(FileBrowserOpenCommandEvent inEvent)
+        {
+            if (null == fileBrowser)
+            {
+                fileBrowser = Instantiate(fileBrowserPrefab, transform.position, transform.rotation).GetComponent<NORVATECUiStackObj>();
+                fileBrowser.name = fileBrowserPrefab.name;
+                fileBrowser.SetupDeviceRef(this);
+                stackUiHandler.GetStackOfPanel(fileBrowser.gameObject).uiObjs.Add(fileBrowser);
+            }
+            fileBrowser.IsFocus = true;
         }
 
         private void OnNORVATECCreatePicFileWindowEvent(NORVATECCreatePicFileWindowEvent inEvent)
@@ -181,6 +201,11 @@ namespace VRMeeting.NORVATEC.UI
                     break;
                 case "pdf":
                     EventBus.TriggerEvent(new NORVATECCreatePdfFileWindowEvent(Hand.RIGHT, new NORVATECPdfDataPackage(tempFile), tempPos, tempRot, true, inData));
+                    break;
+                case "mov":
+                    tempWindow = CreateWindow(movWindowPrefab, null, true, tempPos, tempRot);
+                    tempWindow.SetupContent(tempFile, null);
+                    tempWindow.ApplyPublishedData(inData);
                     break;
                 default:
                     Debug.LogError("[NORVATECStackUiDevice][OnPublishContentWindow] No window for content type : " + inData.contentType);
