@@ -10,7 +10,9 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.Networking;
 using UnityEngine.StandIn;
+using ExitGames.Client.Photon;
 using VRMeeting;
+using VRMeeting.Data;
 using VRMeeting.DebugFunctions;
 using VRMeeting.Events.LaserPen;
 using VRMeeting.Events.NORVATEC.UI.ContentWindow;
@@ -23,6 +25,7 @@ using VRMeeting.NORVATEC.UI.ContentWindow;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
 using VRMeeting.Note;
 using VRMeeting.ScreenCapture;
+using Code = VRMeeting.Multiplayer.VRMeetingMultiplayerManager.MessageCode;
 
 namespace Host
 {
@@ -100,6 +103,39 @@ namespace Host
             AddLauncherButton(launcher, "PicWindow", () => VRSystem.instance.StartCoroutine(OpenPicWindow()));
             AddLauncherButton(launcher, "PdfWindow", () => EventBus.TriggerEvent(new NORVATECCreatePdfFileWindowEvent(Hand.RIGHT, null,
                 new NORVATECPdfDataPackage(new FileOpUiEvents.SingleFileData { name = "Report.pdf", underFolder = SharingFolder }))));
+            member = null;
+            AddLauncherButton(launcher, "MemberPublishes", () => MemberSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(MemberWindow(string.Empty))));
+            AddLauncherButton(launcher, "MemberAccepts", () => MemberSends(Code.NORVATECPublishContentWindow,
+                JsonUtility.ToJson(MemberWindow(VRMeetingDataManager.instance.UsersData.Me.Profile.Id))));
+            AddLauncherButton(launcher, "MemberRequestsControl", () =>
+            {
+                PublishedContentWindowData window = Array.Find(UnityEngine.Object.FindObjectsOfType<NORVATECContentWindowBaseController>(),
+                    w => w.IsFocus && w.IsPublished).MyPublishedContentWindowData;
+                MemberSends(Code.NORVATECRequestControlContentWindow, window.guid, window.ownerId, "acc-bob");
+            });
+        }
+
+        /// <summary>Another user's client in the room (Bob), for what another user does to content windows.</summary>
+        private static Photon.Realtime.LoadBalancingClient member;
+
+        private static void MemberSends(Code code, params object[] content)
+        {
+            if (null == member)
+            {
+                member = new Photon.Realtime.LoadBalancingClient { UserId = "acc-bob", NickName = "Bob" };
+                member.OpJoinOrCreateRoom(new Photon.Realtime.EnterRoomParams { RoomName = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId });
+            }
+            member.OpRaiseEvent((byte)code, content, new Photon.Realtime.RaiseEventOptions(), SendOptions.SendReliable);
+        }
+
+        /// <summary>The movie window the member publishes, with its co-owner.</summary>
+        private static PublishedContentWindowData MemberWindow(string coOwnerId)
+        {
+            return new PublishedContentWindowData
+            {
+                guid = "member-movie", ownerId = "acc-bob", ownerName = "Bob", coOwnerIds = coOwnerId, contentType = "mov",
+                filename = "Intro.mp4", underFolder = SharingFolder, posX = 1f
+            };
         }
 
         /// <summary>What the picture displayer's Open does (the displayers come later): the file host's picture, decoded, opens a window.</summary>
