@@ -150,6 +150,14 @@ namespace Tests.Assets
             Until(() => Player.FindPath(char.ToUpper(contentType[0]) + contentType.Substring(1) + "Window") != null);
         }
 
+        /// <summary>Bob, the window's owner, answers Alice's request: she is the co-owner (his window sent again).</summary>
+        private void BobMakesAliceCoOwner(string window)
+        {
+            PublishedContentWindowData accepted = JsonUtility.FromJson<PublishedContentWindowData>(JsonUtility.ToJson(Window(window).MyPublishedContentWindowData));
+            accepted.coOwnerIds = "acc-alice";
+            BobSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(accepted));
+        }
+
         private string Post(string route, string json)
         {
             using (HttpClient http = new HttpClient())
@@ -271,9 +279,7 @@ namespace Tests.Assets
             Click("PicWindow/WaitingRequestWindowControlUi(Clone)/Cancel");
             Until(() => Got(Code.NORVATECUnrequestControlContentWindow) != null);
             Click(PicBar + "RequesterBar/RequestControl");
-            PublishedContentWindowData accepted = JsonUtility.FromJson<PublishedContentWindowData>(JsonUtility.ToJson(Window("PicWindow").MyPublishedContentWindowData));
-            accepted.coOwnerIds = "acc-alice";
-            BobSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(accepted));
+            BobMakesAliceCoOwner("PicWindow");
             Until(() => IsActive(PicBar + "ControlBar"));
             Assert.Equal((false, false, true), (IsActive("PicWindow/WaitingRequestWindowControlUi(Clone)"), IsActive(PicBar + "RequesterBar"), IsActive(PicBar + "ControlBar/UnRequestControl")));
             bobGot.Clear();
@@ -438,9 +444,7 @@ namespace Tests.Assets
             view.SetVideoIs360(true);
             Assert.True(Player.FindPath(bar + "ControlBar/Enter360").gameObject.activeSelf);
             Assert.False(Enabled(bar + "RequesterBar/RequestControl"));
-            PublishedContentWindowData accepted = JsonUtility.FromJson<PublishedContentWindowData>(JsonUtility.ToJson(Window("MovWindow").MyPublishedContentWindowData));
-            accepted.coOwnerIds = "acc-alice";
-            BobSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(accepted));
+            BobMakesAliceCoOwner("MovWindow");
             Until(() => IsActive(bar + "ControlBar"));
             Assert.Equal((true, true, false), (IsActive(bar + "PlayBar/Stop"), IsActive(bar + "ControlBar/UnRequestControl"), Enabled(bar + "ControlBar/UnRequestControl")));
         }

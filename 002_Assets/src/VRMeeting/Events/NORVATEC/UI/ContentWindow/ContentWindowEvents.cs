@@ -34,28 +34,28 @@ namespace VRMeeting.Events.NORVATEC.UI.ContentWindow
     }
 
     /// <summary>
-    /// Open a picture window: in the stack of the panel it was opened from, or at a pose (a published window with its
+    /// Open a content window: in the stack of the panel it was opened from, or at a pose (a published window with its
     /// data).
     /// </summary>
-    public class NORVATECCreatePicFileWindowEvent
+    public abstract class NORVATECCreateFileWindowEvent<TDataPackage>
     {
         public readonly Hand hand;
         public readonly GameObject parentPanel;
-        public readonly NORVATECPicDataPackage dataPackage;
+        public readonly TDataPackage dataPackage;
         public readonly bool hasPose;
         public readonly Vector3 position;
         public readonly Quaternion rotation;
         public readonly bool isPublished;
         public readonly PublishedContentWindowData publishedData;
 
-        public NORVATECCreatePicFileWindowEvent(Hand hand, GameObject parentPanel, NORVATECPicDataPackage dataPackage)
+        protected NORVATECCreateFileWindowEvent(Hand hand, GameObject parentPanel, TDataPackage dataPackage)
         {
             this.hand = hand;
             this.parentPanel = parentPanel;
             this.dataPackage = dataPackage;
         }
 
-        public NORVATECCreatePicFileWindowEvent(Hand hand, NORVATECPicDataPackage dataPackage, Vector3 position, Quaternion rotation, bool isPublished, PublishedContentWindowData publishedData)
+        protected NORVATECCreateFileWindowEvent(Hand hand, TDataPackage dataPackage, Vector3 position, Quaternion rotation, bool isPublished, PublishedContentWindowData publishedData)
         {
             this.hand = hand;
             this.dataPackage = dataPackage;
@@ -67,34 +67,29 @@ namespace VRMeeting.Events.NORVATEC.UI.ContentWindow
         }
     }
 
-    /// <summary>Open a PDF window: in the stack of the panel it was opened from, or at a pose (a published window with its data).</summary>
-    public class NORVATECCreatePdfFileWindowEvent
+    public class NORVATECCreatePicFileWindowEvent : NORVATECCreateFileWindowEvent<NORVATECPicDataPackage>
     {
-        public readonly Hand hand;
-        public readonly GameObject parentPanel;
-        public readonly NORVATECPdfDataPackage dataPackage;
-        public readonly bool hasPose;
-        public readonly Vector3 position;
-        public readonly Quaternion rotation;
-        public readonly bool isPublished;
-        public readonly PublishedContentWindowData publishedData;
-
-        public NORVATECCreatePdfFileWindowEvent(Hand hand, GameObject parentPanel, NORVATECPdfDataPackage dataPackage)
+        public NORVATECCreatePicFileWindowEvent(Hand hand, GameObject parentPanel, NORVATECPicDataPackage dataPackage)
+            : base(hand, parentPanel, dataPackage)
         {
-            this.hand = hand;
-            this.parentPanel = parentPanel;
-            this.dataPackage = dataPackage;
+        }
+
+        public NORVATECCreatePicFileWindowEvent(Hand hand, NORVATECPicDataPackage dataPackage, Vector3 position, Quaternion rotation, bool isPublished, PublishedContentWindowData publishedData)
+            : base(hand, dataPackage, position, rotation, isPublished, publishedData)
+        {
+        }
+    }
+
+    public class NORVATECCreatePdfFileWindowEvent : NORVATECCreateFileWindowEvent<NORVATECPdfDataPackage>
+    {
+        public NORVATECCreatePdfFileWindowEvent(Hand hand, GameObject parentPanel, NORVATECPdfDataPackage dataPackage)
+            : base(hand, parentPanel, dataPackage)
+        {
         }
 
         public NORVATECCreatePdfFileWindowEvent(Hand hand, NORVATECPdfDataPackage dataPackage, Vector3 position, Quaternion rotation, bool isPublished, PublishedContentWindowData publishedData = null)
+            : base(hand, dataPackage, position, rotation, isPublished, publishedData)
         {
-            this.hand = hand;
-            this.dataPackage = dataPackage;
-            this.hasPose = true;
-            this.position = position;
-            this.rotation = rotation;
-            this.isPublished = isPublished;
-            this.publishedData = publishedData;
         }
     }
 }
