@@ -2,6 +2,7 @@
 // in enters the room), and a Canvas with the first screens and the sharing samples.
 using System;
 using System.Collections;
+using System.IO;
 using System.Text;
 using CommonComponent;
 using SmartLocalization;
@@ -12,6 +13,8 @@ using UnityEngine.Networking;
 using UnityEngine.StandIn;
 using ExitGames.Client.Photon;
 using VRMeeting;
+using VRMeeting.Altatro.Calendar;
+using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Data;
 using VRMeeting.DebugFunctions;
 using VRMeeting.Events.LaserPen;
@@ -22,6 +25,7 @@ using VRMeeting.Events.UI;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
 using VRMeeting.NORVATEC.UI.ContentWindow;
+using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
 using VRMeeting.Note;
 using VRMeeting.ScreenCapture;
@@ -39,6 +43,7 @@ namespace Host
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
+            WriteServerLocationConfig();
             Player.Describing -= DescribeInteractButton;
             Player.Describing += DescribeInteractButton;
             Player.Describing -= DescribeScreenFader;
@@ -59,6 +64,8 @@ namespace Host
             AddressBookWaitDialogController waitDialog = InstantiateNamed("Menus/AddressBookWaitDialog", canvas).GetComponent<AddressBookWaitDialogController>();
             InstantiateNamed("UI/RoleLabel", canvas);
             InstantiateNamed("UI/NameCard", canvas);
+            AltatroCalendarInputJoinSessionController joinSession = InstantiateNamed("Menus/AltatroCalendarInputJoinSession", canvas).GetComponent<AltatroCalendarInputJoinSessionController>();
+            ViewerInRoomControlBarController controlBar = InstantiateNamed("UI/ViewerInRoomControlBar", canvas).GetComponent<ViewerInRoomControlBarController>();
 
             Transform launcher = new GameObject("Launcher").transform;
             launcher.SetParent(canvas, false);
@@ -70,7 +77,10 @@ namespace Host
             AddLauncherButton(launcher, "CloseNote", () => EventBus.TriggerEvent(new CloseCurrentNoteEvent()));
             AddLauncherButton(launcher, "CompositorFade", () => VRSystem.instance.StartCoroutine(CompositorFade()));
             AddLauncherButton(launcher, "PrefabSettings", () => VRSystem.instance.StartCoroutine(LoadPrefabSettings()));
+            AddLauncherButton(launcher, "JoinSession", () => joinSession.OpenPanel());
+            AddLauncherButton(launcher, "ViewerControlBar", controlBar.Open);
             AddSharingSamples(launcher);
+            JoinModels(canvas, launcher);
         }
 
         /// <summary>The room entered on sign-in: the tablet's and the notes' devices, and the room's custom scene when its data names one.</summary>
@@ -165,6 +175,17 @@ namespace Host
                 VRMeetingScreenFaderManager.instance.FadeFromTextureToScreen(VRSystem.instance);
             };
             EventBus.StartListeningEvent(fadeIn);
+        }
+
+        /// <summary>ServerLocationConfig.txt in StreamingAssets, its one location's OMC host at the backend.</summary>
+        private static void WriteServerLocationConfig()
+        {
+            ServerLocationConfigSets config = new ServerLocationConfigSets
+            {
+                active = "local",
+                serverSets = new[] { new ServerLocationConfigSets.ServerSet { location = "local", omcUrl = BackendUrl + "/business/admin_console/api/v1/" } }
+            };
+            File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "ServerLocationConfig.txt"), JsonUtility.ToJson(config));
         }
 
         /// <summary>What show prints of an eye camera's fader: its alpha (1 covers the view).</summary>

@@ -44,6 +44,7 @@ namespace Backend
             MapFriendGraph(app, seed["friendGraph"]);
             MapFileHost(app, seed["fileHost"]);
             MapWebService(app, seed["webService"]);
+            MapOmc(app, seed["omc"], seed["friendGraph"]["accounts"]);
             return app;
         }
 
@@ -52,5 +53,7 @@ namespace Backend
         static partial void MapFileHost(WebApplication app, JsonNode seed);
 
         static partial void MapWebService(WebApplication app, JsonNode seed);
+
+        static partial void MapOmc(WebApplication app, JsonNode seed, JsonNode accounts);
     }
 }

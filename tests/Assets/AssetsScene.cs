@@ -45,6 +45,12 @@ namespace Tests.Assets
             return writer.ToString();
         }
 
+        /// <summary>Whether a line of the log holds the text.</summary>
+        protected bool Logged(string text)
+        {
+            return Logs.Exists(line => line.Contains(text));
+        }
+
         protected static T Find<T>(string path) where T : Component
         {
             return Player.FindPath(path).GetComponent<T>();

@@ -11,5 +11,16 @@ namespace CommonComponent
         {
             get { return gameObject; }
         }
+
+        /// <summary>Whether this is the hand the user points with.</summary>
+        public bool isDominantHand;
+
+        [SerializeField]
+        private VRControllerRenderModelType renderModelType = VRControllerRenderModelType.Controller;
+
+        public VRControllerRenderModelType GetRenderModelType()
+        {
+            return renderModelType;
+        }
     }
 }

@@ -1,12 +1,14 @@
 namespace VRMeeting
 {
-    /// <summary>The order in which the app's quit callbacks run (lowest first).</summary>
+    /// <summary>The order in which the app's pause and quit callbacks run (lowest first).</summary>
     public enum VRMeetingAppLifeCyclePriority
     {
+        CaptionManager,
         GeniePdfMenuController,
         GeniePptMenuController,
         GenieMovieMenuController,
         GeniePicMenuController,
-        NoteDevice
+        NoteDevice,
+        TALRATIXCommunityManager
     }
 }

@@ -180,6 +180,7 @@ namespace VRMeeting
         {
             public GameObject streamControllerPrefab;
             public GameObject streamModelPrefab;
+            public GameObject modelLoadingMenuPrefab;
         }
 
         [Serializable]

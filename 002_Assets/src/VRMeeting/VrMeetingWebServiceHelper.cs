@@ -6,6 +6,7 @@ using UnityEngine.Networking;
 using CommonComponent;
 using VRMeeting.Data;
 using VRMeeting.Events.UI;
+using VRMeeting.Session;
 
 namespace VRMeeting
 {
@@ -16,6 +17,12 @@ namespace VRMeeting
     public class VrMeetingWebServiceHelper
     {
         public static string WebServiceUrl { get; set; } = string.Empty;
+
+        /// <summary>The avatar pictures of the users with these iris (users without one are left out).</summary>
+        public IEnumerator GetUserAvatarUrlsRequest(AddressBook.VRMeetingAddressBookAvatarUrlManager.UserAvatarUrlsInput input, Action<string> onSuccess, Action<string> onError)
+        {
+            return SendJsonRequest("addressbook/avatar_urls", input, onSuccess, onError);
+        }
 
         /// <summary>Signs the user in to a room: the reply is a LoginOutputModel, a refusal an error code.</summary>
         public IEnumerator LoginRequest(LoginInputModel data, Action<string> onSuccess, Action<string> onError)
@@ -135,34 +142,6 @@ namespace VRMeeting
             Run(SendJsonRequest("contentWindow/lockTransform", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
         }
 
-        /// <summary>Downloads a file by URL; it lands at the data's landingPath when one is set.</summary>
-        public Coroutine DownloadFromUrl(string url, FileOpUiEvents.DownloadFileBtnClickEvent downloadData, CallbackDefs.StringDelegate inCb, WebRequestDownloadComplete inDataCb, CallbackDefs.StringDelegate inErrCb)
-        {
-            return Run(Download(url, downloadData, inCb, inDataCb, inErrCb));
-        }
-
-        private IEnumerator Download(string url, FileOpUiEvents.DownloadFileBtnClickEvent downloadData, CallbackDefs.StringDelegate inCb, WebRequestDownloadComplete inDataCb, CallbackDefs.StringDelegate inErrCb)
-        {
-            using (UnityWebRequest request = UnityWebRequest.Get(url))
-            {
-                yield return request.SendWebRequest();
-                if (request.result != UnityWebRequest.Result.Success)
-                {
-                    Debug.LogError("[VrMeetingWebServiceHelper][DownloadFromUrl] " + url + ": " + request.error);
-                    inErrCb?.Invoke(request.error);
-                    yield break;
-                }
-                byte[] data = request.downloadHandler.data;
-                string path = string.IsNullOrEmpty(downloadData.landingPath) ? url : downloadData.landingPath;
-                if (!string.IsNullOrEmpty(downloadData.landingPath))
-                {
-                    System.IO.File.WriteAllBytes(downloadData.landingPath, data);
-                }
-                inCb?.Invoke(path);
-                inDataCb?.Invoke(data, path);
-            }
-        }
-
         /// <summary>The signed-in user's note storage: bytes uploaded and the limit of their plan.</summary>
         public void GetUploadedSize(Action<GetUploadedSizeResponseData> onSuccess, Action<string> onError)
         {
@@ -175,6 +154,82 @@ namespace VRMeeting
         {
             requestData.UserId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
             Run(SendJsonRequest("note/upload", requestData, text => onSuccess(JsonUtility.FromJson<GetUploadedSizeResponseData>(text)), onError));
+        }
+
+        /// <summary>Adds a model record to the room's content; answers the content with the added record (a RequestRoomDataEvent).</summary>
+        public void AddContentRoomMultipleModelDataRequest(UpdateContentRoomData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("content-room/models/add", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        public void UpdateContentRoomMultipleModelDataRequest(UpdateContentRoomDataCoOwnerIds inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("content-room/models/update", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        /// <summary>The room's content with its model records (a RequestRoomDataEvent).</summary>
+        public void GetContentRoomDataRequest(RetrieveContentRoomData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("content-room", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        /// <summary>The files of the room under a folder.</summary>
+        public void GetFileListRequest(FileAndTokenData inputData, Action<FileOpUiEvents.ShowFileListEvent> inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("file/list", inputData, str => inCb?.Invoke(JsonUtility.FromJson<FileOpUiEvents.ShowFileListEvent>(str)), str => inErrCb?.Invoke(str)));
+        }
+
+        /// <summary>Downloads a file of the room from the web service (by its token); it lands at the data's landingPath.</summary>
+        public Coroutine DownloadFileWithTokenRequestEx(FileAndTokenData inputData, FileOpUiEvents.DownloadFileBtnClickEvent downloadData, CallbackDefs.StringDelegate inCb,
+            WebRequestDownloadComplete inDataCb, CallbackDefs.StringDelegate inErrCb, int maxDownloadSeconds = 0, bool needToBufferData = true, Action<float> onDownloadProgress = null)
+        {
+            UnityWebRequest request = new UnityWebRequest(WebServiceUrl.TrimEnd('/') + "/file/download", UnityWebRequest.kHttpVerbPOST);
+            request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(JsonUtility.ToJson(inputData)));
+            request.SetRequestHeader("Content-Type", "application/json");
+            return Run(Download(request, downloadData, inCb, inDataCb, inErrCb, maxDownloadSeconds, needToBufferData, onDownloadProgress, null));
+        }
+
+        /// <summary>Downloads a file by URL, reporting its progress; it lands at tempPath, else at the data's landingPath when one is set.</summary>
+        public Coroutine DownloadFromUrl(string url, FileOpUiEvents.DownloadFileBtnClickEvent downloadData, CallbackDefs.StringDelegate inCb, WebRequestDownloadComplete inDataCb,
+            CallbackDefs.StringDelegate inErrCb, int maxDownloadSeconds = 0, bool needToBufferData = true, Action<float> onDownloadProgress = null, string tempPath = null)
+        {
+            return Run(Download(new UnityWebRequest(url, UnityWebRequest.kHttpVerbGET), downloadData, inCb, inDataCb, inErrCb, maxDownloadSeconds, needToBufferData, onDownloadProgress, tempPath));
+        }
+
+        public void CancelDownloadImmediately(Coroutine download)
+        {
+            ManagerComponent<WebRequestManager>.Instance.StopCoroutine(download);
+        }
+
+        private IEnumerator Download(UnityWebRequest request, FileOpUiEvents.DownloadFileBtnClickEvent downloadData, CallbackDefs.StringDelegate inCb, WebRequestDownloadComplete inDataCb,
+            CallbackDefs.StringDelegate inErrCb, int maxDownloadSeconds, bool needToBufferData, Action<float> onDownloadProgress, string tempPath)
+        {
+            using (request)
+            {
+                request.downloadHandler = new DownloadHandlerBuffer();
+                request.timeout = maxDownloadSeconds;
+                UnityWebRequestAsyncOperation operation = request.SendWebRequest();
+                while (!operation.isDone)
+                {
+                    onDownloadProgress?.Invoke(request.downloadProgress);
+                    yield return null;
+                }
+                if (request.result != UnityWebRequest.Result.Success)
+                {
+                    Debug.LogError("[VrMeetingWebServiceHelper][Download] " + request.url + ": " + request.error);
+                    inErrCb?.Invoke(request.error);
+                    yield break;
+                }
+                onDownloadProgress?.Invoke(1f);
+                byte[] data = request.downloadHandler.data;
+                string path = tempPath ?? downloadData.landingPath;
+                if (!string.IsNullOrEmpty(path))
+                {
+                    System.IO.File.WriteAllBytes(path, data);
+                }
+                inCb?.Invoke(path);
+                inDataCb?.Invoke(needToBufferData ? data : null, path);
+            }
         }
     }
 }

@@ -9,9 +9,12 @@ namespace Backend
         /// <summary>Maps each feature's routes under /webservice over its part of the seed's "webService".</summary>
         static partial void MapWebService(WebApplication app, JsonNode seed)
         {
+            MapDynamicSession(app, seed["dynamicSessions"]);
+            MapAddressBookAvatars(app, seed["avatars"]);
             MapLogin(app, seed?["login"]);
             MapSharing(app);
             MapNotes(app, seed?["notes"]);
+            MapContentRoomModels(app);
             MapContentWindows(app);
         }
     }

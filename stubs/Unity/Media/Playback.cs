@@ -18,5 +18,10 @@ namespace UnityEngine
         internal string m_State;
 
         public void Play(string stateName) => m_State = stateName;
+
+        /// <summary>A trigger starts no transition: there are no animation states to go to.</summary>
+        public void SetTrigger(string name)
+        {
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the pointer and keyboard: the click, type and key commands of the console and what show prints of UI objects (not Unity API).
+// Stand-in for the pointer and keyboard: the click, type, scroll and key commands of the console and what show prints of UI objects (not Unity API).
 using System;
 using System.IO;
 using System.Text;
@@ -75,6 +75,26 @@ namespace UnityEngine.StandIn
                     }
                     PressKey(key, seconds);
                     Run(seconds);
+                    RunUntilSettled();
+                    return true;
+                }
+                case "scroll":
+                {
+                    int cut = rest.LastIndexOf(' ');
+                    if (cut <= 0 || !float.TryParse(rest.Substring(cut + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value))
+                    {
+                        writer.WriteLine("error: scroll PATH VALUE");
+                        return true;
+                    }
+                    GameObject go = ActiveAt(rest.Substring(0, cut), writer);
+                    if (go == null) return true;
+                    Scrollbar bar = go.GetComponent<Scrollbar>();
+                    if (bar == null)
+                    {
+                        writer.WriteLine("error: no scroll bar at '" + rest.Substring(0, cut) + "'");
+                        return true;
+                    }
+                    SynchronizationScope(() => bar.value = value);
                     RunUntilSettled();
                     return true;
                 }
@@ -213,6 +233,9 @@ namespace UnityEngine.StandIn
                         break;
                     case Toggle toggle:
                         line.Append(toggle.isOn ? " [toggle on" : " [toggle off").Append(toggle.IsInteractable() ? "]" : ", disabled]");
+                        break;
+                    case Scrollbar bar:
+                        line.Append(" [scrollbar ").Append(bar.value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
                         break;
                     case Slider slider:
                         line.Append(" [slider ").Append(slider.value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)).Append(slider.IsInteractable() ? "]" : ", disabled]");

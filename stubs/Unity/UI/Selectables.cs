@@ -57,6 +57,7 @@ namespace UnityEngine.UI
         public AnimationTriggers animationTriggers { get => m_AnimationTriggers; set => m_AnimationTriggers = value; }
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
+        public Animator animator => GetComponent<Animator>();
 
         protected override void Awake()
         {
@@ -270,6 +271,8 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Size = 0.2f;
         [SerializeField] private int m_NumberOfSteps;
         [SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
+
+        public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
         public float value

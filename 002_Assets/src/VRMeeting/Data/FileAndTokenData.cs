@@ -11,5 +11,6 @@ namespace VRMeeting.Data
         public string filepath;
         public string underFolder;
         public string token;
+        public string viveportId;
     }
 }

@@ -8,16 +8,23 @@ namespace VRMeeting.Data
     [Serializable]
     public class FileRoomData
     {
+        /// <summary>The room is a container space (a building), not a space of one.</summary>
+        public bool isContainer;
+
         public string roomId;
 
         public string token;
 
         public string customScene;
 
-        /// <summary>A room of one: nothing in it is published or shared.</summary>
-        public bool isPersonal;
+        public string creator;
 
         public bool isPersonalOffice;
+
+        public int maxNumberCanJoin;
+
+        /// <summary>A room of one: nothing in it is published or shared.</summary>
+        public bool isPersonal;
 
         /// <summary>Windows published in the room stay (an office's): the permanent-room rules of the windows apply.</summary>
         public bool permanentPublicWindows;

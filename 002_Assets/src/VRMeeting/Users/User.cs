@@ -17,6 +17,14 @@ namespace VRMeeting.Users
 
         public TalratixUserInfo MyTalratixUserInfo { get; set; }
 
+        /// <summary>Whether the user answered the application-usage-tracking consent, and the answer (1 agrees).</summary>
+        public bool HasSetApplicationUsageTracking { get; set; }
+
+        public int ApplicationUsageTrackingSetting { get; set; }
+
+        /// <summary>The user's FriendGraph UserRelationship as JSON, as the room shares it.</summary>
+        public string CommunityUserData { get; set; }
+
         /// <summary>The user's plan, as the sign-in answers it (unpaid until it says otherwise).</summary>
         public ESyncPaidType UserPaidType { get; set; }
 

@@ -26,6 +26,8 @@ using System.Linq;
 
 namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
 {
+    using Note = FriendGraph.Model.Note; // VRMeeting.Note (the note device's namespace) would hide it.
+
     public class AddressBookDetailAreaRsrChatController : MonoBehaviour
     {
         [SerializeField] private AddressBookDetailAreaProfileController addressBookDetailAreaProfileController;
@@ -1342,6 +1344,10 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
                 ManagerComponent<MultiLanguageKeyboardManager>.Instance.CloseKeyboard(this.gameObject.GetInstanceID());
                 addressBookDetailAreaView.DisableRsrChatMessageEditBoxCursor();
             }
+            else
+            {
+                OnViewerCanvasEnterKeyPressed(keyType, enterString);
+            }
         }
 
         private void OnViewerCanvasEnterKeyPressed(MultiLanguageKeyboardBaseController.KeyType keyType, string enterString)
@@ -1377,6 +1383,8 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
 
         private void OnKeyboardInputChange(string inStr)
         {
+            editingChatMessage = inStr;
+            addressBookDetailAreaView.SetRsrChatMessageSendButtonInteractable(inStr.Length > 0);
             addressBookDetailAreaView.SetRsrChatMessageEditBoxText(inStr);
             addressBookDetailAreaView.EnableRsrChatMessageEditBoxCursor();
         }

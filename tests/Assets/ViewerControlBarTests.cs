@@ -1,0 +1,53 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using VRMeeting.NoneVR.UICanvas;
+using Xunit;
+
+namespace Tests.Assets
+{
+    /// <summary>AB19: the desktop viewer's control bar in a room, opened and pressed as from the console.</summary>
+    public class ViewerControlBarTests : AssetsScene
+    {
+        private const string Bar = "Canvas/ViewerInRoomControlBar/Bar/";
+
+        [Fact]
+        public void AB19_ControlBarMutesTogglesPanelsAndSlides()
+        {
+            Do("click Canvas/Launcher/ViewerControlBar");
+            Assert.Equal(("Unmute", "Leave space", "1"), (Find<TMP_Text>(Bar + "Mute/Label").text, Find<TMP_Text>(Bar + "Quit/Label").text, Find<TMP_Text>(Bar + "InRoomUsers/Count").text));
+            Texture2D defaultIcon = Resources.Load<Texture2D>("UI/ViewerInRoomControlBar/DefaultAvatar");
+            Assert.Same(defaultIcon, Find<Image>(Bar + "SelfProfile/Avatar").material.mainTexture);
+
+            Do("click " + Bar + "Mute");
+            Assert.Equal("Mute", Find<TMP_Text>(Bar + "Mute/Label").text);
+            Assert.Same(Resources.Load<Sprite>("UI/ViewerInRoomControlBar/MicMute"), Find<Image>(Bar + "Mute/Icon").sprite);
+            Assert.True(IsActive(Bar + "Mute/RedDot"));
+            Do("click " + Bar + "Mute");
+            Assert.Equal(("Unmute", false), (Find<TMP_Text>(Bar + "Mute/Label").text, IsActive(Bar + "Mute/RedDot")));
+
+            Do("click " + Bar + "Tools");
+            Assert.True(IsActive("Canvas/ViewerInRoomControlBar/ToolsPanel"));
+            Do("click " + Bar + "AddressBook");
+            Assert.True(Player.FindPath("AddressBook(Clone)").gameObject.activeSelf);
+            Do("click " + Bar + "AddressBook");
+            Assert.False(Player.FindPath("AddressBook(Clone)").gameObject.activeSelf);
+
+            ViewerInRoomControlBarView view = Find<ViewerInRoomControlBarView>("Canvas/ViewerInRoomControlBar/Bar");
+            RectTransform bar = Find<RectTransform>("Canvas/ViewerInRoomControlBar/Bar");
+            view.HideIcon();
+            Player.Run(2.1f);
+            Assert.Equal(-100f, bar.anchoredPosition.y);
+            view.ShowIcon();
+            Player.Run(2.1f);
+            Assert.Equal(0f, bar.anchoredPosition.y);
+
+            view.SetSelfSpeakingBackgroundVisible(true);
+            Material wave = Find<RawImage>(Bar + "SelfProfile/SpeakingWave").material;
+            Player.Run(0.6f);
+            Assert.True(IsActive(Bar + "SelfProfile/SpeakingWave"));
+            Assert.Equal(1f, wave.GetFloat("_AlphaScale"));
+        }
+    }
+}
