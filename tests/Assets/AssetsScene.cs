@@ -4,11 +4,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using CommonComponent;
+using ExitGames.Client.Photon;
 using FriendGraph;
+using Photon.Realtime;
 using TMPro;
 using Tests.FriendGraph;
 using UnityEngine;
 using UnityEngine.StandIn;
+using Player = UnityEngine.StandIn.Player;
 using Xunit;
 
 namespace Tests.Assets
@@ -73,6 +76,25 @@ namespace Tests.Assets
             Do("type LoginMenu/UserName " + user, "type LoginMenu/RoomId " + room, "type LoginMenu/Password " + password, "click LoginMenu/Login");
             Assert.True(Player.RunUntil(() => IsActive("LoginMenu/Login") || !IsActive("LoginMenu"), 10f), "no answer to the sign-in");
             return !IsActive("LoginMenu");
+        }
+
+        /// <summary>Another member of the room beside the signed-in user: a Photon client of its own, keeping the messages it gets.</summary>
+        protected static LoadBalancingClient Member(string userId, List<EventData> got, string room = "1001", string nickName = null)
+        {
+            LoadBalancingClient member = new LoadBalancingClient { UserId = userId, NickName = nickName };
+            member.EventReceived += got.Add;
+            member.OpJoinOrCreateRoom(new EnterRoomParams { RoomName = room });
+            return member;
+        }
+
+        /// <summary>Runs frames, serving the member's client, until the condition holds (10 s of game time at most).</summary>
+        protected static void Until(Func<bool> condition, LoadBalancingClient member)
+        {
+            Assert.True(Player.RunUntil(() =>
+            {
+                member.Service();
+                return condition();
+            }, 10f), "timed out");
         }
 
         public virtual void Dispose()

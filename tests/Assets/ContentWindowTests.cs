@@ -40,7 +40,7 @@ namespace Tests.Assets
         private const string PdfBar = "PdfWindow/StatusBar/";
         private const string PicBar = "PicWindow/StatusBar/";
         private readonly FriendGraphBackend backend;
-        private readonly LoadBalancingClient bob = new LoadBalancingClient { UserId = "acc-bob", NickName = "Bob" };
+        private LoadBalancingClient bob;
         private readonly List<EventData> bobGot = new List<EventData>();
 
         public ContentWindowTests() : this(new FriendGraphBackend(seed =>
@@ -56,7 +56,6 @@ namespace Tests.Assets
         private ContentWindowTests(FriendGraphBackend backend) : base(backend)
         {
             this.backend = backend;
-            bob.EventReceived += bobGot.Add;
         }
 
         public override void Dispose()
@@ -69,17 +68,13 @@ namespace Tests.Assets
         private void Enter(string user = "alice", string room = "1001", string password = "1234")
         {
             Assert.True(SignIn(user, room, password));
-            bob.OpJoinOrCreateRoom(new EnterRoomParams { RoomName = room });
+            bob = Member("acc-bob", bobGot, room, "Bob");
             Until(() => VRMeeting.Multiplayer.VRMeetingMultiplayerManager.instance.GetPlayerNumber() == 2);
         }
 
         private void Until(Func<bool> condition)
         {
-            Assert.True(Player.RunUntil(() =>
-            {
-                bob.Service();
-                return condition();
-            }, 10f), "timed out");
+            Until(condition, bob);
         }
 
         private static void Click(string path)

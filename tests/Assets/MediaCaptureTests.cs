@@ -62,15 +62,6 @@ namespace Tests.Assets
             lock (logs) return logs.Any(l => l.StartsWith(start, StringComparison.Ordinal));
         }
 
-        /// <summary>Another member of the room (1001), keeping the messages it gets.</summary>
-        private static LoadBalancingClient Member(string userId, List<EventData> got)
-        {
-            LoadBalancingClient member = new LoadBalancingClient { UserId = userId };
-            member.EventReceived += got.Add;
-            member.OpJoinOrCreateRoom(new EnterRoomParams { RoomName = "1001" });
-            return member;
-        }
-
         private long UploadedSize(string userId)
         {
             using HttpClient http = new HttpClient();

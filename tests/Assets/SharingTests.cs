@@ -33,7 +33,7 @@ namespace Tests.Assets
         private const string Btn = "/ContentBtnTemplate(Clone)";
         private const string Panel = "MainMenuDevice/MainMenu(Clone)/MiddlePanel/";
         private readonly FriendGraphBackend backend;
-        private readonly LoadBalancingClient bob = new LoadBalancingClient { UserId = "acc-bob" };
+        private readonly LoadBalancingClient bob;
         private readonly List<EventData> bobGot = new List<EventData>();
         private readonly string bobToken;
 
@@ -47,8 +47,7 @@ namespace Tests.Assets
             Assert.True(SignIn("alice", "1001", "1234"));
             Do("click VRSystem/CameraRig/RightController/AppMenuButton");
             bobToken = JsonUtility.FromJson<LoginOutputModel>(Post("login", "{\"userName\":\"bob\",\"roomId\":\"1001\",\"password\":\"1234\"}")).token;
-            bob.EventReceived += bobGot.Add;
-            bob.OpJoinOrCreateRoom(new EnterRoomParams { RoomName = "1001" });
+            bob = Member("acc-bob", bobGot);
         }
 
         public override void Dispose()
@@ -59,11 +58,7 @@ namespace Tests.Assets
 
         private void Until(Func<bool> condition)
         {
-            Assert.True(Player.RunUntil(() =>
-            {
-                bob.Service();
-                return condition();
-            }, 10f), "timed out");
+            Until(condition, bob);
         }
 
         private static void Click(string path)
