@@ -262,6 +262,8 @@ namespace Tests.Assets
             Enter();
             BobPublishes("pic", "Photo.png");
             Assert.Equal((true, false), (IsActive(PicBar + "RequesterBar/RequestControl"), IsActive(PicBar + "ControlBar")));
+            EventBus.TriggerEvent(new VRMeetingMultiplayerUpdateUserNameEvent("acc-bob", "Robert"));
+            Assert.Equal("Shared by Robert", Text(PicBar + "OwnerNameBg/OwnerName"));
             Click(PicBar + "RequesterBar/RequestControl");
             Until(() => Got(Code.NORVATECRequestControlContentWindow) != null);
             Assert.Equal(new object[] { "bob-pic", "acc-bob", "acc-alice" }, Got(Code.NORVATECRequestControlContentWindow));
