@@ -2,6 +2,7 @@
 // in enters the room), and a Canvas with the first screens and the sharing samples.
 using System;
 using System.Collections;
+using System.Linq;
 using System.IO;
 using System.Text;
 using CommonComponent;
@@ -119,8 +120,9 @@ namespace Host
                 JsonUtility.ToJson(MemberWindow(VRMeetingDataManager.instance.UsersData.Me.Profile.Id))));
             AddLauncherButton(launcher, "MemberRequestsControl", () =>
             {
-                PublishedContentWindowData window = Array.Find(UnityEngine.Object.FindObjectsOfType<NORVATECContentWindowBaseController>(),
-                    w => w.IsFocus && w.IsPublished).MyPublishedContentWindowData;
+                string me = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+                PublishedContentWindowData window = UnityEngine.Object.FindObjectsOfType<NORVATECContentWindowBaseController>()
+                    .Where(w => w.IsPublished && w.MyPublishedContentWindowData.ownerId == me).OrderByDescending(w => w.IsFocus).First().MyPublishedContentWindowData;
                 MemberSends(Code.NORVATECRequestControlContentWindow, window.guid, window.ownerId, "acc-bob");
             });
         }
