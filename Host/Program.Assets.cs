@@ -2,6 +2,7 @@
 // in enters the room), and a Canvas with the first screens and the sharing samples.
 using System;
 using System.Collections;
+using System.Linq;
 using System.IO;
 using System.Text;
 using CommonComponent;
@@ -9,21 +10,27 @@ using SmartLocalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.Networking;
 using UnityEngine.StandIn;
+using ExitGames.Client.Photon;
 using VRMeeting;
 using VRMeeting.Altatro.Calendar;
 using VRMeeting.Altatro.TALRATIX.OMC;
+using VRMeeting.Data;
 using VRMeeting.DebugFunctions;
 using VRMeeting.Events.LaserPen;
+using VRMeeting.Events.NORVATEC.UI.ContentWindow;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.ScreenCapture;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.NORVATEC.UI.ContentWindow;
 using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
 using VRMeeting.Note;
 using VRMeeting.ScreenCapture;
+using Code = VRMeeting.Multiplayer.VRMeetingMultiplayerManager.MessageCode;
 
 namespace Host
 {
@@ -85,6 +92,7 @@ namespace Host
             InstantiateNamed("Devices/UserProfileDevice", null);
             InstantiateNamed("Devices/MinimapDevice", null);
             new GameObject("NoteDevice").AddComponent<NoteDevice>();
+            InstantiateNamed("Devices/NORVATECStackUiDevice", null);
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
             if (!string.IsNullOrEmpty(customScene))
             {
@@ -106,6 +114,56 @@ namespace Host
                 new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = BackendUrl + "/files/" + SharingFolder + "Photo.png" })));
             AddLauncherButton(launcher, "LaserPen", () => EventBus.TriggerEvent(new MirrorLaserPenCursorEvent(true, null, new Vector2(0.75f, 0.5f), 7, "Bob")));
             AddLauncherButton(launcher, "LaserPenStop", () => EventBus.TriggerEvent(new DestroyMirrorCursorEvent(7)));
+            AddLauncherButton(launcher, "PicWindow", () => VRSystem.instance.StartCoroutine(OpenPicWindow()));
+            AddLauncherButton(launcher, "PdfWindow", () => EventBus.TriggerEvent(new NORVATECCreatePdfFileWindowEvent(Hand.RIGHT, null,
+                new NORVATECPdfDataPackage(new FileOpUiEvents.SingleFileData { name = "Report.pdf", underFolder = SharingFolder }))));
+            member = null;
+            AddLauncherButton(launcher, "MemberPublishes", () => MemberSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(MemberWindow(string.Empty))));
+            AddLauncherButton(launcher, "MemberAccepts", () => MemberSends(Code.NORVATECPublishContentWindow,
+                JsonUtility.ToJson(MemberWindow(VRMeetingDataManager.instance.UsersData.Me.Profile.Id))));
+            AddLauncherButton(launcher, "MemberRequestsControl", () =>
+            {
+                string me = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+                PublishedContentWindowData window = UnityEngine.Object.FindObjectsOfType<NORVATECContentWindowBaseController>()
+                    .Where(w => w.IsPublished && w.MyPublishedContentWindowData.ownerId == me).OrderByDescending(w => w.IsFocus).First().MyPublishedContentWindowData;
+                MemberSends(Code.NORVATECRequestControlContentWindow, window.guid, window.ownerId, "acc-bob");
+            });
+        }
+
+        /// <summary>Another user's client in the room (Bob), for what another user does to content windows.</summary>
+        private static Photon.Realtime.LoadBalancingClient member;
+
+        private static void MemberSends(Code code, params object[] content)
+        {
+            if (null == member)
+            {
+                member = new Photon.Realtime.LoadBalancingClient { UserId = "acc-bob", NickName = "Bob" };
+                member.OpJoinOrCreateRoom(new Photon.Realtime.EnterRoomParams { RoomName = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId });
+            }
+            member.OpRaiseEvent((byte)code, content, new Photon.Realtime.RaiseEventOptions(), SendOptions.SendReliable);
+        }
+
+        /// <summary>The movie window the member publishes, with its co-owner.</summary>
+        private static PublishedContentWindowData MemberWindow(string coOwnerId)
+        {
+            return new PublishedContentWindowData
+            {
+                guid = "member-movie", ownerId = "acc-bob", ownerName = "Bob", coOwnerIds = coOwnerId, contentType = "mov",
+                filename = "Intro.mp4", underFolder = SharingFolder, posX = 1f
+            };
+        }
+
+        /// <summary>What the picture displayer's Open does (the displayers come later): the file host's picture, decoded, opens a window.</summary>
+        private static IEnumerator OpenPicWindow()
+        {
+            using (UnityWebRequest request = UnityWebRequest.Get(BackendUrl + "/files/" + SharingFolder + "Photo.png"))
+            {
+                yield return request.SendWebRequest();
+                Texture2D texture = new Texture2D(2, 2);
+                texture.LoadImage(request.downloadHandler.data);
+                FileOpUiEvents.SingleFileData file = new FileOpUiEvents.SingleFileData { name = "Photo.png", underFolder = SharingFolder };
+                EventBus.TriggerEvent(new NORVATECCreatePicFileWindowEvent(Hand.RIGHT, null, new NORVATECPicDataPackage(file, texture, false)));
+            }
         }
 
         private const string SharingFolder = "sharing/";

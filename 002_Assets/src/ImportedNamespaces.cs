@@ -2,6 +2,8 @@
 // empty marker so that the using directives compile. A namespace leaves this list once a real type lives in it.
 namespace ClientCommon { internal static class ImportedNamespace { } }
 namespace CommonComponent.VRUI { internal static class ImportedNamespace { } }
+namespace CommonUtility { internal static class ImportedNamespace { } }
+namespace ControllerCode { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Authentication { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Room { internal static class ImportedNamespace { } }
 namespace UiLibrary { internal static class ImportedNamespace { } }
@@ -16,12 +18,15 @@ namespace VRMeeting.Avatar { internal static class ImportedNamespace { } }
 namespace VRMeeting.AvatarPlatform.CustomerService { internal static class ImportedNamespace { } }
 namespace VRMeeting.Dialog { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.Settings { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.VRM { internal static class ImportedNamespace { } }
 namespace VRMeeting.FbxLoader { internal static class ImportedNamespace { } }
 namespace VRMeeting.GraphDefineVariable { internal static class ImportedNamespace { } }
 namespace VRMeeting.HMD { internal static class ImportedNamespace { } }
+namespace VRMeeting.Helper { internal static class ImportedNamespace { } }
 namespace VRMeeting.Loading { internal static class ImportedNamespace { } }
 namespace VRMeeting.Logger { internal static class ImportedNamespace { } }
+namespace VRMeeting.NORVATEC.UI.Helper { internal static class ImportedNamespace { } }
 namespace VRMeeting.NORVATEC.UI.Panel.MeetingOptions { internal static class ImportedNamespace { } }
 namespace VRMeeting.NORVATEC.UI.Panel.PA { internal static class ImportedNamespace { } }
 namespace VRMeeting.Recorder { internal static class ImportedNamespace { } }

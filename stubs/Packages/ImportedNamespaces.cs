@@ -6,6 +6,7 @@ namespace Avataaars.Spanels { internal static class ImportedNamespace { } }
 namespace AvatarSDK.MetaPerson.Loader { internal static class ImportedNamespace { } }
 namespace UniRx { internal static class ImportedNamespace { } }
 namespace UniRx.Triggers { internal static class ImportedNamespace { } }
+namespace UnityThreading { internal static class ImportedNamespace { } }
 namespace ViveSR.SpatialAnchor { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Eye { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Lip { internal static class ImportedNamespace { } }

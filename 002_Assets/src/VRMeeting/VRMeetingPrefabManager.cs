@@ -94,6 +94,8 @@ namespace VRMeeting
             public GameObject bigScreenMirrorMenuPrefab;
 
             public GameObject webViewMirrorMenuPrefab;
+
+            public GameObject requestWindowControlUiPrefab;
         }
 
         [Serializable]
@@ -147,6 +149,8 @@ namespace VRMeeting
             public GameObject pdfViewerPrefab;
 
             public GameObject brbMenuPrefab;
+
+            public GameObject waitingRequestWindowControlUiPrefab;
         }
 
         [Serializable]

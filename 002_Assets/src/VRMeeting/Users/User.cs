@@ -29,5 +29,11 @@ namespace VRMeeting.Users
 
         /// <summary>The user's FriendGraph UserRelationship as JSON, as the room shares it.</summary>
         public string CommunityUserData { get; set; }
+
+        /// <summary>The user's plan, as the sign-in answers it (unpaid until it says otherwise).</summary>
+        public ESyncPaidType UserPaidType { get; set; }
+
+        /// <summary>Whether others may ask the user for control of the user's windows.</summary>
+        public bool AllowPermissionRequest { get; set; } = true;
     }
 }
