@@ -81,7 +81,9 @@ namespace Host
         private static void EnterRoom()
         {
             InstantiateNamed("Devices/MainMenuDevice", null);
-            new GameObject("NoteDevice").AddComponent<NoteDevice>();
+            GameObject noteDevice = new GameObject("NoteDevice");
+            noteDevice.AddComponent<NoteDevice>();
+            noteDevice.AddComponent<NoteDeviceControllerModelHelper>();
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
             if (!string.IsNullOrEmpty(customScene))
             {

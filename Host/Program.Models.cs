@@ -1,10 +1,14 @@
 // The start's share of the 3D models (once signed in): Launcher buttons that open the seeded models as the content
-// browser does (Open3DModelFileEvent), and the model debug tools.
+// browser does (Open3DModelFileEvent), the model debug tools, and the model debug menu on the tablet's device.
 using System.IO;
+using System.Text;
 using CommonComponent;
 using UnityEngine;
+using UnityEngine.StandIn;
 using VRMeeting;
 using VRMeeting.Events.UI;
+using VRMeeting.Gizmo3D;
+using VRMeeting.Menu;
 
 namespace Host
 {
@@ -28,6 +32,32 @@ namespace Host
             AddLauncherButton(launcher, "TestLoadModel", () => InstantiateNamed("Debug/TestLoadModel", null));
             AddLauncherButton(launcher, "TestLoadAssetBoundle", () => OpenDebugTool("Debug/TestLoadAssetBoundle", "{\"bundlePath\":\"" + localFolder + "Chair_windows.ab\"}"));
             AddLauncherButton(launcher, "TestLoadLocalModel", () => OpenDebugTool("Debug/TestLoadLocalModel", "{\"path\":\"" + localFolder + "\"}"));
+            // a debug scene's tablet device carries the model debug menu: its buttons are MainMenuDevice/GUI/<text>
+            AddLauncherButton(launcher, "ModelDebugMenu", () => Object.FindObjectOfType<MainMenuDevice>().gameObject.AddComponent<ModelDebugMenu>());
+            Player.Describing -= DescribeModelControls;
+            Player.Describing += DescribeModelControls;
+        }
+
+        /// <summary>What show prints of a placed model (its scale over the placed one and its gizmo settings), a controller's model mode and the touchpad.</summary>
+        private static void DescribeModelControls(GameObject go, StringBuilder line)
+        {
+            ModelControl model = go.GetComponent<ModelControl>();
+            if (model != null)
+            {
+                line.Append(" (x" + model.ScaleRatio.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)
+                    + (model.isHideGizmo ? ", gizmo hidden" : "") + (model.gizmoManager.isUseWorldSpace ? ", world space" : "")
+                    + (model.gizmoManager.isSpanToGrid ? ", snap" : "") + (model.IsAutoRotating ? ", auto-rotating" : "") + ")");
+            }
+            ControllerModel controllerModel = go.GetComponent<ControllerModel>();
+            if (controllerModel != null && controllerModel.CurrentMode != ControllerModel.Mode.Default)
+            {
+                line.Append(" (" + controllerModel.CurrentMode + ")");
+            }
+            VRMeetingControllerHotKeyManager hotKeys = go.GetComponent<VRMeetingControllerHotKeyManager>();
+            if (hotKeys != null && !hotKeys.IsTouchPadEnabled)
+            {
+                line.Append(" (touchpad off)");
+            }
         }
 
         private static void OpenModel(string fileName, FileOpUiEvents.FileBlobInfoData blobData, Vector3 position)

@@ -12,8 +12,11 @@ namespace VRMeeting.AltatroHomeUI { internal static class ImportedNamespace { } 
 namespace VRMeeting.Annotation { internal static class ImportedNamespace { } }
 namespace VRMeeting.Avatar { internal static class ImportedNamespace { } }
 namespace VRMeeting.AvatarPlatform.CustomerService { internal static class ImportedNamespace { } }
+namespace VRMeeting.Core { internal static class ImportedNamespace { } }
 namespace VRMeeting.Dialog { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.Avatars { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.VR { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.VRM { internal static class ImportedNamespace { } }
 namespace VRMeeting.FbxLoader { internal static class ImportedNamespace { } }
 namespace VRMeeting.GraphDefineVariable { internal static class ImportedNamespace { } }

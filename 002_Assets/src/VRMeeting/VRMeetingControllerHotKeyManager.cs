@@ -7,13 +7,15 @@ namespace VRMeeting
 {
     /// <summary>
     /// The controllers' hot keys: the commands registered on the app-menu button run when a controller's button is
-    /// pressed, for the hand they are registered for.
+    /// pressed, for the hand they are registered for. The touchpad's hot keys can be turned off.
     /// </summary>
     public class VRMeetingControllerHotKeyManager : MonoBehaviour
     {
         public static VRMeetingControllerHotKeyManager instance;
 
         private readonly List<KeyValuePair<Command, Command.TriggerHand>> appMenuButtonCommands = new List<KeyValuePair<Command, Command.TriggerHand>>();
+
+        public bool IsTouchPadEnabled { get; private set; } = true;
 
         private void Awake()
         {
@@ -36,6 +38,12 @@ namespace VRMeeting
         public void UnregisterAppMenuButtonCommand(Command command, Command.TriggerHand triggerHand)
         {
             appMenuButtonCommands.Remove(new KeyValuePair<Command, Command.TriggerHand>(command, triggerHand));
+        }
+
+        public void DisableTouchPad()
+        {
+            Debug.Log("[VRMeetingControllerHotKeyManager][DisableTouchPad]");
+            IsTouchPadEnabled = false;
         }
 
         public void OnLeftAppMenuButtonPressed()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button, GUI.Label): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click; a label as "GUI/Label X,Y" with its text.
+// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button, GUI.Label, GUI.TextField): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click; a label as "GUI/Label X,Y" with its text; a text field as "GUI/TextField X,Y", an input field the console's type fills.
 using System;
 using System.Reflection;
 using UnityEngine.EventSystems;
@@ -15,6 +15,11 @@ namespace UnityEngine
         public static void Label(Rect position, string text)
         {
             StandIn.ImmediateGui.Label(position, text);
+        }
+
+        public static string TextField(Rect position, string text, int maxLength)
+        {
+            return StandIn.ImmediateGui.TextField(position, text, maxLength);
         }
     }
 }
@@ -76,6 +81,21 @@ namespace UnityEngine.StandIn
             label.text = text;
         }
 
+        /// <summary>A text field stands as the object "GUI/TextField X,Y" with an input field: it shows the text it is given until typed into, then gives what was typed.</summary>
+        public static string TextField(Rect position, string text, int maxLength)
+        {
+            GameObject fieldObj = Child(Child(s_Current.transform, "GUI"), "TextField " + (int)position.x + "," + (int)position.y).gameObject;
+            ImmediateGuiTextField shown = fieldObj.GetComponent<ImmediateGuiTextField>() ?? fieldObj.AddComponent<ImmediateGuiTextField>();
+            UI.InputField field = fieldObj.GetComponent<UI.InputField>() ?? fieldObj.AddComponent<UI.InputField>();
+            if (shown.text != null && field.text != shown.text)
+            {
+                shown.text = field.text.Length > maxLength ? field.text.Substring(0, maxLength) : field.text;
+                return shown.text;
+            }
+            field.text = shown.text = text;
+            return text;
+        }
+
         private static Transform Child(Transform parent, string name)
         {
             Transform child = parent.Find(name);
@@ -97,5 +117,14 @@ namespace UnityEngine.StandIn
         {
             pressed = true;
         }
+    }
+}
+
+namespace UnityEngine.StandIn
+{
+    /// <summary>The text an immediate-mode text field was last given or gave.</summary>
+    internal class ImmediateGuiTextField : MonoBehaviour
+    {
+        internal string text;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rect and Bounds: 2D rectangles and axis-aligned 3D boxes.
+// Stand-in for UnityEngine.Rect, Bounds and BoundingSphere: 2D rectangles, axis-aligned 3D boxes and spheres.
 using System;
 using System.Globalization;
 
@@ -58,5 +58,13 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Bounds b && Equals(b);
         public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
         public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
+    }
+
+    public struct BoundingSphere
+    {
+        public Vector3 position;
+        public float radius;
+
+        public BoundingSphere(Vector3 pos, float rad) { position = pos; radius = rad; }
     }
 }

@@ -66,7 +66,7 @@ namespace UnityEngine.StandIn
                     RunUntil(() => false, seconds);
                     return;
                 default:
-                    if (!InputCommand(verb, rest, writer)) writer.WriteLine("error: unknown command '" + verb + "' (show [PATH], click PATH, type PATH TEXT, scroll PATH VALUE, key KEY [SECONDS], wait SECONDS, quit)");
+                    if (!InputCommand(verb, rest, writer)) writer.WriteLine("error: unknown command '" + verb + "' (show [PATH], click PATH [SECONDS], type PATH TEXT, scroll PATH VALUE, key KEY [SECONDS], wait SECONDS, quit)");
                     return;
             }
         }

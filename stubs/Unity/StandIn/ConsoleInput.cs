@@ -22,6 +22,14 @@ namespace UnityEngine.StandIn
             {
                 case "click":
                 {
+                    // click PATH [SECONDS]: a trailing number after a path holds the pointer down that long
+                    float hold = 0f;
+                    int cut = rest.LastIndexOf(' ');
+                    if (FindPath(rest) == null && cut > 0 && FindPath(rest.Substring(0, cut)) != null
+                        && float.TryParse(rest.Substring(cut + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out hold))
+                    {
+                        rest = rest.Substring(0, cut);
+                    }
                     GameObject go = ActiveAt(rest, writer);
                     if (go == null) return true;
                     if (!TakesPointer(go))
@@ -29,7 +37,7 @@ namespace UnityEngine.StandIn
                         writer.WriteLine("error: '" + rest + "' does not take clicks (a CanvasGroup above blocks raycasts)");
                         return true;
                     }
-                    Click(go);
+                    Click(go, hold);
                     RunUntilSettled();
                     return true;
                 }
@@ -141,12 +149,14 @@ namespace UnityEngine.StandIn
             return true;
         }
 
-        /// <summary>Presses the object as a user would: pointer enter, down, up and click to its handlers (Button.onClick, Toggle...).</summary>
-        public static void Click(GameObject go)
+        /// <summary>Presses the object as a user would: pointer enter, down, up and click to its handlers (Button.onClick, Toggle...); holdSeconds of frames run between down and up.</summary>
+        public static void Click(GameObject go, float holdSeconds = 0f)
         {
+            PointerEventData data = null;
+            GameObject click = null;
             SynchronizationScope(() =>
             {
-                PointerEventData data = new PointerEventData(EventSystem.current)
+                data = new PointerEventData(EventSystem.current)
                 {
                     button = PointerEventData.InputButton.Left,
                     pointerId = -1,
@@ -162,10 +172,14 @@ namespace UnityEngine.StandIn
                 data.hovered.Add(go);
                 ExecuteEvents.Execute(go, data, ExecuteEvents.pointerEnterHandler);
                 GameObject down = ExecuteEvents.GetEventHandler<IPointerDownHandler>(go);
-                GameObject click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
+                click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
                 data.pointerPress = down ?? click;
                 data.rawPointerPress = go;
                 if (down != null) ExecuteEvents.Execute(down, data, ExecuteEvents.pointerDownHandler);
+            });
+            if (holdSeconds > 0f) Run(holdSeconds);
+            SynchronizationScope(() =>
+            {
                 GameObject up = ExecuteEvents.GetEventHandler<IPointerUpHandler>(go);
                 if (up != null) ExecuteEvents.Execute(up, data, ExecuteEvents.pointerUpHandler);
                 if (click != null)

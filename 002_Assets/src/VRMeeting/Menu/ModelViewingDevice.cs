@@ -86,6 +86,11 @@ namespace VRMeeting.Menu
         internal class ModelCoOwnerData
         {
             public string[] coOwnerIds;
+
+            public bool IsCoOwnerEmpty()
+            {
+                return null == coOwnerIds || 0 == coOwnerIds.Length;
+            }
         }
 
         internal partial class SharedModel
@@ -574,11 +579,17 @@ namespace VRMeeting.Menu
             {
                 rawModel.AddComponent<ModelControl>();
             }
+            rawModel.GetComponent<ModelControl>().metadata = sharedModel.metadata;
             sharedModel.SetInitScale(sharedModel.metadata.modelInitScale);
             sharedModel.Close3DLoadingUI();
             sharedModel.CurrentState = SharedModel.State.Using;
             CurrentModel = rawModel;
             EventBus.TriggerEvent(new OpenFileCompleteEvent(sharedModel.metadata.fileType));
+            if (sharedModel.IsMine())
+            {
+                // the owner's tablet opens the model menu on it
+                EventBus.TriggerEvent(new OpenModelMenuEvent(sharedModel.metadata.modelControlOwner, sharedModel.metadata.isOriginalModel, 1f, rawModel, sharedModel.metadata.fileType));
+            }
 
             foreach (SharedModel waiting in sharedModels.Values.Where(m => SharedModel.State.WaitForClone == m.CurrentState && m.downloader.sameSource == sharedModel).ToList())
             {

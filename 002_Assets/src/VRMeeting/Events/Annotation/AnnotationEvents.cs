@@ -1,4 +1,5 @@
 using System;
+using CommonComponent;
 using UnityEngine;
 
 namespace VRMeeting.Events.Annotation
@@ -18,5 +19,20 @@ namespace VRMeeting.Events.Annotation
     public class CloseCurrentAnnotationEvent
     {
         public CloseCurrentAnnotationEvent() { }
+    }
+
+    /// <summary>A hand's pointer entered or left an annotation (a published one or not).</summary>
+    public class AnnotationHoverEvent
+    {
+        public readonly Hand hand;
+        public readonly bool enter;
+        public readonly bool isPublished;
+
+        public AnnotationHoverEvent(Hand hand, bool enter, bool isPublished)
+        {
+            this.hand = hand;
+            this.enter = enter;
+            this.isPublished = isPublished;
+        }
     }
 }

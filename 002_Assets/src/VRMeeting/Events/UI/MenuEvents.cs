@@ -396,6 +396,17 @@ namespace VRMeeting.Events.UI
     {
     }
 
+    /// <summary>Asks the model menu to take its shared model off (at once, or through the room's request).</summary>
+    public class CloseModelCommandEvent
+    {
+        public readonly bool immediatelyRequest;
+
+        public CloseModelCommandEvent(bool immediatelyRequest)
+        {
+            this.immediatelyRequest = immediatelyRequest;
+        }
+    }
+
     public class PdfPageUpEvent
     {
     }

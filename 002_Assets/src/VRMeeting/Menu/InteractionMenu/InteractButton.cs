@@ -6,7 +6,7 @@ namespace VRMeeting.Menu.InteractionMenu
 {
     /// <summary>
     /// The app's UI button: pressed by a pointer (a hand's ray or the desktop mouse), enabled or disabled,
-    /// with a hint shown while it is disabled.
+    /// with a hint shown while it is disabled; OnPressingEvent runs every frame while it is held down.
     /// </summary>
     public class InteractButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
     {
@@ -23,6 +23,12 @@ namespace VRMeeting.Menu.InteractionMenu
         private string hintTextWhenDisabled = string.Empty;
 
         public UnityEvent OnPressedUpEvent = new UnityEvent();
+
+        public UnityEvent OnPressedDownEvent = new UnityEvent();
+
+        public UnityEvent OnPressingEvent = new UnityEvent();
+
+        private bool isPressing;
 
         public bool IsEnable
         {
@@ -69,12 +75,23 @@ namespace VRMeeting.Menu.InteractionMenu
             if (isEnable)
             {
                 btnState = BtnState.Pressed;
+                isPressing = true;
+                OnPressedDownEvent.Invoke();
             }
         }
 
         public void OnPointerUp(PointerEventData eventData)
         {
+            isPressing = false;
             SetBtnToNormal();
+        }
+
+        private void Update()
+        {
+            if (isPressing)
+            {
+                OnPressingEvent.Invoke();
+            }
         }
 
         public void OnPointerClick(PointerEventData eventData)

@@ -1,0 +1,6 @@
+namespace VRMeeting.Menu
+{
+	public class FileBrowserGenieButtonController : GenieButtonController
+	{
+	}
+}
