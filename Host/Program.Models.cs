@@ -6,9 +6,11 @@ using CommonComponent;
 using UnityEngine;
 using UnityEngine.StandIn;
 using VRMeeting;
+using VRMeeting.Events.ContextMenu;
 using VRMeeting.Events.UI;
 using VRMeeting.Gizmo3D;
 using VRMeeting.Menu;
+using VRMeeting.Menu.InteractionMenu;
 
 namespace Host
 {
@@ -34,11 +36,13 @@ namespace Host
             AddLauncherButton(launcher, "TestLoadLocalModel", () => OpenDebugTool("Debug/TestLoadLocalModel", "{\"path\":\"" + localFolder + "\"}"));
             // a debug scene's tablet device carries the model debug menu: its buttons are MainMenuDevice/GUI/<text>
             AddLauncherButton(launcher, "ModelDebugMenu", () => Object.FindObjectOfType<MainMenuDevice>().gameObject.AddComponent<ModelDebugMenu>());
+            // a hand's grip on the current model toggles its context menu (the model's grab handler is not in the repo)
+            AddLauncherButton(launcher, "ModelContextMenu", () => EventBus.TriggerEvent(new ToggleModelContextMenuEvent(ModelViewingDevice.instance.CurrentModel)));
             Player.Describing -= DescribeModelControls;
             Player.Describing += DescribeModelControls;
         }
 
-        /// <summary>What show prints of a placed model (its scale over the placed one and its gizmo settings), a controller's model mode and the touchpad.</summary>
+        /// <summary>What show prints of a placed model (its scale over the placed one and its gizmo settings), a switch, a controller's model mode and the touchpad.</summary>
         private static void DescribeModelControls(GameObject go, StringBuilder line)
         {
             ModelControl model = go.GetComponent<ModelControl>();
@@ -52,6 +56,11 @@ namespace Host
             if (controllerModel != null && controllerModel.CurrentMode != ControllerModel.Mode.Default)
             {
                 line.Append(" (" + controllerModel.CurrentMode + ")");
+            }
+            SwitchButtonCtrl switchButton = go.GetComponent<SwitchButtonCtrl>();
+            if (switchButton != null)
+            {
+                line.Append(switchButton.IsOn ? " [switch on]" : " [switch off]");
             }
             VRMeetingControllerHotKeyManager hotKeys = go.GetComponent<VRMeetingControllerHotKeyManager>();
             if (hotKeys != null && !hotKeys.IsTouchPadEnabled)

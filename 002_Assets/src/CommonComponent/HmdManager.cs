@@ -23,6 +23,12 @@ namespace CommonComponent
             get { return cameraEyeObjs; }
         }
 
+        /// <summary>The eye camera whose view menus are placed in (the first eye).</summary>
+        public GameObject CameraEyeObj
+        {
+            get { return cameraEyeObjs[0]; }
+        }
+
         /// <summary>True while a spectator camera, not the headset, gives the desktop view.</summary>
         public bool IsSpectatorViewActive { get; set; }
     }
