@@ -38,17 +38,19 @@ namespace Host
             AddLauncherButton(launcher, "ModelDebugMenu", () => Object.FindObjectOfType<MainMenuDevice>().gameObject.AddComponent<ModelDebugMenu>());
             // a hand's grip on the current model toggles its context menu (the model's grab handler is not in the repo)
             AddLauncherButton(launcher, "ModelContextMenu", () => EventBus.TriggerEvent(new ToggleModelContextMenuEvent(ModelViewingDevice.instance.CurrentModel)));
+            // the roles-and-permission panel (host control) opens the placed-objects panel
+            AddLauncherButton(launcher, "PlacedObjects", () => InstantiateNamed("Panels/PlacedObjectsPanel", canvas));
             Player.Describing -= DescribeModelControls;
             Player.Describing += DescribeModelControls;
         }
 
-        /// <summary>What show prints of a placed model (its scale over the placed one and its gizmo settings), a switch, a controller's model mode and the touchpad.</summary>
+        /// <summary>What show prints of a placed model (where it is, its scale over the placed one and its gizmo settings), a switch, a picture, a controller's model mode and the touchpad.</summary>
         private static void DescribeModelControls(GameObject go, StringBuilder line)
         {
             ModelControl model = go.GetComponent<ModelControl>();
             if (model != null)
             {
-                line.Append(" (x" + model.ScaleRatio.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)
+                line.Append(" (at " + model.transform.position + ", x" + model.ScaleRatio.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)
                     + (model.isHideGizmo ? ", gizmo hidden" : "") + (model.gizmoManager.isUseWorldSpace ? ", world space" : "")
                     + (model.gizmoManager.isSpanToGrid ? ", snap" : "") + (model.IsAutoRotating ? ", auto-rotating" : "") + ")");
             }
@@ -61,6 +63,11 @@ namespace Host
             if (switchButton != null)
             {
                 line.Append(switchButton.IsOn ? " [switch on]" : " [switch off]");
+            }
+            UnityEngine.UI.RawImage image = go.GetComponent<UnityEngine.UI.RawImage>();
+            if (image != null && image.texture != null)
+            {
+                line.Append(" [picture " + image.texture.width + "x" + image.texture.height + "]");
             }
             VRMeetingControllerHotKeyManager hotKeys = go.GetComponent<VRMeetingControllerHotKeyManager>();
             if (hotKeys != null && !hotKeys.IsTouchPadEnabled)

@@ -22,12 +22,15 @@ namespace VRMeeting.FbxLoader { internal static class ImportedNamespace { } }
 namespace VRMeeting.GraphDefineVariable { internal static class ImportedNamespace { } }
 namespace VRMeeting.Loading { internal static class ImportedNamespace { } }
 namespace VRMeeting.NORVATEC.UI.Panel.MeetingOptions { internal static class ImportedNamespace { } }
+namespace VRMeeting.Photon { internal static class ImportedNamespace { } }
 namespace VRMeeting.RenderUnit { internal static class ImportedNamespace { } }
 namespace VRMeeting.SessionEvents { internal static class ImportedNamespace { } }
 namespace VRMeeting.Streaming { internal static class ImportedNamespace { } }
 namespace VRMeeting.Thumbnail { internal static class ImportedNamespace { } }
+namespace VRMeeting.ToastNotification { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.Lobby { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomInfo { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomMember { internal static class ImportedNamespace { } }
 namespace VRMeeting.VPersona { internal static class ImportedNamespace { } }
 namespace VRMeeting.WebAPI { internal static class ImportedNamespace { } }
+namespace VRMeeting.Widgets { internal static class ImportedNamespace { } }

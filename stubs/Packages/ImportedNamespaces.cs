@@ -2,8 +2,10 @@
 // marker so that the using directives compile. A namespace leaves this list once a stand-in type lives in it.
 namespace AlnoVik.Toolboxes { internal static class ImportedNamespace { } }
 namespace AvatarSDK.MetaPerson.Loader { internal static class ImportedNamespace { } }
-namespace UniRx { internal static class ImportedNamespace { } }
-namespace UniRx.Triggers { internal static class ImportedNamespace { } }
+namespace BRARIBEX.UnityPlugin.PoseTracker { internal static class ImportedNamespace { } }
+namespace UnityEngine.Assertions { internal static class ImportedNamespace { } }
 namespace ViveSR.SpatialAnchor { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Eye { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Lip { internal static class ImportedNamespace { } }
+// The Win32 plug-in's API class, imported with "using static" and called for nothing in this fragment.
+public static class BRARIBEXWin32Api { }

@@ -146,6 +146,12 @@ namespace VRMeeting
             Run(SendJsonRequest("content-room", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
         }
 
+        /// <summary>Removes every model record of the room's content.</summary>
+        public void ClearContentRoomDataRequest(RetrieveContentRoomData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("content-room/clear", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
         /// <summary>The files of the room under a folder.</summary>
         public void GetFileListRequest(FileAndTokenData inputData, Action<FileOpUiEvents.ShowFileListEvent> inCb, CallbackDefs.StringDelegate inErrCb)
         {

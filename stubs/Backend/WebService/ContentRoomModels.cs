@@ -14,7 +14,8 @@ namespace Backend
         /// <summary>
         /// Under /webservice, each with the session token (else 401): content-room/models/add (a new record with the next id;
         /// answers the content with that record), content-room/models/update (a record's state and co-owners; 404 if none),
-        /// content-room (every model record of the room, as { data: "{ models: [ { id, data, coOwnerIds } ] }" });
+        /// content-room (every model record of the room, as { data: "{ models: [ { id, data, coOwnerIds } ] }" }),
+        /// content-room/clear (removes them all);
         /// file/list (the file host's files in and below the folder filepath, each with its folder and URL; a folder
         /// holding a polygon-stream model "model.xrg" as one file with its polygon-streaming record) and file/download (a file's bytes).
         /// GET /webservice/polygon-streaming/{path}: the record of a streamed model (its stream's URL and size).
@@ -54,6 +55,15 @@ namespace Backend
                 lock (rooms)
                 {
                     return ContentRoom(RoomModels(rooms, body));
+                }
+            }));
+
+            app.MapPost("/webservice/content-room/clear", (JsonNode body) => WithToken(body, () =>
+            {
+                lock (rooms)
+                {
+                    RoomModels(rooms, body).Clear();
+                    return ContentRoom(new JsonObject[0]);
                 }
             }));
 

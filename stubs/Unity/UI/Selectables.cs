@@ -126,6 +126,8 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
+        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+
         private void Press()
         {
             if (!IsActive() || !IsInteractable()) return;

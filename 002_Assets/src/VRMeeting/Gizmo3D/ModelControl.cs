@@ -4,15 +4,16 @@ using UnityEngine;
 using VRMeeting.Altatro.BusinessCommunity;
 using VRMeeting.Events.Gizmo3D;
 using VRMeeting.Menu;
+using VRMeeting.ObjectThumbnail;
 
 namespace VRMeeting.Gizmo3D
 {
     /// <summary>
     /// The control of a placed 3D model: its gizmo's settings, whether the gizmo is hidden, auto-rotation, and the
     /// scale, reset and gizmo events aimed at it. It keeps the shared model's record (where it was placed, its
-    /// co-owners). Every placed model's control is in modelControls, in the order they came.
+    /// co-owners) and its thumbnail. Every placed model's control is in modelControls, in the order they came.
     /// </summary>
-    public class ModelControl : MonoBehaviour
+    public class ModelControl : MonoBehaviour, IThumbnailCapturable
     {
         public static readonly List<ModelControl> modelControls = new List<ModelControl>();
 
@@ -29,6 +30,8 @@ namespace VRMeeting.Gizmo3D
         {
             get { return metadata.modelCoOwnerData; }
         }
+
+        public Texture2D Thumbnail { get; set; }
 
         public bool IsAutoRotating
         {

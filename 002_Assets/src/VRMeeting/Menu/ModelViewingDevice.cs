@@ -8,7 +8,9 @@ using UnityEngine;
 using VRMeeting.Events.Memory;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.UI;
+using VRMeeting.Events.PlacedObjects;
 using VRMeeting.Gizmo3D;
+using VRMeeting.PlacedObjects;
 
 namespace VRMeeting.Menu
 {
@@ -303,12 +305,16 @@ namespace VRMeeting.Menu
         {
             EventBus.StartListeningEvent<Open3DModelFileEvent>(OnOpen3DModelFile);
             EventBus.StartListeningEvent<VRMeetingMultiplayerPlay3DModelEvent>(OnPlay3DModel);
+            EventBus.StartListeningEvent<RetrieveSharedModelPlacedInfosEvent>(OnRetrieveSharedModelPlacedInfos);
+            EventBus.StartListeningEvent<RemoveSharedModelEvent>(OnRemoveSharedModel);
         }
 
         private void OnDisable()
         {
             EventBus.StopListeningEvent<Open3DModelFileEvent>(OnOpen3DModelFile);
             EventBus.StopListeningEvent<VRMeetingMultiplayerPlay3DModelEvent>(OnPlay3DModel);
+            EventBus.StopListeningEvent<RetrieveSharedModelPlacedInfosEvent>(OnRetrieveSharedModelPlacedInfos);
+            EventBus.StopListeningEvent<RemoveSharedModelEvent>(OnRemoveSharedModel);
         }
 
         private void OnDestroy()
@@ -450,6 +456,19 @@ namespace VRMeeting.Menu
             {
                 CurrentModel = null;
             }
+        }
+
+        /// <summary>The models shown in the room, for the placed-objects panel (by file name).</summary>
+        private void OnRetrieveSharedModelPlacedInfos(RetrieveSharedModelPlacedInfosEvent theEvent)
+        {
+            List<PlacedObjectInfo> infos = sharedModels.Values.Where(m => SharedModel.State.Using == m.CurrentState)
+                .Select(m => (PlacedObjectInfo)new SharedModelPlacedInfo(m.metadata.fileName, m.model)).ToList();
+            EventBus.TriggerEvent(new ReturnSharedModelPlacedInfosEvent(infos));
+        }
+
+        private void OnRemoveSharedModel(RemoveSharedModelEvent theEvent)
+        {
+            UnShareModel(theEvent.model, true);
         }
 
         private GameObject CreateLoadingBoard(Vector3 position)

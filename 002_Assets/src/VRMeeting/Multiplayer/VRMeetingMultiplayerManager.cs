@@ -113,13 +113,13 @@ namespace VRMeeting.Multiplayer
             EventBus.TriggerEvent(new PlayerLeftRoomEvent());
         }
 
-        public override void OnPlayerEnteredRoom(Photon.Realtime.Player newPlayer)
+        public override void OnPlayerEnteredRoom(global::Photon.Realtime.Player newPlayer)
         {
             Debug.Log("[VRMeetingMultiplayerManager][OnPlayerEnteredRoom] " + newPlayer.UserId);
             EventBus.TriggerEvent(new OtherPlayerJoinedRoomEvent());
         }
 
-        public override void OnPlayerLeftRoom(Photon.Realtime.Player otherPlayer)
+        public override void OnPlayerLeftRoom(global::Photon.Realtime.Player otherPlayer)
         {
             Debug.Log("[VRMeetingMultiplayerManager][OnPlayerLeftRoom] " + otherPlayer.UserId);
             User user = new User();
@@ -151,7 +151,7 @@ namespace VRMeeting.Multiplayer
 
         public void OnEvent(EventData photonEvent)
         {
-            Photon.Realtime.Player sender = PhotonNetwork.InRoom ? PhotonNetwork.CurrentRoom.GetPlayer(photonEvent.Sender) : null;
+            global::Photon.Realtime.Player sender = PhotonNetwork.InRoom ? PhotonNetwork.CurrentRoom.GetPlayer(photonEvent.Sender) : null;
             string senderId = sender != null ? sender.UserId : string.Empty;
             bool fromOther = senderId != VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
             Debug.Log("[VRMeetingMultiplayerManager][OnEvent] " + (MessageCode)photonEvent.Code + " from " + senderId);

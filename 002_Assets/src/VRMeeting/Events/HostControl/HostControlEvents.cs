@@ -1,5 +1,5 @@
 // The host-lock events of the host-control events (Assets/1.VRMeeting/7.Features/19.HostControl/HostControlEvents.cs) that
-// the tablet and the sharing viewers use, copied until that file joins the build with host control; it replaces these then.
+// the tablet and the sharing viewers use, and the roles panel's opening that the placed-objects panel uses, copied until that file joins the build with host control; it replaces these then.
 namespace VRMeeting.Events.HostControl
 {
     public class HostControlBeRequestedToLock3dDrawingEvent
@@ -95,5 +95,10 @@ namespace VRMeeting.Events.HostControl
         {
             isBeLockedShare = inLock;
         }
+    }
+
+    public class OpenRolesAndPermissionPanelEvent
+    {
+        public OpenRolesAndPermissionPanelEvent() { }
     }
 }
