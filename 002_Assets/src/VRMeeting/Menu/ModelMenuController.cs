@@ -4,7 +4,8 @@ using VRMeeting.Events.UI;
 namespace VRMeeting.Menu
 {
     /// <summary>
-    /// The tablet's model menu as far as the tablet calls it (the menu comes with the model interaction issue).
+    /// The older model menu as far as the tablet calls it (the tablet tries it before ModelMenuV2Controller; the repo's
+    /// model menu prefab holds the V2 one, so none of these is made).
     /// </summary>
     public class ModelMenuController : SubMenuController
     {
