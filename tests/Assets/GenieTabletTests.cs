@@ -222,7 +222,7 @@ namespace Tests.Assets
             Assert.Single(Logs.FindAll(l => l == opened));
             Assert.True(IsActive(Tablet + "/MiddlePanel/PdfViewer(Clone)"));
 
-            GameObject model = new GameObject("Model");
+            GameObject model = new GameObject("Model", typeof(VRMeeting.Gizmo3D.ModelControl));
             EventBus.TriggerEvent(new OpenModelMenuEvent("acc-alice", true, 2f, model, FileType.Model_Fbx));
             ModelMenuV2Controller modelMenu = Find<ModelMenuV2Controller>(Tablet + "/MiddlePanel/ModelMenu(Clone)");
             Assert.Equal(model, modelMenu.CurrentModel);
