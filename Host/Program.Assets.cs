@@ -25,6 +25,7 @@ using VRMeeting.Events.ScreenCapture;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu;
 using VRMeeting.Menu.InteractionMenu;
+using VRMeeting.NORVATEC.UI;
 using VRMeeting.NORVATEC.UI.ContentWindow;
 using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
@@ -91,7 +92,9 @@ namespace Host
             InstantiateNamed("Devices/MainMenuDevice", null);
             InstantiateNamed("Devices/UserProfileDevice", null);
             InstantiateNamed("Devices/MinimapDevice", null);
-            new GameObject("NoteDevice").AddComponent<NoteDevice>();
+            GameObject noteDevice = new GameObject("NoteDevice");
+            noteDevice.AddComponent<NoteDevice>();
+            noteDevice.AddComponent<NoteDeviceControllerModelHelper>();
             InstantiateNamed("Devices/NORVATECStackUiDevice", null);
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
             if (!string.IsNullOrEmpty(customScene))
@@ -114,6 +117,7 @@ namespace Host
                 new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = BackendUrl + "/files/" + SharingFolder + "Photo.png" })));
             AddLauncherButton(launcher, "LaserPen", () => EventBus.TriggerEvent(new MirrorLaserPenCursorEvent(true, null, new Vector2(0.75f, 0.5f), 7, "Bob")));
             AddLauncherButton(launcher, "LaserPenStop", () => EventBus.TriggerEvent(new DestroyMirrorCursorEvent(7)));
+            AddLauncherButton(launcher, "FileBrowserPanel", () => UnityEngine.Object.FindObjectOfType<NORVATECStackUiDevice>().OpenFileBrowser());
             AddLauncherButton(launcher, "PicWindow", () => VRSystem.instance.StartCoroutine(OpenPicWindow()));
             AddLauncherButton(launcher, "PdfWindow", () => EventBus.TriggerEvent(new NORVATECCreatePdfFileWindowEvent(Hand.RIGHT, null,
                 new NORVATECPdfDataPackage(new FileOpUiEvents.SingleFileData { name = "Report.pdf", underFolder = SharingFolder }))));

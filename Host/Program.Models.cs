@@ -1,10 +1,16 @@
 // The start's share of the 3D models (once signed in): Launcher buttons that open the seeded models as the content
-// browser does (Open3DModelFileEvent), and the model debug tools.
+// browser does (Open3DModelFileEvent), the model debug tools, and the model debug menu on the tablet's device.
 using System.IO;
+using System.Text;
 using CommonComponent;
 using UnityEngine;
+using UnityEngine.StandIn;
 using VRMeeting;
+using VRMeeting.Events.ContextMenu;
 using VRMeeting.Events.UI;
+using VRMeeting.Gizmo3D;
+using VRMeeting.Menu;
+using VRMeeting.Menu.InteractionMenu;
 
 namespace Host
 {
@@ -28,6 +34,46 @@ namespace Host
             AddLauncherButton(launcher, "TestLoadModel", () => InstantiateNamed("Debug/TestLoadModel", null));
             AddLauncherButton(launcher, "TestLoadAssetBoundle", () => OpenDebugTool("Debug/TestLoadAssetBoundle", "{\"bundlePath\":\"" + localFolder + "Chair_windows.ab\"}"));
             AddLauncherButton(launcher, "TestLoadLocalModel", () => OpenDebugTool("Debug/TestLoadLocalModel", "{\"path\":\"" + localFolder + "\"}"));
+            // a debug scene's tablet device carries the model debug menu: its buttons are MainMenuDevice/GUI/<text>
+            AddLauncherButton(launcher, "ModelDebugMenu", () => Object.FindObjectOfType<MainMenuDevice>().gameObject.AddComponent<ModelDebugMenu>());
+            // a hand's grip on the current model toggles its context menu (the model's grab handler is not in the repo)
+            AddLauncherButton(launcher, "ModelContextMenu", () => EventBus.TriggerEvent(new ToggleModelContextMenuEvent(ModelViewingDevice.instance.CurrentModel)));
+            // the roles-and-permission panel (host control) opens the placed-objects panel
+            AddLauncherButton(launcher, "PlacedObjects", () => InstantiateNamed("Panels/PlacedObjectsPanel", canvas));
+            Player.Describing -= DescribeModelControls;
+            Player.Describing += DescribeModelControls;
+        }
+
+        /// <summary>What show prints of a placed model (where it is, its scale over the placed one and its gizmo settings), a switch, a picture, a controller's model mode and the touchpad.</summary>
+        private static void DescribeModelControls(GameObject go, StringBuilder line)
+        {
+            ModelControl model = go.GetComponent<ModelControl>();
+            if (model != null)
+            {
+                line.Append(" (at " + model.transform.position + ", x" + model.ScaleRatio.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)
+                    + (model.isHideGizmo ? ", gizmo hidden" : "") + (model.gizmoManager.isUseWorldSpace ? ", world space" : "")
+                    + (model.gizmoManager.isSpanToGrid ? ", snap" : "") + (model.IsAutoRotating ? ", auto-rotating" : "") + ")");
+            }
+            ControllerModel controllerModel = go.GetComponent<ControllerModel>();
+            if (controllerModel != null && controllerModel.CurrentMode != ControllerModel.Mode.Default)
+            {
+                line.Append(" (" + controllerModel.CurrentMode + ")");
+            }
+            SwitchButtonCtrl switchButton = go.GetComponent<SwitchButtonCtrl>();
+            if (switchButton != null)
+            {
+                line.Append(switchButton.IsOn ? " [switch on]" : " [switch off]");
+            }
+            UnityEngine.UI.RawImage image = go.GetComponent<UnityEngine.UI.RawImage>();
+            if (image != null && image.texture != null)
+            {
+                line.Append(" [picture " + image.texture.width + "x" + image.texture.height + "]");
+            }
+            VRMeetingControllerHotKeyManager hotKeys = go.GetComponent<VRMeetingControllerHotKeyManager>();
+            if (hotKeys != null && !hotKeys.IsTouchPadEnabled)
+            {
+                line.Append(" (touchpad off)");
+            }
         }
 
         private static void OpenModel(string fileName, FileOpUiEvents.FileBlobInfoData blobData, Vector3 position)

@@ -447,14 +447,18 @@ namespace Tests.Assets
         }
 
         [Fact]
-        public void NV10_TheViewersBackOpensTheFileBrowserPanelWithItsTitle()
+        public void NV10_TheViewersBackOpensTheTabletsFileBrowser_TheFileBrowserPanelsBarHasItsTitle()
         {
-            const string back = "MainMenuDevice/MainMenu(Clone)/MiddlePanel/PdfViewer(Clone)/View/Back/ContentBtnTemplate(Clone)/Button";
+            const string middle = "MainMenuDevice/MainMenu(Clone)/MiddlePanel/";
+            const string back = middle + "PdfViewer(Clone)/View/Back/ContentBtnTemplate(Clone)/Button";
             Enter();
             Do("click VRSystem/CameraRig/RightController/AppMenuButton");
             EventBus.TriggerEvent(new OpenPdfFileEvent("Report.pdf", "sharing/", null));
             Until(() => IsActive(back));
             Click(back);
+            Until(() => IsActive(middle + "FileBrowser(Clone)"));
+            Assert.False(IsActive(middle + "PdfViewer(Clone)"));
+            Do("click Canvas/Launcher/FileBrowserPanel");
             Until(() => IsActive("FileBrowser"));
             Assert.Equal(("Files", true), (Text("FileBrowser/StatusBar/Title"), IsActive("FileBrowser/FocusFrame")));
             Do("click TestChangeLanguage/GUI/繁體中文");

@@ -8,7 +8,9 @@ using UnityEngine;
 using VRMeeting.Events.Memory;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.UI;
+using VRMeeting.Events.PlacedObjects;
 using VRMeeting.Gizmo3D;
+using VRMeeting.PlacedObjects;
 
 namespace VRMeeting.Menu
 {
@@ -86,6 +88,11 @@ namespace VRMeeting.Menu
         internal class ModelCoOwnerData
         {
             public string[] coOwnerIds;
+
+            public bool IsCoOwnerEmpty()
+            {
+                return null == coOwnerIds || 0 == coOwnerIds.Length;
+            }
         }
 
         internal partial class SharedModel
@@ -298,12 +305,16 @@ namespace VRMeeting.Menu
         {
             EventBus.StartListeningEvent<Open3DModelFileEvent>(OnOpen3DModelFile);
             EventBus.StartListeningEvent<VRMeetingMultiplayerPlay3DModelEvent>(OnPlay3DModel);
+            EventBus.StartListeningEvent<RetrieveSharedModelPlacedInfosEvent>(OnRetrieveSharedModelPlacedInfos);
+            EventBus.StartListeningEvent<RemoveSharedModelEvent>(OnRemoveSharedModel);
         }
 
         private void OnDisable()
         {
             EventBus.StopListeningEvent<Open3DModelFileEvent>(OnOpen3DModelFile);
             EventBus.StopListeningEvent<VRMeetingMultiplayerPlay3DModelEvent>(OnPlay3DModel);
+            EventBus.StopListeningEvent<RetrieveSharedModelPlacedInfosEvent>(OnRetrieveSharedModelPlacedInfos);
+            EventBus.StopListeningEvent<RemoveSharedModelEvent>(OnRemoveSharedModel);
         }
 
         private void OnDestroy()
@@ -447,6 +458,19 @@ namespace VRMeeting.Menu
             }
         }
 
+        /// <summary>The models shown in the room, for the placed-objects panel (by file name).</summary>
+        private void OnRetrieveSharedModelPlacedInfos(RetrieveSharedModelPlacedInfosEvent theEvent)
+        {
+            List<PlacedObjectInfo> infos = sharedModels.Values.Where(m => SharedModel.State.Using == m.CurrentState)
+                .Select(m => (PlacedObjectInfo)new SharedModelPlacedInfo(m.metadata.fileName, m.model)).ToList();
+            EventBus.TriggerEvent(new ReturnSharedModelPlacedInfosEvent(infos));
+        }
+
+        private void OnRemoveSharedModel(RemoveSharedModelEvent theEvent)
+        {
+            UnShareModel(theEvent.model, true);
+        }
+
         private GameObject CreateLoadingBoard(Vector3 position)
         {
             GameObject board = Instantiate(VRMeetingPrefabManager.instance.CommonPrefab.TBDPrefabsCategory.modelLoadingMenuPrefab);
@@ -574,11 +598,17 @@ namespace VRMeeting.Menu
             {
                 rawModel.AddComponent<ModelControl>();
             }
+            rawModel.GetComponent<ModelControl>().metadata = sharedModel.metadata;
             sharedModel.SetInitScale(sharedModel.metadata.modelInitScale);
             sharedModel.Close3DLoadingUI();
             sharedModel.CurrentState = SharedModel.State.Using;
             CurrentModel = rawModel;
             EventBus.TriggerEvent(new OpenFileCompleteEvent(sharedModel.metadata.fileType));
+            if (sharedModel.IsMine())
+            {
+                // the owner's tablet opens the model menu on it
+                EventBus.TriggerEvent(new OpenModelMenuEvent(sharedModel.metadata.modelControlOwner, sharedModel.metadata.isOriginalModel, 1f, rawModel, sharedModel.metadata.fileType));
+            }
 
             foreach (SharedModel waiting in sharedModels.Values.Where(m => SharedModel.State.WaitForClone == m.CurrentState && m.downloader.sameSource == sharedModel).ToList())
             {

@@ -113,7 +113,7 @@ namespace VRMeeting.Multiplayer
             object presenter;
             PhotonNetwork.CurrentRoom.CustomProperties.TryGetValue(PresenterKey, out presenter);
             currentPresenterId = presenter as string ?? string.Empty;
-            foreach (Photon.Realtime.Player player in PhotonNetwork.CurrentRoom.Players.Values)
+            foreach (global::Photon.Realtime.Player player in PhotonNetwork.CurrentRoom.Players.Values)
             {
                 if (player.UserId != VRMeetingDataManager.instance.UsersData.Me.Profile.Id)
                 {
@@ -128,14 +128,14 @@ namespace VRMeeting.Multiplayer
             EventBus.TriggerEvent(new PlayerLeftRoomEvent());
         }
 
-        public override void OnPlayerEnteredRoom(Photon.Realtime.Player newPlayer)
+        public override void OnPlayerEnteredRoom(global::Photon.Realtime.Player newPlayer)
         {
             Debug.Log("[VRMeetingMultiplayerManager][OnPlayerEnteredRoom] " + newPlayer.UserId);
             AddOnlineUser(newPlayer);
             EventBus.TriggerEvent(new OtherPlayerJoinedRoomEvent());
         }
 
-        public override void OnPlayerLeftRoom(Photon.Realtime.Player otherPlayer)
+        public override void OnPlayerLeftRoom(global::Photon.Realtime.Player otherPlayer)
         {
             Debug.Log("[VRMeetingMultiplayerManager][OnPlayerLeftRoom] " + otherPlayer.UserId);
             User user = new User();
@@ -146,7 +146,7 @@ namespace VRMeeting.Multiplayer
         }
 
         /// <summary>A member of the room is a user online with the signed-in one.</summary>
-        private static void AddOnlineUser(Photon.Realtime.Player player)
+        private static void AddOnlineUser(global::Photon.Realtime.Player player)
         {
             User user = new User();
             user.Profile.Id = player.UserId;
@@ -177,7 +177,7 @@ namespace VRMeeting.Multiplayer
 
         public void OnEvent(EventData photonEvent)
         {
-            Photon.Realtime.Player sender = PhotonNetwork.InRoom ? PhotonNetwork.CurrentRoom.GetPlayer(photonEvent.Sender) : null;
+            global::Photon.Realtime.Player sender = PhotonNetwork.InRoom ? PhotonNetwork.CurrentRoom.GetPlayer(photonEvent.Sender) : null;
             string senderId = sender != null ? sender.UserId : string.Empty;
             bool fromOther = senderId != VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
             Debug.Log("[VRMeetingMultiplayerManager][OnEvent] " + (MessageCode)photonEvent.Code + " from " + senderId);

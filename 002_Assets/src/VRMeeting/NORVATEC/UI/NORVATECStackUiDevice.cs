@@ -47,7 +47,6 @@ namespace VRMeeting.NORVATEC.UI
             EventBus.StartListeningEvent<NORVATECCreatePdfFileWindowEvent>(OnNORVATECCreatePdfFileWindowEvent);
             EventBus.StartListeningEvent<NORVATECSetFocusUiEvent>(OnNORVATECSetFocusUiEvent);
             EventBus.StartListeningEvent<VRMeetingMultiplayerNORVATECContentWindowEvent>(OnContentWindowMessage);
-            EventBus.StartListeningEvent<FileBrowserOpenCommandEvent>(OnFileBrowserOpenCommandEvent);
         }
 
         private void OnDisable()
@@ -56,11 +55,10 @@ namespace VRMeeting.NORVATEC.UI
             EventBus.StopListeningEvent<NORVATECCreatePdfFileWindowEvent>(OnNORVATECCreatePdfFileWindowEvent);
             EventBus.StopListeningEvent<NORVATECSetFocusUiEvent>(OnNORVATECSetFocusUiEvent);
             EventBus.StopListeningEvent<VRMeetingMultiplayerNORVATECContentWindowEvent>(OnContentWindowMessage);
-            EventBus.StopListeningEvent<FileBrowserOpenCommandEvent>(OnFileBrowserOpenCommandEvent);
         }
 
         /// <summary>The file browser panel: opened once, the root of the stack of the windows opened from it.</summary>
-        private void OnFileBrowserOpenCommandEvent(FileBrowserOpenCommandEvent inEvent)
+        public void OpenFileBrowser()
         {
             if (null == fileBrowser)
             {
