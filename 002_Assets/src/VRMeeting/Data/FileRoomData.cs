@@ -22,5 +22,11 @@ namespace VRMeeting.Data
         public bool isPersonalOffice;
 
         public int maxNumberCanJoin;
+
+        /// <summary>A room of one: nothing in it is published or shared.</summary>
+        public bool isPersonal;
+
+        /// <summary>Windows published in the room stay (an office's): the permanent-room rules of the windows apply.</summary>
+        public bool permanentPublicWindows;
     }
 }

@@ -27,6 +27,8 @@ using LogUploadResult = CommonComponent.LogManager.LogManager.UploadLogErrorCode
 
 namespace VRMeeting.NoneVR.UICanvas
 {
+    using Photon = global::Photon;
+
     public class CommonDebugInfo2DController : MenuController
     {
         // ----- UI Related -----

@@ -28,4 +28,15 @@ namespace VRMeeting.Events.AppEvents
             stateToTransit = (int)state;
         }
     }
+
+    /// <summary>The app left a state (an AppState value).</summary>
+    public class ExitedAppStateEvent
+    {
+        public readonly int stateJustExited;
+
+        public ExitedAppStateEvent(int stateJustExited)
+        {
+            this.stateJustExited = stateJustExited;
+        }
+    }
 }
