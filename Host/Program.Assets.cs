@@ -111,9 +111,6 @@ namespace Host
                 new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = BackendUrl + "/files/" + SharingFolder + "Photo.png" })));
             AddLauncherButton(launcher, "LaserPen", () => EventBus.TriggerEvent(new MirrorLaserPenCursorEvent(true, null, new Vector2(0.75f, 0.5f), 7, "Bob")));
             AddLauncherButton(launcher, "LaserPenStop", () => EventBus.TriggerEvent(new DestroyMirrorCursorEvent(7)));
-            AddLauncherButton(launcher, "PicWindow", () => VRSystem.instance.StartCoroutine(OpenPicWindow()));
-            AddLauncherButton(launcher, "PdfWindow", () => EventBus.TriggerEvent(new NORVATECCreatePdfFileWindowEvent(Hand.RIGHT, null,
-                new NORVATECPdfDataPackage(new FileOpUiEvents.SingleFileData { name = "Report.pdf", underFolder = SharingFolder }))));
             member = null;
             AddLauncherButton(launcher, "MemberPublishes", () => MemberSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(MemberWindow(string.Empty))));
             AddLauncherButton(launcher, "MemberAccepts", () => MemberSends(Code.NORVATECPublishContentWindow,
@@ -148,19 +145,6 @@ namespace Host
                 guid = "member-movie", ownerId = "acc-bob", ownerName = "Bob", coOwnerIds = coOwnerId, contentType = "mov",
                 filename = "Intro.mp4", underFolder = SharingFolder, posX = 1f
             };
-        }
-
-        /// <summary>What the picture displayer's Open does (the displayers come later): the file host's picture, decoded, opens a window.</summary>
-        private static IEnumerator OpenPicWindow()
-        {
-            using (UnityWebRequest request = UnityWebRequest.Get(BackendUrl + "/files/" + SharingFolder + "Photo.png"))
-            {
-                yield return request.SendWebRequest();
-                Texture2D texture = new Texture2D(2, 2);
-                texture.LoadImage(request.downloadHandler.data);
-                FileOpUiEvents.SingleFileData file = new FileOpUiEvents.SingleFileData { name = "Photo.png", underFolder = SharingFolder };
-                EventBus.TriggerEvent(new NORVATECCreatePicFileWindowEvent(Hand.RIGHT, null, new NORVATECPicDataPackage(file, texture, false)));
-            }
         }
 
         private const string SharingFolder = "sharing/";

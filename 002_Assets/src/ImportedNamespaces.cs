@@ -3,6 +3,7 @@
 namespace ClientCommon { internal static class ImportedNamespace { } }
 namespace CommonComponent.VRUI { internal static class ImportedNamespace { } }
 namespace CommonUtility { internal static class ImportedNamespace { } }
+namespace Contents { internal static class ImportedNamespace { } }
 namespace ControllerCode { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Authentication { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Room { internal static class ImportedNamespace { } }
@@ -16,6 +17,7 @@ namespace VRMeeting.Avatar { internal static class ImportedNamespace { } }
 namespace VRMeeting.AvatarPlatform.CustomerService { internal static class ImportedNamespace { } }
 namespace VRMeeting.Dialog { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.Models { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.Settings { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.VRM { internal static class ImportedNamespace { } }
 namespace VRMeeting.FbxLoader { internal static class ImportedNamespace { } }
@@ -31,5 +33,6 @@ namespace VRMeeting.Thumbnail { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.Lobby { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomInfo { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomMember { internal static class ImportedNamespace { } }
+namespace VRMeeting.UiHelper { internal static class ImportedNamespace { } }
 namespace VRMeeting.VPersona { internal static class ImportedNamespace { } }
 namespace VRMeeting.WebAPI { internal static class ImportedNamespace { } }

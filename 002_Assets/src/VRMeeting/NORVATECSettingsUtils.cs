@@ -11,6 +11,8 @@ namespace VRMeeting
 
         private const string ChatMessageSendByEnterKey = "NORVATEC_ChatMessageSendByEnter";
 
+        private const string VisualQualityKey = "NORVATEC_VisualQuality";
+
         /// <summary>Set: the OMC host of ServerLocationConfig.txt is not used (the built-in host is).</summary>
         public static bool ForceIgnoreChinaServerLocationConfig
         {
@@ -30,6 +32,12 @@ namespace VRMeeting
             {
                 PlayerPrefs.Save();
             }
+        }
+
+        /// <summary>The visual quality the user chose (Mid unless chosen).</summary>
+        public static VisualQuality GetVisualQuality()
+        {
+            return (VisualQuality)PlayerPrefs.GetInt(VisualQualityKey, (int)VisualQuality.Mid);
         }
     }
 }

@@ -1,7 +1,9 @@
+using UnityEngine;
+
 namespace VRMeeting
 {
     /// <summary>
-    /// Where the desktop (non-VR) viewer is.
+    /// Where the desktop (non-VR) viewer is, and placing things in front of the viewer's camera.
     /// </summary>
     public static class NoneVRPlayerUtils
     {
@@ -9,6 +11,14 @@ namespace VRMeeting
         public static bool IsInContainer()
         {
             return VRMeetingDataManager.instance.SessionData.CurrentFileRoomData != null && VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.isContainer;
+        }
+
+        /// <summary>Puts the object in front of the view camera at that distance, facing the viewer.</summary>
+        public static void MoveInFrontOfViewCameraImmediately(Transform inTrans, float inDistance = 1f)
+        {
+            Transform tempCamera = Camera.main.transform;
+            inTrans.position = tempCamera.position + tempCamera.forward * inDistance;
+            inTrans.rotation = Quaternion.LookRotation(tempCamera.forward, Vector3.up);
         }
     }
 }

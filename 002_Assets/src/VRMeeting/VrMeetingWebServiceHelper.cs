@@ -196,6 +196,19 @@ namespace VRMeeting
             return Run(Download(new UnityWebRequest(url, UnityWebRequest.kHttpVerbGET), downloadData, inCb, inDataCb, inErrCb, maxDownloadSeconds, needToBufferData, onDownloadProgress, tempPath));
         }
 
+        /// <summary>Downloads a picture by URL to the temp folder (as inFilename) and decodes it into a texture.</summary>
+        public Coroutine DownloadFromUrl(string url, WebRequestDownloadTextureComplete inCb, CallbackDefs.StringDelegate inErrCb, string inFilename)
+        {
+            string tempFolder = System.IO.Path.Combine(Application.persistentDataPath, "temp");
+            System.IO.Directory.CreateDirectory(tempFolder);
+            return DownloadFromUrl(url, new FileOpUiEvents.DownloadFileBtnClickEvent(), null, (byte[] data, string path) =>
+            {
+                Texture2D texture = new Texture2D(2, 2);
+                texture.LoadImage(data);
+                inCb?.Invoke(texture, path);
+            }, inErrCb, 0, true, null, System.IO.Path.Combine(tempFolder, inFilename));
+        }
+
         public void CancelDownloadImmediately(Coroutine download)
         {
             ManagerComponent<WebRequestManager>.Instance.StopCoroutine(download);

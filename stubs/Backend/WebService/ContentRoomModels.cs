@@ -15,8 +15,9 @@ namespace Backend
         /// Under /webservice, each with the session token (else 401): content-room/models/add (a new record with the next id;
         /// answers the content with that record), content-room/models/update (a record's state and co-owners; 404 if none),
         /// content-room (every model record of the room, as { data: "{ models: [ { id, data, coOwnerIds } ] }" });
-        /// file/list (the file host's files in and below the folder filepath, each with its folder and URL; a folder
-        /// holding a polygon-stream model "model.xrg" as one file with its polygon-streaming record) and file/download (a file's bytes).
+        /// file/list (the file host's files in and below the folder filepath, each with its folder ("F/") and URL, and the
+        /// S3 key of its thumbnail, its first page image, when it has pages; a folder holding a polygon-stream model "model.xrg"
+        /// as one file with its polygon-streaming record; page and HLS conversions are not files) and file/download (a file's bytes).
         /// GET /webservice/polygon-streaming/{path}: the record of a streamed model (its stream's URL and size).
         /// </summary>
         private static void MapContentRoomModels(WebApplication app)
@@ -74,12 +75,18 @@ namespace Backend
                             files.Add(FileEntry(Path.GetDirectoryName(under).Replace('\\', '/'), Path.GetFileName(dir), Path.Combine(dir, "model.xrg"), new JsonObject { ["polygonService"] = new JsonObject { ["fileUrl"] = polygonUrl } }));
                             continue;
                         }
+                        string folderPath = under.Length > 0 ? under + "/" : string.Empty;
                         foreach (string file in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
                         {
-                            string url = request.Scheme + "://" + request.Host + "/files/" + (under.Length > 0 ? under + "/" : string.Empty) + Path.GetFileName(file);
-                            files.Add(FileEntry(under, Path.GetFileName(file), file, new JsonObject { ["cdnServiceURL"] = url }));
+                            string url = request.Scheme + "://" + request.Host + "/files/" + folderPath + Path.GetFileName(file);
+                            JsonObject entry = FileEntry(folderPath, Path.GetFileName(file), file, new JsonObject { ["cdnServiceURL"] = url });
+                            if (File.Exists(file + ".pages/1.png"))
+                            {
+                                entry["thumbnailS3Key"] = folderPath + Path.GetFileName(file) + ".pages/1.png";
+                            }
+                            files.Add(entry);
                         }
-                        foreach (string sub in Directory.GetDirectories(dir).OrderByDescending(d => d, StringComparer.Ordinal))
+                        foreach (string sub in Directory.GetDirectories(dir).Where(d => !d.EndsWith(".pages") && !d.EndsWith(".hls")).OrderByDescending(d => d, StringComparer.Ordinal))
                         {
                             dirs.Push(sub);
                         }

@@ -13,7 +13,8 @@ namespace Backend
     {
         /// <summary>
         /// Under /webservice: presenter/set (refused while another user presents) and presenter/clear, by room token;
-        /// document/total-pages and document/page (the page's image URL) over "PATH.pages/N.png" of the file host;
+        /// document/total-pages (a PDF's from the PDF, else the page images') and document/page (the page's image URL) over
+        /// "PATH.pages/N.png" of the file host;
         /// pdf/share-status (keeps the shared PDF's page and view, answers the view as room data); ppt/hls/open
         /// ("PATH.pages/N/master.m3u8") and ppt/close; movie/hls/open ("PATH.hls/master.m3u8") and movie/rtsp/open.
         /// </summary>
@@ -39,7 +40,15 @@ namespace Backend
             app.MapPost("/webservice/document/total-pages", (JsonNode body) =>
             {
                 int pages = 0;
-                while (FileHostRead(FilePath(body) + ".pages/" + (pages + 1) + ".png") != null) pages++;
+                byte[] pdf = FilePath(body).EndsWith(".pdf", System.StringComparison.OrdinalIgnoreCase) ? FileHostRead(FilePath(body)) : null;
+                if (pdf != null)
+                {
+                    using (UglyToad.PdfPig.PdfDocument document = UglyToad.PdfPig.PdfDocument.Open(pdf))
+                    {
+                        pages = document.NumberOfPages;
+                    }
+                }
+                while (pdf == null && FileHostRead(FilePath(body) + ".pages/" + (pages + 1) + ".png") != null) pages++;
                 return pages == 0 ? Results.NotFound() : Results.Json(pages);
             });
 

@@ -16,6 +16,7 @@ namespace Backend
             MapNotes(app, seed?["notes"]);
             MapContentRoomModels(app);
             MapContentWindows(app);
+            MapOrgDeepLink(app);
         }
     }
 }

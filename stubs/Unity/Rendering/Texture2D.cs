@@ -32,13 +32,18 @@ namespace UnityEngine
 
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 
-        private byte[] Pixels => m_Pixels ??= new byte[m_Width * m_Height * BytesPerPixel(format)];
+        internal byte[] Pixels => m_Pixels ??= new byte[m_Width * m_Height * BytesPerPixel(format)];
 
         public bool isReadable { get; private set; } = true;
 
         public void SetPixelData(byte[] data, int mipLevel, int sourceDataStartIndex = 0)
         {
             System.Array.Copy(data, sourceDataStartIndex, Pixels, 0, System.Math.Min(Pixels.Length, data.Length - sourceDataStartIndex));
+        }
+
+        /// <summary>GPU compression: the stand-in keeps the pixels as they are.</summary>
+        public void Compress(bool highQuality)
+        {
         }
 
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
@@ -144,9 +149,22 @@ namespace UnityEngine
 
         public int mipmapCount => 1;
 
+        public int anisoLevel { get; set; } = 1;
+
+        public float mipMapBias { get; set; }
+
         /// <summary>The bytes of the distinct textures that the scene's renderers' materials use (four bytes a pixel).</summary>
         public static ulong currentTextureMemory => (ulong)Object.FindObjectsOfType<Renderer>(true).SelectMany(r => r.sharedMaterials).Where(m => m != null)
             .SelectMany(m => m.Textures).Distinct().Sum(t => 4L * t.width * t.height);
+    }
+
+    public static partial class Graphics
+    {
+        /// <summary>Copies a texture's pixels into another of the same size and format.</summary>
+        public static void CopyTexture(Texture src, Texture dst)
+        {
+            ((Texture2D)dst).SetPixelData(((Texture2D)src).Pixels, 0);
+        }
     }
 
     public partial class Material

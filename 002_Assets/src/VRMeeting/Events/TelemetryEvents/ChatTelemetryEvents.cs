@@ -9,4 +9,15 @@ namespace VRMeeting.Events.TelemetryEvents
     public class TelemetrySentChatMessageEvent
     {
     }
+
+    /// <summary>The user opened a file of that type as a content window.</summary>
+    public class TelemetryOpenFileRequestEvent
+    {
+        public readonly VRMeeting.Events.UI.FileType fileType;
+
+        public TelemetryOpenFileRequestEvent(VRMeeting.Events.UI.FileType fileType)
+        {
+            this.fileType = fileType;
+        }
+    }
 }

@@ -27,6 +27,29 @@ namespace VRMeeting.Events.UI
             public string cdnServiceURL;
             public BlobServiceUrlData[] blobServiceURL;
             public PolygonServiceData polygonService;
+            public BlobServiceUrlData[] thumbnailBlobServiceURL;
+            public bool is360Img;
+
+            /// <summary>The URL of the file's copy in the storage area (the first copy when that area has none).</summary>
+            public string GetBlobUrl(string inLocation)
+            {
+                return GetUrl(blobServiceURL, inLocation);
+            }
+
+            public string GetThumbnailBlobUrl(string inLocation)
+            {
+                return GetUrl(thumbnailBlobServiceURL, inLocation);
+            }
+
+            private static string GetUrl(BlobServiceUrlData[] inUrls, string inLocation)
+            {
+                if (null == inUrls || 0 == inUrls.Length)
+                {
+                    return string.Empty;
+                }
+                BlobServiceUrlData tempUrl = System.Array.Find(inUrls, u => u.location == inLocation);
+                return (tempUrl ?? inUrls[0]).url;
+            }
         }
 
         [System.Serializable]
@@ -36,6 +59,7 @@ namespace VRMeeting.Events.UI
             public string underFolder;
             public long lastWriteTimeStamp;
             public FileBlobInfoData blobData;
+            public string thumbnailS3Key;
         }
 
         [System.Serializable]
