@@ -113,6 +113,13 @@ namespace Host
             AddLauncherButton(launcher, "LaserPenStop", () => EventBus.TriggerEvent(new DestroyMirrorCursorEvent(7)));
             member = null;
             AddLauncherButton(launcher, "MemberPublishes", () => MemberSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(MemberWindow(string.Empty))));
+            AddLauncherButton(launcher, "WebPage", OpenWebPageWindow);
+            AddLauncherButton(launcher, "WebPagePopup", () => UnityEngine.Object.FindObjectOfType<NORVATECContentWindowWebPageActiveWebViewHandler>()
+                .GetRootWebView().OpenPopup(WebPageUrl));
+            AddLauncherButton(launcher, "MemberPublishesWebPage", () => MemberSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(new PublishedContentWindowData
+            {
+                guid = "member-web", ownerId = "acc-bob", ownerName = "Bob", contentType = "web", filename = WebPageUrl, underFolder = string.Empty, posX = -1f
+            })));
             AddLauncherButton(launcher, "MemberAccepts", () => MemberSends(Code.NORVATECPublishContentWindow,
                 JsonUtility.ToJson(MemberWindow(VRMeetingDataManager.instance.UsersData.Me.Profile.Id))));
             AddLauncherButton(launcher, "MemberRequestsControl", () =>
@@ -148,6 +155,20 @@ namespace Host
         }
 
         private const string SharingFolder = "sharing/";
+
+        /// <summary>The file host's web page that the start's web page windows show.</summary>
+        private static string WebPageUrl
+        {
+            get { return BackendUrl + "/files/web/Welcome.html"; }
+        }
+
+        /// <summary>A web page window of the user's own (nothing in the repo opens one): in front of the view, at the file host's page.</summary>
+        private static void OpenWebPageWindow()
+        {
+            NORVATECContentWindowBaseController window = InstantiateNamed("ContentWindows/WebPageWindow", null).GetComponent<NORVATECContentWindowBaseController>();
+            NoneVRPlayerUtils.MoveInFrontOfViewCameraImmediately(window.transform);
+            window.SetupContent(new FileOpUiEvents.SingleFileData { name = WebPageUrl, underFolder = string.Empty }, null);
+        }
 
 
         /// <summary>The scene loads behind a fade: covered until the headset rig is built, then uncovered (MS22).</summary>

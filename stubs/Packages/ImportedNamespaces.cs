@@ -2,8 +2,8 @@
 // marker so that the using directives compile. A namespace leaves this list once a stand-in type lives in it.
 namespace AlnoVik.Toolboxes { internal static class ImportedNamespace { } }
 namespace AvatarSDK.MetaPerson.Loader { internal static class ImportedNamespace { } }
-namespace UniRx { internal static class ImportedNamespace { } }
-namespace UniRx.Triggers { internal static class ImportedNamespace { } }
+namespace BRARIBEXViveSmartAvatar { internal static class ImportedNamespace { } }
+namespace TDC { internal static class ImportedNamespace { } }
 namespace UnityThreading { internal static class ImportedNamespace { } }
 namespace ViveSR.SpatialAnchor { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Eye { internal static class ImportedNamespace { } }

@@ -86,6 +86,7 @@ namespace TMPro
         public int caretPosition { get; set; }
 
         public string text { get => m_Text; set => SetText(value, true); }
+        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
 
         protected virtual void SetText(string value, bool sendCallback)
         {

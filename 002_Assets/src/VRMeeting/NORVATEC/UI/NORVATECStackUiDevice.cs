@@ -13,7 +13,7 @@ namespace VRMeeting.NORVATEC.UI
 {
     /// <summary>
     /// The room's device of the NORVATEC UI: opens the content windows that the file displayers ask for (in the stack of
-    /// the panel they were opened from, or at a place), the windows the room's members publish (movie windows too), the file browser panel, passes the room's
+    /// the panel they were opened from, or at a place), the windows the room's members publish (movie and web page windows too), the file browser panel, passes the room's
     /// window messages (changes, requests for control) to their windows, and keeps one window in focus.
     /// </summary>
     public class NORVATECStackUiDevice : MonoBehaviour
@@ -24,6 +24,8 @@ namespace VRMeeting.NORVATEC.UI
         private GameObject pdfWindowPrefab;
         [SerializeField]
         private GameObject movWindowPrefab;
+        [SerializeField]
+        private GameObject webPageWindowPrefab;
         [SerializeField]
         private GameObject fileBrowserPrefab;
         // Where each window of a stack stands from the one under it.
@@ -203,7 +205,8 @@ namespace VRMeeting.NORVATEC.UI
                     EventBus.TriggerEvent(new NORVATECCreatePdfFileWindowEvent(Hand.RIGHT, new NORVATECPdfDataPackage(tempFile), tempPos, tempRot, true, inData));
                     break;
                 case "mov":
-                    tempWindow = CreateWindow(movWindowPrefab, null, true, tempPos, tempRot);
+                case "web":
+                    tempWindow = CreateWindow("mov" == inData.contentType ? movWindowPrefab : webPageWindowPrefab, null, true, tempPos, tempRot);
                     tempWindow.SetupContent(tempFile, null);
                     tempWindow.ApplyPublishedData(inData);
                     break;
