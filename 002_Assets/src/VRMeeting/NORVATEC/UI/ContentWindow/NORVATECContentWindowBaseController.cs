@@ -61,7 +61,15 @@ namespace VRMeeting.NORVATEC.UI.ContentWindow
             statusBar.StatusBarView.SetTitleText(inFileData.name);
             if (null != contentImage)
             {
-                contentImage.texture = inTexture;
+                // A preview's texture goes with its file browser: the window shows a copy of its own.
+                Texture2D tempPreview = inTexture as Texture2D;
+                Texture2D tempCopy = null;
+                if (null != tempPreview)
+                {
+                    tempCopy = new Texture2D(tempPreview.width, tempPreview.height, tempPreview.format, true);
+                    Graphics.CopyTexture(tempPreview, tempCopy);
+                }
+                contentImage.texture = null != tempCopy ? tempCopy : inTexture;
             }
         }
 

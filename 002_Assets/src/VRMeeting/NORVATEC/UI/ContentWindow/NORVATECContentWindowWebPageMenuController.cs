@@ -9,7 +9,7 @@ namespace VRMeeting.NORVATEC.UI.ContentWindow
 {
     /// <summary>
     /// A web page window (content type "web"): its web views as tabs (the window's own and the popups its pages open),
-    /// the URL typed in the bookmark menu, bookmarks and a playlist of video pages. A room member's published page comes
+    /// the URL typed in the bookmark menu, bookmarks and a playlist of pages. A room member's published page comes
     /// as video through the window's receiver, refreshed when it shows nothing.
     /// </summary>
     public class NORVATECContentWindowWebPageMenuController : NORVATECContentWindowBaseController

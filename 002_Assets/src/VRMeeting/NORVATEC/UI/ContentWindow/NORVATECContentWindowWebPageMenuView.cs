@@ -7,8 +7,8 @@ using VRMeeting.Menu.InteractionMenu;
 namespace VRMeeting.NORVATEC.UI.ContentWindow
 {
     /// <summary>
-    /// The menu of a web page window: the desktop/mobile view button (video and mobile sites), the playlist button (a
-    /// video page goes to the playlist) and its menu, the bookmark button (the page bookmarked or not) and the bookmark menu.
+    /// The menu of a web page window: the desktop/mobile view button (video and mobile sites), the playlist button (the
+    /// page goes to the playlist) and its menu, the bookmark button (the page bookmarked or not) and the bookmark menu.
     /// </summary>
     public class NORVATECContentWindowWebPageMenuView : MonoBehaviour
     {
@@ -52,10 +52,10 @@ namespace VRMeeting.NORVATEC.UI.ContentWindow
             return bookmarkMenu.activeSelf;
         }
 
-        /// <summary>A YouTube or Vimeo page can go to the playlist.</summary>
+        /// <summary>A page (not a blank one) can go to the playlist.</summary>
         public void UpdatePlaylistBtnStatus(string inUrl)
         {
-            playlistBtn.SetBtnEnable(YoutubeWebViewActionHandler.CheckIsYoutube(inUrl) || VimeoWebViewActionHandler.CheckIsVimeo(inUrl));
+            playlistBtn.SetBtnEnable(!string.IsNullOrEmpty(inUrl) && inUrl != WebView.blankURL);
         }
 
         public void UpdateBookmarkBtnStatus(string inUrl)
