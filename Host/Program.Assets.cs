@@ -44,6 +44,7 @@ namespace Host
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
+            PeopleAroundYouListController.SampleHeadIconHost = BackendUrl + "/files/";
             WriteServerLocationConfig();
             Player.Describing -= DescribeInteractButton;
             Player.Describing += DescribeInteractButton;
@@ -84,10 +85,12 @@ namespace Host
             JoinModels(canvas, launcher);
         }
 
-        /// <summary>The room entered on sign-in: the tablet's and the notes' devices, and the room's custom scene when its data names one.</summary>
+        /// <summary>The room entered on sign-in: the tablet's, the profile's, the notes' and the minimap's devices, and the room's custom scene when its data names one.</summary>
         private static void EnterRoom()
         {
             InstantiateNamed("Devices/MainMenuDevice", null);
+            InstantiateNamed("Devices/UserProfileDevice", null);
+            InstantiateNamed("Devices/MinimapDevice", null);
             new GameObject("NoteDevice").AddComponent<NoteDevice>();
             InstantiateNamed("Devices/NORVATECStackUiDevice", null);
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;

@@ -48,6 +48,20 @@ namespace Tests.Assets
             return writer.ToString();
         }
 
+        /// <summary>The headset's head.</summary>
+        protected static Transform Head
+        {
+            get { return VRSystem.instance.HmdManager.CameraHeadObj.transform; }
+        }
+
+        /// <summary>The events of a type raised from now on.</summary>
+        protected static List<T> Record<T>()
+        {
+            List<T> raised = new List<T>();
+            EventBus.StartListeningEvent<T>(raised.Add);
+            return raised;
+        }
+
         /// <summary>Whether a line of the log holds the text.</summary>
         protected bool Logged(string text)
         {

@@ -383,7 +383,7 @@ namespace Tests.Assets
         [Fact]
         public void NV7_PersonalRoomsHidePublishingAndCasting()
         {
-            Assert.True(SignIn("carol", "3003", "pers"));
+            Assert.True(SignIn("carol", "5005", "pers"));
             OpenPdf();
             Assert.Equal((false, false, true), (IsActive(PdfBar + "ControlBar/Publish"), IsActive(PdfBar + "ControlBar/Cast"), IsActive(PdfBar + "ControlBar/Scale")));
         }

@@ -25,11 +25,6 @@ namespace Tests.Assets
         {
         }
 
-        private static Transform Head
-        {
-            get { return VRSystem.instance.HmdManager.CameraHeadObj.transform; }
-        }
-
         private static MainMenuController TabletMenu
         {
             get { return Find<MainMenuController>(Tablet); }
@@ -43,13 +38,6 @@ namespace Tests.Assets
         private static BtnState State(string button)
         {
             return Find<ContentButtonController>(Tablet + "/Buttons/" + button).BtnState;
-        }
-
-        private List<T> Record<T>()
-        {
-            List<T> raised = new List<T>();
-            EventBus.StartListeningEvent<T>(e => raised.Add(e));
-            return raised;
         }
 
         [Fact]

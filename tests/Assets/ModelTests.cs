@@ -17,6 +17,7 @@ using UnityEngine.StandIn;
 using Player = UnityEngine.StandIn.Player;
 using VRMeeting;
 using VRMeeting.Data;
+using VRMeeting.Events.ModelInteraction;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.UI;
 using VRMeeting.Gizmo3D;
@@ -56,14 +57,14 @@ namespace Tests.Assets
             }
         }
 
-        private void BuildScene()
+        private void BuildScene(string user = "alice", string room = "1001", string password = "1234")
         {
             Player.Reset();
             ((IDictionary)typeof(EventBus).GetField("eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             Host.Program.BackendUrl = backendUrl;
             Host.Program.BuildScene();
             Player.Step();
-            foreach (string command in new[] { "type LoginMenu/UserName alice", "type LoginMenu/RoomId 1001", "type LoginMenu/Password 1234", "click LoginMenu/Login" })
+            foreach (string command in new[] { "type LoginMenu/UserName " + user, "type LoginMenu/RoomId " + room, "type LoginMenu/Password " + password, "click LoginMenu/Login" })
             {
                 Player.Command(command, new StringWriter());
             }
@@ -139,6 +140,21 @@ namespace Tests.Assets
             Assert.Same(SharedModels[(int)record["id"]], SharedModels.Values.Cast<object>().Single());
             Assert.Equal(new Vector3(1f, 0f, 2f), cat.transform.position);
             Assert.NotNull(cat.GetComponent<ModelControl>());
+        }
+
+        [Fact]
+        public void MD10_InAContainerSpaceTheRoomOwnersModelIsMarkedAsTheRoomCreators()
+        {
+            // room 2002 is the building bld-hq, a container space, and Bob its owner
+            BuildScene("bob", "2002", "abcd");
+            List<NORVATECMakeModelIsRoomCreatorEvent> marked = new List<NORVATECMakeModelIsRoomCreatorEvent>();
+            EventBus.StartListeningEvent<NORVATECMakeModelIsRoomCreatorEvent>(marked.Add);
+            Assert.True(Player.RunUntil(() => VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.isContainer, 10f), "not a container");
+
+            Click("Canvas/Launcher/ModelZip");
+            WaitFor("Cat");
+            Until(() => marked.Count == 1);
+            Assert.Equal(((int)RoomModels().Single()["id"], true), (marked[0].id, marked[0].isRoomCreator));
         }
 
         [Fact]

@@ -1,6 +1,3 @@
-// First-commit files of the VRMeeting namespaces name CallbackDefs without importing CommonComponent.
-global using CallbackDefs = CommonComponent.CallbackDefs;
-
 namespace CommonComponent
 {
     public static class CallbackDefs

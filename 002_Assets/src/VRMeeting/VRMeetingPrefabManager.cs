@@ -149,6 +149,8 @@ namespace VRMeeting
             public GameObject pdfViewerPrefab;
 
             public GameObject waitingRequestWindowControlUiPrefab;
+
+            public GameObject brbMenuPrefab;
         }
 
         [Serializable]
@@ -188,6 +190,7 @@ namespace VRMeeting
         {
             public GameObject altatroBulletinTemplate;
             public GameObject altatroDecoWallTemplate;
+            public GameObject altatroTalratixContainerEntryBtnDoorTemplate;
         }
 
         [Serializable]

@@ -17,6 +17,7 @@ namespace Backend
             MapContentRoomModels(app);
             MapContentWindows(app);
             MapOrgDeepLink(app);
+            MapOrgMeeting(app, seed.Root["omc"]);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in of the mesh components: MeshFilter, MeshRenderer, SpriteRenderer, BoxCollider and MeshCollider hold their mesh, materials and bounds; nothing is drawn or collided (Physics rays hit nothing).
+// Stand-in of the mesh components: MeshFilter, MeshRenderer, SpriteRenderer, BoxCollider and MeshCollider hold their mesh, materials and bounds, RaycastHit its point; nothing is drawn or collided (Physics rays hit nothing).
 using UnityEngine.Rendering;
 
 namespace UnityEngine

@@ -53,6 +53,7 @@ namespace VRMeeting.Multiplayer
             NORVATECRequestControlContentWindow,
             NORVATECUnrequestControlContentWindow,
             NORVATECRejectRequestControlContentWindow,
+            StandingHeightUpdate,
             Play3DModel = 101,
             AskToRefresh3DModelData
         }
@@ -414,6 +415,12 @@ namespace VRMeeting.Multiplayer
         public void SendAskToRefresh3DModelDataMessage()
         {
             Send(MessageCode.AskToRefresh3DModelData, NetworkTargets.OTHERS, false);
+        }
+
+        /// <summary>Tells the others my calibrated headset heights (m), standing and sitting.</summary>
+        public void SendStandingHeightUpdateMessage(float standPoseHmdHeight, float sitPoseHmdHeight)
+        {
+            Send(MessageCode.StandingHeightUpdate, NetworkTargets.OTHERS, false, standPoseHmdHeight, sitPoseHmdHeight);
         }
 
         /// <summary>Keeps what is shared now in the room (null removes it) for whoever joins later.</summary>
