@@ -5,6 +5,8 @@ namespace Avataaars { internal static class ImportedNamespace { } }
 namespace Avataaars.Spanels { internal static class ImportedNamespace { } }
 namespace AvatarSDK.MetaPerson.Loader { internal static class ImportedNamespace { } }
 namespace BRARIBEX.UnityPlugin.PoseTracker { internal static class ImportedNamespace { } }
+namespace BRARIBEXViveSmartAvatar { internal static class ImportedNamespace { } }
+namespace TDC { internal static class ImportedNamespace { } }
 namespace UnityEngine.Assertions { internal static class ImportedNamespace { } }
 namespace UnityThreading { internal static class ImportedNamespace { } }
 namespace ViveSR.SpatialAnchor { internal static class ImportedNamespace { } }
