@@ -119,11 +119,15 @@ namespace Host
             AddLauncherButton(launcher, "LaserPen", () => EventBus.TriggerEvent(new MirrorLaserPenCursorEvent(true, null, new Vector2(0.75f, 0.5f), 7, "Bob")));
             AddLauncherButton(launcher, "LaserPenStop", () => EventBus.TriggerEvent(new DestroyMirrorCursorEvent(7)));
             AddLauncherButton(launcher, "FileBrowserPanel", () => UnityEngine.Object.FindObjectOfType<NORVATECStackUiDevice>().OpenFileBrowser());
-            AddLauncherButton(launcher, "PicWindow", () => VRSystem.instance.StartCoroutine(OpenPicWindow()));
-            AddLauncherButton(launcher, "PdfWindow", () => EventBus.TriggerEvent(new NORVATECCreatePdfFileWindowEvent(Hand.RIGHT, null,
-                new NORVATECPdfDataPackage(new FileOpUiEvents.SingleFileData { name = "Report.pdf", underFolder = SharingFolder }))));
             member = null;
             AddLauncherButton(launcher, "MemberPublishes", () => MemberSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(MemberWindow(string.Empty))));
+            AddLauncherButton(launcher, "WebPage", OpenWebPageWindow);
+            AddLauncherButton(launcher, "WebPagePopup", () => UnityEngine.Object.FindObjectOfType<NORVATECContentWindowWebPageActiveWebViewHandler>()
+                .GetRootWebView().OpenPopup(WebPageUrl));
+            AddLauncherButton(launcher, "MemberPublishesWebPage", () => MemberSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(new PublishedContentWindowData
+            {
+                guid = "member-web", ownerId = "acc-bob", ownerName = "Bob", contentType = "web", filename = WebPageUrl, underFolder = string.Empty, posX = -1f
+            })));
             AddLauncherButton(launcher, "MemberAccepts", () => MemberSends(Code.NORVATECPublishContentWindow,
                 JsonUtility.ToJson(MemberWindow(VRMeetingDataManager.instance.UsersData.Me.Profile.Id))));
             AddLauncherButton(launcher, "MemberRequestsControl", () =>
@@ -158,20 +162,21 @@ namespace Host
             };
         }
 
-        /// <summary>What the picture displayer's Open does (the displayers come later): the file host's picture, decoded, opens a window.</summary>
-        private static IEnumerator OpenPicWindow()
+        private const string SharingFolder = "sharing/";
+
+        /// <summary>The file host's web page that the start's web page windows show.</summary>
+        private static string WebPageUrl
         {
-            using (UnityWebRequest request = UnityWebRequest.Get(BackendUrl + "/files/" + SharingFolder + "Photo.png"))
-            {
-                yield return request.SendWebRequest();
-                Texture2D texture = new Texture2D(2, 2);
-                texture.LoadImage(request.downloadHandler.data);
-                FileOpUiEvents.SingleFileData file = new FileOpUiEvents.SingleFileData { name = "Photo.png", underFolder = SharingFolder };
-                EventBus.TriggerEvent(new NORVATECCreatePicFileWindowEvent(Hand.RIGHT, null, new NORVATECPicDataPackage(file, texture, false)));
-            }
+            get { return BackendUrl + "/files/web/Welcome.html"; }
         }
 
-        private const string SharingFolder = "sharing/";
+        /// <summary>A web page window of the user's own (nothing in the repo opens one): in front of the view, at the file host's page.</summary>
+        private static void OpenWebPageWindow()
+        {
+            NORVATECContentWindowBaseController window = InstantiateNamed("ContentWindows/WebPageWindow", null).GetComponent<NORVATECContentWindowBaseController>();
+            NoneVRPlayerUtils.MoveInFrontOfViewCameraImmediately(window.transform);
+            window.SetupContent(new FileOpUiEvents.SingleFileData { name = WebPageUrl, underFolder = string.Empty }, null);
+        }
 
 
         /// <summary>The scene loads behind a fade: covered until the headset rig is built, then uncovered (MS22).</summary>

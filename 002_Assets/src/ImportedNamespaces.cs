@@ -3,6 +3,7 @@
 namespace ClientCommon { internal static class ImportedNamespace { } }
 namespace CommonComponent.VRUI { internal static class ImportedNamespace { } }
 namespace CommonUtility { internal static class ImportedNamespace { } }
+namespace Contents { internal static class ImportedNamespace { } }
 namespace ControllerCode { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Authentication { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Room { internal static class ImportedNamespace { } }
@@ -22,6 +23,7 @@ namespace VRMeeting.Dialog { internal static class ImportedNamespace { } }
 namespace VRMeeting.Draw3D { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.Avatars { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.Models { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.Settings { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.VR { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.VRM { internal static class ImportedNamespace { } }
@@ -46,6 +48,7 @@ namespace VRMeeting.ToastNotification { internal static class ImportedNamespace 
 namespace VRMeeting.UI.Lobby { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomInfo { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomMember { internal static class ImportedNamespace { } }
+namespace VRMeeting.UiHelper { internal static class ImportedNamespace { } }
 namespace VRMeeting.Utils { internal static class ImportedNamespace { } }
 namespace VRMeeting.VPersona { internal static class ImportedNamespace { } }
 namespace VRMeeting.WebAPI { internal static class ImportedNamespace { } }

@@ -1,6 +1,6 @@
 namespace VRMeeting
 {
-    /// <summary>The viewer's visual quality levels.</summary>
+    /// <summary>The visual quality levels of the settings (textures are compressed and sized by it).</summary>
     public enum VisualQuality
     {
         Low,

@@ -17,6 +17,7 @@ namespace Backend
             MapContentRoomModels(app);
             MapOrgMeeting(app, seed.Root["omc"]);
             MapContentWindows(app);
+            MapOrgDeepLink(app);
             MapLogs(app);
             MapPersonalData(app);
         }

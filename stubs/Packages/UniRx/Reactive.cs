@@ -1,4 +1,4 @@
-// Stand-in for UniRx (Reactive Extensions for Unity): subjects, reactive properties and operators handed on to System.Reactive (NuGet); the frame-based ones run on the Unity stand-in's frames.
+// Stand-in for UniRx (Reactive Extensions for Unity): subjects, reactive properties and operators handed on to System.Reactive (NuGet); the frame- and time-based ones run on the Unity stand-in's frames and game time.
 using System;
 using System.Collections.Generic;
 using System.Reactive.Concurrency;
@@ -139,6 +139,25 @@ namespace UniRx
                 observer.OnNext(Unit.Default);
                 observer.OnCompleted();
             }, once: true));
+        }
+
+        /// <summary>0, 1, 2, ... one each period of game time, in the frames (UniRx's main-thread scheduler).</summary>
+        public static IObservable<long> Interval(TimeSpan period)
+        {
+            return RxObservable.Create<long>(observer =>
+            {
+                float seconds = (float)period.TotalSeconds;
+                float next = UnityEngine.Time.time + seconds;
+                long count = 0;
+                return Frames.Subscribe(() =>
+                {
+                    if (UnityEngine.Time.time >= next)
+                    {
+                        next += seconds;
+                        observer.OnNext(count++);
+                    }
+                }, once: false);
+            });
         }
 
         /// <summary>The frame count each frame (before the behaviours' Update).</summary>
