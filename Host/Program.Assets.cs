@@ -77,11 +77,12 @@ namespace Host
             JoinModels(canvas, launcher);
         }
 
-        /// <summary>The room entered on sign-in: the tablet's and the notes' devices, and the room's custom scene when its data names one.</summary>
+        /// <summary>The room entered on sign-in: the tablet's, the notes' and the resource-capacity devices, and the room's custom scene when its data names one.</summary>
         private static void EnterRoom()
         {
             InstantiateNamed("Devices/MainMenuDevice", null);
             new GameObject("NoteDevice").AddComponent<NoteDevice>();
+            new GameObject("ResourceCapacityDevice").AddComponent<ResourceCapacityDevice>();
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
             if (!string.IsNullOrEmpty(customScene))
             {

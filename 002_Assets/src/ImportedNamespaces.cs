@@ -13,7 +13,9 @@ namespace VRMeeting.Annotation { internal static class ImportedNamespace { } }
 namespace VRMeeting.Avatar { internal static class ImportedNamespace { } }
 namespace VRMeeting.AvatarPlatform.CustomerService { internal static class ImportedNamespace { } }
 namespace VRMeeting.Dialog { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.Common { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.NORVATEC.UI { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.VRM { internal static class ImportedNamespace { } }
 namespace VRMeeting.FbxLoader { internal static class ImportedNamespace { } }
 namespace VRMeeting.GraphDefineVariable { internal static class ImportedNamespace { } }
