@@ -37,6 +37,7 @@ namespace Host
         static partial void JoinAssets()
         {
             VrMeetingWebServiceHelper.WebServiceUrl = BackendUrl + "/webservice";
+            PeopleAroundYouListController.SampleHeadIconHost = BackendUrl + "/files/";
             WriteServerLocationConfig();
             Player.Describing -= DescribeInteractButton;
             Player.Describing += DescribeInteractButton;
@@ -77,10 +78,11 @@ namespace Host
             JoinModels(canvas, launcher);
         }
 
-        /// <summary>The room entered on sign-in: the tablet's, the notes' and the resource-capacity devices, and the room's custom scene when its data names one.</summary>
+        /// <summary>The room entered on sign-in: the tablet's, the minimap's, the notes' and the resource-capacity devices, and the room's custom scene when its data names one.</summary>
         private static void EnterRoom()
         {
             InstantiateNamed("Devices/MainMenuDevice", null);
+            InstantiateNamed("Devices/MinimapDevice", null);
             new GameObject("NoteDevice").AddComponent<NoteDevice>();
             new GameObject("ResourceCapacityDevice").AddComponent<ResourceCapacityDevice>();
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;

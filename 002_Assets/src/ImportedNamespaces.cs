@@ -7,6 +7,8 @@ namespace Events.EventArguments.Room { internal static class ImportedNamespace {
 namespace UiLibrary { internal static class ImportedNamespace { } }
 namespace VRMeeting.Account { internal static class ImportedNamespace { } }
 namespace VRMeeting.Adapters { internal static class ImportedNamespace { } }
+namespace VRMeeting.Altatro.GroupInvite { internal static class ImportedNamespace { } }
+namespace VRMeeting.Altatro.TALRATIX.Storage { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.UI { internal static class ImportedNamespace { } }
 namespace VRMeeting.AltatroHomeUI { internal static class ImportedNamespace { } }
 namespace VRMeeting.Annotation { internal static class ImportedNamespace { } }
@@ -19,8 +21,12 @@ namespace VRMeeting.Events.NORVATEC.UI { internal static class ImportedNamespace
 namespace VRMeeting.Events.VRM { internal static class ImportedNamespace { } }
 namespace VRMeeting.FbxLoader { internal static class ImportedNamespace { } }
 namespace VRMeeting.GraphDefineVariable { internal static class ImportedNamespace { } }
+namespace VRMeeting.HMD { internal static class ImportedNamespace { } }
 namespace VRMeeting.Loading { internal static class ImportedNamespace { } }
+namespace VRMeeting.Logger { internal static class ImportedNamespace { } }
 namespace VRMeeting.NORVATEC.UI.Panel.MeetingOptions { internal static class ImportedNamespace { } }
+namespace VRMeeting.NORVATEC.UI.Panel.PA { internal static class ImportedNamespace { } }
+namespace VRMeeting.Recorder { internal static class ImportedNamespace { } }
 namespace VRMeeting.RenderUnit { internal static class ImportedNamespace { } }
 namespace VRMeeting.SessionEvents { internal static class ImportedNamespace { } }
 namespace VRMeeting.Streaming { internal static class ImportedNamespace { } }
@@ -28,5 +34,7 @@ namespace VRMeeting.Thumbnail { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.Lobby { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomInfo { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomMember { internal static class ImportedNamespace { } }
+namespace VRMeeting.Utils { internal static class ImportedNamespace { } }
 namespace VRMeeting.VPersona { internal static class ImportedNamespace { } }
 namespace VRMeeting.WebAPI { internal static class ImportedNamespace { } }
+namespace VRMeeting.XDim.RecordSystem { internal static class ImportedNamespace { } }

@@ -9,6 +9,9 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
 {
     public class PeopleAroundYouListController : MonoBehaviour
     {
+        /// <summary>Where the sample users' head icons are fetched: the host their urls name, a setting that the start and the tests point at the backend's file host.</summary>
+        public static string SampleHeadIconHost = "https://www.kasandbox.org/";
+
         [SerializeField] private PeopleAroundYouListView peopleAroundYouListView;
         
         [SerializeField] private PDSUGUIScrollBarBoxColliderSizeHelper peopleAroundYouListScrollBarBoxColliderSizeHelper;
@@ -40,7 +43,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
                 string userName = picURLs[i % picURLs.Length].Split("avatars/")[1].Split("-")[0];
                 peopleAroundYou.Name = $"{userName} {i}";
                 peopleAroundYou.PreferredUsername = $"sampleuser_{i}";
-                peopleAroundYou.HeadIconDataUrl = picURLs[i % picURLs.Length];
+                peopleAroundYou.HeadIconDataUrl = SampleHeadIconHost + new System.Uri(picURLs[i % picURLs.Length]).AbsolutePath.Substring(1);
                 people.Add(peopleAroundYou);
             }
 
