@@ -78,13 +78,14 @@ namespace Host
             JoinModels(canvas, launcher);
         }
 
-        /// <summary>The room entered on sign-in: the tablet's, the minimap's, the notes' and the resource-capacity devices, and the room's custom scene when its data names one.</summary>
+        /// <summary>The room entered on sign-in: the tablet's, the minimap's, the notes', the resource-capacity and the host-control devices, and the room's custom scene when its data names one.</summary>
         private static void EnterRoom()
         {
             InstantiateNamed("Devices/MainMenuDevice", null);
             InstantiateNamed("Devices/MinimapDevice", null);
             new GameObject("NoteDevice").AddComponent<NoteDevice>();
             new GameObject("ResourceCapacityDevice").AddComponent<ResourceCapacityDevice>();
+            InstantiateNamed("Devices/HostControlDevice", null);
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
             if (!string.IsNullOrEmpty(customScene))
             {

@@ -4,6 +4,7 @@ namespace AlnoVik.Toolboxes { internal static class ImportedNamespace { } }
 namespace Avataaars { internal static class ImportedNamespace { } }
 namespace Avataaars.Spanels { internal static class ImportedNamespace { } }
 namespace AvatarSDK.MetaPerson.Loader { internal static class ImportedNamespace { } }
+namespace BRARIBEX.UnityPlugin.VRModuleManagement { internal static class ImportedNamespace { } }
 namespace UniRx { internal static class ImportedNamespace { } }
 namespace UniRx.Triggers { internal static class ImportedNamespace { } }
 namespace ViveSR.SpatialAnchor { internal static class ImportedNamespace { } }

@@ -21,5 +21,8 @@ namespace VRMeeting
         public string customScene;
 
         public bool isHost;
+
+        /// <summary>The room's host code, given to its host.</summary>
+        public string hostCode;
     }
 }

@@ -24,10 +24,20 @@ namespace VRMeeting
             get { return orgMeetings.Values; }
         }
 
-        /// <summary>Asks the web service for the rooms of the signed-in user's organisations and keeps them.</summary>
+        /// <summary>The buildings the user is a member of, by id: in a space of another building the user is a guest.</summary>
+        public Dictionary<string, TalratixUserBuildingInfo> OmcBuildings { get; } = new Dictionary<string, TalratixUserBuildingInfo>();
+
+        /// <summary>Whether the rooms (the current room's type among them) and the user's buildings are being retrieved.</summary>
+        public bool IsRetrievingOrgMeetingTypeByCurrentRoomToken { get; private set; }
+
+        /// <summary>
+        /// Asks the web service for the rooms of the signed-in user's organisations and the OMC for the user's buildings,
+        /// and keeps them.
+        /// </summary>
         public void RetrieveOrgMeetings(Action onComplete, CallbackDefs.StringDelegate onFailed)
         {
             string accountId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+            IsRetrievingOrgMeetingTypeByCurrentRoomToken = true;
             StartCoroutine(new VrMeetingWebServiceHelper().RetrieveOrgMeetingsRequest(new AccountId<string>(accountId), (string json) =>
             {
                 OrgMeetingAndTypeModels result = JsonUtility.FromJson<OrgMeetingAndTypeModels>(json);
@@ -37,8 +47,26 @@ namespace VRMeeting
                     orgMeetings[meeting.roomToken] = meeting;
                 }
                 Debug.Log("[VRMeetingAltatroForBusinessManager][RetrieveOrgMeetings] " + orgMeetings.Count + " rooms");
-                onComplete();
-            }, (string error) => onFailed(error)));
+                ManagerComponent<VRMeetingVFBOMCManager>.Instance.GetUserBuildings(accountId, (TalratixUserBuildingInfos infos) =>
+                {
+                    OmcBuildings.Clear();
+                    foreach (TalratixUserBuildingInfo building in infos.buildings)
+                    {
+                        OmcBuildings[building.building_id] = building;
+                    }
+                    IsRetrievingOrgMeetingTypeByCurrentRoomToken = false;
+                    onComplete();
+                }, (ErrorResponse error) =>
+                {
+                    Debug.LogWarning("[VRMeetingAltatroForBusinessManager][RetrieveOrgMeetings] user buildings: " + error.Msg);
+                    IsRetrievingOrgMeetingTypeByCurrentRoomToken = false;
+                    onComplete();
+                });
+            }, (string error) =>
+            {
+                IsRetrievingOrgMeetingTypeByCurrentRoomToken = false;
+                onFailed(error);
+            }));
         }
 
         public OrgMeetingAndTypeModel GetOrgMeetingData(string roomToken)

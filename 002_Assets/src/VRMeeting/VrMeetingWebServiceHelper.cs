@@ -216,5 +216,93 @@ namespace VRMeeting
                 inDataCb?.Invoke(needToBufferData ? data : null, path);
             }
         }
+
+        #region Host control
+        /// <summary>The room's host-control status (a HostControlStatusData as JSON).</summary>
+        public void GetHostControlDataRequest(GetHostControlInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("hostcontrol/status", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        /// <summary>Sets the room's host-control status; the host code must be the room's.</summary>
+        public void SetHostControlDataRequest(SetHostControlInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("hostcontrol/status/set", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        public void ClearHostControlDataRequest(SetHostControlInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("hostcontrol/status/clear", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        public void SetHostControlIndividualUserMute(SetHostControlIndividualInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            SetHostControlIndividualLock("isMute", inputData, inCb, inErrCb);
+        }
+
+        public void SetHostControlIndividualUserLockTeleport(SetHostControlIndividualInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            SetHostControlIndividualLock("isLockTeleport", inputData, inCb, inErrCb);
+        }
+
+        public void SetHostControlIndividualUserLockShare(SetHostControlIndividualInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            SetHostControlIndividualLock("isLockShare", inputData, inCb, inErrCb);
+        }
+
+        public void SetHostControlIndividualUserLockToSeat(SetHostControlIndividualInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            SetHostControlIndividualLock("isLockToSeat", inputData, inCb, inErrCb);
+        }
+
+        public void SetHostControlIndividualUserLockSnapshot(SetHostControlIndividualInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            SetHostControlIndividualLock("isLockSnapshot", inputData, inCb, inErrCb);
+        }
+
+        public void SetHostControlIndividualUserLockDrawingPen(SetHostControlIndividualInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            SetHostControlIndividualLock("isLockDrawing", inputData, inCb, inErrCb);
+        }
+
+        public void SetHostControlIndividualUserLockLaserPen(SetHostControlIndividualInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            SetHostControlIndividualLock("isLockLaser", inputData, inCb, inErrCb);
+        }
+
+        public void SetHostControlIndividualUserLockAnnotation(SetHostControlIndividualInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            SetHostControlIndividualLock("isLockTeamNote", inputData, inCb, inErrCb);
+        }
+
+        public void SetHostControlIndividualUserLockEmoji(SetHostControlIndividualInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            SetHostControlIndividualLock("isLockEmoji", inputData, inCb, inErrCb);
+        }
+
+        /// <summary>Locks or unlocks one function (a HostControlIndividualUserData field) of the members; the host code must be the room's.</summary>
+        private void SetHostControlIndividualLock(string lockName, SetHostControlIndividualInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("hostcontrol/individual/" + lockName, inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        /// <summary>The locks of the members: a JSON array of HostControlIndividualUserData.</summary>
+        public void GetHostControlIndividualUserLockStatus(GetHostControleIndividualInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("hostcontrol/individual", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        /// <summary>Whether the host code is the room's: "true" or "false".</summary>
+        public void CheckHostCodeValidRequest(CheckHostCodeModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("hostcontrol/check_hostcode", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
+        /// <summary>The room's tables as the web service keeps them.</summary>
+        public void GetTablesDataRequest(GetMeetingTablesInputModel inputData, Table.TableRequestCallbackDef.GetTablesDataCallback inCb)
+        {
+            Run(SendJsonRequest("meeting/tables", inputData, str => inCb?.Invoke(str), null));
+        }
+        #endregion
     }
 }

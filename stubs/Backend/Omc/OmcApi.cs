@@ -70,11 +70,11 @@ namespace Backend.Omc
             api["org/member"] = (caller, body) => OrgMember((string)body["org_id"], (string)body["acc_id"]);
             api["org/ai_switch"] = (caller, body) => new JsonObject { ["type"] = (int)body["type"], ["switch"] = AiSwitch((string)body["org_id"], (int)body["type"]) };
             api["org/ai_usage"] = (caller, body) => body["type"] != null ? AiUsage(body, (int)body["type"]) : new JsonArray(AiUsage(body, 0), AiUsage(body, 1));
-            api["space"] = api["space/info"] = (caller, body) => new JsonObject { ["space"] = SpaceBasic(Find("spaces", (string)body["space_id"])) };
+            api["space"] = api["space/info"] = (caller, body) => new JsonObject { ["space"] = WithOwners(SpaceBasic(Find("spaces", (string)body["space_id"])), Find("spaces", (string)body["space_id"])) };
             api["space/members"] = (caller, body) => new JsonObject { ["space_members"] = MembersOf(Find("spaces", (string)body["space_id"])) };
             api["space/set_guest_entry_time"] = (caller, body) => Ok(Find("spaces", (string)body["room_token"])["guest_entry_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             api["space/update_last_used"] = (caller, body) => Ok(Find("spaces", (string)body["room_token"])["last_used"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds());
-            api["building/info"] = (caller, body) => new JsonObject { ["building_info"] = BuildingBasic(Find("buildings", (string)body["building_id"])) };
+            api["building/info"] = (caller, body) => new JsonObject { ["building_info"] = WithOwners(BuildingBasic(Find("buildings", (string)body["building_id"])), Find("buildings", (string)body["building_id"])) };
             api["building/members"] = (caller, body) => new JsonObject { ["building_members"] = MembersOf(Find("buildings", (string)body["building_id"])) };
 
             events["event/usage"] = body => Keep("usageEvents", body, null, "used_time", e => (string)e["room_id"] == (string)body["room_id"] && (int)e["content_type"] == (int)body["content_type"]);
@@ -237,6 +237,14 @@ namespace Backend.Omc
         private static JsonObject BuildingBasic(JsonObject building)
         {
             return new JsonObject { ["building_id"] = building["building_id"]?.DeepClone(), ["name"] = building["name"]?.DeepClone() };
+        }
+
+        /// <summary>A space or building with its owners (the members with an owner role), as space/info and building/info give it.</summary>
+        private JsonObject WithOwners(JsonObject basic, JsonObject place)
+        {
+            basic["ownerList"] = Array(place["members"].AsArray().Where(m => m["roles"].AsArray().Any(r => ((string)r).EndsWith("_owner")))
+                .Select(m => User((string)m["acc_id"])).Select(u => new JsonObject { ["acc_id"] = u["acc_id"]?.DeepClone(), ["name"] = u["name"]?.DeepClone(), ["email"] = u["email"]?.DeepClone() }));
+            return basic;
         }
 
         private JsonObject OrgMember(string orgId, string accId)

@@ -12,7 +12,8 @@ namespace Backend
         /// <summary>
         /// Sessions of the seed, their times given in minutes from the server's start. validate_id_and_code answers
         /// "invalid" unless the ID exists and the code is its host or participant code; else the session with its times.
-        /// retrieve_time_period answers the sessions of a room token that overlap a period (Unix seconds).
+        /// retrieve_time_period answers the sessions of a room token that overlap a period (Unix seconds) with their id
+        /// (the ID as a number); retrieve_validate_user the accounts invited to a session (its validAccounts).
         /// </summary>
         private static void MapDynamicSession(WebApplication app, JsonNode seed)
         {
@@ -22,6 +23,7 @@ namespace Backend
                 JsonObject session = s.DeepClone().AsObject();
                 session["sessionStartTime"] = now + (long)session["startOffsetMinutes"] * 60;
                 session["sessionEndTime"] = now + (long)session["endOffsetMinutes"] * 60;
+                session["id"] = long.Parse((string)session["sessionId"]);
                 return session;
             }).ToArray();
             app.MapPost("/webservice/talratix/dynamicsession/validate_id_and_code", async (HttpContext context) =>
@@ -38,6 +40,12 @@ namespace Backend
                     && (long)s["sessionStartTime"] <= (long)input["endTimestamp"] && (long)s["sessionEndTime"] >= (long)input["startTimestamp"])
                     .Select(s => s.DeepClone()).ToArray();
                 return Results.Json(new JsonObject { ["sessions"] = new JsonArray(found) });
+            });
+            app.MapPost("/webservice/talratix/dynamicsession/retrieve_validate_user", (JsonNode input) =>
+            {
+                JsonObject session = sessions.FirstOrDefault(s => (long)s["id"] == (long)input["sessionId"]);
+                JsonNode[] accounts = (session?["validAccounts"]?.AsArray() ?? new JsonArray()).Select(a => (JsonNode)new JsonObject { ["accountId"] = (string)a }).ToArray();
+                return Results.Json(new JsonObject { ["validAccounts"] = new JsonArray(accounts) });
             });
         }
     }

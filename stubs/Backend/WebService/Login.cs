@@ -13,9 +13,9 @@ namespace Backend
         /// <summary>
         /// POST /webservice/login { userName, roomId, password }: the user must be seeded ("users": userName, accountId,
         /// name, accessToken) and the password the room's ("rooms": roomId, password, host, a custom-scene room's customScene,
-        /// an organisation room's token); the answer is the account, its access token, the room, the room's token (else its
-        /// session token, made at its first sign-in, the same for every member), its custom scene and whether the user hosts
-        /// the room. A refusal is a 401 whose body is ERROR_LOGIN_USER_NOT_FOUND, ERROR_LOGIN_ROOM_NOT_FOUND or
+        /// an organisation room's token, hostCode); the answer is the account, its access token, the room, the room's token (else its
+        /// session token, made at its first sign-in, the same for every member), its custom scene, whether the user hosts
+        /// the room and, to its host, the room's host code. A refusal is a 401 whose body is ERROR_LOGIN_USER_NOT_FOUND, ERROR_LOGIN_ROOM_NOT_FOUND or
         /// ERROR_LOGIN_WRONG_PASSWORD.
         /// </summary>
         private static void MapLogin(WebApplication app, JsonNode seed)
@@ -45,7 +45,8 @@ namespace Backend
                     roomId = (string)room["roomId"],
                     token = (string)room["token"] ?? roomTokens.GetOrAdd((string)room["roomId"], id => Guid.NewGuid().ToString("N")),
                     customScene = (string)room["customScene"],
-                    isHost = (string)room["host"] == accountId
+                    isHost = (string)room["host"] == accountId,
+                    hostCode = (string)room["host"] == accountId ? (string)room["hostCode"] : null
                 });
             });
         }

@@ -10,8 +10,8 @@ namespace Backend
     {
         /// <summary>
         /// The rooms of the organisations an account belongs to, from the OMC seed: a building is a "container" room, a
-        /// space a room of its type in its building's organisation; roomId, versionInfo, customScene, deepLink and
-        /// bulletinTag are the seed's. locked answers whether a room is locked.
+        /// space a room of its type in its building's organisation (the building its container); roomId, versionInfo,
+        /// customScene, deepLink, bulletinTag and hostCode are the seed's. locked answers whether a room is locked.
         /// </summary>
         private static void MapOrgMeeting(WebApplication app, JsonNode omc)
         {
@@ -46,7 +46,9 @@ namespace Backend
                 ["versionInfo"] = (string)place["versionInfo"],
                 ["customScene"] = (string)place["customScene"],
                 ["deepLink"] = (string)place["deepLink"],
-                ["bulletinTag"] = (string)place["bulletinTag"]
+                ["bulletinTag"] = (string)place["bulletinTag"],
+                ["hostCode"] = (string)place["hostCode"],
+                ["belongToContainer"] = type == "container" ? null : (string)place["building_id"]
             };
         }
     }

@@ -16,6 +16,7 @@ namespace Backend
             MapNotes(app, seed?["notes"]);
             MapContentRoomModels(app);
             MapOrgMeeting(app, seed.Root["omc"]);
+            MapHostControl(app, seed?["login"]);
         }
     }
 }

@@ -73,6 +73,19 @@ namespace Photon.Realtime
         public string NickName { get; internal set; }
 
         public bool IsLocal { get; internal set; }
+
+        public Hashtable CustomProperties { get; } = new Hashtable();
+
+        /// <summary>Sets the player's properties (a null value removes one), which the room's other players read.</summary>
+        public bool SetCustomProperties(Hashtable propertiesToSet)
+        {
+            foreach (KeyValuePair<object, object> p in propertiesToSet)
+            {
+                if (p.Value == null) CustomProperties.Remove(p.Key);
+                else CustomProperties[p.Key] = p.Value;
+            }
+            return true;
+        }
     }
 
     /// <summary>A room of the stand-in cloud: its players by actor number and its custom properties.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button, GUI.Label): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click; a label as "GUI/Label X,Y" with its text.
+// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button, GUI.Label, GUILayout.Button, GUILayout.Label): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click; a label as "GUI/Label X,Y" (a layout label "GUI/Label N", the pass's N-th) with its text.
 using System;
 using System.Reflection;
 using UnityEngine.EventSystems;
@@ -17,6 +17,19 @@ namespace UnityEngine
             StandIn.ImmediateGui.Label(position, text);
         }
     }
+
+    public static class GUILayout
+    {
+        public static bool Button(string text)
+        {
+            return StandIn.ImmediateGui.Button(text);
+        }
+
+        public static void Label(string text)
+        {
+            StandIn.ImmediateGui.LayoutLabel(text);
+        }
+    }
 }
 
 namespace UnityEngine.StandIn
@@ -24,6 +37,7 @@ namespace UnityEngine.StandIn
     internal static class ImmediateGui
     {
         private static MonoBehaviour s_Current;
+        private static int s_LayoutLabels;
 
         [RuntimeInitializeOnLoadMethod]
         private static void Hook()
@@ -43,6 +57,7 @@ namespace UnityEngine.StandIn
                     continue;
                 }
                 s_Current = behaviour;
+                s_LayoutLabels = 0;
                 try
                 {
                     onGui.Invoke(behaviour, null);
@@ -71,7 +86,17 @@ namespace UnityEngine.StandIn
         /// <summary>A label stands as the object "GUI/Label X,Y" (its place) with a Text of what it shows.</summary>
         public static void Label(Rect position, string text)
         {
-            GameObject labelObj = Child(Child(s_Current.transform, "GUI"), "Label " + (int)position.x + "," + (int)position.y).gameObject;
+            SetLabel("Label " + (int)position.x + "," + (int)position.y, text);
+        }
+
+        public static void LayoutLabel(string text)
+        {
+            SetLabel("Label " + s_LayoutLabels++, text);
+        }
+
+        private static void SetLabel(string name, string text)
+        {
+            GameObject labelObj = Child(Child(s_Current.transform, "GUI"), name).gameObject;
             UI.Text label = labelObj.GetComponent<UI.Text>() ?? labelObj.AddComponent<UI.Text>();
             label.text = text;
         }

@@ -9,5 +9,8 @@ namespace VRMeeting.Data
     public class MeetingRoomData
     {
         public bool IsHost { get; set; }
+
+        /// <summary>The room's host code the user holds as a host (sent with each host-control request).</summary>
+        public string AuthenticationCode { get; set; }
     }
 }

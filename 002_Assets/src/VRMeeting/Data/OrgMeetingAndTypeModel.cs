@@ -25,6 +25,8 @@ namespace VRMeeting.Data
 
         public string hostCode;
 
+        public string belongToContainer;
+
         public string partCode;
 
         public string deepLink;

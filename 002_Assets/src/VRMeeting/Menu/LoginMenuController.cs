@@ -95,7 +95,7 @@ namespace VRMeeting.Menu
             VRMeetingDataManager.instance.UsersData.Me.Profile.Name = result.name;
             VRMeetingDataManager.instance.UsersData.Me.IsHost = result.isHost;
             VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = result.roomId, token = result.token, customScene = result.customScene };
-            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData { IsHost = result.isHost };
+            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData { IsHost = result.isHost, AuthenticationCode = result.hostCode };
             SocialManager.instance.SetSignInAccount(result.accountId, result.accessToken);
             VRMeetingAddressBookDataManager.instance.InitFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.InitBusinessFriendGraphSession();

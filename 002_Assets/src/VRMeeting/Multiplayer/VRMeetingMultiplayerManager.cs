@@ -6,7 +6,9 @@ using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
 using VRMeeting.Events;
+using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.Multiplayer.HostControl;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.RoomControl;
 using VRMeeting.Events.RoomDataEvents;
@@ -46,6 +48,9 @@ namespace VRMeeting.Multiplayer
             PublicNote,
             ShowSpectatorCamera,
             HideSpectatorCamera,
+            AskToRefreshHostControlData,
+            AssignCoHost,
+            UnAssignCoHost,
             Play3DModel = 101,
             AskToRefresh3DModelData
         }
@@ -57,6 +62,9 @@ namespace VRMeeting.Multiplayer
         public const string PptStateKey = "ppt";
         public const string MovieStateKey = "movie";
         public const string PicStateKey = "pic";
+
+        // Player properties: whether the player entered the room as a guest.
+        public const string IsGuestKey = "isGuest";
 
         private string currentPresenterId = string.Empty;
 
@@ -105,6 +113,10 @@ namespace VRMeeting.Multiplayer
             object presenter;
             PhotonNetwork.CurrentRoom.CustomProperties.TryGetValue(PresenterKey, out presenter);
             currentPresenterId = presenter as string ?? string.Empty;
+            foreach (Photon.Realtime.Player player in PhotonNetwork.CurrentRoom.Players.Values.Where(p => p.UserId != PhotonNetwork.NetworkingClient.UserId))
+            {
+                AddOnlineUser(player);
+            }
             EventBus.TriggerEvent(new PlayerJoinedRoomEvent(false));
         }
 
@@ -116,6 +128,7 @@ namespace VRMeeting.Multiplayer
         public override void OnPlayerEnteredRoom(Photon.Realtime.Player newPlayer)
         {
             Debug.Log("[VRMeetingMultiplayerManager][OnPlayerEnteredRoom] " + newPlayer.UserId);
+            AddOnlineUser(newPlayer);
             EventBus.TriggerEvent(new OtherPlayerJoinedRoomEvent());
         }
 
@@ -125,7 +138,17 @@ namespace VRMeeting.Multiplayer
             User user = new User();
             user.Profile.Id = otherPlayer.UserId;
             user.Profile.Name = otherPlayer.NickName;
+            VRMeetingDataManager.instance.UsersData.RemoveOnlineUser(otherPlayer.UserId);
             EventBus.TriggerEvent(new OtherPlayerLeftRoomEvent(user));
+        }
+
+        /// <summary>Keeps the room's other players as the users online with me.</summary>
+        private static void AddOnlineUser(Photon.Realtime.Player player)
+        {
+            User user = new User();
+            user.Profile.Id = player.UserId;
+            user.Profile.Name = player.NickName;
+            VRMeetingDataManager.instance.UsersData.AddOnlineUser(user);
         }
 
         public override void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged)
@@ -190,6 +213,16 @@ namespace VRMeeting.Multiplayer
                 case MessageCode.Play3DModel:
                 case MessageCode.AskToRefresh3DModelData:
                     OnMessage((MessageCode)photonEvent.Code, senderId);
+                    break;
+                case MessageCode.AskToRefreshHostControlData:
+                    EventBus.TriggerEvent(new HostControlRetrieveIndUserDataEvent());
+                    break;
+                case MessageCode.AssignCoHost:
+                    object[] coHost = (object[])photonEvent.CustomData;
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerHostControlBeAssignedCoHostEvent((string)coHost[0], (string)coHost[1]));
+                    break;
+                case MessageCode.UnAssignCoHost:
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerHostControlBeUnAssignedCoHostEvent((string)((object[])photonEvent.CustomData)[0]));
                     break;
             }
         }
@@ -380,6 +413,31 @@ namespace VRMeeting.Multiplayer
         public void SendAskToRefresh3DModelDataMessage()
         {
             Send(MessageCode.AskToRefresh3DModelData, NetworkTargets.OTHERS, false);
+        }
+
+        /// <summary>Tells the others that a host changed the locks: each reads the members' locks again.</summary>
+        public void SendAskToRefreshHostControlDataMessage()
+        {
+            Send(MessageCode.AskToRefreshHostControlData, NetworkTargets.OTHERS, false);
+        }
+
+        /// <summary>Makes a member a co-host, handing on the room's host code.</summary>
+        public void SendAssignCoHostMessage(string userId, string hostCode)
+        {
+            Send(MessageCode.AssignCoHost, NetworkTargets.OTHERS, false, userId, hostCode);
+        }
+
+        public void SendUnAssignCoHostMessage(string userId)
+        {
+            Send(MessageCode.UnAssignCoHost, NetworkTargets.OTHERS, false, userId);
+        }
+
+        /// <summary>The local player's state as the room's other players see it.</summary>
+        public PlayerInfo GetLocalPlayerInfo()
+        {
+            PlayerInfo info = new PlayerInfo { playerId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id };
+            info.properties[IsGuestKey] = VRMeetingDataManager.instance.UsersData.Me.IsGuest;
+            return info;
         }
 
         /// <summary>Keeps what is shared now in the room (null removes it) for whoever joins later.</summary>

@@ -12,6 +12,7 @@ namespace VRMeeting.Notification
             None,
             Notice,
             Warning,
+            Email,
         }
     }
 }

@@ -28,6 +28,16 @@ namespace VRMeeting.Users
             return userId != null && userId == Me.Profile.Id ? Me : null;
         }
 
+        public void AddOnlineUser(User user)
+        {
+            onlineUsers[user.Profile.Id] = user;
+        }
+
+        public void RemoveOnlineUser(string userId)
+        {
+            onlineUsers.Remove(userId);
+        }
+
         public void SetMyStatus(UserStatus status)
         {
             Debug.Log("[UsersData][SetMyStatus] " + status);

@@ -3,12 +3,18 @@ using System;
 namespace VRMeeting.Altatro.DynamicSession
 {
     /// <summary>
-    /// A dynamic session: the room it runs in, its host and participant codes, its scene, its times (Unix seconds) and
-    /// whether it was removed.
+    /// A dynamic session: its ID and creator, the room it runs in, its host and participant codes, its scene, its times
+    /// (Unix seconds) and whether it was removed.
     /// </summary>
     [Serializable]
     public class DynamicSessionData
     {
+        public long id;
+
+        public string creatorAccountId;
+
+        public string creatorName;
+
         public string dynamicRoomId;
 
         public string dynamicRoomToken;

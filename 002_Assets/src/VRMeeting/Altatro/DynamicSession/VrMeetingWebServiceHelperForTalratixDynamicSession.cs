@@ -18,5 +18,11 @@ namespace VRMeeting.Altatro.DynamicSession
         {
             VRMeetingDataManager.instance.StartCoroutine(SendJsonRequest("talratix/dynamicsession/retrieve_time_period", input, onComplete, onFailed));
         }
+
+        /// <summary>Answers the accounts invited to the session (RetrieveValidateUserOfDynamicSessionResponseModel).</summary>
+        public void RetrieveValidateUserOfDynamicSessionRequest(RetrieveValidateUserOfDynamicSessionInputModel input, Action<string> onComplete, Action<string> onFailed)
+        {
+            VRMeetingDataManager.instance.StartCoroutine(SendJsonRequest("talratix/dynamicsession/retrieve_validate_user", input, onComplete, onFailed));
+        }
     }
 }

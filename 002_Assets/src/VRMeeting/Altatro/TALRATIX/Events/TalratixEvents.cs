@@ -61,4 +61,9 @@ namespace VRMeeting.Altatro.TALRATIX.Events
             this.isEdit = isEdit;
         }
     }
+
+    /// <summary>The user entered a space of a building they are not a member of, as a guest.</summary>
+    public class TalratixHandleGuestToContainerEvent
+    {
+    }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace VRMeeting.Altatro.TALRATIX.OMC
 {
@@ -11,5 +12,7 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
         public string building_id;
 
         public string name;
+
+        public List<TalratixOwnerInfoBasic> ownerList;
     }
 }

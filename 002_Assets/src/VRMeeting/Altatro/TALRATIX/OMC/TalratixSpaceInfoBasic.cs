@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace VRMeeting.Altatro.TALRATIX.OMC
 {
@@ -13,5 +14,7 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
         public string name;
 
         public string type;
+
+        public List<TalratixOwnerInfoBasic> ownerList;
     }
 }

@@ -7,14 +7,8 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
     /// A user as the OMC admin console returns it (the fields its readers use).
     /// </summary>
     [Serializable]
-    public class TalratixUserInfo
+    public class TalratixUserInfo : TalratixUserInfoBasic
     {
-        public string acc_id;
-
-        public string name;
-
-        public string email;
-
         public List<TalratixOrgInfoBasic> org = new List<TalratixOrgInfoBasic>();
     }
 }

@@ -24,6 +24,7 @@ using VRMeeting.Users;
 using VRMeeting.Altatro.TALRATIX.NNC;
 using VRMeeting.Altatro.TALRATIX.NNC.ScriptableObjects;
 using VRMeeting.Altatro.TALRATIX.OMC;
+using VRMeeting.Altatro.DynamicSession;
 using VRMeeting.VOIP;
 
 

@@ -1,0 +1,7 @@
+namespace VRMeeting.Events.AssembleGroup
+{
+    public class OpenOrCloseAssembleGroupPanelEvent
+    {
+        public OpenOrCloseAssembleGroupPanelEvent() { }
+    }
+}
