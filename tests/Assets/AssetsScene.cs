@@ -2,7 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using System.Reflection;
+using System.Text;
 using CommonComponent;
 using FriendGraph;
 using TMPro;
@@ -73,6 +75,16 @@ namespace Tests.Assets
         {
             Transform t = Player.FindPath(path);
             return t != null && t.gameObject.activeInHierarchy;
+        }
+
+        /// <summary>Posts JSON to a route of the backend's web service; returns the answer's body.</summary>
+        protected static string Post(string route, string json)
+        {
+            using (HttpClient http = new HttpClient())
+            {
+                HttpResponseMessage response = http.PostAsync(Host.Program.BackendUrl + "/webservice/" + route, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+                return response.Content.ReadAsStringAsync().Result;
+            }
         }
 
         /// <summary>Types the user, room ID and password into the login screen and presses Login; true once signed in.</summary>

@@ -91,15 +91,6 @@ namespace Tests.Assets
             return btn.GetComponent<VRMeetingButtonController>().BtnState + " " + btn.GetComponent<GenieButtonMenuView>().HintKey;
         }
 
-        private string Post(string route, string json)
-        {
-            using (HttpClient http = new HttpClient())
-            {
-                HttpResponseMessage response = http.PostAsync(backend.Url + "/webservice/" + route, new StringContent(json, Encoding.UTF8, "application/json")).Result;
-                return response.Content.ReadAsStringAsync().Result;
-            }
-        }
-
         private void OpenPdf()
         {
             EventBus.TriggerEvent(new OpenPdfFileEvent("Report.pdf", "sharing/", null));
