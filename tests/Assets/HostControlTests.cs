@@ -79,7 +79,7 @@ namespace Tests.Assets
 
         private static string Locks(string userId)
         {
-            return Post("hostcontrol/individual", "{\"token\":\"room-1001\",\"slaveUserIds\":[\"" + userId + "\"]}");
+            return Post("hostcontrol/individual", "{\"token\":\"spc-lobby\",\"slaveUserIds\":[\"" + userId + "\"]}");
         }
 
         [Fact]
@@ -109,24 +109,24 @@ namespace Tests.Assets
 
             Do("click " + Panel + "/LockRoom");
             Until(() => Text(Panel + "/LockRoom/Label") == "Unlock all");
-            Assert.Contains("\"isLockEmoji\":true", Post("hostcontrol/status", "{\"token\":\"room-1001\"}"));
+            Assert.Contains("\"isLockEmoji\":true", Post("hostcontrol/status", "{\"token\":\"spc-lobby\"}"));
             Assert.NotNull(OtherGot(Code.AskToRefreshHostControlData));
             Assert.Equal(BtnState.Normal, State("Emoji"));
 
             Do("click " + Panel + "/LockRoom");
             Until(() => Text(Panel + "/LockRoom/Label") == "Lock all");
-            Assert.Equal("{}", Post("hostcontrol/status", "{\"token\":\"room-1001\"}"));
+            Assert.Equal("{}", Post("hostcontrol/status", "{\"token\":\"spc-lobby\"}"));
         }
 
         [Fact]
         public void MemberSeesTheHostsLocksOnItsTablet()
         {
-            Assert.Equal("{\"isLockShare\":true}", Post("hostcontrol/status/set", "{\"token\":\"room-1001\",\"hostCode\":\"h1001\",\"data\":\"{\\\"isLockShare\\\":true}\"}"));
+            Assert.Equal("{\"isLockShare\":true}", Post("hostcontrol/status/set", "{\"token\":\"spc-lobby\",\"hostCode\":\"h1001\",\"data\":\"{\\\"isLockShare\\\":true}\"}"));
             List<HostControlUpdateUiShareStatusEvent> shareStatus = Record<HostControlUpdateUiShareStatusEvent>();
             SignInWith("bob", "1001", "1234", "acc-alice", "Alice");
             Until(() => { EventBus.TriggerEvent(new HostControlUiRequestShareStatusEvent()); return shareStatus.Last().isBeLockedShare; });
 
-            string lockLaser = "{\"token\":\"room-1001\",\"slaveUserIds\":[\"acc-bob\"],\"isLock\":true,\"hostCode\":\"";
+            string lockLaser = "{\"token\":\"spc-lobby\",\"slaveUserIds\":[\"acc-bob\"],\"isLock\":true,\"hostCode\":\"";
             Assert.Equal("ERROR_HOST_CODE_INVALID", Post("hostcontrol/individual/isLockLaser", lockLaser + "1234\"}"));
             Post("hostcontrol/individual/isLockLaser", lockLaser + "h1001\"}");
             other.OpRaiseEvent((byte)Code.AskToRefreshHostControlData, null, new RaiseEventOptions(), SendOptions.SendReliable);
@@ -186,7 +186,7 @@ namespace Tests.Assets
         public void UserFromOutsideTheBuildingEntersTheSpaceAsAGuestWithoutSharing()
         {
             List<HostControlBeRequestedToLockShareEvent> shareLocks = Record<HostControlBeRequestedToLockShareEvent>();
-            Assert.True(SignIn("alice", "3003", "lab"));
+            Assert.True(SignIn("alice", "4004", "lab"));
             Until(() => shareLocks.Count == 1);
             Assert.True(shareLocks[0].isLock);
             Assert.True(VRMeetingDataManager.instance.UsersData.Me.IsGuest);

@@ -26,11 +26,6 @@ namespace Tests.Assets
         {
         }
 
-        private static Transform Head
-        {
-            get { return VRSystem.instance.HmdManager.CameraHeadObj.transform; }
-        }
-
         /// <summary>Signs in to the building's room (its scene loads) and opens the minimap from the tablet.</summary>
         private void OpenMinimap(string user)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Altatro.TALRATIX.OMC;
@@ -8,8 +9,9 @@ using VRMeeting.Data;
 namespace VRMeeting
 {
     /// <summary>
-    /// The organisation's rooms (container spaces and the spaces in them) by room token, with their type; whether the
-    /// user may enter a room, whether it is locked, and whether the user owns the room they are in.
+    /// The organisation's rooms (container spaces and the spaces in them) by room token, with their type; the buildings of
+    /// the user's organisation; whether the user may enter a room, whether it is locked, and whether the user owns the room
+    /// they are in.
     /// </summary>
     public class VRMeetingAltatroForBusinessManager : ManagerComponent<VRMeetingAltatroForBusinessManager>
     {
@@ -22,6 +24,16 @@ namespace VRMeeting
         public IEnumerable<OrgMeetingAndTypeModel> OrgMeetings
         {
             get { return orgMeetings.Values; }
+        }
+
+        /// <summary>The buildings of the user's organisation (UsersData.Me.Profile.OrgId) among the retrieved rooms, by room token.</summary>
+        public Dictionary<string, OrgMeetingAndTypeModel> ContainerMeetings
+        {
+            get
+            {
+                string orgId = VRMeetingDataManager.instance.UsersData.Me.Profile.OrgId;
+                return orgMeetings.Values.Where(m => m.orgId == orgId && m.orgMeetingType == ORG_MEETING_CONTAINER).ToDictionary(m => m.roomToken);
+            }
         }
 
         /// <summary>The buildings the user is a member of, by id: in a space of another building the user is a guest.</summary>
@@ -67,6 +79,17 @@ namespace VRMeeting
                 IsRetrievingOrgMeetingTypeByCurrentRoomToken = false;
                 onFailed(error);
             }));
+        }
+
+        /// <summary>
+        /// Retrieves the rooms and answers those of the user's organisation (UsersData.Me.Profile.OrgId as it is at the
+        /// call) as an OrgMeetingAndTypeModels in JSON.
+        /// </summary>
+        public void RetrieveContainerMeetings(Action<string> onSuccess, Action<string> onFailed)
+        {
+            string orgId = VRMeetingDataManager.instance.UsersData.Me.Profile.OrgId;
+            RetrieveOrgMeetings(() => onSuccess?.Invoke(JsonUtility.ToJson(new OrgMeetingAndTypeModels { meetings = orgMeetings.Values.Where(m => m.orgId == orgId).ToArray() })),
+                error => onFailed?.Invoke(error));
         }
 
         public OrgMeetingAndTypeModel GetOrgMeetingData(string roomToken)

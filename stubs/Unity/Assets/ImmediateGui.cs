@@ -18,7 +18,7 @@ namespace UnityEngine
         }
     }
 
-    public static class GUILayout
+    public static partial class GUILayout
     {
         public static bool Button(string text)
         {

@@ -61,7 +61,6 @@ namespace VRMeeting.HostControl
 
         private void OnEnable()
         {
-            StartListeningTalratixEvent();
             EventBus.StartListeningEvent<CaptionMeetingStateUpdateEvent>(OnTranscribeStateUpdateEvent);
             EventBus.StartListeningEvent<TalratixHandleGuestToContainerEvent>(OnTalratixHandleGuestToContainerEvent);
             EventBus.StartListeningEvent<VRMeetingMultiplayerHostControlBeAssignedCoHostEvent>(OnBeAssignedCoHostEvent);
@@ -74,6 +73,7 @@ namespace VRMeeting.HostControl
             EventBus.StartListeningEvent<HostControlRetrieveIndUserDataEvent>(OnHostControlRetrieveIndUserDataEvent);
             EventBus.StartListeningEvent<HostControlUiRequestShareStatusEvent>(OnHostControlUiRequestShareStatusEvent);
             EventBus.StartListeningEvent<NORVATECHostControlCheckHostCodeEvent>(OnNORVATECHostControlCheckHostCodeEvent);
+            StartListeningTalratixEvent();
 
             OnHostControlRetrieveIndUserDataEvent(null);
         }

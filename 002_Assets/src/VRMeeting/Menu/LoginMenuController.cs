@@ -3,17 +3,20 @@ using SmartLocalization;
 using UnityEngine;
 using VRMeeting.AddressBook;
 using VRMeeting.Altatro.BusinessCommunity;
+using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Data;
 using VRMeeting.Events.UI;
 using VRMeeting.Multiplayer;
+using VRMeeting.Users;
 
 namespace VRMeeting.Menu
 {
     /// <summary>
     /// The login screen: the user name, room ID and password the user enters, checked by the meeting web service.
     /// A sign-in keeps the user, the account's token and the room for the rest of the app, opens the account's
-    /// FriendGraph session and business community, joins the meeting room, reads the organisation's rooms (whether the
-    /// room is a container space) and closes the screen; a refusal shows the view's error text.
+    /// FriendGraph session and business community, joins the meeting room, keeps the user's business account (their OMC
+    /// record, their organisations' rooms, the room's organisation and whether the room is a container space) and closes
+    /// the screen; a refusal shows the view's error text.
     /// </summary>
     public class LoginMenuController : MenuController
     {
@@ -101,9 +104,33 @@ namespace VRMeeting.Menu
             VRMeetingTALRATIXCommunityManager.instance.InitBusinessFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.GetIsUserAgreeUseCommunityService(VRMeetingTALRATIXCommunityManager.instance.RetrieveCurrentUser);
             VRMeetingMultiplayerManager.instance.JoinRoom(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
-            ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.RetrieveOrgMeetings(() => VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.isContainer = ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.IsMeetingOrgTypeContainer(result.token), Debug.LogWarning);
 
-            Close();
+            // The business account before the room opens: the user's OMC record (their organisations), then their organisations' rooms.
+            ManagerComponent<VRMeetingVFBOMCManager>.Instance.GetUserInfoByAccountId(new[] { result.accountId }, OnGetUserInfoComplete, error => RetrieveOrgMeetings());
+        }
+
+        private void OnGetUserInfoComplete(TalratixUserInfos infos)
+        {
+            User me = VRMeetingDataManager.instance.UsersData.Me;
+            me.MyTalratixUserInfo = infos.members.Find(info => info.acc_id == me.Profile.Id);
+            RetrieveOrgMeetings();
+        }
+
+        /// <summary>The room's organisation is the one whose rooms hold its token (none for a room of no organisation).</summary>
+        private void RetrieveOrgMeetings()
+        {
+            VRMeetingAltatroForBusinessManager business = ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance;
+            business.RetrieveOrgMeetings(() =>
+            {
+                User me = VRMeetingDataManager.instance.UsersData.Me;
+                FileRoomData room = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData;
+                OrgMeetingAndTypeModel meeting = business.GetOrgMeetingData(room.token);
+                TalratixOrgInfoBasic org = meeting != null && me.MyTalratixUserInfo != null ? me.MyTalratixUserInfo.org.Find(o => o.org_id == meeting.orgId) : null;
+                me.Profile.OrgId = meeting != null ? meeting.orgId : null;
+                me.Profile.OrgName = org != null ? org.name : null;
+                room.isContainer = business.IsMeetingOrgTypeContainer(room.token);
+                Close();
+            }, error => Close());
         }
 
         private void OnLoginFailed(string error)

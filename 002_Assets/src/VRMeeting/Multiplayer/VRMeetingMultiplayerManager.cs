@@ -51,6 +51,7 @@ namespace VRMeeting.Multiplayer
             AskToRefreshHostControlData,
             AssignCoHost,
             UnAssignCoHost,
+            StandingHeightUpdate,
             Play3DModel = 101,
             AskToRefresh3DModelData
         }
@@ -438,6 +439,12 @@ namespace VRMeeting.Multiplayer
             PlayerInfo info = new PlayerInfo { playerId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id };
             info.properties[IsGuestKey] = VRMeetingDataManager.instance.UsersData.Me.IsGuest;
             return info;
+        }
+
+        /// <summary>Tells the others my calibrated headset heights (m), standing and sitting.</summary>
+        public void SendStandingHeightUpdateMessage(float standPoseHmdHeight, float sitPoseHmdHeight)
+        {
+            Send(MessageCode.StandingHeightUpdate, NetworkTargets.OTHERS, false, standPoseHmdHeight, sitPoseHmdHeight);
         }
 
         /// <summary>Keeps what is shared now in the room (null removes it) for whoever joins later.</summary>

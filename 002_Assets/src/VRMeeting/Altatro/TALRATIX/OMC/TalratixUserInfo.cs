@@ -9,6 +9,8 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
     [Serializable]
     public class TalratixUserInfo : TalratixUserInfoBasic
     {
+        public string job_title;
+
         public List<TalratixOrgInfoBasic> org = new List<TalratixOrgInfoBasic>();
     }
 }
