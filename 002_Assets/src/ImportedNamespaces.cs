@@ -8,11 +8,13 @@ namespace UiLibrary { internal static class ImportedNamespace { } }
 namespace VRMeeting.ALTATROAssistant { internal static class ImportedNamespace { } }
 namespace VRMeeting.Account { internal static class ImportedNamespace { } }
 namespace VRMeeting.Adapters { internal static class ImportedNamespace { } }
+namespace VRMeeting.Altatro.CAdapt { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.GroupInvite { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.Presenter { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.TALRATIX.NNC { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.TALRATIX.NNC.ScriptableObjects { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.TALRATIX.Storage { internal static class ImportedNamespace { } }
+namespace VRMeeting.Altatro.TALRATIX.UOM { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.UI { internal static class ImportedNamespace { } }
 namespace VRMeeting.AltatroHomeUI { internal static class ImportedNamespace { } }
 namespace VRMeeting.Annotation { internal static class ImportedNamespace { } }
@@ -23,7 +25,9 @@ namespace VRMeeting.Events.Common { internal static class ImportedNamespace { } 
 namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.Multiplayer.HeadReset { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.Multiplayer.PointAndTeleport { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.MultiplayerAudio { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.NORVATEC.UI { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.TalratixOrgMeetingEvents { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.VRM { internal static class ImportedNamespace { } }
 namespace VRMeeting.FbxLoader { internal static class ImportedNamespace { } }
 namespace VRMeeting.FileRoom { internal static class ImportedNamespace { } }
@@ -34,11 +38,13 @@ namespace VRMeeting.Language { internal static class ImportedNamespace { } }
 namespace VRMeeting.Loading { internal static class ImportedNamespace { } }
 namespace VRMeeting.Logger { internal static class ImportedNamespace { } }
 namespace VRMeeting.MeetingRoom { internal static class ImportedNamespace { } }
+namespace VRMeeting.MultiplayerAudio { internal static class ImportedNamespace { } }
 namespace VRMeeting.NORVATEC.UI.Panel.MeetingOptions { internal static class ImportedNamespace { } }
 namespace VRMeeting.NORVATEC.UI.Panel.PA { internal static class ImportedNamespace { } }
 namespace VRMeeting.PointAndTeleport.Pentelut { internal static class ImportedNamespace { } }
 namespace VRMeeting.PopupMessage { internal static class ImportedNamespace { } }
 namespace VRMeeting.Recorder { internal static class ImportedNamespace { } }
+namespace VRMeeting.RemoteDesktop { internal static class ImportedNamespace { } }
 namespace VRMeeting.RenderUnit { internal static class ImportedNamespace { } }
 namespace VRMeeting.SessionEvents { internal static class ImportedNamespace { } }
 namespace VRMeeting.Streaming { internal static class ImportedNamespace { } }
@@ -46,6 +52,8 @@ namespace VRMeeting.Thumbnail { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.Lobby { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomInfo { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomMember { internal static class ImportedNamespace { } }
+namespace VRMeeting.UnityPortal.VRMeetingSharableContent { internal static class ImportedNamespace { } }
+namespace VRMeeting.UserGeneratedContent { internal static class ImportedNamespace { } }
 namespace VRMeeting.Utils { internal static class ImportedNamespace { } }
 namespace VRMeeting.VOIP { internal static class ImportedNamespace { } }
 namespace VRMeeting.VPersona { internal static class ImportedNamespace { } }

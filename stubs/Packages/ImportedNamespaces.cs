@@ -5,8 +5,11 @@ namespace Avataaars { internal static class ImportedNamespace { } }
 namespace Avataaars.Spanels { internal static class ImportedNamespace { } }
 namespace AvatarSDK.MetaPerson.Loader { internal static class ImportedNamespace { } }
 namespace BRARIBEX.UnityPlugin.VRModuleManagement { internal static class ImportedNamespace { } }
+namespace SimpleJSON { internal static class ImportedNamespace { } }
+namespace TriLibCore.Extensions { internal static class ImportedNamespace { } }
 namespace UniRx { internal static class ImportedNamespace { } }
 namespace UniRx.Triggers { internal static class ImportedNamespace { } }
+namespace UnityEngine.SceneManagement { internal static class ImportedNamespace { } }
 namespace ViveSR.SpatialAnchor { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Eye { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Lip { internal static class ImportedNamespace { } }

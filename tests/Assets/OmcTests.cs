@@ -61,7 +61,7 @@ namespace Tests.Assets
             Assert.False(Call<TalratixUserIsSpaceMember>((ok, fail) => Omc.IsUserSpaceMember("acc-dave", "spc-lobby", false, ok, fail)).is_member);
             TalratixUserInfos byId = Call<TalratixUserInfos>((ok, fail) => Omc.GetUserInfoByAccountId(new[] { "acc-bob", "acc-dave" }, ok, fail));
             Assert.Equal(new[] { "Bob", "Dave" }, byId.members.Select(m => m.name));
-            Assert.Equal("Contoso", Call<TalratixOrgInfo>((ok, fail) => Omc.GetOrgInfo("org-2", ok, fail)).name);
+            Assert.Equal("Contoso", Call<TalratixOrgInfo>((ok, fail) => Omc.GetOrgInfo("org-2", ok, fail)).info.name);
         }
 
         [Fact]

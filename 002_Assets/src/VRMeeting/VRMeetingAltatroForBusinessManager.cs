@@ -109,6 +109,11 @@ namespace VRMeeting
             return GetOrgMeetingType(roomToken) == ORG_MEETING_CONTAINER;
         }
 
+        public bool IsMeetingOrgTypeDynamic(string roomToken)
+        {
+            return GetOrgMeetingType(roomToken) == ORG_MEETING_DYNAMIC;
+        }
+
         public bool IsSelfCurrentRoomOwner()
         {
             return VRMeetingDataManager.instance.UsersData.Me.IsHost;

@@ -9,6 +9,7 @@ namespace VRMeeting
         GenieMovieMenuController,
         GeniePicMenuController,
         NoteDevice,
-        TALRATIXCommunityManager
+        TALRATIXCommunityManager,
+        TelemetryManager
     }
 }

@@ -19,6 +19,8 @@ namespace VRMeeting
 
         public PersonalSavedData PersonalSavedData { get; } = new PersonalSavedData();
 
+        public IPData IPData { get; } = new IPData();
+
         private void Awake()
         {
             instance = this;

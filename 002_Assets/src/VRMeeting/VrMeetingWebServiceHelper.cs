@@ -217,6 +217,12 @@ namespace VRMeeting
             }
         }
 
+        /// <summary>Keeps a telemetry or BI event at the web service's telemetry route.</summary>
+        public void SendTelemetryEventRequest(Telemetry.TelemetryEventData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("telemetry/event", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
         #region Host control
         /// <summary>The room's host-control status (a HostControlStatusData as JSON).</summary>
         public void GetHostControlDataRequest(GetHostControlInputModel inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)

@@ -7,5 +7,10 @@ namespace VRMeeting
     /// </summary>
     public class WebRequestManager : ManagerComponent<WebRequestManager>
     {
+        /// <summary>The server the user signs in to (the web service's address).</summary>
+        public string GetCurrentSelectedLoginServerLocation()
+        {
+            return VrMeetingWebServiceHelper.WebServiceUrl;
+        }
     }
 }

@@ -62,7 +62,7 @@ namespace Backend.Omc
             api["user/get_data_collect"] = (caller, body) => User(caller)["data_collect"]?.DeepClone() ?? new JsonArray();
             api["user/send_mail"] = (caller, body) => Keep("mails", body, caller);
             api["user/send_mail_template"] = (caller, body) => Keep("mails", body, caller);
-            api["org/info"] = (caller, body) => new JsonObject { ["org_id"] = body["org_id"]?.DeepClone(), ["name"] = Find("orgs", (string)body["org_id"])["name"]?.DeepClone() };
+            api["org/info"] = (caller, body) => new JsonObject { ["info"] = new JsonObject { ["org_id"] = body["org_id"]?.DeepClone(), ["name"] = Find("orgs", (string)body["org_id"])["name"]?.DeepClone() } };
             api["org/members"] = (caller, body) => new JsonObject
             {
                 ["org_members"] = Array(Users().Where(u => OrgRoles(u, (string)body["org_id"]) != null).Select(u => MemberBasic(u, OrgRoles(u, (string)body["org_id"]))))

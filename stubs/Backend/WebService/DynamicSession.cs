@@ -13,7 +13,8 @@ namespace Backend
         /// Sessions of the seed, their times given in minutes from the server's start. validate_id_and_code answers
         /// "invalid" unless the ID exists and the code is its host or participant code; else the session with its times.
         /// retrieve_time_period answers the sessions of a room token that overlap a period (Unix seconds) with their id
-        /// (the ID as a number); retrieve_validate_user the accounts invited to a session (its validAccounts).
+        /// (the ID as a number); retrieve_validate_user the accounts invited to a session (its validAccounts), and
+        /// retrieve_user_validation "valid" when the account is one of them, else "invalid".
         /// </summary>
         private static void MapDynamicSession(WebApplication app, JsonNode seed)
         {
@@ -46,6 +47,12 @@ namespace Backend
                 JsonObject session = sessions.FirstOrDefault(s => (long)s["id"] == (long)input["sessionId"]);
                 JsonNode[] accounts = (session?["validAccounts"]?.AsArray() ?? new JsonArray()).Select(a => (JsonNode)new JsonObject { ["accountId"] = (string)a }).ToArray();
                 return Results.Json(new JsonObject { ["validAccounts"] = new JsonArray(accounts) });
+            });
+            app.MapPost("/webservice/talratix/dynamicsession/retrieve_user_validation", (JsonNode input) =>
+            {
+                JsonObject session = sessions.FirstOrDefault(s => (long)s["id"] == (long)input["sessionId"]);
+                bool valid = session?["validAccounts"]?.AsArray().Any(a => (string)a == (string)input["accountId"]) ?? false;
+                return Results.Text(valid ? "\"valid\"" : "\"invalid\"", "application/json");
             });
         }
     }

@@ -17,6 +17,7 @@ namespace Backend
             MapContentRoomModels(app);
             MapOrgMeeting(app, seed.Root["omc"]);
             MapHostControl(app, seed?["login"]);
+            MapTelemetry(app);
         }
     }
 }

@@ -11,6 +11,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { lock (s_Values) s_Values[key] = value; }
         public static void SetString(string key, string value) { lock (s_Values) s_Values[key] = value ?? ""; }
 
+        public static bool HasKey(string key) { lock (s_Values) return s_Values.ContainsKey(key); }
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue)
         {

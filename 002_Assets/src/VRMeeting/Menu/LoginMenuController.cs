@@ -5,8 +5,10 @@ using VRMeeting.AddressBook;
 using VRMeeting.Altatro.BusinessCommunity;
 using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Data;
+using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.Multiplayer;
+using VRMeeting.SessionState;
 using VRMeeting.Users;
 
 namespace VRMeeting.Menu
@@ -100,6 +102,7 @@ namespace VRMeeting.Menu
             VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = result.roomId, token = result.token, customScene = result.customScene };
             VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData { IsHost = result.isHost, AuthenticationCode = result.hostCode };
             SocialManager.instance.SetSignInAccount(result.accountId, result.accessToken);
+            EventBus.TriggerEvent(new StateToChangeEvent(States.LogIn));
             VRMeetingAddressBookDataManager.instance.InitFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.InitBusinessFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.GetIsUserAgreeUseCommunityService(VRMeetingTALRATIXCommunityManager.instance.RetrieveCurrentUser);
@@ -129,8 +132,15 @@ namespace VRMeeting.Menu
                 me.Profile.OrgId = meeting != null ? meeting.orgId : null;
                 me.Profile.OrgName = org != null ? org.name : null;
                 room.isContainer = business.IsMeetingOrgTypeContainer(room.token);
-                Close();
-            }, error => Close());
+                OpenRoom();
+            }, error => OpenRoom());
+        }
+
+        /// <summary>The room opens: the app is in the meeting.</summary>
+        private void OpenRoom()
+        {
+            EventBus.TriggerEvent(new StateToChangeEvent(States.InMeeting));
+            Close();
         }
 
         private void OnLoginFailed(string error)

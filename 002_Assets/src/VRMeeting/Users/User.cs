@@ -15,6 +15,11 @@ namespace VRMeeting.Users
 
         public bool IsGuest { get; set; }
 
+        /// <summary>The headset the user runs the app on, and how its controllers are tracked.</summary>
+        public CommonComponent.VRHeadSetDevice HeadSetDevice { get; set; }
+
+        public UserDeviceTrackingMethod ControllerTrackingMethod { get; set; }
+
         public TalratixUserInfo MyTalratixUserInfo { get; set; }
 
         /// <summary>The headset's height (m) when the user stands and when they sit, as calibration keeps them.</summary>

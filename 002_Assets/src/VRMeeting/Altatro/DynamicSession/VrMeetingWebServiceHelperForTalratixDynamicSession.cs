@@ -24,5 +24,12 @@ namespace VRMeeting.Altatro.DynamicSession
         {
             VRMeetingDataManager.instance.StartCoroutine(SendJsonRequest("talratix/dynamicsession/retrieve_validate_user", input, onComplete, onFailed));
         }
+
+        /// <summary>Answers "valid" (quoted) when the signed-in user is invited to the session, else "invalid".</summary>
+        public void RetrieveUserValidationOfDynamicSessionRequest(RetrieveUserValidationStatusInputModel input, Action<string> onComplete, Action<string> onFailed)
+        {
+            input.accountId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
+            VRMeetingDataManager.instance.StartCoroutine(SendJsonRequest("talratix/dynamicsession/retrieve_user_validation", input, onComplete, onFailed));
+        }
     }
 }

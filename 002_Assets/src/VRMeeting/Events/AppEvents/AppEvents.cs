@@ -7,7 +7,20 @@ namespace VRMeeting.Events.AppEvents
     {
         public enum LeaveRoomCause
         {
-            LeaveButton
+            LeaveButton,
+            Unknown,
+            BeKicked,
+            CloseApp,
+            Disconnect,
+            VoiceDisconnect,
+            NeedReLogin,
+            OwnerLeft,
+            OwnerDisconnect,
+            SuspendTimeOut,
+            Portal,
+            Visit,
+            BeInvited,
+            SignOut
         }
 
         public readonly LeaveRoomCause cause;
@@ -27,5 +40,10 @@ namespace VRMeeting.Events.AppEvents
         {
             stateToTransit = (int)state;
         }
+    }
+
+    /// <summary>The app gained or lost the input focus.</summary>
+    public class InputFocusChangedEvent
+    {
     }
 }

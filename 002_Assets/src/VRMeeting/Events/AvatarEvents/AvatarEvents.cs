@@ -21,4 +21,9 @@ namespace VRMeeting.Events.AvatarEvents
             this.isLocal = isLocal;
         }
     }
+
+    /// <summary>The user's own avatar was made for the first time since the app started.</summary>
+    public class FirstTimeCreateSelfAvatarEvent
+    {
+    }
 }

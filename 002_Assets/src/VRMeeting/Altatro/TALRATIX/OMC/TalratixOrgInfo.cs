@@ -3,13 +3,11 @@ using System;
 namespace VRMeeting.Altatro.TALRATIX.OMC
 {
     /// <summary>
-    /// An organisation.
+    /// An organisation as org/info returns it.
     /// </summary>
     [Serializable]
     public class TalratixOrgInfo
     {
-        public string org_id;
-
-        public string name;
+        public TalratixOrgInfoBasic info;
     }
 }
