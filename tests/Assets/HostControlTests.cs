@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using CommonComponent;
 using ExitGames.Client.Photon;
 using Photon.Pun;
@@ -8,9 +9,11 @@ using Photon.Realtime;
 using Tests.FriendGraph;
 using UnityEngine;
 using VRMeeting;
+using VRMeeting.Events.Caption;
 using VRMeeting.Events.HostControl;
 using VRMeeting.HostControl;
 using VRMeeting.Menu;
+using VRMeeting.Notification;
 using Xunit;
 using Code = VRMeeting.Multiplayer.VRMeetingMultiplayerManager.MessageCode;
 using Object = UnityEngine.Object;
@@ -19,7 +22,7 @@ using Player = UnityEngine.StandIn.Player;
 namespace Tests.Assets
 {
     /// <summary>
-    /// Host control (MS10-MS12, MS27) after sign-in over the backend stand-in: the host's locks from the tablet's
+    /// Host control (MS10-MS13, MS27) after sign-in over the backend stand-in: the host's locks from the tablet's
     /// HostControl panel and what a member's tablet shows of them (MN3), the room's host code, co-hosts, owners and guests
     /// of the organisation's rooms, the dynamic session's hosts, the debug GUI's panels. The room's other member is a
     /// client of the in-process Photon room.
@@ -194,6 +197,40 @@ namespace Tests.Assets
             Until(() => Logged("SetGuestEnterSpace complete"));
             Assert.NotEqual("lab-host", VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.AuthenticationCode);
             Assert.Contains("\"isLockShare\":true", Post("hostcontrol/individual", "{\"token\":\"spc-lab\",\"slaveUserIds\":[\"acc-alice\"]}"));
+        }
+
+        /// <summary>The transcription state as CaptionManager keeps it, and its update event.</summary>
+        private static void Transcribe(CaptionManager captions, bool isMeeting, string userId, string userName)
+        {
+            foreach ((string field, object value) in new (string, object)[] { ("isMeeting", isMeeting), ("startMeetingUserId", userId), ("startMeetingUserName", userName) })
+            {
+                typeof(CaptionManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(captions, value);
+            }
+            EventBus.TriggerEvent(new CaptionMeetingStateUpdateEvent());
+        }
+
+        [Fact]
+        public void TranscriptionNoticeTellsWhoStartedItAndTheHostThatItStopped()
+        {
+            Assert.True(SignIn("alice", "1001", "1234"));
+            typeof(VRSystem).GetField("isNonVRMode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(VRSystem.instance, false);
+            CaptionManager captions = CaptionManager.instance ?? new GameObject("CaptionManager").AddComponent<CaptionManager>();
+            List<CreateOmniCommonNotificationEvent> notices = Record<CreateOmniCommonNotificationEvent>();
+
+            Transcribe(captions, true, "acc-bob", "Bob");
+            Assert.Equal("Bob started transcribing this meeting.", notices.Last().message);
+            Assert.True(IsActive("TranscribeToast(Clone)"));
+            Transcribe(captions, false, "", "");
+            Assert.Equal((OmniCommonNotificationView.NotificationIcon.Email, "Transcription stopped."), (notices.Last().icon, notices.Last().message));
+            Assert.Equal("Transcription stopped.", Text("TranscribeToast(Clone)/Message"));
+            Player.Run(3.5f);
+            Assert.Null(Player.FindPath("TranscribeToast(Clone)"));
+
+            VRMeetingDataManager.instance.UsersData.Me.IsHost = false;
+            Transcribe(captions, true, "acc-alice", "Alice");
+            Assert.Equal("You started transcribing this meeting.", notices.Last().message);
+            Transcribe(captions, false, "", "");
+            Assert.Equal(3, notices.Count);
         }
 
         [Fact]
