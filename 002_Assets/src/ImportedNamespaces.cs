@@ -2,6 +2,8 @@
 // empty marker so that the using directives compile. A namespace leaves this list once a real type lives in it.
 namespace ClientCommon { internal static class ImportedNamespace { } }
 namespace CommonComponent.VRUI { internal static class ImportedNamespace { } }
+namespace CommonUtility { internal static class ImportedNamespace { } }
+namespace ControllerCode { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Authentication { internal static class ImportedNamespace { } }
 namespace Events.EventArguments.Room { internal static class ImportedNamespace { } }
 namespace UiLibrary { internal static class ImportedNamespace { } }
@@ -20,27 +22,33 @@ namespace VRMeeting.AltatroHomeUI { internal static class ImportedNamespace { } 
 namespace VRMeeting.Annotation { internal static class ImportedNamespace { } }
 namespace VRMeeting.Avatar { internal static class ImportedNamespace { } }
 namespace VRMeeting.AvatarPlatform.CustomerService { internal static class ImportedNamespace { } }
+namespace VRMeeting.Core { internal static class ImportedNamespace { } }
 namespace VRMeeting.Dialog { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.Avatars { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.Common { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.InteractableEvent { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.Multiplayer.HeadReset { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.Multiplayer.PointAndTeleport { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.MultiplayerAudio { internal static class ImportedNamespace { } }
-namespace VRMeeting.Events.NORVATEC.UI { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.Settings { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.TalratixOrgMeetingEvents { internal static class ImportedNamespace { } }
+namespace VRMeeting.Events.VR { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.VRM { internal static class ImportedNamespace { } }
 namespace VRMeeting.FbxLoader { internal static class ImportedNamespace { } }
 namespace VRMeeting.FileRoom { internal static class ImportedNamespace { } }
 namespace VRMeeting.FileRoom.Altatro { internal static class ImportedNamespace { } }
 namespace VRMeeting.GraphDefineVariable { internal static class ImportedNamespace { } }
 namespace VRMeeting.HMD { internal static class ImportedNamespace { } }
+namespace VRMeeting.Helper { internal static class ImportedNamespace { } }
 namespace VRMeeting.Language { internal static class ImportedNamespace { } }
 namespace VRMeeting.Loading { internal static class ImportedNamespace { } }
 namespace VRMeeting.Logger { internal static class ImportedNamespace { } }
 namespace VRMeeting.MeetingRoom { internal static class ImportedNamespace { } }
 namespace VRMeeting.MultiplayerAudio { internal static class ImportedNamespace { } }
+namespace VRMeeting.NORVATEC.UI.Helper { internal static class ImportedNamespace { } }
 namespace VRMeeting.NORVATEC.UI.Panel.MeetingOptions { internal static class ImportedNamespace { } }
 namespace VRMeeting.NORVATEC.UI.Panel.PA { internal static class ImportedNamespace { } }
+namespace VRMeeting.Photon { internal static class ImportedNamespace { } }
 namespace VRMeeting.PointAndTeleport.Pentelut { internal static class ImportedNamespace { } }
 namespace VRMeeting.PopupMessage { internal static class ImportedNamespace { } }
 namespace VRMeeting.Recorder { internal static class ImportedNamespace { } }
@@ -49,6 +57,7 @@ namespace VRMeeting.RenderUnit { internal static class ImportedNamespace { } }
 namespace VRMeeting.SessionEvents { internal static class ImportedNamespace { } }
 namespace VRMeeting.Streaming { internal static class ImportedNamespace { } }
 namespace VRMeeting.Thumbnail { internal static class ImportedNamespace { } }
+namespace VRMeeting.ToastNotification { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.Lobby { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomInfo { internal static class ImportedNamespace { } }
 namespace VRMeeting.UI.RoomMember { internal static class ImportedNamespace { } }
@@ -58,4 +67,5 @@ namespace VRMeeting.Utils { internal static class ImportedNamespace { } }
 namespace VRMeeting.VOIP { internal static class ImportedNamespace { } }
 namespace VRMeeting.VPersona { internal static class ImportedNamespace { } }
 namespace VRMeeting.WebAPI { internal static class ImportedNamespace { } }
+namespace VRMeeting.Widgets { internal static class ImportedNamespace { } }
 namespace VRMeeting.XDim.RecordSystem { internal static class ImportedNamespace { } }

@@ -189,7 +189,7 @@ namespace Tests.Assets
         public void UserFromOutsideTheBuildingEntersTheSpaceAsAGuestWithoutSharing()
         {
             List<HostControlBeRequestedToLockShareEvent> shareLocks = Record<HostControlBeRequestedToLockShareEvent>();
-            Assert.True(SignIn("alice", "4004", "lab"));
+            Assert.True(SignIn("alice", "6006", "lab"));
             Until(() => shareLocks.Count == 1);
             Assert.True(shareLocks[0].isLock);
             Assert.True(VRMeetingDataManager.instance.UsersData.Me.IsGuest);

@@ -24,5 +24,8 @@ namespace VRMeeting
 
         /// <summary>The room's host code, given to its host.</summary>
         public string hostCode;
+
+        /// <summary>The account's plan.</summary>
+        public ESyncPaidType paidType;
     }
 }

@@ -24,6 +24,15 @@ namespace VRMeeting
             onFailed?.Invoke("No avatar snapshot in the cache");
         }
 
+        /// <summary>
+        /// The snapshot of a user's avatar (with its gender and whether it is a default one). Snapshots are taken by the
+        /// avatar system, which this fragment does not hold: there is none to give, and the caller shows its default.
+        /// </summary>
+        public void LoadAvatarSnapshot(Users.User user, Action<Texture2D, int, bool> onLoaded, Action<string> onFailed)
+        {
+            onFailed?.Invoke("No avatar snapshot of " + user.Profile.Id);
+        }
+
         /// <summary>Shows the avatar picture with the material (its main texture).</summary>
         public static void SetupAvatarTexture(Texture2D texture, Material material, int genderIdx, bool isDefaultAvatar)
         {

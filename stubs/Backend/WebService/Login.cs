@@ -46,7 +46,11 @@ namespace Backend
                     token = (string)room["token"] ?? roomTokens.GetOrAdd((string)room["roomId"], id => Guid.NewGuid().ToString("N")),
                     customScene = (string)room["customScene"],
                     isHost = (string)room["host"] == accountId,
-                    hostCode = (string)room["host"] == accountId ? (string)room["hostCode"] : null
+                    hostCode = (string)room["host"] == accountId ? (string)room["hostCode"] : null,
+                    isPersonal = (bool?)room["isPersonal"] ?? false,
+                    isPersonalOffice = (bool?)room["isPersonalOffice"] ?? false,
+                    permanentPublicWindows = (bool?)room["permanentPublicWindows"] ?? false,
+                    paidType = (string)user["paidType"] ?? "Free"
                 });
             });
         }

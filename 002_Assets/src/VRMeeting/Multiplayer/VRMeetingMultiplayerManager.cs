@@ -52,6 +52,13 @@ namespace VRMeeting.Multiplayer
             AssignCoHost,
             UnAssignCoHost,
             StandingHeightUpdate,
+            NORVATECPublishContentWindow,
+            NORVATECUnpublishContentWindow,
+            NORVATECChangeContentWindowScale,
+            NORVATECChangeContentWindowTransform,
+            NORVATECRequestControlContentWindow,
+            NORVATECUnrequestControlContentWindow,
+            NORVATECRejectRequestControlContentWindow,
             Play3DModel = 101,
             AskToRefresh3DModelData
         }
@@ -114,9 +121,12 @@ namespace VRMeeting.Multiplayer
             object presenter;
             PhotonNetwork.CurrentRoom.CustomProperties.TryGetValue(PresenterKey, out presenter);
             currentPresenterId = presenter as string ?? string.Empty;
-            foreach (Photon.Realtime.Player player in PhotonNetwork.CurrentRoom.Players.Values.Where(p => p.UserId != PhotonNetwork.NetworkingClient.UserId))
+            foreach (global::Photon.Realtime.Player player in PhotonNetwork.CurrentRoom.Players.Values)
             {
-                AddOnlineUser(player);
+                if (player.UserId != VRMeetingDataManager.instance.UsersData.Me.Profile.Id)
+                {
+                    AddOnlineUser(player);
+                }
             }
             EventBus.TriggerEvent(new PlayerJoinedRoomEvent(false));
         }
@@ -126,14 +136,14 @@ namespace VRMeeting.Multiplayer
             EventBus.TriggerEvent(new PlayerLeftRoomEvent());
         }
 
-        public override void OnPlayerEnteredRoom(Photon.Realtime.Player newPlayer)
+        public override void OnPlayerEnteredRoom(global::Photon.Realtime.Player newPlayer)
         {
             Debug.Log("[VRMeetingMultiplayerManager][OnPlayerEnteredRoom] " + newPlayer.UserId);
             AddOnlineUser(newPlayer);
             EventBus.TriggerEvent(new OtherPlayerJoinedRoomEvent());
         }
 
-        public override void OnPlayerLeftRoom(Photon.Realtime.Player otherPlayer)
+        public override void OnPlayerLeftRoom(global::Photon.Realtime.Player otherPlayer)
         {
             Debug.Log("[VRMeetingMultiplayerManager][OnPlayerLeftRoom] " + otherPlayer.UserId);
             User user = new User();
@@ -143,13 +153,13 @@ namespace VRMeeting.Multiplayer
             EventBus.TriggerEvent(new OtherPlayerLeftRoomEvent(user));
         }
 
-        /// <summary>Keeps the room's other players as the users online with me.</summary>
-        private static void AddOnlineUser(Photon.Realtime.Player player)
+        /// <summary>A member of the room is a user online with the signed-in one.</summary>
+        private static void AddOnlineUser(global::Photon.Realtime.Player player)
         {
             User user = new User();
             user.Profile.Id = player.UserId;
             user.Profile.Name = player.NickName;
-            VRMeetingDataManager.instance.UsersData.AddOnlineUser(user);
+            VRMeetingDataManager.instance.UsersData.SetOnlineUser(user);
         }
 
         public override void OnRoomPropertiesUpdate(Hashtable propertiesThatChanged)
@@ -175,7 +185,7 @@ namespace VRMeeting.Multiplayer
 
         public void OnEvent(EventData photonEvent)
         {
-            Photon.Realtime.Player sender = PhotonNetwork.InRoom ? PhotonNetwork.CurrentRoom.GetPlayer(photonEvent.Sender) : null;
+            global::Photon.Realtime.Player sender = PhotonNetwork.InRoom ? PhotonNetwork.CurrentRoom.GetPlayer(photonEvent.Sender) : null;
             string senderId = sender != null ? sender.UserId : string.Empty;
             bool fromOther = senderId != VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
             Debug.Log("[VRMeetingMultiplayerManager][OnEvent] " + (MessageCode)photonEvent.Code + " from " + senderId);
@@ -210,6 +220,15 @@ namespace VRMeeting.Multiplayer
                     break;
                 case MessageCode.HideSpectatorCamera:
                     EventBus.TriggerEvent(new OtherPlayerHideSpectatorCameraEvent(senderId));
+                    break;
+                case MessageCode.NORVATECPublishContentWindow:
+                case MessageCode.NORVATECUnpublishContentWindow:
+                case MessageCode.NORVATECChangeContentWindowScale:
+                case MessageCode.NORVATECChangeContentWindowTransform:
+                case MessageCode.NORVATECRequestControlContentWindow:
+                case MessageCode.NORVATECUnrequestControlContentWindow:
+                case MessageCode.NORVATECRejectRequestControlContentWindow:
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerNORVATECContentWindowEvent((MessageCode)photonEvent.Code, senderId, (object[])photonEvent.CustomData));
                     break;
                 case MessageCode.Play3DModel:
                 case MessageCode.AskToRefresh3DModelData:
@@ -467,6 +486,46 @@ namespace VRMeeting.Multiplayer
             {
                 Debug.LogError("[VRMeetingMultiplayerManager][Send] not in a room, " + code + " not sent");
             }
+        }
+        #endregion
+
+        #region Content windows
+        /// <summary>A content window published (or changed) by its owner: its data as JSON.</summary>
+        public void SendNORVATECPublishContentWindowMessage(VRMeeting.Data.PublishedContentWindowData data)
+        {
+            Send(MessageCode.NORVATECPublishContentWindow, NetworkTargets.OTHERS, false, JsonUtility.ToJson(data));
+        }
+
+        public void SendNORVATECUnpublishContentWindowMessage(string guid)
+        {
+            Send(MessageCode.NORVATECUnpublishContentWindow, NetworkTargets.OTHERS, false, guid);
+        }
+
+        public void SendNORVATECChangeContentWindowScaleMessage(string guid, Vector3 scale)
+        {
+            Send(MessageCode.NORVATECChangeContentWindowScale, NetworkTargets.OTHERS, false, guid, scale);
+        }
+
+        public void SendNORVATECChangeContentWindowTransformMessage(string guid, Vector3 position, Quaternion rotation, Vector3 scale)
+        {
+            Send(MessageCode.NORVATECChangeContentWindowTransform, NetworkTargets.OTHERS, false, guid, position, rotation, scale);
+        }
+
+        /// <summary>A room member asks the window's owner for control of it.</summary>
+        public void SendNORVATECRequestControlContentWindowMessage(string guid, string ownerId, string requesterId)
+        {
+            Send(MessageCode.NORVATECRequestControlContentWindow, NetworkTargets.OTHERS, false, guid, ownerId, requesterId);
+        }
+
+        /// <summary>The requester takes the request (or the co-ownership) back.</summary>
+        public void SendNORVATECUnrequestControlContentWindowMessage(string guid, string ownerId, string requesterId)
+        {
+            Send(MessageCode.NORVATECUnrequestControlContentWindow, NetworkTargets.OTHERS, false, guid, ownerId, requesterId);
+        }
+
+        public void SendNORVATECRejectRequestControlContentWindowMessage(string guid, string ownerId, string requesterId)
+        {
+            Send(MessageCode.NORVATECRejectRequestControlContentWindow, NetworkTargets.OTHERS, false, guid, ownerId, requesterId);
         }
         #endregion
 

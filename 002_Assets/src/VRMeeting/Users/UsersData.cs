@@ -30,7 +30,7 @@ namespace VRMeeting.Users
             return userId != null && userId == Me.Profile.Id ? Me : null;
         }
 
-        public void AddOnlineUser(User user)
+        public void SetOnlineUser(User user)
         {
             onlineUsers[user.Profile.Id] = user;
         }
