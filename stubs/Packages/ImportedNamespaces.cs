@@ -5,9 +5,13 @@ namespace Avataaars { internal static class ImportedNamespace { } }
 namespace Avataaars.Spanels { internal static class ImportedNamespace { } }
 namespace AvatarSDK.MetaPerson.Loader { internal static class ImportedNamespace { } }
 namespace BRARIBEX.UnityPlugin.PoseTracker { internal static class ImportedNamespace { } }
+namespace BRARIBEX.UnityPlugin.VRModuleManagement { internal static class ImportedNamespace { } }
 namespace BRARIBEXViveSmartAvatar { internal static class ImportedNamespace { } }
+namespace SimpleJSON { internal static class ImportedNamespace { } }
 namespace TDC { internal static class ImportedNamespace { } }
+namespace TriLibCore.Extensions { internal static class ImportedNamespace { } }
 namespace UnityEngine.Assertions { internal static class ImportedNamespace { } }
+namespace UnityEngine.SceneManagement { internal static class ImportedNamespace { } }
 namespace UnityThreading { internal static class ImportedNamespace { } }
 namespace ViveSR.SpatialAnchor { internal static class ImportedNamespace { } }
 namespace ViveSR.anipal.Eye { internal static class ImportedNamespace { } }

@@ -6,7 +6,8 @@ using VRMeeting.NORVATEC.UI.ContentWindow;
 namespace VRMeeting
 {
     /// <summary>
-    /// Counts the content windows open in the scene: a user keeps at most so many private (unpublished) windows of a kind.
+    /// Counts the content windows open in the scene: a user keeps at most so many private (unpublished) windows of a kind;
+    /// the published ones are counted by kind: PPT, movie, and web page or virtual desktop.
     /// </summary>
     public class VRMeetingNORVATECContentWindowNumManager : ManagerComponent<VRMeetingNORVATECContentWindowNumManager>
     {
@@ -17,17 +18,32 @@ namespace VRMeeting
 
         public bool IsOverPrivatePicNumberLimit()
         {
-            return GetPrivateWindowNumber("pic") >= privatePicNumberLimit;
+            return GetWindowNumber("pic", false) >= privatePicNumberLimit;
         }
 
         public bool IsOverPrivatePdfNumberLimit()
         {
-            return GetPrivateWindowNumber("pdf") >= privatePdfNumberLimit;
+            return GetWindowNumber("pdf", false) >= privatePdfNumberLimit;
         }
 
-        private static int GetPrivateWindowNumber(string inContentType)
+        public int GetPublishedPptWindowNumber()
         {
-            return FindObjectsOfType<NORVATECContentWindowBaseController>().Count(w => w.ContentType == inContentType && !w.IsPublished);
+            return GetWindowNumber("ppt", true);
+        }
+
+        public int GetPublishedMovWindowNumber()
+        {
+            return GetWindowNumber("mov", true);
+        }
+
+        public int GetPublishedWpVdWindowNumber()
+        {
+            return GetWindowNumber("web", true);
+        }
+
+        private static int GetWindowNumber(string inContentType, bool inPublished)
+        {
+            return FindObjectsOfType<NORVATECContentWindowBaseController>().Count(w => w.ContentType == inContentType && w.IsPublished == inPublished);
         }
     }
 }

@@ -18,6 +18,8 @@ namespace Backend
             MapOrgMeeting(app, seed.Root["omc"]);
             MapContentWindows(app);
             MapOrgDeepLink(app);
+            MapHostControl(app, seed?["login"]);
+            MapTelemetry(app);
         }
     }
 }

@@ -6,7 +6,9 @@ using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
 using VRMeeting.Events;
+using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.Multiplayer.HostControl;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.RoomControl;
 using VRMeeting.Events.RoomDataEvents;
@@ -46,6 +48,9 @@ namespace VRMeeting.Multiplayer
             PublicNote,
             ShowSpectatorCamera,
             HideSpectatorCamera,
+            AskToRefreshHostControlData,
+            AssignCoHost,
+            UnAssignCoHost,
             StandingHeightUpdate,
             NORVATECPublishContentWindow,
             NORVATECUnpublishContentWindow,
@@ -65,6 +70,9 @@ namespace VRMeeting.Multiplayer
         public const string PptStateKey = "ppt";
         public const string MovieStateKey = "movie";
         public const string PicStateKey = "pic";
+
+        // Player properties: whether the player entered the room as a guest.
+        public const string IsGuestKey = "isGuest";
 
         private string currentPresenterId = string.Empty;
 
@@ -225,6 +233,16 @@ namespace VRMeeting.Multiplayer
                 case MessageCode.Play3DModel:
                 case MessageCode.AskToRefresh3DModelData:
                     OnMessage((MessageCode)photonEvent.Code, senderId);
+                    break;
+                case MessageCode.AskToRefreshHostControlData:
+                    EventBus.TriggerEvent(new HostControlRetrieveIndUserDataEvent());
+                    break;
+                case MessageCode.AssignCoHost:
+                    object[] coHost = (object[])photonEvent.CustomData;
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerHostControlBeAssignedCoHostEvent((string)coHost[0], (string)coHost[1]));
+                    break;
+                case MessageCode.UnAssignCoHost:
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerHostControlBeUnAssignedCoHostEvent((string)((object[])photonEvent.CustomData)[0]));
                     break;
             }
         }
@@ -415,6 +433,31 @@ namespace VRMeeting.Multiplayer
         public void SendAskToRefresh3DModelDataMessage()
         {
             Send(MessageCode.AskToRefresh3DModelData, NetworkTargets.OTHERS, false);
+        }
+
+        /// <summary>Tells the others that a host changed the locks: each reads the members' locks again.</summary>
+        public void SendAskToRefreshHostControlDataMessage()
+        {
+            Send(MessageCode.AskToRefreshHostControlData, NetworkTargets.OTHERS, false);
+        }
+
+        /// <summary>Makes a member a co-host, handing on the room's host code.</summary>
+        public void SendAssignCoHostMessage(string userId, string hostCode)
+        {
+            Send(MessageCode.AssignCoHost, NetworkTargets.OTHERS, false, userId, hostCode);
+        }
+
+        public void SendUnAssignCoHostMessage(string userId)
+        {
+            Send(MessageCode.UnAssignCoHost, NetworkTargets.OTHERS, false, userId);
+        }
+
+        /// <summary>The local player's state as the room's other players see it.</summary>
+        public PlayerInfo GetLocalPlayerInfo()
+        {
+            PlayerInfo info = new PlayerInfo { playerId = VRMeetingDataManager.instance.UsersData.Me.Profile.Id };
+            info.properties[IsGuestKey] = VRMeetingDataManager.instance.UsersData.Me.IsGuest;
+            return info;
         }
 
         /// <summary>Tells the others my calibrated headset heights (m), standing and sitting.</summary>
