@@ -87,7 +87,7 @@ namespace Host
             JoinModels(canvas, launcher);
         }
 
-        /// <summary>The room entered on sign-in: the tablet's, the profile's, the notes' and the minimap's devices, and the room's custom scene when its data names one.</summary>
+        /// <summary>The room entered on sign-in: the tablet's, the profile's, the notes', the minimap's, the resource-capacity and the host-control devices, and the room's custom scene when its data names one.</summary>
         private static void EnterRoom()
         {
             InstantiateNamed("Devices/MainMenuDevice", null);
@@ -97,6 +97,8 @@ namespace Host
             noteDevice.AddComponent<NoteDevice>();
             noteDevice.AddComponent<NoteDeviceControllerModelHelper>();
             InstantiateNamed("Devices/NORVATECStackUiDevice", null);
+            new GameObject("ResourceCapacityDevice").AddComponent<ResourceCapacityDevice>();
+            InstantiateNamed("Devices/HostControlDevice", null);
             string customScene = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.customScene;
             if (!string.IsNullOrEmpty(customScene))
             {

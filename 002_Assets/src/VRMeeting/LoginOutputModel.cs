@@ -22,6 +22,9 @@ namespace VRMeeting
 
         public bool isHost;
 
+        /// <summary>The room's host code, given to its host.</summary>
+        public string hostCode;
+
         /// <summary>The account's plan.</summary>
         public ESyncPaidType paidType;
     }

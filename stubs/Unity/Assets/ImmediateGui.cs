@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button, GUILayout.Button, GUI.Label, GUI.TextField): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click; a label as "GUI/Label X,Y" with its text; a text field as "GUI/TextField X,Y", an input field the console's type fills.
+// Stand-in for Unity's immediate-mode GUI (OnGUI, GUI.Button, GUILayout.Button, GUI.Label, GUILayout.Label, GUI.TextField): each button drawn stands as an object "GUI/<text>" under its behaviour, pressed by the console's click; a label as "GUI/Label X,Y" (a layout label "GUI/Label N", the pass's N-th) with its text; a text field as "GUI/TextField X,Y", an input field the console's type fills.
 using System;
 using System.Reflection;
 using UnityEngine.EventSystems;
@@ -29,6 +29,11 @@ namespace UnityEngine
         {
             return StandIn.ImmediateGui.Button(text);
         }
+
+        public static void Label(string text)
+        {
+            StandIn.ImmediateGui.LayoutLabel(text);
+        }
     }
 }
 
@@ -37,6 +42,7 @@ namespace UnityEngine.StandIn
     internal static class ImmediateGui
     {
         private static MonoBehaviour s_Current;
+        private static int s_LayoutLabels;
 
         [RuntimeInitializeOnLoadMethod]
         private static void Hook()
@@ -56,6 +62,7 @@ namespace UnityEngine.StandIn
                     continue;
                 }
                 s_Current = behaviour;
+                s_LayoutLabels = 0;
                 try
                 {
                     onGui.Invoke(behaviour, null);
@@ -84,7 +91,17 @@ namespace UnityEngine.StandIn
         /// <summary>A label stands as the object "GUI/Label X,Y" (its place) with a Text of what it shows.</summary>
         public static void Label(Rect position, string text)
         {
-            GameObject labelObj = Child(Child(s_Current.transform, "GUI"), "Label " + (int)position.x + "," + (int)position.y).gameObject;
+            SetLabel("Label " + (int)position.x + "," + (int)position.y, text);
+        }
+
+        public static void LayoutLabel(string text)
+        {
+            SetLabel("Label " + s_LayoutLabels++, text);
+        }
+
+        private static void SetLabel(string name, string text)
+        {
+            GameObject labelObj = Child(Child(s_Current.transform, "GUI"), name).gameObject;
             UI.Text label = labelObj.GetComponent<UI.Text>() ?? labelObj.AddComponent<UI.Text>();
             label.text = text;
         }

@@ -5,8 +5,10 @@ using VRMeeting.AddressBook;
 using VRMeeting.Altatro.BusinessCommunity;
 using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Data;
+using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.Multiplayer;
+using VRMeeting.SessionState;
 using VRMeeting.Users;
 
 namespace VRMeeting.Menu
@@ -100,8 +102,9 @@ namespace VRMeeting.Menu
             VRMeetingDataManager.instance.UsersData.Me.IsHost = result.isHost;
             VRMeetingDataManager.instance.UsersData.Me.UserPaidType = result.paidType;
             VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = JsonUtility.FromJson<FileRoomData>(json);
-            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData { IsHost = result.isHost };
+            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData { IsHost = result.isHost, AuthenticationCode = result.hostCode };
             SocialManager.instance.SetSignInAccount(result.accountId, result.accessToken);
+            EventBus.TriggerEvent(new StateToChangeEvent(States.LogIn));
             VRMeetingAddressBookDataManager.instance.InitFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.InitBusinessFriendGraphSession();
             VRMeetingTALRATIXCommunityManager.instance.GetIsUserAgreeUseCommunityService(VRMeetingTALRATIXCommunityManager.instance.RetrieveCurrentUser);
@@ -130,14 +133,15 @@ namespace VRMeeting.Menu
                 me.Profile.OrgId = meeting != null ? meeting.orgId : null;
                 me.Profile.OrgName = org != null ? org.name : null;
                 room.isContainer = business.IsMeetingOrgTypeContainer(room.token);
-                JoinRoomAndClose();
-            }, error => JoinRoomAndClose());
+                OpenRoom();
+            }, error => OpenRoom());
         }
 
-        /// <summary>Enters the meeting room once its organisation is known (the room's live captions follow its AI switches).</summary>
-        private void JoinRoomAndClose()
+        /// <summary>The room opens once its organisation is known (its live captions follow its AI switches): the app is in the meeting.</summary>
+        private void OpenRoom()
         {
             VRMeetingMultiplayerManager.instance.JoinRoom(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
+            EventBus.TriggerEvent(new StateToChangeEvent(States.InMeeting));
             Close();
         }
 

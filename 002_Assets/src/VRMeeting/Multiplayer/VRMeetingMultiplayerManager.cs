@@ -9,7 +9,9 @@ using UnityEngine;
 using VRMeeting.Events;
 using VRMeeting.Events.Caption;
 using VRMeeting.Events.LiveCaption;
+using VRMeeting.Events.HostControl;
 using VRMeeting.Events.Multiplayer;
+using VRMeeting.Events.Multiplayer.HostControl;
 using VRMeeting.Events.Note;
 using VRMeeting.Events.RoomControl;
 using VRMeeting.Events.RoomDataEvents;
@@ -51,6 +53,9 @@ namespace VRMeeting.Multiplayer
             PublicNote,
             ShowSpectatorCamera,
             HideSpectatorCamera,
+            AskToRefreshHostControlData,
+            AssignCoHost,
+            UnAssignCoHost,
             StandingHeightUpdate,
             NORVATECPublishContentWindow,
             NORVATECUnpublishContentWindow,
@@ -76,6 +81,8 @@ namespace VRMeeting.Multiplayer
         public const string CaptionLanguageKey = "captionLanguage";
         public const string CaptionStartedKey = "isCaptionStarted";
         public const string CaptionOrMeetingAvailableKey = "isCaptionOrMeetingAvailable";
+        // Player properties: whether the player entered the room as a guest.
+        public const string IsGuestKey = "isGuest";
 
         private string currentPresenterId = string.Empty;
 
@@ -143,7 +150,7 @@ namespace VRMeeting.Multiplayer
             CaptionManager.instance.DeinitByAltatro();
         }
 
-        /// <summary>The local player as the room shares it: the user, the voice chat's mute and the caption state.</summary>
+        /// <summary>The local player as the room shares it: the user, the voice chat's mute, whether a guest, and the caption state.</summary>
         public PlayerInfo GetLocalPlayerInfo()
         {
             PlayerInfo info = new PlayerInfo
@@ -152,6 +159,7 @@ namespace VRMeeting.Multiplayer
                 playerName = VRMeetingDataManager.instance.UsersData.Me.Profile.Name,
                 isMute = VRMeetingVoiceChatManager.instance.IsLocalPlayerMute()
             };
+            info.properties[IsGuestKey] = VRMeetingDataManager.instance.UsersData.Me.IsGuest;
             info.properties[CaptionLanguageKey] = (int)CaptionUtils.GetCaptionLanguageCode();
             info.properties[CaptionStartedKey] = CaptionManager.instance.IsCaptionUiOpened();
             info.properties[CaptionOrMeetingAvailableKey] = CaptionManager.instance.IsCaptionAvailable() || CaptionManager.instance.IsMeetingAvailable();
@@ -286,6 +294,16 @@ namespace VRMeeting.Multiplayer
                 case MessageCode.Play3DModel:
                 case MessageCode.AskToRefresh3DModelData:
                     OnMessage((MessageCode)photonEvent.Code, senderId);
+                    break;
+                case MessageCode.AskToRefreshHostControlData:
+                    EventBus.TriggerEvent(new HostControlRetrieveIndUserDataEvent());
+                    break;
+                case MessageCode.AssignCoHost:
+                    object[] coHost = (object[])photonEvent.CustomData;
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerHostControlBeAssignedCoHostEvent((string)coHost[0], (string)coHost[1]));
+                    break;
+                case MessageCode.UnAssignCoHost:
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerHostControlBeUnAssignedCoHostEvent((string)((object[])photonEvent.CustomData)[0]));
                     break;
             }
         }
@@ -476,6 +494,23 @@ namespace VRMeeting.Multiplayer
         public void SendAskToRefresh3DModelDataMessage()
         {
             Send(MessageCode.AskToRefresh3DModelData, NetworkTargets.OTHERS, false);
+        }
+
+        /// <summary>Tells the others that a host changed the locks: each reads the members' locks again.</summary>
+        public void SendAskToRefreshHostControlDataMessage()
+        {
+            Send(MessageCode.AskToRefreshHostControlData, NetworkTargets.OTHERS, false);
+        }
+
+        /// <summary>Makes a member a co-host, handing on the room's host code.</summary>
+        public void SendAssignCoHostMessage(string userId, string hostCode)
+        {
+            Send(MessageCode.AssignCoHost, NetworkTargets.OTHERS, false, userId, hostCode);
+        }
+
+        public void SendUnAssignCoHostMessage(string userId)
+        {
+            Send(MessageCode.UnAssignCoHost, NetworkTargets.OTHERS, false, userId);
         }
 
         /// <summary>Tells the others my calibrated headset heights (m), standing and sitting.</summary>

@@ -7,7 +7,20 @@ namespace VRMeeting.Events.AppEvents
     {
         public enum LeaveRoomCause
         {
-            LeaveButton
+            LeaveButton,
+            Unknown,
+            BeKicked,
+            CloseApp,
+            Disconnect,
+            VoiceDisconnect,
+            NeedReLogin,
+            OwnerLeft,
+            OwnerDisconnect,
+            SuspendTimeOut,
+            Portal,
+            Visit,
+            BeInvited,
+            SignOut
         }
 
         public readonly LeaveRoomCause cause;
@@ -38,5 +51,10 @@ namespace VRMeeting.Events.AppEvents
         {
             this.stateJustExited = stateJustExited;
         }
+    }
+
+    /// <summary>The app gained or lost the input focus.</summary>
+    public class InputFocusChangedEvent
+    {
     }
 }

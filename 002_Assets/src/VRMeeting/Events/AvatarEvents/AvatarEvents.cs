@@ -22,6 +22,11 @@ namespace VRMeeting.Events.AvatarEvents
         }
     }
 
+    /// <summary>The user's own avatar was made for the first time since the app started.</summary>
+    public class FirstTimeCreateSelfAvatarEvent
+    {
+    }
+
     /// <summary>An avatar leaves the room.</summary>
     public class DestroyAvatarEvent
     {

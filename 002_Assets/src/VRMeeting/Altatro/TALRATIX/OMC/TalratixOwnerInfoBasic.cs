@@ -3,7 +3,7 @@ using System;
 namespace VRMeeting.Altatro.TALRATIX.OMC
 {
     /// <summary>
-    /// An owner of a building or space: account, name and email.
+    /// An owner of a building or space, or a session's creator: the hosts of the room.
     /// </summary>
     [Serializable]
     public class TalratixOwnerInfoBasic
