@@ -13,26 +13,14 @@ using Player = UnityEngine.StandIn.Player;
 namespace Tests.Assets
 {
     /// <summary>MS16: the desktop viewer's debug panel once alice signed in to room 1001, unlocked by the mouse held in the corner.</summary>
-    public class DebugPanelTests : AssetsScene
+    public class DebugPanelTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
         private const string Panel = "Canvas/VRMeeting2DMenu/CommonDebugInfo2D";
         private const string Root = Panel + "/View/Root/";
-        private readonly FriendGraphBackend backend;
 
-        public DebugPanelTests() : this(new FriendGraphBackend())
+        public DebugPanelTests(FriendGraphBackend backend) : base(backend)
         {
-        }
-
-        private DebugPanelTests(FriendGraphBackend backend) : base(backend)
-        {
-            this.backend = backend;
             Assert.True(SignIn("alice", "1001", "1234"));
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            backend.Dispose();
         }
 
         [Fact]

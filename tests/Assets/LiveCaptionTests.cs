@@ -25,19 +25,13 @@ namespace Tests.Assets
     /// off), over the caption hub stand-in where a second member (bob) joins natively; the microphone records a WAV of
     /// spoken words (espeak-ng through the engine layer).
     /// </summary>
-    public class LiveCaptionTests : AssetsScene
+    public class LiveCaptionTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
         private const string CaptionText = "CaptionUI(Clone)/Panel/Text";
-        private readonly FriendGraphBackend backend;
         private readonly SpeechHub hub;
 
-        public LiveCaptionTests() : this(new FriendGraphBackend())
+        public LiveCaptionTests(FriendGraphBackend backend) : base(backend)
         {
-        }
-
-        private LiveCaptionTests(FriendGraphBackend backend) : base(backend)
-        {
-            this.backend = backend;
             hub = new SpeechHub();
         }
 
@@ -46,7 +40,6 @@ namespace Tests.Assets
             base.Dispose();
             VRMeeting.Version.IsChinaSku = false;
             hub.Dispose();
-            backend.Dispose();
         }
 
         private static CaptionManager Captions => CaptionManager.instance;

@@ -8,24 +8,12 @@ using Xunit;
 namespace Tests.Assets
 {
     /// <summary>MS25: the app's events play their sound effects once alice signed in to room 1001.</summary>
-    public class SoundEffectTests : AssetsScene
+    public class SoundEffectTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
-        private readonly FriendGraphBackend backend;
 
-        public SoundEffectTests() : this(new FriendGraphBackend())
+        public SoundEffectTests(FriendGraphBackend backend) : base(backend)
         {
-        }
-
-        private SoundEffectTests(FriendGraphBackend backend) : base(backend)
-        {
-            this.backend = backend;
             Assert.True(SignIn("alice", "1001", "1234"));
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            backend.Dispose();
         }
 
         [Fact]

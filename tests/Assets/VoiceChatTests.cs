@@ -16,19 +16,13 @@ namespace Tests.Assets
     /// MS15: the voice chat of room 1001 once alice signs in, over the Photon Voice stand-in; the microphone records a tone;
     /// a second member (acc-bob) stands in the voice room and in the game room as clients of the in-process cloud.
     /// </summary>
-    public class VoiceChatTests : AssetsScene
+    public class VoiceChatTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
-        private readonly FriendGraphBackend backend;
         private readonly LoadBalancingClient bob = new LoadBalancingClient { UserId = "acc-bob" };
         private readonly List<float[]> bobHeard = new List<float[]>();
 
-        public VoiceChatTests() : this(new FriendGraphBackend())
+        public VoiceChatTests(FriendGraphBackend backend) : base(backend)
         {
-        }
-
-        private VoiceChatTests(FriendGraphBackend backend) : base(backend)
-        {
-            this.backend = backend;
             byte[] tone = new byte[32000];
             for (int i = 0; i < tone.Length / 2; i++)
             {
@@ -39,12 +33,6 @@ namespace Tests.Assets
             Assert.True(Player.RunUntil(() => Voice.IsJoinedVoiceChatSession(), 5f));
             bob.EventReceived += e => bobHeard.Add((float[])((object[])e.CustomData)[0]);
             bob.OpJoinOrCreateRoom(new EnterRoomParams { RoomName = "1001_voice_" });
-        }
-
-        public override void Dispose()
-        {
-            base.Dispose();
-            backend.Dispose();
         }
 
         private static VRMeetingVoiceChatManager Voice => VRMeetingVoiceChatManager.instance;
