@@ -159,12 +159,6 @@ namespace UniRx
                 }, once: false);
             });
         }
-
-        /// <summary>The frame count each frame (before the behaviours' Update).</summary>
-        public static IObservable<long> EveryUpdate()
-        {
-            return RxObservable.Create<long>(observer => Frames.Subscribe(() => observer.OnNext(UnityEngine.Time.frameCount), once: false));
-        }
     }
 
     public static class ObservableExtensions

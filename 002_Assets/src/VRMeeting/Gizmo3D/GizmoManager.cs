@@ -8,8 +8,5 @@ namespace VRMeeting.Gizmo3D
     {
         public bool isUseWorldSpace;
         public bool isSpanToGrid;
-
-        /// <summary>The grid's step, in metres, that snapped moves keep to.</summary>
-        public float gridSize = 0.1f;
     }
 }

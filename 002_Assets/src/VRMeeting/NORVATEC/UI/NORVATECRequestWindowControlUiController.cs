@@ -18,14 +18,6 @@ namespace VRMeeting.NORVATEC.UI
         private NORVATECUiStackObj parentUi;
         private string requesterId = string.Empty;
 
-        public string RequesterId
-        {
-            get
-            {
-                return requesterId;
-            }
-        }
-
         public void SetParentUiRef(NORVATECUiStackObj inParentUi)
         {
             parentUi = inParentUi;

@@ -11,16 +11,6 @@ namespace VRMeeting.NORVATEC.UI
         [SerializeField]
         private Renderer[] targets;
 
-        private string currentColorGroup = string.Empty;
-
-        public string CurrentColorGroup
-        {
-            get
-            {
-                return currentColorGroup;
-            }
-        }
-
         public void SwitchColorGroup(string inGroupName)
         {
             ColorGroup tempGroup = Array.Find(colorGroups, g => g.name == inGroupName);
@@ -29,7 +19,6 @@ namespace VRMeeting.NORVATEC.UI
                 Debug.LogError("[NORVATECUiStyleChanger][SwitchColorGroup] No color group : " + inGroupName);
                 return;
             }
-            currentColorGroup = inGroupName;
             foreach (Renderer tempTarget in targets)
             {
                 tempTarget.material.color = tempGroup.color;
