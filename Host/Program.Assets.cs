@@ -121,17 +121,15 @@ namespace Host
             AddLauncherButton(launcher, "LaserPen", () => EventBus.TriggerEvent(new MirrorLaserPenCursorEvent(true, null, new Vector2(0.75f, 0.5f), 7, "Bob")));
             AddLauncherButton(launcher, "LaserPenStop", () => EventBus.TriggerEvent(new DestroyMirrorCursorEvent(7)));
             AddLauncherButton(launcher, "FileBrowserPanel", () => UnityEngine.Object.FindObjectOfType<NORVATECStackUiDevice>().OpenFileBrowser());
-            member = null;
-            AddLauncherButton(launcher, "MemberPublishes", () => MemberSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(MemberWindow(string.Empty))));
             AddLauncherButton(launcher, "WebPage", OpenWebPageWindow);
+            // the page opening a link in a new window (the web-view stand-in runs no page script)
             AddLauncherButton(launcher, "WebPagePopup", () => UnityEngine.Object.FindObjectOfType<NORVATECContentWindowWebPageActiveWebViewHandler>()
                 .GetRootWebView().OpenPopup(WebPageUrl));
-            AddLauncherButton(launcher, "MemberPublishesWebPage", () => MemberSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(new PublishedContentWindowData
-            {
-                guid = "member-web", ownerId = "acc-bob", ownerName = "Bob", contentType = "web", filename = WebPageUrl, underFolder = string.Empty, posX = -1f
-            })));
-            AddLauncherButton(launcher, "MemberAccepts", () => MemberSends(Code.NORVATECPublishContentWindow,
-                JsonUtility.ToJson(MemberWindow(VRMeetingDataManager.instance.UsersData.Me.Profile.Id))));
+            // Another room member (Bob), for what comes to the user only from another member's client: the windows he
+            // publishes (no movie window of the user's own opens in the repo) and his request for control.
+            member = null;
+            AddLauncherButton(launcher, "MemberPublishes", () => MemberPublishes("member-movie", "mov", "Intro.mp4", SharingFolder, 1f));
+            AddLauncherButton(launcher, "MemberPublishesWebPage", () => MemberPublishes("member-web", "web", WebPageUrl, string.Empty, -1f));
             AddLauncherButton(launcher, "MemberRequestsControl", () =>
             {
                 string me = VRMeetingDataManager.instance.UsersData.Me.Profile.Id;
@@ -154,14 +152,13 @@ namespace Host
             member.OpRaiseEvent((byte)code, content, new Photon.Realtime.RaiseEventOptions(), SendOptions.SendReliable);
         }
 
-        /// <summary>The movie window the member publishes, with its co-owner.</summary>
-        private static PublishedContentWindowData MemberWindow(string coOwnerId)
+        /// <summary>A window the member publishes, as his room message gives it.</summary>
+        private static void MemberPublishes(string guid, string contentType, string filename, string underFolder, float posX)
         {
-            return new PublishedContentWindowData
+            MemberSends(Code.NORVATECPublishContentWindow, JsonUtility.ToJson(new PublishedContentWindowData
             {
-                guid = "member-movie", ownerId = "acc-bob", ownerName = "Bob", coOwnerIds = coOwnerId, contentType = "mov",
-                filename = "Intro.mp4", underFolder = SharingFolder, posX = 1f
-            };
+                guid = guid, ownerId = "acc-bob", ownerName = "Bob", contentType = contentType, filename = filename, underFolder = underFolder, posX = posX
+            }));
         }
 
         private const string SharingFolder = "sharing/";
