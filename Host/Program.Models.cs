@@ -1,11 +1,13 @@
-// The start's share of the 3D models (once signed in): Launcher buttons that open the seeded models as the content
-// browser does (Open3DModelFileEvent), the model debug tools, and the model debug menu on the tablet's device.
+// The start's share of the 3D models (once signed in): the model debug tools, the model debug menu on the tablet's
+// device (its Open file opens a file of the room, a model among them, through the tablet's content browser), and what
+// the model interaction UI hears from objects that are not in the repo.
 using System.IO;
 using System.Text;
 using CommonComponent;
 using UnityEngine;
 using UnityEngine.StandIn;
 using VRMeeting;
+using VRMeeting.Events.Annotation;
 using VRMeeting.Events.ContextMenu;
 using VRMeeting.Events.UI;
 using VRMeeting.Gizmo3D;
@@ -21,24 +23,24 @@ namespace Host
 
         private static void JoinModels(Transform canvas, Transform launcher)
         {
-            string files = BackendUrl + "/files/" + ModelFolder + "/";
-            AddLauncherButton(launcher, "ModelZip", () => OpenModel("Cat.zip", new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = files + "Cat.zip" }, new Vector3(1f, 0f, 2f)));
-            AddLauncherButton(launcher, "ModelBundle", () => OpenModel("Chair_windows.ab", new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = files + "Chair_windows.ab" }, new Vector3(-1f, 0f, 2f)));
-            AddLauncherButton(launcher, "ModelStream", () => OpenModel("sample", new FileOpUiEvents.FileBlobInfoData
-            {
-                polygonService = new FileOpUiEvents.PolygonServiceData { fileUrl = BackendUrl + "/webservice/polygon-streaming/sample" }
-            }, new Vector3(0f, 0f, 3f)));
-
             string localFolder = Path.Combine(RepositoryRoot(), "stubs", "Backend", "FileHost", "Files", ModelFolder) + "/";
             AddLauncherButton(launcher, "TestDownloadModel", () => InstantiateNamed("Debug/TestDownloadModel", null));
             AddLauncherButton(launcher, "TestLoadModel", () => InstantiateNamed("Debug/TestLoadModel", null));
             AddLauncherButton(launcher, "TestLoadAssetBoundle", () => OpenDebugTool("Debug/TestLoadAssetBoundle", "{\"bundlePath\":\"" + localFolder + "Chair_windows.ab\"}"));
             AddLauncherButton(launcher, "TestLoadLocalModel", () => OpenDebugTool("Debug/TestLoadLocalModel", "{\"path\":\"" + localFolder + "\"}"));
-            // a debug scene's tablet device carries the model debug menu: its buttons are MainMenuDevice/GUI/<text>
+            // a debug scene's tablet device carries the model debug menu (its Start takes the MainMenuDevice beside it): its
+            // buttons are MainMenuDevice/GUI/<text>
             AddLauncherButton(launcher, "ModelDebugMenu", () => Object.FindObjectOfType<MainMenuDevice>().gameObject.AddComponent<ModelDebugMenu>());
             // a hand's grip on the current model toggles its context menu (the model's grab handler is not in the repo)
             AddLauncherButton(launcher, "ModelContextMenu", () => EventBus.TriggerEvent(new ToggleModelContextMenuEvent(ModelViewingDevice.instance.CurrentModel)));
-            // the roles-and-permission panel (host control) opens the placed-objects panel
+            // a note panel's note-mode button, pressed and released, and an annotation under the right hand, entered and
+            // left (the note panels and the annotations are not in the repo): the note device's helper hears them
+            bool noteMode = false;
+            bool hover = false;
+            AddLauncherButton(launcher, "NoteMode", () => EventBus.TriggerEvent(new GeneiButtonPressEvent(Hand.RIGHT, new InputInfo(),
+                (noteMode = !noteMode) ? BtnState.Clicked : BtnState.Unclicked, GenieButtonReactType.MiddlePanel, null, null, "BtnPersonalNote")));
+            AddLauncherButton(launcher, "AnnotationHover", () => EventBus.TriggerEvent(new AnnotationHoverEvent(Hand.RIGHT, hover = !hover, false)));
+            // nothing in the repo opens the placed-objects panel (its Back returns to the roles-and-permissions panel)
             AddLauncherButton(launcher, "PlacedObjects", () => InstantiateNamed("Panels/PlacedObjectsPanel", canvas));
             Player.Describing -= DescribeModelControls;
             Player.Describing += DescribeModelControls;
@@ -74,11 +76,6 @@ namespace Host
             {
                 line.Append(" (touchpad off)");
             }
-        }
-
-        private static void OpenModel(string fileName, FileOpUiEvents.FileBlobInfoData blobData, Vector3 position)
-        {
-            EventBus.TriggerEvent(new Open3DModelFileEvent(fileName, fileName == "sample" ? string.Empty : ModelFolder, blobData, position, 0L, null));
         }
 
         /// <summary>A debug tool whose paths (serialized fields) point at the checkout's seeded model files.</summary>

@@ -26,9 +26,9 @@ using Player = UnityEngine.StandIn.Player;
 namespace Tests.Assets
 {
     /// <summary>
-    /// The model interaction UI (MD1, MD8, MD9, MD14, MD16) on models opened from the start's Launcher, signed in, in a
-    /// content room of the test's own: the model debug menu, the context menu, the tablet's model menu, the note helper
-    /// and the placed-objects panel.
+    /// The model interaction UI (MD1, MD8, MD9, MD14, MD16) on models opened as the tablet's content browser opens them,
+    /// signed in, in a content room of the test's own: the model debug menu, the context menu, the tablet's model menu,
+    /// the note helper and the placed-objects panel.
     /// </summary>
     public class ModelInteractionTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
@@ -45,9 +45,9 @@ namespace Tests.Assets
             VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId = roomId;
         }
 
-        private static GameObject Model(string launcherButton, string name)
+        private static GameObject Model(string file, string name)
         {
-            Do("click Canvas/Launcher/" + launcherButton);
+            ModelTests.Open(file, new Vector3(0f, 0f, 2f));
             Assert.True(Player.RunUntil(() => IsActive(name) && Player.FindPath(name).GetComponent<ModelControl>() != null, 20f), "no " + name);
             return Player.FindPath(name).gameObject;
         }
@@ -63,7 +63,7 @@ namespace Tests.Assets
         public void MD9_TheOwnersTabletOpensTheModelMenuOnItsModel_WhoseButtonsScaleSwitchResetAndUnshareIt()
         {
             Do("click VRSystem/CameraRig/RightController/AppMenuButton");
-            GameObject cat = Model("ModelZip", "Cat");
+            GameObject cat = Model("Cat.zip", "Cat");
             Until(() => IsActive(ModelMenu));
             Assert.Equal("Cat", Text(ModelMenu + "/ModelName"));
             Assert.Equal("100%", Text(ModelMenu + "/Size"));
@@ -114,8 +114,8 @@ namespace Tests.Assets
         [Fact]
         public void MD8_TheContextMenuComesInFrontOfTheHeadset_OneAtATime_ScalesByItsButtons_AndMovesFasterWhileHeld()
         {
-            GameObject chair = Model("ModelBundle", "Chair");
-            GameObject cat = Model("ModelZip", "Cat");
+            GameObject chair = Model("Chair_windows.ab", "Chair");
+            GameObject cat = Model("Cat.zip", "Cat");
             List<GameObject> opened = new List<GameObject>();
             List<GameObject> closed = new List<GameObject>();
             EventBus.StartListeningEvent<ModelContextMenuOpenedEvent>(e => opened.Add(e.model));
@@ -206,8 +206,8 @@ namespace Tests.Assets
         [Fact]
         public void MD16_ThePanelListsThePlacedObjectsSorted_RemovesThemAfterItsDialog_AndClearsTheRoomOnRemoveAllPublic()
         {
-            Model("ModelZip", "Cat");
-            GameObject chair = Model("ModelBundle", "Chair");
+            Model("Cat.zip", "Cat");
+            GameObject chair = Model("Chair_windows.ab", "Chair");
             RoomObjectInfo report = new RoomObjectInfo("Report.pdf", true);
             RoomObjectInfo sketch = new RoomObjectInfo("Sketch", false);
             RoomObjectInfo board = new RoomObjectInfo("Board", false);
@@ -259,7 +259,7 @@ namespace Tests.Assets
         [Fact]
         public void MD16_TheTransformButtonOpensTheContextMenusTransformMenuOnTheFocusedModel_AndClosesThePanel()
         {
-            GameObject cat = Model("ModelZip", "Cat");
+            GameObject cat = Model("Cat.zip", "Cat");
             Do("click Canvas/Launcher/PlacedObjects", "wait 0.2", "click " + Panel + "/Dashboard/PublicList/Item 0", "click " + Panel + "/Dashboard/Preview/Transform", "wait 0.1");
             Assert.Null(Player.FindPath(Panel));
             Assert.True(VRMeetingModelContextMenuManager.Instance.IsContextMenuOpened(cat));

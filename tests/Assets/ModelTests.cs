@@ -28,13 +28,14 @@ using Code = VRMeeting.Multiplayer.VRMeetingMultiplayerManager.MessageCode;
 namespace Tests.Assets
 {
     /// <summary>
-    /// The 3D model pipeline (MD4-MD7, MD10-MD12, MD17, MN18): models opened from the start's Launcher as the content
-    /// browser opens them, saved to the room, downloaded from the file host, loaded and placed; the model debug tools.
+    /// The 3D model pipeline (MD4-MD7, MD10-MD12, MD17, MN18): models opened as the tablet's content browser opens them,
+    /// saved to the room, downloaded from the file host, loaded and placed; the model debug tools.
     /// A second member of the signed-in user's meeting room (acc-bob) keeps the room messages it gets.
     /// </summary>
     public class ModelTests : IClassFixture<FriendGraphBackend>
     {
         private static readonly HttpClient http = new HttpClient();
+        private static readonly Vector3 CatPlace = new Vector3(1f, 0f, 2f);
         private readonly string backendUrl;
         private readonly string roomId = "room-" + Guid.NewGuid().ToString("N");
         private readonly List<string> logs = new List<string>();
@@ -119,16 +120,22 @@ namespace Tests.Assets
             Assert.True(http.PutAsync(backendUrl + "/files/uploads/" + name, new ByteArrayContent(data)).Result.IsSuccessStatusCode);
         }
 
-        private void OpenUploaded(string name)
+        /// <summary>Opens a model of the file host's folder (the polygon-stream sample by its record) as the tablet's content browser does.</summary>
+        internal static void Open(string name, Vector3 position, string folder = Host.Program.ModelFolder)
         {
-            EventBus.TriggerEvent(new Open3DModelFileEvent(name, "uploads", new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = backendUrl + "/files/uploads/" + name }, Vector3.zero, 0L, null));
+            FileOpUiEvents.FileBlobInfoData blob = name == "sample"
+                ? new FileOpUiEvents.FileBlobInfoData { polygonService = new FileOpUiEvents.PolygonServiceData { fileUrl = Host.Program.BackendUrl + "/webservice/polygon-streaming/sample" } }
+                : new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = Host.Program.BackendUrl + "/files/" + folder + "/" + name };
+            EventBus.TriggerEvent(new Open3DModelFileEvent(name, name == "sample" ? string.Empty : folder, blob, position, 0L, null));
         }
+
+        private static void OpenUploaded(string name) => Open(name, Vector3.zero, "uploads");
 
         [Fact]
         public void MD10_AnOpenedModelIsSavedToTheRoomAndPlayedToAll()
         {
             JoinBob();
-            Click("Canvas/Launcher/ModelZip");
+            Open("Cat.zip", CatPlace);
 
             GameObject cat = WaitFor("Cat");
             JsonNode record = RoomModels().Single();
@@ -138,7 +145,7 @@ namespace Tests.Assets
             Until(() => bobGot.Any(e => e.Code == (byte)Code.Play3DModel) && played.Count == 1);
             Assert.Equal(((int)record["id"], "Cat.zip", "acc-alice"), (played[0].id, played[0].fileId, played[0].senderPlayerId));
             Assert.Same(SharedModels[(int)record["id"]], SharedModels.Values.Cast<object>().Single());
-            Assert.Equal(new Vector3(1f, 0f, 2f), cat.transform.position);
+            Assert.Equal(CatPlace, cat.transform.position);
             Assert.NotNull(cat.GetComponent<ModelControl>());
         }
 
@@ -151,7 +158,7 @@ namespace Tests.Assets
             EventBus.StartListeningEvent<NORVATECMakeModelIsRoomCreatorEvent>(marked.Add);
             Assert.True(Player.RunUntil(() => VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.isContainer, 10f), "not a container");
 
-            Click("Canvas/Launcher/ModelZip");
+            Open("Cat.zip", CatPlace);
             WaitFor("Cat");
             Until(() => marked.Count == 1);
             Assert.Equal(((int)RoomModels().Single()["id"], true), (marked[0].id, marked[0].isRoomCreator));
@@ -160,25 +167,25 @@ namespace Tests.Assets
         [Fact]
         public void MD11_TheDownloadLandsInTheOwnersFolderWithItsMetadata_AndIsReusedByAClone_ThePool_AndTheDiskCache()
         {
-            Click("Canvas/Launcher/ModelZip");
+            Open("Cat.zip", CatPlace);
             GameObject first = WaitFor("Cat");
             string landed = Path.Combine(Application.persistentDataPath, "Models", "Cat.zip");
             Assert.True(File.Exists(landed));
             Assert.Contains("\"isDownloadComplete\":true", File.ReadAllText(landed + ".meta"));
 
-            Click("Canvas/Launcher/ModelZip");
+            Open("Cat.zip", CatPlace);
             Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ModelControl>().Length == 2, 10f));
             Assert.Single(logs, l => l.StartsWith("[ModelDownloader][StartDownload] goodToDownload"));
             Assert.Contains(logs, l => l.Contains("wait for clone"));
 
             ModelViewingDevice.instance.UnShareModel(first, false);
             Assert.False(first.activeSelf);
-            Click("Canvas/Launcher/ModelZip");
+            Open("Cat.zip", CatPlace);
             Assert.True(Player.RunUntil(() => first.activeSelf, 10f));
             Assert.Contains(logs, l => l.Contains("get from ModelPool"));
 
             BuildScene();
-            Click("Canvas/Launcher/ModelZip");
+            Open("Cat.zip", CatPlace);
             WaitFor("Cat");
             Assert.Contains(logs, l => l.Contains("get from hard disk cache"));
         }
@@ -205,9 +212,9 @@ namespace Tests.Assets
         [Fact]
         public void MD12_TheModelLoadsThroughTriLib_AnAssetBundle_OrPolygonStreaming()
         {
-            Click("Canvas/Launcher/ModelZip");
-            Click("Canvas/Launcher/ModelBundle");
-            Click("Canvas/Launcher/ModelStream");
+            Open("Cat.zip", CatPlace);
+            Open("Chair_windows.ab", new Vector3(-1f, 0f, 2f));
+            Open("sample", new Vector3(0f, 0f, 3f));
 
             Assert.Equal(12, Triangles(WaitFor("Cat")));
             GameObject chair = WaitFor("Chair");
@@ -251,7 +258,7 @@ namespace Tests.Assets
         public void MN18_CoOwnersGoToTheServerAndOthersAreAskedToRefresh_AndTheScaleToTheModel()
         {
             JoinBob();
-            Click("Canvas/Launcher/ModelZip");
+            Open("Cat.zip", CatPlace);
             GameObject cat = WaitFor("Cat");
             ModelViewingDevice.SharedModel sharedModel = SharedModels.Values.Cast<ModelViewingDevice.SharedModel>().Single();
             sharedModel.metadata.modelCoOwnerData.coOwnerIds = new[] { "acc-bob" };
@@ -275,7 +282,7 @@ namespace Tests.Assets
         [Fact]
         public void MD17_TheLoadingBoardTellsWhoRequestedTheModelAndTheProgress_ThenGoes()
         {
-            Click("Canvas/Launcher/ModelStream");
+            Open("sample", new Vector3(0f, 0f, 3f));
 
             Assert.True(Player.RunUntil(() => Find("ModelLoadingBoardMenu(Clone)/Hint/Name")?.GetComponent<TMP_Text>().text.Contains("Alice") == true, 10f));
             GameObject board = Find("ModelLoadingBoardMenu(Clone)");

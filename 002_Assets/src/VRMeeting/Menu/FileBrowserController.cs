@@ -41,7 +41,7 @@ namespace VRMeeting.Menu
                 return;
             }
             FileOpUiEvents.SingleFileData file = files[index];
-            string folder = string.IsNullOrEmpty(file.underFolder) ? string.Empty : file.underFolder + "/";
+            string folder = file.underFolder ?? string.Empty;
             Debug.Log("[FileBrowserController][OpenFile] " + folder + file.name);
             switch (System.IO.Path.GetExtension(file.name).ToLowerInvariant())
             {
