@@ -5,7 +5,8 @@ using UnityEngine;
 namespace VRMeeting.Sketchfab
 {
     /// <summary>
-    /// Models from Sketchfab. The Sketchfab service cannot be had here: a download is refused with an error.
+    /// Models from Sketchfab. The Sketchfab service cannot be had here: a download is refused with an error (no code of
+    /// the fragment gives a model a Sketchfab id, so nothing asks for one).
     /// </summary>
     public class SketchfabManager : MonoBehaviour
     {
