@@ -107,17 +107,11 @@ namespace Host
         }
 
         /// <summary>
-        /// The content browser's file events, which the tablet's MainMenuController opens in its middle panel: Launcher
-        /// buttons raise them for the file host's samples until the content browser is in, and a remote user's laser pen
-        /// on the shared screen (which nothing in the repo raises).
+        /// What nothing in the repo raises or opens: a remote user's laser pen on the shared screen, the NORVATEC file
+        /// browser panel, other members' content windows and the user's own web page window.
         /// </summary>
         private static void AddSharingSamples(Transform launcher)
         {
-            AddLauncherButton(launcher, "Pdf", () => EventBus.TriggerEvent(new OpenPdfFileEvent("Report.pdf", SharingFolder, null)));
-            AddLauncherButton(launcher, "Ppt", () => EventBus.TriggerEvent(new OpenPptFileEvent("Deck.pptx", SharingFolder)));
-            AddLauncherButton(launcher, "Movie", () => EventBus.TriggerEvent(new OpenMovieFileEvent("Intro.mp4", SharingFolder)));
-            AddLauncherButton(launcher, "Picture", () => EventBus.TriggerEvent(new OpenPictureFileEvent("Photo.png", SharingFolder,
-                new FileOpUiEvents.FileBlobInfoData { cdnServiceURL = BackendUrl + "/files/" + SharingFolder + "Photo.png" })));
             AddLauncherButton(launcher, "LaserPen", () => EventBus.TriggerEvent(new MirrorLaserPenCursorEvent(true, null, new Vector2(0.75f, 0.5f), 7, "Bob")));
             AddLauncherButton(launcher, "LaserPenStop", () => EventBus.TriggerEvent(new DestroyMirrorCursorEvent(7)));
             AddLauncherButton(launcher, "FileBrowserPanel", () => UnityEngine.Object.FindObjectOfType<NORVATECStackUiDevice>().OpenFileBrowser());

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
 using CommonComponent;
 using HandTrackingRuntime;
 using Tests.FriendGraph;
@@ -194,19 +196,19 @@ namespace Tests.Assets
         public void ContentBrowserFilesOpenTheirViewerInTheMiddlePanel()
         {
             Assert.True(SignIn("alice", "1001", "1234"));
-            Do(AppMenuButton);
+            Do(AppMenuButton, "click Canvas/Launcher/ModelDebugMenu");
 
             const string opened = "[GeniePdfMenuController::OpenPdfFile] file name : Report.pdf, under folder : sharing/";
-            EventBus.TriggerEvent(new OpenPdfFileEvent("Report.pdf", "sharing/", new FileOpUiEvents.FileBlobInfoData()));
+            ChooseInFileBrowser("Report.pdf");
             Assert.True(IsActive(Tablet + "/MiddlePanel/PdfViewer(Clone)"));
             Assert.Contains(opened, Logs);
             EventBus.TriggerEvent(new ScreenPreShareEvent("Report.pdf", "sharing/"));
 
-            EventBus.TriggerEvent(new OpenPictureFileEvent("Photo.png", "sharing/", new FileOpUiEvents.FileBlobInfoData()));
+            ChooseInFileBrowser("Photo.png");
             Assert.True(IsActive(Tablet + "/MiddlePanel/PicViewer(Clone)"));
             Assert.False(IsActive(Tablet + "/MiddlePanel/PdfViewer(Clone)"));
 
-            EventBus.TriggerEvent(new OpenPdfFileEvent("Report.pdf", "sharing/", new FileOpUiEvents.FileBlobInfoData()));
+            ChooseInFileBrowser("Report.pdf");
             Assert.Single(Logs.FindAll(l => l == opened));
             Assert.True(IsActive(Tablet + "/MiddlePanel/PdfViewer(Clone)"));
 
@@ -273,6 +275,19 @@ namespace Tests.Assets
             message.SetMessage("STRING_MessageMenu_Message_LowMemory");
             Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Title"), Text("MessageMenu(Clone)/Title"));
             Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Message_LowMemory"), Text("MessageMenu(Clone)/Message"));
+        }
+
+        /// <summary>Opens the tablet's file browser and chooses the room's file by its index, as the model debug menu's Open file does.</summary>
+        private static void ChooseInFileBrowser(string name)
+        {
+            const string browser = Tablet + "/MiddlePanel/FileBrowser(Clone)";
+            for (int presses = 0; presses < 2 && !IsActive(browser); presses++)
+            {
+                Press("FileBrowser"); // a viewer opened from the browser leaves the button clicked: pressed again, it closes the viewer
+            }
+            JsonArray files = JsonNode.Parse(Post("file/list", "{\"token\":\"spc-lobby\",\"filepath\":\"\"}"))["files"].AsArray();
+            Do("type MainMenuDevice/GUI/TextField 10,100 " + files.Select(f => (string)f["name"]).ToList().IndexOf(name));
+            Assert.True(Player.RunUntil(() => Do("click MainMenuDevice/GUI/Open file") == "" && !IsActive(browser), 10f));
         }
 
         private static GameObject Template<T>(string name) where T : Component

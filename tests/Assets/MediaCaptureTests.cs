@@ -222,6 +222,34 @@ namespace Tests.Assets
         }
 
         [Fact]
+        public void VideoWrapperPlaysTheSharedPageThroughAPlaylistSignedWithThePlaceholderKeyAndTellsWhenItEnds()
+        {
+            Assert.True(SignIn("alice", "1001", "1234"));
+            Do("click VRSystem/CameraRig/RightController/AppMenuButton");
+            List<IsBuferingEvent> buffering = Record<IsBuferingEvent>();
+            EventBus.TriggerEvent(new OpenPptFileEvent("Deck.pptx", "sharing/"));
+            Assert.True(Player.RunUntil(() => IsActive(Tablet + "/MiddlePanel/PptViewer(Clone)/View/Share/ContentBtnTemplate(Clone)/Button")));
+            Do("click " + Tablet + "/MiddlePanel/PptViewer(Clone)/View/Share/ContentBtnTemplate(Clone)/Button");
+            JalveVik.MovieTexture screen = ManagerComponent<JalveVik.MovieTextureManager>.Instance.Get(JalveVik.MovieTextureDefRestricted.BigScreen);
+            int ended = 0;
+            screen.OnVideoEnded += (sender, args) => ended++;
+
+            Assert.True(Player.RunUntil(() => screen.GetState() == JalveVik.MovieTexture.State.Start && buffering.Count > 0));
+            Assert.False(Assert.Single(buffering).isBuffering);
+            string segment = File.ReadAllLines(screen.GetTempM3U8Path()).Single(l => l.Contains(".ts"));
+            string[] jwt = segment.Substring(segment.IndexOf("?jwt=") + 5).Split('.');
+            Assert.StartsWith(backend.Url + "/files/sharing/Deck.pptx.pages/1/segment0.ts?jwt=", segment);
+            using (System.Security.Cryptography.HMACSHA256 placeholder = new System.Security.Cryptography.HMACSHA256(Encoding.UTF8.GetBytes("YOUR_JWT_SIGNING_KEY")))
+            {
+                Assert.Equal(Convert.ToBase64String(placeholder.ComputeHash(Encoding.ASCII.GetBytes(jwt[0] + "." + jwt[1]))).TrimEnd('=').Replace('+', '-').Replace('/', '_'), jwt[2]);
+            }
+
+            Assert.True(Player.RunUntil(() => ended > 0));
+            Assert.Equal(JalveVik.MovieTexture.State.Ended, screen.GetState());
+            Assert.Equal(2000f, screen.GetCurrentPosition());
+        }
+
+        [Fact]
         public void ImageCacheDownloadsResizesAndKeepsPicturesAndReportsFailures()
         {
             using (SKBitmap picture = new SKBitmap(64, 32))

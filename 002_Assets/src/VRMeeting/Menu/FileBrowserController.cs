@@ -6,9 +6,9 @@ using VRMeeting.Events.UI;
 namespace VRMeeting.Menu
 {
     /// <summary>
-    /// The content browser in the tablet's middle panel as far as the model debug menu uses it (the browser's list comes
-    /// with the file browser issue): the room's files from the web service, and a file opened by its index as the
-    /// browser opens it (a model 2 m in front of the headset, a document, movie or picture in its viewer).
+    /// The content browser in the tablet's middle panel as far as the model debug menu uses it (no file of the repo shows
+    /// its list): the room's files from the web service, and a file opened by its index as the browser opens it (a
+    /// model 2 m in front of the headset, a document, movie or picture in its viewer).
     /// </summary>
     public class FileBrowserController : SubMenuController
     {
@@ -41,7 +41,7 @@ namespace VRMeeting.Menu
                 return;
             }
             FileOpUiEvents.SingleFileData file = files[index];
-            string folder = string.IsNullOrEmpty(file.underFolder) ? string.Empty : file.underFolder + "/";
+            string folder = file.underFolder ?? string.Empty;
             Debug.Log("[FileBrowserController][OpenFile] " + folder + file.name);
             switch (System.IO.Path.GetExtension(file.name).ToLowerInvariant())
             {
