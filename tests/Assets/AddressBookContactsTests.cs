@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests.Assets
 {
-    /// <summary>AB5-AB11: group and private chats started from the address book, the profile, contact rows, people around you, the panel.</summary>
+    /// <summary>AB5-AB11, AB13: group and private chats started from the address book, the profile, contact rows, people around you, the panel.</summary>
     public sealed partial class AddressBookTests
     {
         private const string NewGroup = Panel + "NewGroupChat/Root/";
@@ -205,6 +205,8 @@ namespace Tests.Assets
             SignInAndOpen();
             Assert.Equal(("Chats", true, false), (Text(Panel + "TopBar/Title"), IsActive(Panel + "TopBar/ChatTabActive"), IsActive(Panel + "TopBar/ChatTab")));
             Assert.Equal(NORVATECPanelAddressBookController.ActiveRightView.ChatEmpty, NORVATECPanelAddressBookController.CurrentActiveRightView);
+            // AB13: the panel holds the multiple-invite controller (empty in the first commit) that its chat list names
+            Assert.NotNull(Find<AddressBookMultipleInviteController>("AddressBook(Clone)"));
 
             Do("click " + Panel + "TopBar/SearchTab");
             Assert.Equal(("Search", true, false), (Text(Panel + "TopBar/Title"), IsActive(Panel + "TopBar/SearchTabActive"), IsActive(Panel + "ChatList/List")));

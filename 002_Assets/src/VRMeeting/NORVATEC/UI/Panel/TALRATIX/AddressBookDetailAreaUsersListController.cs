@@ -8,7 +8,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
 {
     /// <summary>
     /// A group chat's details: its name, member count and member rows, with back, message, add-user and the options
-    /// menu (edit members, leave); or, creating a group, the name to give it. Leaving the view hides it.
+    /// menu (edit members, leave). Leaving the view hides it.
     /// </summary>
     public class AddressBookDetailAreaUsersListController : MonoBehaviour
     {
@@ -99,12 +99,6 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
             addressBookDetailAreaView.EnableChatRoomDetailOptionsMenu();
         }
 
-        public void OnTagNameInputChanged(string tagName)
-        {
-            TargetTagName = tagName;
-            addressBookDetailAreaView.SetTagNameToInputField(tagName);
-        }
-
         private void Leave(Action then)
         {
             gameObject.SetActive(false);
@@ -116,7 +110,6 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
         public void OnCancelButtonPress() => Leave(cancelButtonCallback);
         public void OnMessageButtonPress() => Leave(messageBtnPressCallback);
         public void OnAddUserButtonPress() => Leave(() => addUserItemCallback?.Invoke(CurrentChat));
-        public void OnEnterGroupNameButtonPress() => enterGroupNameButtonCallback?.Invoke(TargetTagName);
         public void OnEditGroupNameButtonPress() => editGroupChatNameBtnPressCallback?.Invoke();
         public void OnOptionsButtonPress() => optionsMenuBtnPressCallback?.Invoke();
 
