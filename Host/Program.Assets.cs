@@ -14,7 +14,6 @@ using UnityEngine.Networking;
 using UnityEngine.StandIn;
 using ExitGames.Client.Photon;
 using VRMeeting;
-using VRMeeting.Altatro.Calendar;
 using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Data;
 using VRMeeting.DebugFunctions;
@@ -67,7 +66,6 @@ namespace Host
             AddressBookWaitDialogController waitDialog = InstantiateNamed("Menus/AddressBookWaitDialog", canvas).GetComponent<AddressBookWaitDialogController>();
             InstantiateNamed("UI/RoleLabel", canvas);
             InstantiateNamed("UI/NameCard", canvas);
-            AltatroCalendarInputJoinSessionController joinSession = InstantiateNamed("Menus/AltatroCalendarInputJoinSession", canvas).GetComponent<AltatroCalendarInputJoinSessionController>();
             ViewerInRoomControlBarController controlBar = InstantiateNamed("UI/ViewerInRoomControlBar", canvas).GetComponent<ViewerInRoomControlBarController>();
             InstantiateNamed("UI/VRMeeting2DMenu", canvas);
 
@@ -81,7 +79,6 @@ namespace Host
             AddLauncherButton(launcher, "CloseNote", () => EventBus.TriggerEvent(new CloseCurrentNoteEvent()));
             AddLauncherButton(launcher, "CompositorFade", () => VRSystem.instance.StartCoroutine(CompositorFade()));
             AddLauncherButton(launcher, "PrefabSettings", () => VRSystem.instance.StartCoroutine(LoadPrefabSettings()));
-            AddLauncherButton(launcher, "JoinSession", () => joinSession.OpenPanel());
             AddLauncherButton(launcher, "ViewerControlBar", controlBar.Open);
             AddSharingSamples(launcher);
             JoinModels(canvas, launcher);

@@ -82,17 +82,11 @@ namespace Tests.Assets
         }
 
         [Fact]
-        public void ALockedSpaceCannotBeEnteredAndNonMembersOfADynamicSpaceGiveTheSessionsIdAndCode()
+        public void ALockedSpaceCannotBeEntered()
         {
             OpenAgenda("carol", Board, "[CheckUserVaildForRoom]: Persistent space");
             Assert.False(Find<InteractButton>(Board + Agenda + "Enter").IsEnable);
             Assert.Equal("Locked", Text(Board + Agenda + "Enter/Label"));
-
-            Do("click " + Standup);
-            Assert.True(Player.RunUntil(() => Logged("[OnCheckValidationError]") || Logged("[OnCheckValidationSuccess]: bVaild: False")));
-            Assert.False(IsActive(Standup + Agenda + "CreateSession"));
-            Do("click " + Standup + Agenda + "Enter");
-            Assert.True(Player.RunUntil(() => IsActive(Standup + Agenda + "JoinSession")));
         }
     }
 }

@@ -14,24 +14,35 @@ using static Tests.FriendGraph.FriendGraphScene;
 
 namespace Tests.Assets
 {
-    /// <summary>AB14: joining a session by its ID and code, typed on the keyboard, checked by the backend's dynamic-session service.</summary>
+    /// <summary>
+    /// AB14: joining a session by its ID and code in the join panel that a dynamic space's bulletin agenda opens for a
+    /// non-member (carol, in the building's room), typed on the keyboard, checked by the backend's dynamic-session service.
+    /// </summary>
     public class JoinSessionTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
-        private const string Panel = "Canvas/AltatroCalendarInputJoinSession/";
+        private const string Bulletin = "SampleCustomScene/SecondFloor/StandupPortal/AltatroBulletin(Clone)";
+        private const string Agenda = Bulletin + "/AltatroBulletinAgenda(Clone)/";
+        private const string Panel = Agenda + "JoinSession/";
         private const string Keys = "AssetsManagers/InRoomKeyboardMenu/KeyboardMenu/";
 
         public JoinSessionTests(FriendGraphBackend backend) : base(backend)
         {
+            Assert.True(SignIn("carol", "2002", "abcd"));
+            Do("click " + Bulletin);
+            Assert.True(Player.RunUntil(() => Logged("[OnCheckValidationSuccess]: bVaild: False"), 10f), "the agenda");
+            Assert.False(IsActive(Agenda + "CreateSession"));
         }
 
-        /// <summary>Opens the panel, types the ID and the code on the keyboard and presses Join; runs until the answer.</summary>
+        /// <summary>Presses the agenda's Enter (the panel opens), types the ID and the code on the keyboard and presses Join; runs until the answer.</summary>
         private string Join(string sessionId, string sessionCode)
         {
             lock (Logs)
             {
                 Logs.Clear();
             }
-            List<string> commands = new List<string> { "click Canvas/Launcher/JoinSession" };
+            Do("click " + Agenda + "Enter");
+            Assert.True(Player.RunUntil(() => Logged("open input dialogue"), 10f), "the join panel");
+            List<string> commands = new List<string>();
             foreach ((string input, string text) in new[] { ("SessionId", sessionId), ("SessionCode", sessionCode) })
             {
                 commands.Add("click " + Panel + input);
@@ -45,7 +56,7 @@ namespace Tests.Assets
             }
             commands.Add("click " + Panel + "Join");
             string output = Do(commands.ToArray());
-            Player.RunUntil(() => Logged("[OnCheckJoinSessionComplete]") || !Player.FindPath(Panel.TrimEnd('/')).gameObject.activeSelf, 10f);
+            Player.RunUntil(() => Logged("[OnCheckJoinSessionComplete]") || !IsActive(Panel.TrimEnd('/')), 10f);
             return output;
         }
 
@@ -62,10 +73,9 @@ namespace Tests.Assets
 
             Assert.DoesNotContain("error", Join("246810", "join1"));
             AltatroUseSuperAppPortalTransitToOtherRoomEvent portal = Assert.Single(portals);
-            Assert.Equal(("room-standup", "spc-standup", "join1", "MeetingRoom"),
-                (portal.portalModel.RoomId, portal.portalModel.RoomToken, portal.portalModel.Password, portal.portalModel.sceneKey));
+            Assert.Equal(("spc-standup", "room-standup", "join1"), (portal.portalModel.RoomToken, portal.sessionData.dynamicRoomId, portal.sessionData.dynamicRoomPartCode));
             Assert.Equal(2, hidden);
-            Assert.False(Player.FindPath(Panel.TrimEnd('/')).gameObject.activeSelf);
+            Assert.False(IsActive(Panel.TrimEnd('/')));
         }
 
         [Fact]
@@ -86,7 +96,7 @@ namespace Tests.Assets
             Join("135790", "join2");
             Assert.Equal(OmniCommonNotificationView.NotificationIcon.Notice, Assert.Single(notifications).icon);
             Assert.Equal(1, refreshed);
-            Assert.False(Player.FindPath(Panel.TrimEnd('/')).gameObject.activeSelf);
+            Assert.False(IsActive(Panel.TrimEnd('/')));
         }
     }
 }
