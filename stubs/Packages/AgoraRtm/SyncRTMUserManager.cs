@@ -1,7 +1,8 @@
-// Stand-in for the Agora RTM invitation service (VRMeeting.AgoraRtm): keeps the registered invitation handlers in-process.
+// Stand-in for the Agora RTM invitation service (VRMeeting.AgoraRtm): keeps the registered invitation handlers in-process (nothing in the repo sends an invitation).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 
 namespace VRMeeting.AgoraRtm
 {
@@ -35,8 +36,8 @@ namespace VRMeeting.AgoraRtm.SyncRTMCore
             EventHandler<ConnectionStateChangedEventArgs> connectionStateChanged, EventHandler leaveChannel, EventHandler connectionConnected,
             EventHandler connectionDisconnected, EventHandler<string> ownerLeftChannel)
         {
-            inviteCallbacks.RemoveAll(x => Equals(x[0], propertyChanged) && Equals(x[1], joinChannelSuccess) && Equals(x[2], joinChannelFail)
-                && Equals(x[5], connectionConnected) && Equals(x[6], connectionDisconnected) && Equals(x[7], ownerLeftChannel));
+            Delegate[] handlers = { propertyChanged, joinChannelSuccess, joinChannelFail, connectionStateChanged, leaveChannel, connectionConnected, connectionDisconnected, ownerLeftChannel };
+            inviteCallbacks.RemoveAll(x => x.SequenceEqual(handlers));
         }
     }
 }
