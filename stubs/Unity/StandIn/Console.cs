@@ -9,12 +9,12 @@ namespace UnityEngine.StandIn
 {
     public static partial class Player
     {
-        /// <summary>The input-device stand-in: typed commands, one a line, until quit or end of input; then Application.Quit.</summary>
+        /// <summary>The input-device stand-in: typed commands, one a line, until quit, end of input or the app's own quit; then Application.Quit.</summary>
         public static void Console(TextReader reader, TextWriter writer)
         {
             Run(FrameTime * 3);
             string line;
-            while ((line = reader.ReadLine()) != null)
+            while (!Application.HasQuit && (line = reader.ReadLine()) != null)
             {
                 line = line.Trim();
                 if (line.Length == 0) continue;
@@ -33,7 +33,7 @@ namespace UnityEngine.StandIn
             SynchronizationContext.SetSynchronizationContext(SyncContext);
             try
             {
-                Application.Quit();
+                if (!Application.HasQuit) Application.Quit();
             }
             catch (Exception e)
             {
