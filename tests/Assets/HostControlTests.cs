@@ -54,9 +54,7 @@ namespace Tests.Assets
         private void SignInWith(string user, string room, string password, string otherId, string otherName)
         {
             Assert.True(SignIn(user, room, password));
-            other = new LoadBalancingClient { UserId = otherId, NickName = otherName };
-            other.EventReceived += otherGot.Add;
-            other.OpJoinOrCreateRoom(new EnterRoomParams { RoomName = room });
+            other = Member(otherId, otherGot, room, otherName);
             Until(() => VRMeetingDataManager.instance.UsersData.GetOnlineUser(otherId) != null);
             Do("click VRSystem/CameraRig/RightController/AppMenuButton");
         }
