@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -132,7 +133,10 @@ namespace Tests.Assets
         [Fact]
         public void NoteMenuEventsOpenAlignFollowAndCloseTheSpeechToTextNote()
         {
+            Player.MicrophoneWav = Path.GetTempFileName();
+            Process.Start("espeak-ng", new[] { "-v", "en-us", "-s", "120", "-w", Player.MicrophoneWav, "hello world" }).WaitForExit();
             Assert.True(SignIn("alice", "1001", "1234"));
+            Assert.True(Player.RunUntil(() => Logged("[BRARIBEX.Speech] joinRoom"))); // the captions' room, after the meeting room
             Do("click VRSystem/CameraRig/RightController/AppMenuButton");
             Transform tablet = Player.FindPath(Tablet);
 
@@ -145,16 +149,18 @@ namespace Tests.Assets
             Assert.True((onTablet - note.transform.position).magnitude < 1e-4f);
             Assert.Equal(new Vector3(0.7f, 0.7f, 0.7f), note.transform.localScale);
 
+            // the microphone's words, recognized as for the user's own captions, fill the note while it records
             VRSystem.instance.CameraRigRoot.transform.position += new Vector3(0f, 0f, 2f);
-            EventBus.TriggerEvent(new LocalSpeechToTextCaptureEvent("hello"));
-            EventBus.TriggerEvent(new NoteStopRecordingEvent());
-            EventBus.TriggerEvent(new LocalSpeechToTextCaptureEvent("lost"));
-            Player.Step();
+            TMP_Text content = note.transform.Find("Content").GetComponent<TMP_Text>();
+            Assert.True(Player.RunUntil(() => content.text.Contains("hello world"), 30f), "no recognized speech in the note");
             Assert.True((onTablet + new Vector3(0f, 0f, 2f) - note.transform.position).magnitude < 1e-4f);
-            Assert.Equal("hello", note.transform.Find("Content").GetComponent<TMP_Text>().text);
 
             string uid = note.Uid;
-            Do("click Canvas/Launcher/CloseNote");
+            Do("click Canvas/Launcher/CloseNote"); // closing stops the recording (NoteStopRecordingEvent), captions too
+            string heard = content.text;
+            EventBus.TriggerEvent(new LocalSpeechToTextCaptureEvent("lost"));
+            Assert.Equal(heard, content.text);
+            Assert.True(Logged("CaptionManager, StopCaption"));
             Assert.False(note.gameObject.activeSelf);
             Do("click " + Tablet + "/Buttons/Note/Button", "click " + Tablet + "/Buttons/Note/Button"); // back to normal, then clicked again
             Assert.Same(note, NoteDevice.Instance.LayoutHandler.NoteController);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using BRARIBEX.Speech;
 using SmartLocalization;
@@ -22,6 +23,8 @@ using VRMeeting.Events.LiveCaption;
 using VRMeeting.Events.LocalMic;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.NORVATEC;
+using VRMeeting.Events.Note;
+using VRMeeting.Events.SpeechToText;
 
 namespace VRMeeting
 {
@@ -97,6 +100,7 @@ namespace VRMeeting
         private string startMeetingUserName    = "";
         private bool   isPreparingJoinRoom     = false;
         private bool   isCaptionCloseByLeaveRoom = false;
+        private SynchronizationContext noteRecordingContext; // the main thread's, while a note records
 
         // Initialization Parameter
         private string myUid;
@@ -134,6 +138,8 @@ namespace VRMeeting
             EventBus.StartListeningEvent<PrivateTalkStopEvent>(OnPrivateTalkStopEvent);
 
             EventBus.StartListeningEvent<TranscribeStateUpdateEvent>(OnTranscribeStateUpdateEvent);
+            EventBus.StartListeningEvent<NoteStartRecordingEvent>(OnNoteStartRecordingEvent);
+            EventBus.StartListeningEvent<NoteStopRecordingEvent>(OnNoteStopRecordingEvent);
             
             if (VRMeetingAppLifeCycleManager.instance == null)
             {
@@ -162,6 +168,8 @@ namespace VRMeeting
             EventBus.StopListeningEvent<PrivateTalkStopEvent>(OnPrivateTalkStopEvent);
 
             EventBus.StopListeningEvent<TranscribeStateUpdateEvent>(OnTranscribeStateUpdateEvent);
+            EventBus.StopListeningEvent<NoteStartRecordingEvent>(OnNoteStartRecordingEvent);
+            EventBus.StopListeningEvent<NoteStopRecordingEvent>(OnNoteStopRecordingEvent);
 
             if (VRMeetingAppLifeCycleManager.instance == null)
             {
@@ -341,6 +349,24 @@ namespace VRMeeting
             Debug.Log(TAG + ", OnTranscribeStateUpdateEvent");
             // Check firstly, Abnormal case: maybe already set meeting state by other ways
             SetMeetingStateUiOnly(SetMeetingStateUiSource.ROOM_PROPERTIES_UPDATE, theEvent.userId, theEvent.userName, theEvent.startTime);
+        }
+
+        // A recording note takes the user's own recognized speech: captions run while it records
+        private void OnNoteStartRecordingEvent(NoteStartRecordingEvent theEvent)
+        {
+            Debug.Log(TAG + ", OnNoteStartRecordingEvent, uid=" + theEvent.uid);
+            noteRecordingContext = SynchronizationContext.Current;
+            StartCaption();
+        }
+
+        private void OnNoteStopRecordingEvent(NoteStopRecordingEvent theEvent)
+        {
+            Debug.Log(TAG + ", OnNoteStopRecordingEvent");
+            noteRecordingContext = null;
+            if (!IsCaptionUiOpened())
+            {
+                StopCaption();
+            }
         }
 
         private void OnMeetingStatusUpdateFromSDK(MeetingStatus status, MeetingStatusChangedReason reason)
@@ -988,6 +1014,11 @@ namespace VRMeeting
             if (captionUIController != null && data != null)
             {
                 captionUIController.OnCaption(data);
+            }
+            SynchronizationContext noteContext = noteRecordingContext; // captions come on the SDK's thread
+            if (noteContext != null && data != null && data.isCompleted && data.uid == myUid)
+            {
+                noteContext.Post(text => EventBus.TriggerEvent(new LocalSpeechToTextCaptureEvent((string)text)), data.text);
             }
         }
 

@@ -3,6 +3,7 @@ using CommonComponent;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using VRMeeting.Events.Note;
 using VRMeeting.Events.SpeechToText;
 using VRMeeting.Menu;
 
@@ -47,12 +48,13 @@ namespace VRMeeting.Note
             isRecognizing = true;
             EventBus.StartListeningEvent<LocalSpeechToTextCaptureEvent>(OnLocalSpeechToTextCaptured);
             Debug.Log("[SpeechToTextNoteController][Open] " + Uid + " recognizing");
+            EventBus.TriggerEvent(new NoteStartRecordingEvent(Uid));
             openCompleteCallback?.Invoke();
         }
 
         public override void Close(Action closeCompleteCallback)
         {
-            StopRecognizing();
+            EventBus.TriggerEvent(new NoteStopRecordingEvent()); // the note device stops this note's recognizing
             base.Close(closeCompleteCallback);
         }
 
