@@ -6,6 +6,8 @@ using System.Reflection;
 using System.Text;
 using System.Text.Json.Nodes;
 using CommonComponent;
+using ExitGames.Client.Photon;
+using Photon.Realtime;
 using Tests.FriendGraph;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,6 +24,7 @@ using VRMeeting.Menu.ContextMenu;
 using VRMeeting.PlacedObjects;
 using Xunit;
 using Player = UnityEngine.StandIn.Player;
+using Code = VRMeeting.Multiplayer.VRMeetingMultiplayerManager.MessageCode;
 
 namespace Tests.Assets
 {
@@ -62,8 +65,11 @@ namespace Tests.Assets
         [Fact]
         public void MD9_TheOwnersTabletOpensTheModelMenuOnItsModel_WhoseButtonsScaleSwitchResetAndUnshareIt()
         {
+            List<EventData> bobGot = new List<EventData>();
+            LoadBalancingClient bob = Member("acc-bob", bobGot);
             Do("click VRSystem/CameraRig/RightController/AppMenuButton");
             GameObject cat = Model("Cat.zip", "Cat");
+            int catId = (int)RoomModels().Single()["id"];
             Until(() => IsActive(ModelMenu));
             Assert.Equal("Cat", Text(ModelMenu + "/ModelName"));
             Assert.Equal("100%", Text(ModelMenu + "/Size"));
@@ -88,6 +94,16 @@ namespace Tests.Assets
             Assert.False(cat.activeSelf);
             Assert.Null(ModelViewingDevice.instance.CurrentModel);
             Assert.Single(browserOpened);
+            // off the room: its record goes, then the members are told to take their copies off; another model does not bring it back
+            Until(() => bobGot.Any(e => e.Code == (byte)Code.UnShare3DModel), bob);
+            Assert.Empty(RoomModels());
+            Assert.Equal(catId, (int)((object[])bobGot.Last().CustomData)[0]);
+            GameObject chair = Model("Chair_windows.ab", "Chair");
+            Assert.False(cat.activeSelf);
+
+            // a member unsharing takes the copy here off
+            bob.OpRaiseEvent((byte)Code.UnShare3DModel, new object[] { (int)RoomModels().Single()["id"] }, new RaiseEventOptions(), SendOptions.SendReliable);
+            Until(() => !chair.activeSelf, bob);
         }
 
         [Fact]

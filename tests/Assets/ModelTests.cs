@@ -17,11 +17,13 @@ using UnityEngine.StandIn;
 using Player = UnityEngine.StandIn.Player;
 using VRMeeting;
 using VRMeeting.Data;
+using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.ModelInteraction;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.UI;
 using VRMeeting.Gizmo3D;
 using VRMeeting.Menu;
+using VRMeeting.SessionState;
 using Xunit;
 using Code = VRMeeting.Multiplayer.VRMeetingMultiplayerManager.MessageCode;
 
@@ -65,24 +67,31 @@ namespace Tests.Assets
             Host.Program.BackendUrl = backendUrl;
             Host.Program.BuildScene();
             Player.Step();
+            // the signed-in session in a room of the test's own (the meeting room it opens too), so that the room's content is
+            // only what the test adds
+            EventBus.StartListeningEvent<StateToChangeEvent>(e =>
+            {
+                if ((int)States.LogIn == e.stateToTransit)
+                {
+                    VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId = roomId;
+                }
+            });
             foreach (string command in new[] { "type LoginMenu/UserName " + user, "type LoginMenu/RoomId " + room, "type LoginMenu/Password " + password, "click LoginMenu/Login" })
             {
                 Player.Command(command, new StringWriter());
             }
             Assert.True(Player.RunUntil(() => !Find("LoginMenu").activeInHierarchy, 10f), "not signed in");
-            // the signed-in session in a room of the test's own, so that the room's content is only what the test adds
-            VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId = roomId;
             Application.logMessageReceived += (message, stackTrace, type) => logs.Add(message);
             EventBus.StartListeningEvent<FileRequestErrorEvent>(e => errors.Add(e.msg));
             EventBus.StartListeningEvent<VRMeetingMultiplayerPlay3DModelEvent>(played.Add);
             Player.Step();
         }
 
-        /// <summary>Bob joins the meeting room (1001) that the sign-in joined.</summary>
+        /// <summary>Bob joins the meeting room that the sign-in joined.</summary>
         private void JoinBob()
         {
             bob.EventReceived += bobGot.Add;
-            bob.OpJoinOrCreateRoom(new EnterRoomParams { RoomName = "1001" });
+            bob.OpJoinOrCreateRoom(new EnterRoomParams { RoomName = roomId });
         }
 
         private void Until(Func<bool> condition)
@@ -147,6 +156,11 @@ namespace Tests.Assets
             Assert.Same(SharedModels[(int)record["id"]], SharedModels.Values.Cast<object>().Single());
             Assert.Equal(CatPlace, cat.transform.position);
             Assert.NotNull(cat.GetComponent<ModelControl>());
+
+            // the saved model comes with the room to whoever enters it next
+            BuildScene("bob");
+            Assert.Equal(CatPlace, WaitFor("Cat").transform.position);
+            Assert.Equal((int)record["id"], played.Last().id);
         }
 
         [Fact]
@@ -222,6 +236,17 @@ namespace Tests.Assets
             Assert.Equal(new Vector3(-1f, 0f, 2f), chair.transform.position);
             GameObject stream = WaitFor("Model Parent/StreamModel(Clone)");
             Assert.True(Player.RunUntil(() => stream.transform.Find("0") != null, 30f));
+            Assert.Empty(errors);
+
+            // a file of the room that no loader reads does not open as a model from the tablet's content browser
+            Click("VRSystem/CameraRig/RightController/AppMenuButton");
+            Click("MainMenuDevice/MainMenu(Clone)/Buttons/FileBrowser/Button");
+            FileBrowserController browser = WaitFor("MainMenuDevice/MainMenu(Clone)/MiddlePanel/FileBrowser(Clone)").GetComponent<FileBrowserController>();
+            FieldInfo filesField = typeof(FileBrowserController).GetField("files", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(Player.RunUntil(() => ((FileOpUiEvents.SingleFileData[])filesField.GetValue(browser)).Length > 0, 10f));
+            browser.OpenFile(Array.FindIndex((FileOpUiEvents.SingleFileData[])filesField.GetValue(browser), f => f.name == "Welcome.html"));
+            Player.Run(1f);
+            Assert.Equal(3, RoomModels().Count);
             Assert.Empty(errors);
         }
 

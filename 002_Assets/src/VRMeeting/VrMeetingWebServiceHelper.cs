@@ -191,6 +191,12 @@ namespace VRMeeting
             Run(SendJsonRequest("content-room/models/update", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
         }
 
+        /// <summary>Removes a model record (by its id) from the room's content; answers the content left.</summary>
+        public void RemoveContentRoomMultipleModelDataRequest(UpdateOrRemoveContentRoomModelInput inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
+        {
+            Run(SendJsonRequest("content-room/models/remove", inputData, str => inCb?.Invoke(str), str => inErrCb?.Invoke(str)));
+        }
+
         /// <summary>The room's content with its model records (a RequestRoomDataEvent).</summary>
         public void GetContentRoomDataRequest(RetrieveContentRoomData inputData, CallbackDefs.StringDelegate inCb, CallbackDefs.StringDelegate inErrCb)
         {

@@ -15,6 +15,7 @@ namespace Backend
         /// Under /webservice, each with the session token (else 401): content-room/models/add (a new record with the next id;
         /// answers the content with that record), content-room/models/update (a record's state and co-owners; 404 if none),
         /// content-room (every model record of the room, as { data: "{ models: [ { id, data, coOwnerIds } ] }" }),
+        /// content-room/models/remove (the record of that id, if the room holds it; answers the content left),
         /// content-room/clear (removes them all);
         /// file/list (the file host's files in and below the folder filepath, each with its folder ("F/") and URL, and the
         /// S3 key of its thumbnail, its first page image, when it has pages; a folder holding a polygon-stream model "model.xrg"
@@ -48,6 +49,16 @@ namespace Backend
                     model["data"] = (string)body["data"];
                     model["coOwnerIds"] = body["coOwnerIds"]?.DeepClone() ?? new JsonArray();
                     return ContentRoom(new[] { model });
+                }
+            }));
+
+            app.MapPost("/webservice/content-room/models/remove", (JsonNode body) => WithToken(body, () =>
+            {
+                lock (rooms)
+                {
+                    List<JsonObject> models = RoomModels(rooms, body);
+                    models.RemoveAll(m => (int)m["id"] == (int)body["id"]);
+                    return ContentRoom(models);
                 }
             }));
 

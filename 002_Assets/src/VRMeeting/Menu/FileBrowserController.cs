@@ -8,7 +8,7 @@ namespace VRMeeting.Menu
     /// <summary>
     /// The content browser in the tablet's middle panel as far as the model debug menu uses it (no file of the repo shows
     /// its list): the room's files from the web service, and a file opened by its index as the browser opens it (a
-    /// model 2 m in front of the headset, a document, movie or picture in its viewer).
+    /// model 2 m in front of the headset, a document, movie or picture in its viewer; a file of no other kind stays shut).
     /// </summary>
     public class FileBrowserController : SubMenuController
     {
@@ -59,11 +59,17 @@ namespace VRMeeting.Menu
                 case ".jpg":
                     EventBus.TriggerEvent(new OpenPictureFileEvent(file.name, folder, file.blobData));
                     break;
-                default:
+                case ".ab":
+                case ".obj":
+                case ".zip":
+                case "" when !string.IsNullOrEmpty(file.blobData.polygonService?.fileUrl):
                     Transform head = VRSystem.instance.HmdManager.CameraHeadObj.transform;
                     Vector3 forward = new Vector3(head.forward.x, 0f, head.forward.z).normalized;
                     Vector3 position = new Vector3(head.position.x, 0f, head.position.z) + forward * 2f;
                     EventBus.TriggerEvent(new Open3DModelFileEvent(file.name, file.underFolder, file.blobData, position, file.lastWriteTimeStamp, null));
+                    break;
+                default:
+                    Debug.LogWarning("[FileBrowserController][OpenFile] " + file.name + " not handled");
                     break;
             }
         }

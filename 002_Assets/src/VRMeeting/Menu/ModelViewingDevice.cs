@@ -11,6 +11,7 @@ using VRMeeting.Events.UI;
 using VRMeeting.Events.PlacedObjects;
 using VRMeeting.Gizmo3D;
 using VRMeeting.PlacedObjects;
+using VRMeeting.Session;
 
 namespace VRMeeting.Menu
 {
@@ -305,6 +306,7 @@ namespace VRMeeting.Menu
         {
             EventBus.StartListeningEvent<Open3DModelFileEvent>(OnOpen3DModelFile);
             EventBus.StartListeningEvent<VRMeetingMultiplayerPlay3DModelEvent>(OnPlay3DModel);
+            EventBus.StartListeningEvent<VRMeetingMultiplayerUnShare3DModelEvent>(OnUnShare3DModel);
             EventBus.StartListeningEvent<RetrieveSharedModelPlacedInfosEvent>(OnRetrieveSharedModelPlacedInfos);
             EventBus.StartListeningEvent<RemoveSharedModelEvent>(OnRemoveSharedModel);
         }
@@ -313,6 +315,7 @@ namespace VRMeeting.Menu
         {
             EventBus.StopListeningEvent<Open3DModelFileEvent>(OnOpen3DModelFile);
             EventBus.StopListeningEvent<VRMeetingMultiplayerPlay3DModelEvent>(OnPlay3DModel);
+            EventBus.StopListeningEvent<VRMeetingMultiplayerUnShare3DModelEvent>(OnUnShare3DModel);
             EventBus.StopListeningEvent<RetrieveSharedModelPlacedInfosEvent>(OnRetrieveSharedModelPlacedInfos);
             EventBus.StopListeningEvent<RemoveSharedModelEvent>(OnRemoveSharedModel);
         }
@@ -440,7 +443,10 @@ namespace VRMeeting.Menu
             }
         }
 
-        /// <summary>Takes a shown model off: it is kept in the pool.</summary>
+        /// <summary>
+        /// Takes a shown model off the room: it is kept in the pool, its record goes from the room's content and the members
+        /// take their copies off once it is gone (asked immediately, the members are told at once, with the request).
+        /// </summary>
         public void UnShareModel(GameObject model, bool immediatelyRequest)
         {
             SharedModel sharedModel = sharedModels.Values.FirstOrDefault(m => m.model == model);
@@ -449,12 +455,38 @@ namespace VRMeeting.Menu
                 return;
             }
             Debug.Log("[ModelViewingDevice][UnShareModel] id " + sharedModel.ID + " immediately " + immediatelyRequest);
+            TakeOff(sharedModel);
+            UpdateOrRemoveContentRoomModelInput input = new UpdateOrRemoveContentRoomModelInput();
+            input.roomId = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId;
+            input.token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
+            input.id = sharedModel.ID;
+            CallbackDefs.StringDelegate tellMembers = (string inStr) => VRMeeting.Multiplayer.VRMeetingMultiplayerManager.instance.SendUnShare3DModelMessage(input.id, immediatelyRequest);
+            new VrMeetingWebServiceHelper().RemoveContentRoomMultipleModelDataRequest(input, immediatelyRequest ? null : tellMembers,
+                (string err) => Debug.LogError("[ModelViewingDevice][UnShareModel] " + err));
+            if (immediatelyRequest)
+            {
+                tellMembers(null);
+            }
+        }
+
+        private void TakeOff(SharedModel sharedModel)
+        {
             sharedModels.Remove(sharedModel.ID);
             sharedModel.CurrentState = SharedModel.State.Closed;
             ModelPooling.Add(sharedModel);
-            if (CurrentModel == model)
+            if (CurrentModel == sharedModel.model)
             {
                 CurrentModel = null;
+            }
+        }
+
+        /// <summary>A member took a model off the room: the copy shown here goes to the pool too.</summary>
+        private void OnUnShare3DModel(VRMeetingMultiplayerUnShare3DModelEvent theEvent)
+        {
+            SharedModel sharedModel = sharedModels.Values.FirstOrDefault(m => m.ID == theEvent.id && SharedModel.State.Using == m.CurrentState);
+            if (null != sharedModel)
+            {
+                TakeOff(sharedModel);
             }
         }
 

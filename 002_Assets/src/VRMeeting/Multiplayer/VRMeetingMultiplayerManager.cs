@@ -26,7 +26,8 @@ namespace VRMeeting.Multiplayer
     /// The meeting room over Photon: joins the room, keeps the room's shared state in its properties and sends the
     /// room messages (an event code each, the content an object array); what arrives from others is raised on the EventBus.
     /// The shared 3D models: a Play3DModel or AskToRefresh3DModelData message makes each receiver read the room's model
-    /// records from the web service and raise a VRMeetingMultiplayerPlay3DModelEvent for each.
+    /// records from the web service and raise a VRMeetingMultiplayerPlay3DModelEvent for each, and so does entering the room;
+    /// an UnShare3DModel message (a model's record id) takes the receiver's copy of that model off.
     /// Entering and leaving the room starts and ends the live captions; each player's caption state is shared through
     /// the player properties, and a transcription started by another through the room's StartTranscribe* properties.
     /// </summary>
@@ -65,7 +66,8 @@ namespace VRMeeting.Multiplayer
             NORVATECUnrequestControlContentWindow,
             NORVATECRejectRequestControlContentWindow,
             Play3DModel = 101,
-            AskToRefresh3DModelData
+            AskToRefresh3DModelData,
+            UnShare3DModel
         }
 
         // Room properties: the presenter and the big screen, and what each kind of content shares now.
@@ -138,6 +140,7 @@ namespace VRMeeting.Multiplayer
                     AddOnlineUser(player);
                 }
             }
+            Request3DModels();
             EventBus.TriggerEvent(new PlayerJoinedRoomEvent(false));
             CaptionManager.instance.InitByAltatro();
             CaptionManager.instance.JoinRoomByAltatro();
@@ -294,6 +297,9 @@ namespace VRMeeting.Multiplayer
                 case MessageCode.Play3DModel:
                 case MessageCode.AskToRefresh3DModelData:
                     OnMessage((MessageCode)photonEvent.Code, senderId);
+                    break;
+                case MessageCode.UnShare3DModel:
+                    EventBus.TriggerEvent(new VRMeetingMultiplayerUnShare3DModelEvent((int)((object[])photonEvent.CustomData)[0]));
                     break;
                 case MessageCode.AskToRefreshHostControlData:
                     EventBus.TriggerEvent(new HostControlRetrieveIndUserDataEvent());
@@ -494,6 +500,12 @@ namespace VRMeeting.Multiplayer
         public void SendAskToRefresh3DModelDataMessage()
         {
             Send(MessageCode.AskToRefresh3DModelData, NetworkTargets.OTHERS, false);
+        }
+
+        /// <summary>Tells the others that a model (its record id) is taken off the room.</summary>
+        public void SendUnShare3DModelMessage(int id, bool immediately)
+        {
+            Send(MessageCode.UnShare3DModel, NetworkTargets.OTHERS, immediately, id);
         }
 
         /// <summary>Tells the others that a host changed the locks: each reads the members' locks again.</summary>

@@ -176,4 +176,15 @@ namespace VRMeeting.Events.Multiplayer
             this.id = id;
         }
     }
+
+    /// <summary>A room member took a shared 3D model (its record id) off the room.</summary>
+    public class VRMeetingMultiplayerUnShare3DModelEvent
+    {
+        public readonly int id;
+
+        public VRMeetingMultiplayerUnShare3DModelEvent(int id)
+        {
+            this.id = id;
+        }
+    }
 }
