@@ -1,7 +1,8 @@
 // The start's share of 002_Assets: the managers, the headset rig, the devices, the debug objects, the login screen (signing
-// in enters the room), and a Canvas with the first screens and the sharing samples.
+// in enters the room, leaving it unloads it), and a Canvas with the first screens and the sharing samples.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Text;
@@ -17,6 +18,9 @@ using VRMeeting;
 using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Data;
 using VRMeeting.DebugFunctions;
+using VRMeeting.Events.AppEvents;
+using VRMeeting.Events.Caption;
+using VRMeeting.Events.HostControl;
 using VRMeeting.Events.LaserPen;
 using VRMeeting.Events.NORVATEC.UI.ContentWindow;
 using VRMeeting.Events.Note;
@@ -30,6 +34,7 @@ using VRMeeting.NoneVR.UICanvas;
 using VRMeeting.NORVATEC.UI.Panel.TALRATIX;
 using VRMeeting.Note;
 using VRMeeting.ScreenCapture;
+using VRMeeting.SessionState;
 using Code = VRMeeting.Multiplayer.VRMeetingMultiplayerManager.MessageCode;
 
 namespace Host
@@ -57,6 +62,8 @@ namespace Host
             InstantiateNamed("Debug/TestChangeLanguage", null);
             // The room the app enters once the user signs in, as the room scene would hold it (a custom-scene room its scene).
             InstantiateNamed("Menus/LoginMenu", null).GetComponent<LoginMenuController>().CloseCompleteCallback = EnterRoom;
+            beforeRoom = null;
+            EventBus.StartListeningEvent<StateToChangeEvent>(UnloadRoomScene);
             AddPolygonCountSample();
 
             GameObject canvasObj = GameObject.Find("Canvas") ?? new GameObject("Canvas", typeof(Canvas));
@@ -80,6 +87,9 @@ namespace Host
             AddLauncherButton(launcher, "CompositorFade", () => VRSystem.instance.StartCoroutine(CompositorFade()));
             AddLauncherButton(launcher, "PrefabSettings", () => VRSystem.instance.StartCoroutine(LoadPrefabSettings()));
             AddLauncherButton(launcher, "ViewerControlBar", controlBar.Open);
+            // The meeting transcription's start and stop (MS13), whose control is not in the repo: for the room's hosts (its owners).
+            AddLauncherButton(launcher, "StartTranscription", () => WithRoomHosts(hosts => EventBus.TriggerEvent(new CaptionStartMeetingEvent(hosts))));
+            AddLauncherButton(launcher, "StopTranscription", () => WithRoomHosts(hosts => EventBus.TriggerEvent(new CaptionStopMeetingEvent(hosts))));
             AddSharingSamples(launcher);
             JoinModels(canvas, launcher);
         }
@@ -87,6 +97,7 @@ namespace Host
         /// <summary>The room entered on sign-in: the tablet's, the profile's, the notes', the minimap's, the resource-capacity and the host-control devices, and the room's custom scene when its data names one.</summary>
         private static void EnterRoom()
         {
+            beforeRoom = RootObjects();
             InstantiateNamed("Devices/MainMenuDevice", null);
             InstantiateNamed("Devices/UserProfileDevice", null);
             InstantiateNamed("Devices/MinimapDevice", null);
@@ -101,6 +112,41 @@ namespace Host
             {
                 LoadCustomScene(customScene);
             }
+        }
+
+        /// <summary>Asks the room's host control for the room's hosts and hands them on.</summary>
+        private static void WithRoomHosts(Action<List<TalratixOwnerInfoBasic>> handOn)
+        {
+            Callback<TalratixHostControlResponseHostListEvent> answer = null;
+            answer = theEvent =>
+            {
+                EventBus.StopListeningEvent(answer);
+                handOn(theEvent.talratixHostTable.Values.ToList());
+            };
+            EventBus.StartListeningEvent(answer);
+            EventBus.TriggerEvent(new TalratixHostControlRequestHostListEvent());
+        }
+
+        /// <summary>The root objects before the room was entered (none out of a room): what comes to the root in the room is the room's scene.</summary>
+        private static GameObject[] beforeRoom;
+
+        private static GameObject[] RootObjects()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>(true).Where(t => t.parent == null).Select(t => t.gameObject).ToArray();
+        }
+
+        /// <summary>Leaving the room for the lobby unloads the room's scene, as Unity unloads a scene's root objects: its devices, custom scene, windows and panels.</summary>
+        private static void UnloadRoomScene(StateToChangeEvent theEvent)
+        {
+            if (theEvent.stateToTransit != (int)States.SceneLobby || beforeRoom == null)
+            {
+                return;
+            }
+            foreach (GameObject root in RootObjects().Except(beforeRoom))
+            {
+                UnityEngine.Object.Destroy(root);
+            }
+            beforeRoom = null;
         }
 
         /// <summary>

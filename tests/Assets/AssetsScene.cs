@@ -84,6 +84,17 @@ namespace Tests.Assets
             return path;
         }
 
+        /// <summary>A second of a tone (16 kHz 16-bit PCM), for a microphone that hears the user speak.</summary>
+        protected static byte[] Tone()
+        {
+            byte[] tone = new byte[32000];
+            for (int i = 0; i < tone.Length / 2; i++)
+            {
+                BitConverter.GetBytes((short)(Math.Sin(i * 0.1) * 8000)).CopyTo(tone, i * 2);
+            }
+            return tone;
+        }
+
         /// <summary>Whether a line of the log holds the text.</summary>
         protected bool Logged(string text)
         {

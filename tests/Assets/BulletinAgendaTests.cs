@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommonComponent;
+using Photon.Pun;
 using Tests.FriendGraph;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -58,6 +59,8 @@ namespace Tests.Assets
             Player.Step();
             Assert.Equal("spc-lobby2", Assert.Single(portals).portalModel.RoomToken);
             Assert.Null(Player.FindPath(agenda.TrimEnd('/')));
+            // the user is in the version's room, its scene loaded anew with its bulletin
+            Assert.True(Player.RunUntil(() => PhotonNetwork.CurrentRoom?.Name == "room-lobby2" && IsActive(Lobby), 10f));
 
             Do("click " + Lobby);
             Assert.True(Player.RunUntil(() => IsActive(agenda + "Enter")));

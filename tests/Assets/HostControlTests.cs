@@ -31,6 +31,7 @@ namespace Tests.Assets
     {
         private const string Tablet = "MainMenuDevice/MainMenu(Clone)";
         private const string Panel = "RolesAndPermissionsPanel(Clone)";
+        private const string TranscribeMark = "Canvas/ViewerInRoomControlBar/Bar/SelfProfile/TranscribeIcon";
         private readonly FriendGraphBackend backend;
         private LoadBalancingClient other;
         private readonly List<EventData> otherGot = new List<EventData>();
@@ -224,10 +225,16 @@ namespace Tests.Assets
             Player.Run(3.5f);
             Assert.Null(Player.FindPath("TranscribeToast(Clone)"));
 
+            // the user's own transcription from the launcher (its control is not in the repo), marked on the control bar
+            Assert.True(Player.RunUntil(() => Logs.Contains("CaptionManager, JoinRoom"), 10f));
             VRMeetingDataManager.instance.UsersData.Me.IsHost = false;
-            Transcribe(captions, true, "acc-alice", "Alice");
+            Do("click Canvas/Launcher/ViewerControlBar", "click Canvas/Launcher/StartTranscription");
+            Assert.True(Player.RunUntil(() => captions.IsMeeting(), 5f));
             Assert.Equal("You started transcribing this meeting.", notices.Last().message);
-            Transcribe(captions, false, "", "");
+            Assert.True(IsActive(TranscribeMark));
+            Do("click Canvas/Launcher/StopTranscription");
+            Assert.True(Player.RunUntil(() => !captions.IsMeeting(), 5f));
+            Assert.False(IsActive(TranscribeMark));
             Assert.Equal(3, notices.Count);
         }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using CommonComponent;
+using Photon.Pun;
 using Tests.FriendGraph;
 using TMPro;
 using UnityEngine;
@@ -76,6 +77,9 @@ namespace Tests.Assets
             Assert.Equal(("spc-standup", "room-standup", "join1"), (portal.portalModel.RoomToken, portal.sessionData.dynamicRoomId, portal.sessionData.dynamicRoomPartCode));
             Assert.Equal(2, hidden);
             Assert.False(IsActive(Panel.TrimEnd('/')));
+            // carol leaves the building's room for the session's
+            Assert.True(Player.RunUntil(() => PhotonNetwork.CurrentRoom?.Name == "room-standup" && IsActive("SampleCustomScene"), 10f));
+            Assert.Equal("spc-standup", VRMeeting.VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token);
         }
 
         [Fact]

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using CommonComponent;
+using Photon.Pun;
 using TMPro;
 using Tests.FriendGraph;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
+using VRMeeting;
 using VRMeeting.Altatro.Events;
 using VRMeeting.Altatro.Portal;
 using VRMeeting.Events.Minimap;
@@ -30,10 +32,17 @@ namespace Tests.Assets
         private void OpenMinimap(string user)
         {
             Assert.True(SignIn(user, "2002", "abcd"));
+            OpenMinimapInRoom();
+        }
+
+        /// <summary>Opens the minimap from the tablet of the room the user is in, once the scene's portals know their rooms.</summary>
+        private void OpenMinimapInRoom()
+        {
             Assert.True(Player.RunUntil(() => Object.FindObjectsOfType<AltatroDeeplinkPosterUiHelper>().All(p => p.NormalBtn.Data.Count > 0)));
             Head.position = new Vector3(1f, 1.6f, 0f);
+            int checks = Logs.Count(line => line.Contains("[BusinessMinimapMenuController::CheckMeCurrentContainerSpaceMember] Current room"));
             Do("click VRSystem/CameraRig/RightController/AppMenuButton", "click MainMenuDevice/MainMenu(Clone)/Buttons/Minimap/Button");
-            Assert.True(Player.RunUntil(() => Logged("CheckMeCurrentContainerSpaceMember][Succeed]")));
+            Assert.True(Player.RunUntil(() => Logs.Count(line => line.Contains("[BusinessMinimapMenuController::CheckMeCurrentContainerSpaceMember] Current room")) > checks));
         }
 
         private static void ShowAllFloorsInGrid()
@@ -131,7 +140,7 @@ namespace Tests.Assets
         }
 
         [Fact]
-        public void DontShowAgainEntersRoomsWithoutTheDialog()
+        public void DontShowAgainEntersRoomsWithoutTheDialogAndTheUserIsInTheRoomEntered()
         {
             OpenMinimap("alice");
             ShowAllFloorsInGrid();
@@ -139,14 +148,17 @@ namespace Tests.Assets
 
             Player.Click(Item("Lobby", "Ver. 1").gameObject);
             Do("click " + Menu + "DecisionDialog/DontShow", "click " + Menu + "DecisionDialog/Enter");
-            Player.Step();
-            Do("click MainMenuDevice/MainMenu(Clone)/Buttons/Minimap/Button");
-            Assert.True(Player.RunUntil(() => IsActive(Menu.TrimEnd('/'))));
+            // the building's room is left for the Lobby's (room 1001): its scene and the room's devices come anew
+            Assert.True(Player.RunUntil(() => PhotonNetwork.CurrentRoom?.Name == "1001" && IsActive("SampleCustomScene/AltatroBulletin(Clone)"), 10f));
+            Assert.Equal("spc-lobby", VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token);
+            Assert.Single(Object.FindObjectsOfType<MinimapDevice>());
+            OpenMinimapInRoom();
+            Assert.Equal("Lobby", Text(Menu + "RoomName"));
             ShowAllFloorsInGrid();
-            Player.Click(Item("Lobby", "Ver. 1").gameObject);
+            Player.Click(Item("Lobby", "Ver. 2").gameObject);
 
             Assert.False(IsActive(Menu + "DecisionDialog"));
-            Assert.Equal(new[] { "spc-lobby", "spc-lobby" }, portals.Select(p => p.portalModel.RoomToken));
+            Assert.Equal(new[] { "spc-lobby", "spc-lobby2" }, portals.Select(p => p.portalModel.RoomToken));
         }
 
         [Fact]

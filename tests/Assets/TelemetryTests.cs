@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using VRMeeting;
 using VRMeeting.Altatro.TALRATIX.OMC;
-using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.TeleportEvents;
 using VRMeeting.SessionState;
 using Xunit;
@@ -14,8 +13,8 @@ namespace Tests.Assets
 {
     /// <summary>
     /// Telemetry and BI (MS20) over the backend stand-in: the app's states as the start and the sign-in move them, a
-    /// teleport and leaving the room reach the web service's telemetry route, entering a TALRATIX room the OMC's usage
-    /// service.
+    /// teleport and leaving the room (the control bar's Quit) reach the web service's telemetry route, entering a
+    /// TALRATIX room the OMC's usage service.
     /// </summary>
     public class TelemetryTests : AssetsScene
     {
@@ -62,14 +61,13 @@ namespace Tests.Assets
             Assert.True(Player.RunUntil(() => Logged("[VRMeetingVFBOMCManager][SendEnterRoom] onCompleted called."), 5f));
 
             EventBus.TriggerEvent(new StartTeleportingEvent(false));
-            EventBus.TriggerEvent(new LeaveRoomCauseEvent(LeaveRoomCauseEvent.LeaveRoomCause.LeaveButton));
-            EventBus.TriggerEvent(new StateToChangeEvent(States.SceneLobby));
+            Do("click Canvas/Launcher/ViewerControlBar", "click Canvas/ViewerInRoomControlBar/Bar/Quit");
             Assert.True(Player.RunUntil(() => EventNames("VRMeetingBIManager").Length == 8 && EventNames("VRMeetingTelemetryManager").Length == 8, 5f));
             Assert.Contains("\"leaveCause\":\"leave_button\"", Post("telemetry/events", "{\"name\":\"leave_room\"}"));
             Assert.Contains("teleport", EventNames("VRMeetingBIManager"));
             Assert.Equal(new[] { "avatar", "avatar_pose_duration", "clothes", "leave_room_cause", "region_time_spent", "start_teleport", "start_using_room", "stop_using_room" },
                 EventNames("VRMeetingTelemetryManager").OrderBy(n => n));
-            Assert.Equal((int)States.SceneLobby, VRMeetingStateManager.instance.GetCurStateId());
+            Assert.Equal((int)States.SPACE_CHOOSING, VRMeetingStateManager.instance.GetCurStateId());
         }
     }
 }

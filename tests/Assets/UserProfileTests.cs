@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CommonComponent;
 using ExitGames.Client.Photon;
+using Photon.Pun;
 using Tests.FriendGraph;
 using TMPro;
 using UnityEngine;
@@ -103,6 +104,10 @@ namespace Tests.Assets
             Assert.Empty(portals);
             Player.Run(1.1f);
             Assert.Equal(("2002", "bld-hq", new Vector3(1f, 1.6f, 2f)), (portals.Single().portalModel.RoomId, portals[0].portalModel.RoomToken, portals[0].portalModel.OpenOnPosition));
+            // the Lobby is left through the door (the telemetry's leave event) for the building's room and scene
+            Assert.True(Player.RunUntil(() => PhotonNetwork.CurrentRoom?.Name == "2002" && IsActive("SampleCustomScene"), 10f));
+            Assert.Null(Player.FindPath("TalratixContainerEntryBtnDoor(Clone)"));
+            Assert.True(Player.RunUntil(() => Post("telemetry/events", "{\"name\":\"leave_room\"}").Contains("\"leaveCause\":\"portal\""), 5f));
         }
 
         [Fact]

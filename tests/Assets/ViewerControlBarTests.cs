@@ -1,16 +1,24 @@
+using Photon.Pun;
+using Tests.FriendGraph;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
+using VRMeeting;
 using VRMeeting.NoneVR.UICanvas;
+using VRMeeting.SessionState;
 using Xunit;
 
 namespace Tests.Assets
 {
     /// <summary>AB19: the desktop viewer's control bar in a room, opened and pressed as from the console.</summary>
-    public class ViewerControlBarTests : AssetsScene
+    public class ViewerControlBarTests : AssetsScene, IClassFixture<FriendGraphBackend>
     {
         private const string Bar = "Canvas/ViewerInRoomControlBar/Bar/";
+
+        public ViewerControlBarTests(FriendGraphBackend backend) : base(backend)
+        {
+        }
 
         [Fact]
         public void AB19_ControlBarMutesTogglesPanelsAndSlides()
@@ -48,6 +56,29 @@ namespace Tests.Assets
             Player.Run(0.6f);
             Assert.True(IsActive(Bar + "SelfProfile/SpeakingWave"));
             Assert.Equal(1f, wave.GetFloat("_AlphaScale"));
+        }
+
+        [Fact]
+        public void AB19_TheBarShowsTheUserSpeakingOpensTheProfileAndLeavesTheRoomForTheLoginScreen()
+        {
+            Player.MicrophoneWav = WriteWav(Tone());
+            Assert.True(SignIn("alice", "1001", "1234"));
+            Do("click Canvas/Launcher/ViewerControlBar");
+            Assert.True(Player.RunUntil(() => IsActive(Bar + "SelfProfile/SpeakingWave"), 5f));
+
+            Do("click " + Bar + "SelfProfile");
+            Assert.True(Player.RunUntil(() => IsActive("UserProfilePanel(Clone)/Profile"), 5f));
+            Do("click " + Bar + "SelfProfile");
+            Player.Step();
+            Assert.Null(Player.FindPath("UserProfilePanel(Clone)"));
+
+            Do("click " + Bar + "Quit");
+            Player.Step();
+            Assert.True(IsActive("LoginMenu/Login"));
+            Assert.False(PhotonNetwork.InRoom || IsActive("Canvas/ViewerInRoomControlBar") || IsActive("MainMenuDevice"));
+            Assert.Equal((int)States.SPACE_CHOOSING, VRMeetingStateManager.instance.GetCurStateId());
+            Assert.True(SignIn("alice", "2002", "abcd"));
+            Assert.True(IsActive("SampleCustomScene") && PhotonNetwork.InRoom);
         }
     }
 }

@@ -23,12 +23,7 @@ namespace Tests.Assets
 
         public VoiceChatTests(FriendGraphBackend backend) : base(backend)
         {
-            byte[] tone = new byte[32000];
-            for (int i = 0; i < tone.Length / 2; i++)
-            {
-                BitConverter.GetBytes((short)(Math.Sin(i * 0.1) * 8000)).CopyTo(tone, i * 2);
-            }
-            Player.MicrophoneWav = WriteWav(tone);
+            Player.MicrophoneWav = WriteWav(Tone());
             Assert.True(SignIn("alice", "1001", "1234"));
             Assert.True(Player.RunUntil(() => Voice.IsJoinedVoiceChatSession(), 5f));
             bob.EventReceived += e => bobHeard.Add((float[])((object[])e.CustomData)[0]);

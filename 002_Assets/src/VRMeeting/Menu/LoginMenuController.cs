@@ -3,6 +3,8 @@ using SmartLocalization;
 using UnityEngine;
 using VRMeeting.AddressBook;
 using VRMeeting.Altatro.BusinessCommunity;
+using VRMeeting.Altatro.Events;
+using VRMeeting.Altatro.Portal;
 using VRMeeting.Altatro.TALRATIX.OMC;
 using VRMeeting.Data;
 using VRMeeting.Events.AppEvents;
@@ -19,6 +21,8 @@ namespace VRMeeting.Menu
     /// FriendGraph session and business community, keeps the user's business account (their OMC record, their
     /// organisations' rooms, the room's organisation and whether the room is a container space), then joins the meeting
     /// room and closes the screen; a refusal shows the view's error text.
+    /// A portal's room is entered the same way once the room is left for it, and the screen comes back when the user
+    /// leaves the room to choose a space.
     /// </summary>
     public class LoginMenuController : MenuController
     {
@@ -44,6 +48,21 @@ namespace VRMeeting.Menu
 
         protected override void CreateMenuModel()
         {
+        }
+
+        // The screen is closed while the user is in a room: it hears the portals and the app's states while it lives.
+        protected override void Awake()
+        {
+            base.Awake();
+            EventBus.StartListeningEvent<AltatroUseSuperAppPortalTransitToOtherRoomEvent>(OnUseSuperAppPortalTransitToOtherRoom);
+            EventBus.StartListeningEvent<StateToChangeEvent>(OnStateToChange);
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            EventBus.StopListeningEvent<AltatroUseSuperAppPortalTransitToOtherRoomEvent>(OnUseSuperAppPortalTransitToOtherRoom);
+            EventBus.StopListeningEvent<StateToChangeEvent>(OnStateToChange);
         }
 
         private void OnEnable()
@@ -143,6 +162,35 @@ namespace VRMeeting.Menu
             VRMeetingMultiplayerManager.instance.JoinRoom(VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId);
             EventBus.TriggerEvent(new StateToChangeEvent(States.InMeeting));
             Close();
+        }
+
+        /// <summary>Leaves the meeting room (its captions and voice room with it) for the cause given: the app is in the lobby.</summary>
+        public static void LeaveRoom(LeaveRoomCauseEvent.LeaveRoomCause cause)
+        {
+            Debug.Log("[LoginMenuController][LeaveRoom] " + cause);
+            EventBus.TriggerEvent(new LeaveRoomCauseEvent(cause));
+            VRMeetingMultiplayerManager.instance.LeaveRoom();
+            EventBus.TriggerEvent(new StateToChangeEvent(States.SceneLobby));
+        }
+
+        /// <summary>A portal or door (to a dynamic session, its room): the room is left for it, and its room is entered as a sign-in enters one.</summary>
+        private void OnUseSuperAppPortalTransitToOtherRoom(AltatroUseSuperAppPortalTransitToOtherRoomEvent theEvent)
+        {
+            AltatroSuperAppPortalModel portal = theEvent.portalModel;
+            Debug.Log("[LoginMenuController][OnUseSuperAppPortalTransitToOtherRoom] room: " + portal.RoomId + ", scene: " + portal.sceneKey);
+            LeaveRoom(LeaveRoomCauseEvent.LeaveRoomCause.Portal);
+            VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = portal.RoomId, token = portal.RoomToken, customScene = portal.sceneKey };
+            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData();
+            RetrieveOrgMeetings();
+        }
+
+        /// <summary>Leaving the room to choose a space brings the screen back, where another room is entered.</summary>
+        private void OnStateToChange(StateToChangeEvent theEvent)
+        {
+            if (theEvent.stateToTransit == (int)States.SPACE_CHOOSING)
+            {
+                Open();
+            }
         }
 
         private void OnLoginFailed(string error)

@@ -1,17 +1,22 @@
 using CommonComponent;
 using UnityEngine;
+using VRMeeting.Events.AppEvents;
 using VRMeeting.Events.Caption;
 using VRMeeting.Events.LiveCaption;
 using VRMeeting.Events.LocalMic;
 using VRMeeting.Events.UI;
+using VRMeeting.Events.UsersProfile;
 using VRMeeting.Menu;
+using VRMeeting.SessionState;
 
 namespace VRMeeting.NoneVR.UICanvas
 {
     /// <summary>
     /// The desktop viewer's control bar in a room: its texts in the app's language, the user's avatar picture, the
     /// number of users in the room, the mute button of the voice chat, whose icon follows the local microphone, and the
-    /// live-caption button of the tools, shown while captions are available to the user's organisation.
+    /// live-caption button of the tools, shown while captions are available to the user's organisation. The user's
+    /// profile button opens or closes the user profile, and shows when the voice chat hears the user speaking; the
+    /// transcription mark shows while the room's meeting is transcribed; the quit button leaves the room.
     /// </summary>
     public class ViewerInRoomControlBarController : MenuController
     {
@@ -34,8 +39,11 @@ namespace VRMeeting.NoneVR.UICanvas
             EventBus.StartListeningEvent<LocalMicUnmuteEvent>(OnLocalMicUnmute);
             EventBus.StartListeningEvent<LanguageChangeEvent>(OnLanguageChange);
             EventBus.StartListeningEvent<CaptionAvailableStateUpdateEvent>(OnCaptionAvailableStateUpdate);
+            EventBus.StartListeningEvent<LocalPlayerSpeakingEvent>(OnLocalPlayerSpeaking);
+            EventBus.StartListeningEvent<CaptionMeetingStateUpdateEvent>(OnCaptionMeetingStateUpdate);
             controlBarView.OnLanguageChange();
             controlBarView.SetLiveCaptionButtonVisible(CaptionManager.instance.IsCaptionAvailable());
+            controlBarView.SetTranscribeIconVisible(CaptionManager.instance.IsMeeting());
             controlBarView.SetupAvatarTexture(VRMeetingDataManager.instance.UsersData.Me, defaultAvatarIcon);
             controlBarView.SetInRoomUsersCountText(VRMeetingDataManager.instance.UsersData.AllOnlineUsers.Length + 1);
             if (VRMeetingVoiceChatManager.instance.IsLocalPlayerMute())
@@ -51,6 +59,35 @@ namespace VRMeeting.NoneVR.UICanvas
             EventBus.StopListeningEvent<LocalMicUnmuteEvent>(OnLocalMicUnmute);
             EventBus.StopListeningEvent<LanguageChangeEvent>(OnLanguageChange);
             EventBus.StopListeningEvent<CaptionAvailableStateUpdateEvent>(OnCaptionAvailableStateUpdate);
+            EventBus.StopListeningEvent<LocalPlayerSpeakingEvent>(OnLocalPlayerSpeaking);
+            EventBus.StopListeningEvent<CaptionMeetingStateUpdateEvent>(OnCaptionMeetingStateUpdate);
+        }
+
+        /// <summary>The user's profile button: opens the user profile, or closes it, as the tablet's profile button does.</summary>
+        public void OnSelfProfileButtonClicked()
+        {
+            Debug.Log("[ViewerInRoomControlBarController][OnSelfProfileButtonClicked]");
+            EventBus.TriggerEvent(new OpenOrCloseUserProfilePanelEvent());
+        }
+
+        /// <summary>The quit button: leaves the room to choose a space (the login screen comes back); the bar closes.</summary>
+        public void OnQuitButtonClicked()
+        {
+            Debug.Log("[ViewerInRoomControlBarController][OnQuitButtonClicked]");
+            EventBus.TriggerEvent(new MenuItemSelectEvent());
+            LoginMenuController.LeaveRoom(LeaveRoomCauseEvent.LeaveRoomCause.LeaveButton);
+            EventBus.TriggerEvent(new StateToChangeEvent(States.SPACE_CHOOSING));
+            Close();
+        }
+
+        private void OnLocalPlayerSpeaking(LocalPlayerSpeakingEvent theEvent)
+        {
+            controlBarView.SetSelfSpeakingBackgroundVisible(theEvent.isSpeaking);
+        }
+
+        private void OnCaptionMeetingStateUpdate(CaptionMeetingStateUpdateEvent theEvent)
+        {
+            controlBarView.SetTranscribeIconVisible(CaptionManager.instance.IsMeeting());
         }
 
         /// <summary>The live-caption button: opens the captions, or closes them.</summary>
