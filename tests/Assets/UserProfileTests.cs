@@ -219,9 +219,11 @@ namespace Tests.Assets
             List<LeaveRoomCauseEvent> leaving = Record<LeaveRoomCauseEvent>();
             List<StateToChangeEvent> states = Record<StateToChangeEvent>();
             EventBus.TriggerEvent(new OpenOrCloseSwitchBuildingPanelEvent());
-            Assert.True(Player.RunUntil(() => states.Count == 1, 5f));
+            Assert.True(Player.RunUntil(() => states.Count == 2, 5f));
             Assert.Equal(LeaveRoomCauseEvent.LeaveRoomCause.LeaveButton, leaving.Single().cause);
-            Assert.Equal((int)States.SPACE_CHOOSING, states[0].stateToTransit);
+            Assert.Equal(new[] { (int)States.SceneLobby, (int)States.SPACE_CHOOSING }, states.Select(e => e.stateToTransit));
+            Assert.False(PhotonNetwork.InRoom);
+            Assert.True(IsActive("LoginMenu"));
             Assert.True(VRMeetingAppFlowSupportingData.IsDirectlyPersonalOffice);
         }
     }

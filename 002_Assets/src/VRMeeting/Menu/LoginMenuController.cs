@@ -21,8 +21,8 @@ namespace VRMeeting.Menu
     /// FriendGraph session and business community, keeps the user's business account (their OMC record, their
     /// organisations' rooms, the room's organisation and whether the room is a container space), then joins the meeting
     /// room and closes the screen; a refusal shows the view's error text.
-    /// A portal's room is entered the same way once the room is left for it, and the screen comes back when the user
-    /// leaves the room to choose a space.
+    /// Leaving the room for a cause leaves the meeting room; a portal's room is entered the same way once the room is
+    /// left for it, and the screen comes back when the user leaves the room to choose a space.
     /// </summary>
     public class LoginMenuController : MenuController
     {
@@ -55,6 +55,7 @@ namespace VRMeeting.Menu
         {
             base.Awake();
             EventBus.StartListeningEvent<AltatroUseSuperAppPortalTransitToOtherRoomEvent>(OnUseSuperAppPortalTransitToOtherRoom);
+            EventBus.StartListeningEvent<LeaveRoomCauseEvent>(OnLeaveRoomCause);
             EventBus.StartListeningEvent<StateToChangeEvent>(OnStateToChange);
         }
 
@@ -62,6 +63,7 @@ namespace VRMeeting.Menu
         {
             base.OnDestroy();
             EventBus.StopListeningEvent<AltatroUseSuperAppPortalTransitToOtherRoomEvent>(OnUseSuperAppPortalTransitToOtherRoom);
+            EventBus.StopListeningEvent<LeaveRoomCauseEvent>(OnLeaveRoomCause);
             EventBus.StopListeningEvent<StateToChangeEvent>(OnStateToChange);
         }
 
@@ -164,11 +166,10 @@ namespace VRMeeting.Menu
             Close();
         }
 
-        /// <summary>Leaves the meeting room (its captions and voice room with it) for the cause given: the app is in the lobby.</summary>
-        public static void LeaveRoom(LeaveRoomCauseEvent.LeaveRoomCause cause)
+        /// <summary>The app leaves the room for the cause given: the meeting room is left (its captions and voice room with it), and the app is in the lobby.</summary>
+        private void OnLeaveRoomCause(LeaveRoomCauseEvent theEvent)
         {
-            Debug.Log("[LoginMenuController][LeaveRoom] " + cause);
-            EventBus.TriggerEvent(new LeaveRoomCauseEvent(cause));
+            Debug.Log("[LoginMenuController][OnLeaveRoomCause] " + theEvent.cause);
             VRMeetingMultiplayerManager.instance.LeaveRoom();
             EventBus.TriggerEvent(new StateToChangeEvent(States.SceneLobby));
         }
@@ -178,7 +179,7 @@ namespace VRMeeting.Menu
         {
             AltatroSuperAppPortalModel portal = theEvent.portalModel;
             Debug.Log("[LoginMenuController][OnUseSuperAppPortalTransitToOtherRoom] room: " + portal.RoomId + ", scene: " + portal.sceneKey);
-            LeaveRoom(LeaveRoomCauseEvent.LeaveRoomCause.Portal);
+            EventBus.TriggerEvent(new LeaveRoomCauseEvent(LeaveRoomCauseEvent.LeaveRoomCause.Portal));
             VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = portal.RoomId, token = portal.RoomToken, customScene = portal.sceneKey };
             VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData();
             RetrieveOrgMeetings();

@@ -74,8 +74,8 @@ namespace VRMeeting.NoneVR.UICanvas
         public void OnQuitButtonClicked()
         {
             Debug.Log("[ViewerInRoomControlBarController][OnQuitButtonClicked]");
+            EventBus.TriggerEvent(new LeaveRoomCauseEvent(LeaveRoomCauseEvent.LeaveRoomCause.LeaveButton));
             EventBus.TriggerEvent(new MenuItemSelectEvent());
-            LoginMenuController.LeaveRoom(LeaveRoomCauseEvent.LeaveRoomCause.LeaveButton);
             EventBus.TriggerEvent(new StateToChangeEvent(States.SPACE_CHOOSING));
             Close();
         }
