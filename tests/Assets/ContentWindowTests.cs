@@ -49,6 +49,7 @@ namespace Tests.Assets
             {
                 user["paidType"] = "Business";
             }
+            seed["webService"]["avatars"].AsArray().Single(a => ((string)a["iri"]).EndsWith("/acc-bob"))["snapshotUrl"] = "sharing/Photo.png";
         }))
         {
         }
@@ -189,6 +190,15 @@ namespace Tests.Assets
             Assert.Equal("只有您能看到此視窗", Text(PdfBar + "OwnerNameBg/OwnerName"));
             Assert.Equal(new Color(54f / 255f, 60f / 255f, 67f / 255f), Find<MeshRenderer>(PdfBar + "UpperBar").material.GetColor("_BarColor"));
             Assert.Contains("ERROR_CONTENT_WINDOW_NOT_FOUND", Post("contentWindow/locked", "{\"guid\":\"" + sent.guid + "\",\"isLocked\":true}"));
+
+            // Once the host locks her sharing, a window that comes after shows Publish locked.
+            Click(PdfBar + "ControlBar/Close");
+            List<HostControlBeRequestedToLockShareEvent> locks = Record<HostControlBeRequestedToLockShareEvent>();
+            Post("hostcontrol/individual/isLockShare", "{\"token\":\"spc-lobby\",\"slaveUserIds\":[\"acc-alice\"],\"isLock\":true,\"hostCode\":\"h1001\"}");
+            BobSends(Code.AskToRefreshHostControlData);
+            Until(() => locks.Count == 1);
+            OpenPdf();
+            Assert.Equal((true, false), (IsActive(PdfBar + "ControlBar/Publish"), Enabled(PdfBar + "ControlBar/Publish")));
         }
 
         [Fact]
@@ -208,10 +218,14 @@ namespace Tests.Assets
             Assert.False(IsActive(PdfBar + "ControlBar/Scale"));
             Assert.True(Player.RunUntil(() => Window("PdfWindow").IsPublished, 10f), "not published");
             Assert.True(VRMeetingNORVATECBigScreenManager.instance.IsBigScreenSharing(1));
+            Assert.False(IsActive(PdfBar + "ControlBar/Scale"));
 
             List<NORVATECContentWindowShareToBigScreenEvent> shared = new List<NORVATECContentWindowShareToBigScreenEvent>();
             EventBus.StartListeningEvent<NORVATECContentWindowShareToBigScreenEvent>(shared.Add);
             OpenPic();
+            Click(PicBar + "ControlBar/Publish");
+            Assert.True(Player.RunUntil(() => Window("PicWindow").IsPublished, 10f), "picture not published");
+            Assert.True(IsActive(PicBar + "ControlBar/Scale"));
             Click(PicBar + "ControlBar/Cast");
             Assert.Equal((true, false), (Enabled(PicBar + "CastMenu/Screen0/Cast"), Enabled(PicBar + "CastMenu/Screen1/Cast")));
             Click(PicBar + "CastMenu/Screen0/Cast");
@@ -317,7 +331,9 @@ namespace Tests.Assets
             Until(() => IsActive("PdfWindow/RequestWindowControlUi(Clone)"));
             Click("PdfWindow/RequestWindowControlUi(Clone)/Accept");
             Assert.Equal("Remove Bob as co-owner", Text(PdfBar + "CoOwnerIcon/Hint"));
-            Assert.Equal((false, true), (IsActive(PdfBar + "CoOwnerIcon/Avatar"), IsActive(PdfBar + "CoOwnerIcon/DefaultAvatar")));
+            Until(() => IsActive(PdfBar + "CoOwnerIcon/Avatar"));
+            Assert.False(IsActive(PdfBar + "CoOwnerIcon/DefaultAvatar"));
+            Assert.Same(VRMeetingImageDownloadManager.instance.GetTexture(backend.Url + "/files/sharing/Photo.png"), Find<SpriteRenderer>(PdfBar + "CoOwnerIcon/Avatar").material.mainTexture);
             Do("click TestChangeLanguage/GUI/繁體中文");
             Assert.Equal("移除 Bob 的共同擁有者身分", Text(PdfBar + "CoOwnerIcon/Hint"));
 

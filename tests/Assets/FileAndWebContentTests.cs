@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using CommonComponent;
 using ExitGames.Client.Photon;
@@ -10,6 +11,7 @@ using UnityEngine.UI;
 using Player = UnityEngine.StandIn.Player;
 using VRMeeting;
 using VRMeeting.Events.NORVATEC;
+using VRMeeting.Events.NORVATEC.UI.ContentWindow;
 using VRMeeting.Events.TelemetryEvents;
 using VRMeeting.Events.UI;
 using VRMeeting.Menu.InteractionMenu;
@@ -72,6 +74,7 @@ namespace Tests.Assets
             Assert.True(Player.RunUntil(() => pic.ImgDownloaded, 10f), "not downloaded");
             Assert.Equal((120, 80), (pic.CurrentTexture.width, pic.CurrentTexture.height));
             Assert.True(System.IO.File.Exists(Path.Combine(Application.persistentDataPath, "temp", "Photo.png")));
+            Assert.False(IsActive("FileBrowser/PicDisplayer/OpenAs360"));
 
             Click("FileBrowser/PicDisplayer/Open");
             Player.Step();
@@ -79,6 +82,14 @@ namespace Tests.Assets
             Texture shown = Find<RawImage>("PicWindow/Content").texture;
             Assert.True(shown != null && shown.width == 120, "the window lost its picture with the browser");
             Assert.Equal(new[] { FileType.Picture }, opened);
+
+            // The seed's 360 picture is offered and opened as one.
+            List<NORVATECCreatePicFileWindowEvent> windows = Record<NORVATECCreatePicFileWindowEvent>();
+            OpenBrowser();
+            Click("FileBrowser/FileList/Skyline360.png");
+            Assert.True(Player.RunUntil(() => IsActive("FileBrowser/PicDisplayer/OpenAs360") && Find<NORVATECFileDisplayerForPic>("FileBrowser/PicDisplayer").ImgDownloaded, 10f), "no 360 picture");
+            Click("FileBrowser/PicDisplayer/OpenAs360");
+            Assert.Equal((true, 256), (windows.Single().dataPackage.is360Mode, windows[0].dataPackage.texture.width));
         }
 
         [Fact]
@@ -137,6 +148,18 @@ namespace Tests.Assets
             pdf.Show(File("Report.pdf", blob), null, o => done++);
             Assert.True(Player.RunUntil(() => done == 2, 10f), "blob page not shown");
             Assert.Equal((120, 80), (pdf.GetTexture().width, pdf.GetTexture().height));
+
+            // A PDF of the user's own with no page images: each page is a blank picture of the page's size.
+            UglyToad.PdfPig.Writer.PdfDocumentBuilder builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
+            builder.AddPage(200, 100);
+            builder.AddPage(300, 150);
+            using (HttpClient http = new HttpClient())
+            {
+                Assert.True(http.PutAsync(backend.Url + "/files/sharing/Mine.pdf", new ByteArrayContent(builder.Build())).Result.IsSuccessStatusCode);
+            }
+            pdf.Show(File("Mine.pdf"), new NORVATECDisplayPdfParam(2, 0f, 0f, 1f, 1f), o => done++);
+            Assert.True(Player.RunUntil(() => done == 3, 10f), "own PDF's page not shown");
+            Assert.Equal((300, 150), (pdf.GetTexture().width, pdf.GetTexture().height));
         }
 
         [Fact]

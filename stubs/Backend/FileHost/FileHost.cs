@@ -13,15 +13,17 @@ namespace Backend
     {
         private static readonly ConcurrentDictionary<string, byte[]> fileHostUploads = new ConcurrentDictionary<string, byte[]>();
         private static string[] fileHostRoots = new string[0];
+        private static string[] fileHost360Pictures = new string[0];
 
         /// <summary>
         /// GET /files/{path}: a file of the seed folders ("folders", from the checkout's root) or one uploaded by PUT,
         /// with Range support (206, Content-Range); POST /api/cache-report: a CacheReport, kept per URL;
-        /// GET /api/cache-report?url=: what is kept for that URL.
+        /// GET /api/cache-report?url=: what is kept for that URL. The seed's "pictures360" names the hosted 360 pictures (by path).
         /// </summary>
         static partial void MapFileHost(WebApplication app, JsonNode seed)
         {
             fileHostRoots = (seed?["folders"]?.AsArray() ?? new JsonArray()).Select(f => Path.GetFullPath(Path.Combine(FileHostCheckoutRoot(), f.GetValue<string>()))).ToArray();
+            fileHost360Pictures = (seed?["pictures360"]?.AsArray() ?? new JsonArray()).Select(p => p.GetValue<string>()).ToArray();
             ConcurrentDictionary<string, byte[]> uploads = fileHostUploads;
             uploads.Clear();
             ConcurrentDictionary<string, ConcurrentQueue<JsonNode>> reports = new ConcurrentDictionary<string, ConcurrentQueue<JsonNode>>();

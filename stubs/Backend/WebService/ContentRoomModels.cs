@@ -19,6 +19,7 @@ namespace Backend
         /// file/list (the file host's files in and below the folder filepath, each with its folder ("F/") and URL, and the
         /// S3 key of its thumbnail, its first page image, when it has pages; a folder holding a polygon-stream model "model.xrg"
         /// as one file with its polygon-streaming record; page and HLS conversions are not files) and file/download (a file's bytes).
+        /// A picture that the file host's seed names in "pictures360" is listed with blobData.is360Img.
         /// GET /webservice/polygon-streaming/{path}: the record of a streamed model (its stream's URL and size).
         /// </summary>
         private static void MapContentRoomModels(WebApplication app)
@@ -93,6 +94,10 @@ namespace Backend
                             if (File.Exists(file + ".pages/1.png"))
                             {
                                 entry["thumbnailS3Key"] = folderPath + Path.GetFileName(file) + ".pages/1.png";
+                            }
+                            if (fileHost360Pictures.Contains(folderPath + Path.GetFileName(file)))
+                            {
+                                entry["blobData"]["is360Img"] = true;
                             }
                             files.Add(entry);
                         }

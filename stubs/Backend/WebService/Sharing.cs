@@ -1,11 +1,12 @@
 // Stand-in of the meeting web service's sharing routes: the room's presenter, shared documents' pages (the images the
-// file host holds for each page), the shared PDF's view, and the HLS conversions of presentation pages and movies.
+// file host holds for each page, a PDF's blank page made when none is held), the shared PDF's view, and the HLS conversions of presentation pages and movies.
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using SkiaSharp;
 
 namespace Backend
 {
@@ -14,7 +15,7 @@ namespace Backend
         /// <summary>
         /// Under /webservice: presenter/set (refused while another user presents) and presenter/clear, by room token;
         /// document/total-pages (a PDF's from the PDF, else the page images') and document/page (the page's image URL) over
-        /// "PATH.pages/N.png" of the file host;
+        /// "PATH.pages/N.png" of the file host (for a PDF without it, a blank image of the page's size is made and kept there);
         /// pdf/share-status (keeps the shared PDF's page and view, answers the view as room data); ppt/hls/open
         /// ("PATH.pages/N/master.m3u8") and ppt/close; movie/hls/open ("PATH.hls/master.m3u8") and movie/rtsp/open.
         /// </summary>
@@ -55,6 +56,10 @@ namespace Backend
             app.MapPost("/webservice/document/page", (JsonNode body, HttpRequest request) =>
             {
                 string page = FilePath(body) + ".pages/" + (int)body["PageIndex"] + ".png";
+                if (FileHostRead(page) == null && BlankPdfPage(FilePath(body), (int)body["PageIndex"]) is byte[] blank)
+                {
+                    fileHostUploads[page] = blank;
+                }
                 return FileHostRead(page) == null ? Results.NotFound() : Results.Text(FilesUrl(request) + page);
             });
 
@@ -82,6 +87,29 @@ namespace Backend
 
             app.MapPost("/webservice/movie/rtsp/open", (JsonNode body, HttpRequest request) =>
                 FileHostRead(FilePath(body) + ".hls/master.m3u8") == null ? Results.NotFound() : Results.Json("rtsp://" + request.Host + "/" + FilePath(body)));
+        }
+
+        /// <summary>A blank PNG of the size of a PDF's page (its points as pixels), or null when the file is no PDF or has no such page.</summary>
+        private static byte[] BlankPdfPage(string path, int pageIndex)
+        {
+            byte[] pdf = path.EndsWith(".pdf", System.StringComparison.OrdinalIgnoreCase) ? FileHostRead(path) : null;
+            if (pdf == null)
+            {
+                return null;
+            }
+            using (UglyToad.PdfPig.PdfDocument document = UglyToad.PdfPig.PdfDocument.Open(pdf))
+            {
+                if (pageIndex < 1 || pageIndex > document.NumberOfPages)
+                {
+                    return null;
+                }
+                UglyToad.PdfPig.Content.Page page = document.GetPage(pageIndex);
+                using (SKBitmap bitmap = new SKBitmap((int)page.Width, (int)page.Height))
+                {
+                    bitmap.Erase(SKColors.White);
+                    return bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray();
+                }
+            }
         }
 
         private static string FilePath(JsonNode body)

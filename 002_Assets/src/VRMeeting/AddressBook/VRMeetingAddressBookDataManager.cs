@@ -358,6 +358,13 @@ namespace VRMeeting.AddressBook
             return user is UserStatus status ? status.UserId : "";
         }
 
+        /// <summary>The iri of a user the address book knows (the signed-in user, a friend or a chat member) by their BRARIBEX account; null for others.</summary>
+        public string GetIriByBRARIBEXAccount(string account)
+        {
+            return new IUserRelationship[] { me }.Concat(friendList).Concat(chatsList.SelectMany(x => x.Member.Data))
+                .FirstOrDefault(x => x is UserStatus status && status.UserId == account)?.Iri;
+        }
+
         public void GetUserProfile(IUserRelationship user, long requestTime, CompletedCallback<IUserProfile> onCompleted, FailedCallback onFailed, string service)
         {
             WithSession(requestTime, onFailed, session => session.GetUserProfile(user, requestTime, onCompleted, onFailed, service));

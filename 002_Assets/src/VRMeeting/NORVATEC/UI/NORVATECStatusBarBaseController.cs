@@ -89,6 +89,7 @@ namespace VRMeeting.NORVATEC.UI
         private void Awake()
         {
             EventBus.StartListeningEvent<HostControlBeRequestedToLockShareEvent>(OnHostControlBeRequestedToLockShare);
+            EventBus.StartListeningEvent<HostControlUpdateUiShareStatusEvent>(OnHostControlUpdateUiShareStatus);
         }
 
         private void Start()
@@ -101,17 +102,34 @@ namespace VRMeeting.NORVATEC.UI
             {
                 statusBarView.ShowUpSellBtns();
             }
+            EventBus.TriggerEvent(new HostControlUiRequestShareStatusEvent());
         }
 
         private void OnDestroy()
         {
             EventBus.StopListeningEvent<HostControlBeRequestedToLockShareEvent>(OnHostControlBeRequestedToLockShare);
+            EventBus.StopListeningEvent<HostControlUpdateUiShareStatusEvent>(OnHostControlUpdateUiShareStatus);
         }
 
         private void OnHostControlBeRequestedToLockShare(HostControlBeRequestedToLockShareEvent inEvent)
         {
             Debug.Log("[NORVATECStatusBarBaseController][OnHostControlBeRequestedToLockShare] lock : " + inEvent.isLock);
-            isLockShare = inEvent.isLock;
+            SetLockShare(inEvent.isLock);
+        }
+
+        /// <summary>The share lock as it stands when the bar comes (the answer to its request): a locked one holds the bar's sharing.</summary>
+        private void OnHostControlUpdateUiShareStatus(HostControlUpdateUiShareStatusEvent inEvent)
+        {
+            Debug.Log("[NORVATECStatusBarBaseController][OnHostControlUpdateUiShareStatus] lock : " + inEvent.isBeLockedShare);
+            if (inEvent.isBeLockedShare != isLockShare)
+            {
+                SetLockShare(inEvent.isBeLockedShare);
+            }
+        }
+
+        private void SetLockShare(bool inIsLock)
+        {
+            isLockShare = inIsLock;
             statusBarView.SetPublishBtnEnable(!isLockShare);
             statusBarView.SetCastRootBtnEnable(!isLockShare);
         }
