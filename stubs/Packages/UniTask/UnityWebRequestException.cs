@@ -6,13 +6,6 @@ namespace Cysharp.Threading.Tasks
 {
     public class UnityWebRequestException : Exception
     {
-        public UnityWebRequestException(UnityWebRequest unityWebRequest) : base(unityWebRequest.error)
-        {
-            Result = unityWebRequest.result;
-            ResponseCode = unityWebRequest.responseCode;
-            Text = unityWebRequest.downloadHandler?.text;
-        }
-
         public UnityWebRequest.Result Result { get; }
 
         public long ResponseCode { get; }

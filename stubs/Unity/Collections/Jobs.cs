@@ -14,7 +14,6 @@ namespace Unity.Jobs
 
         public bool IsCompleted => m_Task == null || m_Task.IsCompleted;
 
-        public void Complete() => m_Task?.GetAwaiter().GetResult();
     }
 
     public static partial class IJobParallelForExtensions

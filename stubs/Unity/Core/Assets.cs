@@ -35,7 +35,6 @@ namespace UnityEngine
         private float m_PixelsPerUnit = 100f;
 
         public Texture2D texture => m_Texture;
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(m_Rect.width / m_PixelsPerUnit, m_Rect.height / m_PixelsPerUnit, 0f));
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
 

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.m_Transform;
-        public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
 
         public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
 

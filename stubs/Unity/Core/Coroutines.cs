@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
         internal int m_ResumeFrame;
@@ -78,30 +77,13 @@ namespace UnityEngine
         public override bool keepWaiting => !m_Predicate();
     }
 
-    public sealed partial class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public override bool keepWaiting => m_Predicate();
-    }
-
     public partial class AsyncOperation : YieldInstruction
     {
         private Action<AsyncOperation> m_Completed;
         private volatile bool m_IsDone;
-        private float m_Progress;
 
         /// <summary>True once done; an operation finished by another thread counts as done at once, its completed handlers run in the next frame.</summary>
         public bool isDone => m_IsDone || PollDone();
-
-        public float progress
-        {
-            get => isDone ? 1f : PollProgress();
-            protected internal set => m_Progress = value;
-        }
-
-        /// <summary>Progress of work done elsewhere (0..1) while not done.</summary>
-        internal virtual float PollProgress() => m_Progress;
 
         public event Action<AsyncOperation> completed
         {

@@ -22,7 +22,6 @@ namespace UnityEngine
     public partial interface ILogger : ILogHandler
     {
         void Log(LogType logType, object message);
-        void Log(LogType logType, object message, Object context);
         void Log(string tag, object message);
         void LogError(string tag, object message);
         void LogFormat(LogType logType, string format, params object[] args);
@@ -60,7 +59,6 @@ namespace UnityEngine
         private static string Text(object message) => message == null ? "Null" : message is Object o && !o ? "null" : message.ToString();
 
         public void Log(LogType logType, object message) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, null, "{0}", Text(message)); }
-        public void Log(LogType logType, object message, Object context) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, context, "{0}", Text(message)); }
         public void Log(LogType logType, string tag, object message) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, null, "{0}: {1}", tag, Text(message)); }
         public void Log(string tag, object message) => Log(LogType.Log, tag, message);
         public void LogError(string tag, object message) => Log(LogType.Error, tag, message);
@@ -85,11 +83,8 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => s_Logger.Log(LogType.Log, message);
-        public static void Log(object message, Object context) => s_Logger.Log(LogType.Log, message, context);
         public static void LogWarning(object message) => s_Logger.Log(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => s_Logger.Log(LogType.Warning, message, context);
         public static void LogError(object message) => s_Logger.Log(LogType.Error, message);
-        public static void LogError(object message, Object context) => s_Logger.Log(LogType.Error, message, context);
         public static void LogException(Exception exception) => s_Logger.LogException(exception);
         public static void LogFormat(string format, params object[] args) => s_Logger.LogFormat(LogType.Log, format, args);
     }

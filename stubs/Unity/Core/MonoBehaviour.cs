@@ -20,7 +20,7 @@ namespace UnityEngine
 
         public static void print(object message) => Debug.Log(message);
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
 
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 
@@ -33,14 +33,13 @@ namespace UnityEngine
                 return null;
             }
             IEnumerator routine = (IEnumerator)m.Invoke(this, value == null ? null : new[] { value });
-            return Player.StartCoroutine(this, routine, methodName);
+            return Player.StartCoroutine(this, routine);
         }
 
         public void StopCoroutine(IEnumerator routine) => Player.StopCoroutines(this, c => routine != null && c.m_Routine == routine);
 
         public void StopCoroutine(Coroutine routine) => Player.StopCoroutines(this, c => routine != null && c == routine);
 
-        public void StopCoroutine(string methodName) => Player.StopCoroutines(this, c => methodName != null && c.m_MethodName == methodName);
 
         public void StopAllCoroutines() => Player.StopCoroutines(this, c => true);
 

@@ -24,8 +24,6 @@ namespace UnityEngine.EventSystems
 
     public abstract partial class AbstractEventData
     {
-        protected bool m_Used;
-        public virtual void Reset() { m_Used = false; }
     }
 
     public partial class BaseEventData : AbstractEventData
@@ -36,8 +34,6 @@ namespace UnityEngine.EventSystems
     public partial struct RaycastResult
     {
         public GameObject gameObject;
-        public float index;
-        public void Clear() { this = default; }
     }
 
     public partial class PointerEventData : BaseEventData
@@ -90,8 +86,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool alreadySelecting => m_SelectionGuard;
-
         protected override void OnEnable()
         {
             base.OnEnable();
@@ -103,8 +97,6 @@ namespace UnityEngine.EventSystems
             s_Systems.Remove(this);
             base.OnDisable();
         }
-
-        public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
 
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
         {

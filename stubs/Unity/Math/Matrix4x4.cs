@@ -55,18 +55,6 @@ namespace UnityEngine
 
         public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
         public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-        public Vector3 lossyScale => new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
-        public Quaternion rotation
-        {
-            get
-            {
-                Vector3 s = lossyScale;
-                Vector3 r = s.x != 0f ? new Vector3(m00, m10, m20) / s.x : Vector3.right;
-                Vector3 u = s.y != 0f ? new Vector3(m01, m11, m21) / s.y : Vector3.up;
-                Vector3 f = s.z != 0f ? new Vector3(m02, m12, m22) / s.z : Vector3.forward;
-                return Quaternion.FromBasis(r, u, f);
-            }
-        }
         public Matrix4x4 inverse => Inverse(this);
 
         public Vector3 MultiplyPoint(Vector3 p)

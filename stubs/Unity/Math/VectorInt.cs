@@ -1,22 +1,8 @@
-// Stand-in for UnityEngine.Vector2Int and Vector3Int: integer vectors.
+// Stand-in for UnityEngine.Vector3Int: integer vectors.
 using System;
 
 namespace UnityEngine
 {
-    [Serializable]
-    public partial struct Vector2Int : IEquatable<Vector2Int>
-    {
-        public int x;
-        public int y;
-
-        public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
-        public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
-        public bool Equals(Vector2Int other) => this == other;
-        public override bool Equals(object other) => other is Vector2Int v && this == v;
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
-        public override string ToString() => "(" + x + ", " + y + ")";
-    }
-
     [Serializable]
     public partial struct Vector3Int : IEquatable<Vector3Int>
     {

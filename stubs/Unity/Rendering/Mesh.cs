@@ -276,7 +276,6 @@ namespace UnityEngine
                 m_Data = data;
             }
 
-            public int Length => m_Data.Length;
 
             public MeshData this[int index] => m_Data[index];
 

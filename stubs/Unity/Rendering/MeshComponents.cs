@@ -113,7 +113,6 @@ namespace UnityEngine
             set => System.Array.Resize(ref m_Positions, value);
         }
 
-        public void SetPositions(Vector3[] positions) => m_Positions = (Vector3[])positions.Clone();
 
         public int GetPositions(Vector3[] positions)
         {

@@ -55,7 +55,6 @@ namespace UnityEngine.Rendering
 
         public bool done => Time.frameCount > m_Frame;
 
-        public bool hasError => false;
     }
 
     public static partial class AsyncGPUReadback

@@ -174,7 +174,6 @@ namespace UnityEngine.Audio
     public class AudioMixer : Object
     {
         private readonly Dictionary<string, AudioMixerGroup> m_Groups = new Dictionary<string, AudioMixerGroup>();
-        private readonly Dictionary<string, float> m_Parameters = new Dictionary<string, float>();
 
         public AudioMixerGroup[] FindMatchingGroups(string subPath)
         {
@@ -185,15 +184,9 @@ namespace UnityEngine.Audio
             return new[] { group };
         }
 
-        public bool SetFloat(string name, float value)
-        {
-            m_Parameters[name] = value;
-            return true;
-        }
-
         public bool GetFloat(string name, out float value)
         {
-            m_Parameters.TryGetValue(name, out value);
+            value = 0f;
             return true;
         }
     }

@@ -80,7 +80,7 @@ namespace UnityEngine.StandIn
         {
             if (method == null) return;
             object result = Invoke(method, target);
-            if (result is IEnumerator routine && method.ReturnType == typeof(IEnumerator)) Player.StartCoroutine(target, routine, method.Name);
+            if (result is IEnumerator routine && method.ReturnType == typeof(IEnumerator)) Player.StartCoroutine(target, routine);
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for TextMesh Pro (TMPro): text components, input field and dropdown; values kept, nothing drawn.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -21,25 +20,9 @@ namespace TMPro
         public virtual float preferredHeight => TextMetrics.Height(m_text, m_fontSize, 1f);
         public virtual float minWidth => 0f;
         public virtual float minHeight => 0f;
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(preferredWidth, preferredHeight, 0f));
 
         public void SetText(string sourceText) => text = sourceText;
         public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
-        public void SetText(string sourceText, float arg0) => text = Format(sourceText, arg0);
-        public void SetText(System.Text.StringBuilder sourceText) => text = sourceText?.ToString();
-        public void SetText(char[] sourceText) => text = sourceText == null ? "" : new string(sourceText);
-
-        /// <summary>TMP's SetText format: {0}, {0:2} (two decimals) and so on.</summary>
-        private static string Format(string format, params float[] args)
-        {
-            return System.Text.RegularExpressions.Regex.Replace(format ?? "", @"\{(\d)(?::(\d))?\}", m =>
-            {
-                int i = m.Groups[1].Value[0] - '0';
-                if (i >= args.Length) return m.Value;
-                return m.Groups[2].Success ? args[i].ToString("F" + m.Groups[2].Value, CultureInfo.InvariantCulture) : args[i].ToString(CultureInfo.InvariantCulture);
-            });
-        }
-
         public void ForceMeshUpdate(bool ignoreActiveState, bool forceTextReparsing = false) { }
     }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed partial class Canvas : Behaviour
     {
-        public float scaleFactor { get; set; } = 1f;
     }
 
     public sealed partial class CanvasGroup : Behaviour
@@ -41,7 +40,6 @@ namespace UnityEngine
         public RectOffset() { }
 
         public int left { get => m_Left; set => m_Left = value; }
-        public int right { get => m_Right; set => m_Right = value; }
         public int top { get => m_Top; set => m_Top = value; }
         public int horizontal => m_Left + m_Right;
         public int vertical => m_Top + m_Bottom;

@@ -7,22 +7,6 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     [Serializable]
-    public partial struct ColorBlock : IEquatable<ColorBlock>
-    {
-        public Color normalColor;
-        public Color highlightedColor;
-        public Color pressedColor;
-        public Color selectedColor;
-        public Color disabledColor;
-        public float colorMultiplier;
-        public float fadeDuration;
-
-        public bool Equals(ColorBlock other) => normalColor == other.normalColor && highlightedColor == other.highlightedColor && pressedColor == other.pressedColor && selectedColor == other.selectedColor && disabledColor == other.disabledColor && colorMultiplier == other.colorMultiplier && fadeDuration == other.fadeDuration;
-        public override bool Equals(object obj) => obj is ColorBlock c && Equals(c);
-        public override int GetHashCode() => normalColor.GetHashCode();
-    }
-
-    [Serializable]
     public partial struct Navigation
     {
         [Flags]
@@ -56,7 +40,6 @@ namespace UnityEngine.UI
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public AnimationTriggers animationTriggers { get => m_AnimationTriggers; set => m_AnimationTriggers = value; }
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
-        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
         public Animator animator => GetComponent<Animator>();
 
         protected override void Awake()
@@ -92,13 +75,6 @@ namespace UnityEngine.UI
                 }
             }
             return true;
-        }
-
-        public virtual void Select()
-        {
-            EventSystem es = EventSystem.current;
-            if (es == null || es.alreadySelecting) return;
-            es.SetSelectedGameObject(gameObject);
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
@@ -152,21 +128,6 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn { get => m_IsOn; set => Set(value, true); }
-
-        public ToggleGroup group
-        {
-            get => m_Group;
-            set
-            {
-                if (m_Group != null) m_Group.UnregisterToggle(this);
-                m_Group = value;
-                if (m_Group != null && IsActive())
-                {
-                    m_Group.RegisterToggle(this);
-                    if (m_IsOn) m_Group.NotifyToggleOn(this);
-                }
-            }
-        }
 
         public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
@@ -225,8 +186,6 @@ namespace UnityEngine.UI
         }
 
         public void UnregisterToggle(Toggle toggle) => m_Toggles.Remove(toggle);
-
-        public void NotifyToggleOn(Toggle toggle) => NotifyToggleOn(toggle, true);
 
         public void NotifyToggleOn(Toggle toggle, bool sendCallback)
         {
