@@ -14,12 +14,10 @@ namespace VRMeeting.Adapters { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.CAdapt { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.GroupInvite { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.Presenter { internal static class ImportedNamespace { } }
-namespace VRMeeting.Altatro.TALRATIX.NNC { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.TALRATIX.NNC.ScriptableObjects { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.TALRATIX.Storage { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.TALRATIX.UOM { internal static class ImportedNamespace { } }
 namespace VRMeeting.Altatro.UI { internal static class ImportedNamespace { } }
-namespace VRMeeting.AltatroHomeUI { internal static class ImportedNamespace { } }
 namespace VRMeeting.Annotation { internal static class ImportedNamespace { } }
 namespace VRMeeting.Avatar { internal static class ImportedNamespace { } }
 namespace VRMeeting.AvatarPlatform.CustomerService { internal static class ImportedNamespace { } }
@@ -39,7 +37,6 @@ namespace VRMeeting.Events.TalratixOrgMeetingEvents { internal static class Impo
 namespace VRMeeting.Events.VR { internal static class ImportedNamespace { } }
 namespace VRMeeting.Events.VRM { internal static class ImportedNamespace { } }
 namespace VRMeeting.FbxLoader { internal static class ImportedNamespace { } }
-namespace VRMeeting.FileRoom { internal static class ImportedNamespace { } }
 namespace VRMeeting.FileRoom.Altatro { internal static class ImportedNamespace { } }
 namespace VRMeeting.GraphDefineVariable { internal static class ImportedNamespace { } }
 namespace VRMeeting.HMD { internal static class ImportedNamespace { } }

@@ -1,7 +1,6 @@
 // Stand-in namespaces of outside libraries that first-commit files import but take no type from: each holds one empty
 // marker so that the using directives compile. A namespace leaves this list once a stand-in type lives in it.
 namespace AlnoVik.Toolboxes { internal static class ImportedNamespace { } }
-namespace Avataaars { internal static class ImportedNamespace { } }
 namespace Avataaars.Spanels { internal static class ImportedNamespace { } }
 namespace AvatarSDK.MetaPerson.Loader { internal static class ImportedNamespace { } }
 namespace BRARIBEX.UnityPlugin.PoseTracker { internal static class ImportedNamespace { } }

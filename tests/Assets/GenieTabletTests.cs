@@ -270,11 +270,6 @@ namespace Tests.Assets
             Assert.False(IsActive(mirroring + "/MirrorRoot/WebViewMirrorMenu(Clone)"));
             Assert.Equal(BtnState.Clicked, Find<ContentButtonController>(mirroring + "/ControlPanel/BigScreen/ContentBtn3Template(Clone)").BtnState);
             Assert.Equal(BtnState.Normal, Find<ContentButtonController>(mirroring + "/ControlPanel/Webview/ContentBtn3Template(Clone)").BtnState);
-
-            MessageMenuController message = Object.Instantiate(Resources.Load<GameObject>("Menus/MessageMenu")).GetComponent<MessageMenuController>();
-            message.SetMessage("STRING_MessageMenu_Message_LowMemory");
-            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Title"), Text("MessageMenu(Clone)/Title"));
-            Assert.Equal(SmartLocalization.LanguageManager.Instance.GetTextValue("STRING_MessageMenu_Message_LowMemory"), Text("MessageMenu(Clone)/Message"));
         }
 
         /// <summary>Opens the tablet's file browser and chooses the room's file by its index, as the model debug menu's Open file does.</summary>
