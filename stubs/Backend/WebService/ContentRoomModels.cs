@@ -15,10 +15,12 @@ namespace Backend
         /// Under /webservice, each with the session token (else 401): content-room/models/add (a new record with the next id;
         /// answers the content with that record), content-room/models/update (a record's state and co-owners; 404 if none),
         /// content-room (every model record of the room, as { data: "{ models: [ { id, data, coOwnerIds } ] }" }),
+        /// content-room/models/remove (the record of that id, if the room holds it; answers the content left),
         /// content-room/clear (removes them all);
         /// file/list (the file host's files in and below the folder filepath, each with its folder ("F/") and URL, and the
         /// S3 key of its thumbnail, its first page image, when it has pages; a folder holding a polygon-stream model "model.xrg"
         /// as one file with its polygon-streaming record; page and HLS conversions are not files) and file/download (a file's bytes).
+        /// A picture that the file host's seed names in "pictures360" is listed with blobData.is360Img.
         /// GET /webservice/polygon-streaming/{path}: the record of a streamed model (its stream's URL and size).
         /// </summary>
         private static void MapContentRoomModels(WebApplication app)
@@ -48,6 +50,16 @@ namespace Backend
                     model["data"] = (string)body["data"];
                     model["coOwnerIds"] = body["coOwnerIds"]?.DeepClone() ?? new JsonArray();
                     return ContentRoom(new[] { model });
+                }
+            }));
+
+            app.MapPost("/webservice/content-room/models/remove", (JsonNode body) => WithToken(body, () =>
+            {
+                lock (rooms)
+                {
+                    List<JsonObject> models = RoomModels(rooms, body);
+                    models.RemoveAll(m => (int)m["id"] == (int)body["id"]);
+                    return ContentRoom(models);
                 }
             }));
 
@@ -93,6 +105,10 @@ namespace Backend
                             if (File.Exists(file + ".pages/1.png"))
                             {
                                 entry["thumbnailS3Key"] = folderPath + Path.GetFileName(file) + ".pages/1.png";
+                            }
+                            if (fileHost360Pictures.Contains(folderPath + Path.GetFileName(file)))
+                            {
+                                entry["blobData"]["is360Img"] = true;
                             }
                             files.Add(entry);
                         }
