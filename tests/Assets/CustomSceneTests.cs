@@ -135,7 +135,6 @@ namespace Tests.Assets
             Assert.Null(At("PortalSpot"));
             Assert.Equal(new[] { "Normal" }, Names(Player.FindPath(Scene + "Portal")));
             Do("click " + Scene + portal + "Closed");
-            Assert.Contains("[AltatroDeeplinkPosterUiHelper][OpenDeepLinkPortal] deeplinktag7 at (0.00, 0.00, 8.00) (0.00, 0.00, 0.00)", Logs);
             Assert.Equal(new[] { "OpenedNormal" }, Names(Player.FindPath(Scene + "Portal")));
             Do("click " + Scene + portal + "Opened");
             Assert.Equal(new[] { "Normal" }, Names(Player.FindPath(Scene + "Portal")));

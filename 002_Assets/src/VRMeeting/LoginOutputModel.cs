@@ -18,7 +18,6 @@ namespace VRMeeting
 
         public string token;
 
-        public string customScene;
 
         public bool isHost;
 

@@ -22,7 +22,7 @@ namespace Backend
 namespace Backend.Omc
 {
     /// <summary>
-    /// Answers from the seeded orgs, users, buildings and spaces, and keeps what it is sent (names, consents, mails,
+    /// Answers from the seeded orgs, users, buildings and spaces, and keeps what it is sent (names, consents,
     /// usage events). api/v1 takes the signed-in account's AuthKey; priv/v1 takes a service token.
     /// </summary>
     public class OmcApi
@@ -42,7 +42,7 @@ namespace Backend.Omc
             {
                 accountsByKey[(string)account["authKey"]] = (string)account["accountId"];
             }
-            foreach (string list in new[] { "mails", "usageEvents", "enterRoomEvents", "aiUsageEvents" })
+            foreach (string list in new[] { "usageEvents", "aiUsageEvents" })
             {
                 data[list] = new JsonArray();
             }
@@ -60,8 +60,8 @@ namespace Backend.Omc
             api["user/agree_la"] = (caller, body) => Ok(User(caller)["agree_la"] = true);
             api["user/set_data_collect"] = (caller, body) => Ok(User(caller)["data_collect"] = body.DeepClone());
             api["user/get_data_collect"] = (caller, body) => User(caller)["data_collect"]?.DeepClone() ?? new JsonArray();
-            api["user/send_mail"] = (caller, body) => Keep("mails", body, caller);
-            api["user/send_mail_template"] = (caller, body) => Keep("mails", body, caller);
+            api["user/send_mail"] = (caller, body) => Ok(body);
+            api["user/send_mail_template"] = (caller, body) => Ok(body);
             api["org/info"] = (caller, body) => new JsonObject { ["info"] = new JsonObject { ["org_id"] = body["org_id"]?.DeepClone(), ["name"] = Find("orgs", (string)body["org_id"])["name"]?.DeepClone() } };
             api["org/members"] = (caller, body) => new JsonObject
             {
@@ -77,9 +77,9 @@ namespace Backend.Omc
             api["building/info"] = (caller, body) => new JsonObject { ["building_info"] = WithOwners(BuildingBasic(Find("buildings", (string)body["building_id"])), Find("buildings", (string)body["building_id"])) };
             api["building/members"] = (caller, body) => new JsonObject { ["building_members"] = MembersOf(Find("buildings", (string)body["building_id"])) };
 
-            events["event/usage"] = body => Keep("usageEvents", body, null, "used_time", e => (string)e["room_id"] == (string)body["room_id"] && (int)e["content_type"] == (int)body["content_type"]);
-            events["event/enterroom"] = body => Keep("enterRoomEvents", body, null);
-            events["event/ai_usage"] = body => Keep("aiUsageEvents", body, null);
+            events["event/usage"] = body => Keep("usageEvents", body, "used_time", e => (string)e["room_id"] == (string)body["room_id"] && (int)e["content_type"] == (int)body["content_type"]);
+            events["event/enterroom"] = body => Ok(body);
+            events["event/ai_usage"] = body => Keep("aiUsageEvents", body);
         }
 
         public void Map(WebApplication app)
@@ -154,13 +154,9 @@ namespace Backend.Omc
         private static JsonObject Ok(JsonNode kept) => new JsonObject { ["code"] = "200", ["msg"] = "ok" };
 
         /// <summary>Keeps a sent record; for a summed field, answers with the total of the records that match the new one.</summary>
-        private JsonObject Keep(string list, JsonNode body, string caller, string sumField = null, Func<JsonNode, bool> sameKind = null)
+        private JsonObject Keep(string list, JsonNode body, string sumField = null, Func<JsonNode, bool> sameKind = null)
         {
             JsonObject kept = body.DeepClone().AsObject();
-            if (caller != null)
-            {
-                kept["sender"] = caller;
-            }
             data[list].AsArray().Add(kept);
             JsonObject result = Ok(kept);
             if (sumField != null)

@@ -1,5 +1,4 @@
-// Stand-in of the meeting web service's log upload for support: each uploaded log is kept under a new ticket number.
-using System.Collections.Concurrent;
+// Stand-in of the meeting web service's log upload for support: each uploaded log gets a new ticket number.
 using System.Text.Json.Nodes;
 using System.Threading;
 using Microsoft.AspNetCore.Builder;
@@ -9,10 +8,9 @@ namespace Backend
 {
     public static partial class BackendServer
     {
-        /// <summary>POST /webservice/log/upload {userId, roomId, log}: the log kept under the next ticket, answered as {ticketNumber}.</summary>
+        /// <summary>POST /webservice/log/upload {userId, roomId, log}: a log gets the next ticket, answered as {ticketNumber}.</summary>
         private static void MapLogs(WebApplication app)
         {
-            ConcurrentDictionary<int, JsonNode> logs = new ConcurrentDictionary<int, JsonNode>();
             int lastTicket = 1000;
 
             app.MapPost("/webservice/log/upload", (JsonNode body) =>
@@ -22,7 +20,6 @@ namespace Backend
                     return Results.BadRequest("no log");
                 }
                 int ticket = Interlocked.Increment(ref lastTicket);
-                logs[ticket] = body;
                 return Results.Json(new { ticketNumber = ticket });
             });
         }

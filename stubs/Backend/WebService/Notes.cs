@@ -1,4 +1,4 @@
-// Stand-in of the meeting web service's note storage: the images each user uploads, and each user's plan limit.
+// Stand-in of the meeting web service's note storage: the size of the images each user uploads, and each user's plan limit.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -25,7 +25,6 @@ namespace Backend
             {
                 uploaded.AddOrUpdate(note["userId"].GetValue<string>(), note["size"].GetValue<long>(), (_, size) => size + note["size"].GetValue<long>());
             }
-            ConcurrentQueue<(string userId, byte[] png)> images = new ConcurrentQueue<(string, byte[])>();
 
             long SizeLimit(string userId) => plans[userPlans[userId]?.GetValue<string>() ?? "Lite"].GetValue<long>();
             JsonObject Storage(string userId) => new JsonObject { ["UploadedSize"] = uploaded.GetValueOrDefault(userId), ["SizeLimit"] = SizeLimit(userId) };
@@ -60,7 +59,6 @@ namespace Backend
                 {
                     return Results.Text("storage limit of the plan exceeded", statusCode: StatusCodes.Status413PayloadTooLarge);
                 }
-                images.Enqueue((userId, png));
                 uploaded.AddOrUpdate(userId, png.Length, (_, size) => size + png.Length);
                 return Results.Ok(Storage(userId));
             });

@@ -1,5 +1,4 @@
-// Stand-in of the meeting web service's store of each user's saved data.
-using System.Collections.Concurrent;
+// Stand-in of the meeting web service's store of each user's saved data: it accepts what a user saves.
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -8,11 +7,9 @@ namespace Backend
 {
     public static partial class BackendServer
     {
-        /// <summary>POST /webservice/personal-data/save {userId, currentData, totalData}: kept as the user's data (OK).</summary>
+        /// <summary>POST /webservice/personal-data/save {userId, currentData, totalData}: a user's data, answered OK.</summary>
         private static void MapPersonalData(WebApplication app)
         {
-            ConcurrentDictionary<string, JsonNode> saved = new ConcurrentDictionary<string, JsonNode>();
-
             app.MapPost("/webservice/personal-data/save", (JsonNode body) =>
             {
                 string userId = (string)body?["userId"];
@@ -20,7 +17,6 @@ namespace Backend
                 {
                     return Results.Unauthorized();
                 }
-                saved[userId] = body;
                 return Results.Text("OK");
             });
         }

@@ -16,13 +16,12 @@ namespace Backend
         /// Under /webservice: presenter/set (refused while another user presents) and presenter/clear, by room token;
         /// document/total-pages (a PDF's from the PDF, else the page images') and document/page (the page's image URL) over
         /// "PATH.pages/N.png" of the file host (for a PDF without it, a blank image of the page's size is made and kept there);
-        /// pdf/share-status (keeps the shared PDF's page and view, answers the view as room data); ppt/hls/open
+        /// pdf/share-status (the shared PDF's page and view, answers the view as room data); ppt/hls/open
         /// ("PATH.pages/N/master.m3u8") and ppt/close; movie/hls/open ("PATH.hls/master.m3u8") and movie/rtsp/open.
         /// </summary>
         private static void MapSharing(WebApplication app)
         {
             ConcurrentDictionary<string, string> presenters = new ConcurrentDictionary<string, string>();
-            ConcurrentDictionary<string, JsonNode> pdfStatus = new ConcurrentDictionary<string, JsonNode>();
             ConcurrentDictionary<string, string> openStreams = new ConcurrentDictionary<string, string>();
 
             app.MapPost("/webservice/presenter/set", (JsonNode body) =>
@@ -65,7 +64,6 @@ namespace Backend
 
             app.MapPost("/webservice/pdf/share-status", (JsonNode body) =>
             {
-                pdfStatus[(string)body["token"]] = body;
                 JsonObject view = new JsonObject { ["moveX"] = (float)body["moveX"], ["moveY"] = (float)body["moveY"], ["scale"] = (float)body["scale"] };
                 return Results.Json(new JsonObject { ["data"] = view.ToJsonString() });
             });

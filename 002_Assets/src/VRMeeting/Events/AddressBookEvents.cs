@@ -33,12 +33,6 @@ namespace VRMeeting.Events
     /// <summary>A private talk with a user started.</summary>
     public class PrivateTalkStartEvent
     {
-        public readonly string userId;
-
-        public PrivateTalkStartEvent(string userId)
-        {
-            this.userId = userId;
-        }
     }
 
     /// <summary>A private talk with a user ended.</summary>

@@ -5,21 +5,17 @@ using VRMeeting.Data;
 namespace VRMeeting.Altatro.Portal
 {
     /// <summary>
-    /// A portal poster: its buttons open and close the portal to the space its deep link names; its normal button holds
-    /// the versions of that space (the organisation's rooms of that deep link).
+    /// A portal poster: its normal button holds the versions of the space its deep link names (the organisation's rooms of
+    /// that deep link).
     /// </summary>
     public class AltatroDeeplinkPosterUiHelper : MonoBehaviour
     {
-        private Vector3 portalPosition;
-        private Vector3 portalRotation;
         private string deepLink;
 
         public AltatroCustomSceneOpenPortalUiHelper NormalBtn { get; private set; }
 
         public void SetCustomSceneDeepLink(AltatroCustomSceneOpenPortalUiHelper defaultHelper, AltatroCustomSceneOpenPortalUiHelper openHelper, Vector3 position, Vector3 rotation, string uri, Texture2D posterTexture, string posterTitle, Transform posterRoot)
         {
-            portalPosition = position;
-            portalRotation = rotation;
             deepLink = uri;
             NormalBtn = defaultHelper;
             VRMeetingAltatroForBusinessManager business = ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance;
@@ -34,16 +30,6 @@ namespace VRMeeting.Altatro.Portal
                     }
                 }
             }, (string error) => Debug.LogError("[AltatroDeeplinkPosterUiHelper][SetCustomSceneDeepLink] " + error));
-        }
-
-        public void OpenDeepLinkPortal()
-        {
-            Debug.Log("[AltatroDeeplinkPosterUiHelper][OpenDeepLinkPortal] " + deepLink + " at " + portalPosition + " " + portalRotation);
-        }
-
-        public void CloseDeepLinkPortal()
-        {
-            Debug.Log("[AltatroDeeplinkPosterUiHelper][CloseDeepLinkPortal] " + deepLink);
         }
     }
 }

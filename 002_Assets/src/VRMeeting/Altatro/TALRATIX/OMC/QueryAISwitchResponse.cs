@@ -8,7 +8,6 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
     [Serializable]
     public class QueryAISwitchResponse
     {
-        public int type;
 
         public int @switch;
     }

@@ -11,7 +11,6 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
     {
         public string building_id;
 
-        public string name;
 
         public List<TalratixOwnerInfoBasic> ownerList;
     }

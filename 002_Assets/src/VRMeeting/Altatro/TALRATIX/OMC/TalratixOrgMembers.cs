@@ -9,6 +9,5 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
     [Serializable]
     public class TalratixOrgMembers
     {
-        public List<TalratixUserInfoBasic> org_members = new List<TalratixUserInfoBasic>();
     }
 }

@@ -8,8 +8,5 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
     [Serializable]
     public class TalratixResponse
     {
-        public string code;
-
-        public string msg;
     }
 }

@@ -10,6 +10,5 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
     {
         public string building_id;
 
-        public string name;
     }
 }

@@ -3,12 +3,11 @@ using System;
 namespace VRMeeting.Altatro.TALRATIX.OMC
 {
     /// <summary>
-    /// One data-collection consent of the user: its kind and 1 (agree) or 0.
+    /// One data-collection consent of the user: 1 (agree) or 0.
     /// </summary>
     [Serializable]
     public class TalratixUserDataCollectSetting
     {
-        public string type;
 
         public int value;
     }

@@ -9,6 +9,5 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
     [Serializable]
     public class TalratixUserInfosByEmail
     {
-        public List<TalratixUserInfo> members = new List<TalratixUserInfo>();
     }
 }

@@ -9,6 +9,5 @@ namespace VRMeeting.Altatro.TALRATIX.OMC
     [Serializable]
     public class TalratixUserSpaceInfos
     {
-        public List<TalratixSpaceInfoBasic> spaces = new List<TalratixSpaceInfoBasic>();
     }
 }

@@ -25,14 +25,6 @@ namespace VRMeeting.NORVATEC.UI.Panel
 
         protected FileOpUiEvents.SingleFileData fileData;
 
-        public FileOpUiEvents.SingleFileData FileData
-        {
-            get
-            {
-                return fileData;
-            }
-        }
-
         public virtual void Show(FileOpUiEvents.SingleFileData inFileData, object inOtherParam, CallbackDefs.ObjDelegate inCb = null, CallbackDefs.StringDelegate inErrCb = null, bool inUseThumbnail = false)
         {
             Debug.Log("[NORVATECFileDisplayerBase][Show] " + inFileData.underFolder + inFileData.name);
