@@ -40,7 +40,7 @@ namespace Backend
             app.MapPost("/webservice/document/total-pages", (JsonNode body) =>
             {
                 int pages = 0;
-                byte[] pdf = FilePath(body).EndsWith(".pdf", System.StringComparison.OrdinalIgnoreCase) ? FileHostRead(FilePath(body)) : null;
+                byte[] pdf = PdfBytes(FilePath(body));
                 if (pdf != null)
                 {
                     using (UglyToad.PdfPig.PdfDocument document = UglyToad.PdfPig.PdfDocument.Open(pdf))
@@ -55,11 +55,12 @@ namespace Backend
             app.MapPost("/webservice/document/page", (JsonNode body, HttpRequest request) =>
             {
                 string page = FilePath(body) + ".pages/" + (int)body["PageIndex"] + ".png";
-                if (FileHostRead(page) == null && BlankPdfPage(FilePath(body), (int)body["PageIndex"]) is byte[] blank)
+                byte[] image = FileHostRead(page);
+                if (image == null && BlankPdfPage(FilePath(body), (int)body["PageIndex"]) is byte[] blank)
                 {
-                    fileHostUploads[page] = blank;
+                    fileHostUploads[page] = image = blank;
                 }
-                return FileHostRead(page) == null ? Results.NotFound() : Results.Text(FilesUrl(request) + page);
+                return image == null ? Results.NotFound() : Results.Text(FilesUrl(request) + page);
             });
 
             app.MapPost("/webservice/pdf/share-status", (JsonNode body) =>
@@ -90,7 +91,7 @@ namespace Backend
         /// <summary>A blank PNG of the size of a PDF's page (its points as pixels), or null when the file is no PDF or has no such page.</summary>
         private static byte[] BlankPdfPage(string path, int pageIndex)
         {
-            byte[] pdf = path.EndsWith(".pdf", System.StringComparison.OrdinalIgnoreCase) ? FileHostRead(path) : null;
+            byte[] pdf = PdfBytes(path);
             if (pdf == null)
             {
                 return null;
@@ -108,6 +109,12 @@ namespace Backend
                     return bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray();
                 }
             }
+        }
+
+        /// <summary>A PDF's bytes from the file host; null when the path names no PDF or the host holds none.</summary>
+        private static byte[] PdfBytes(string path)
+        {
+            return path.EndsWith(".pdf", System.StringComparison.OrdinalIgnoreCase) ? FileHostRead(path) : null;
         }
 
         private static string FilePath(JsonNode body)
