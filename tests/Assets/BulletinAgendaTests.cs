@@ -90,6 +90,11 @@ namespace Tests.Assets
             OpenAgenda("carol", Board, "[CheckUserVaildForRoom]: Persistent space");
             Assert.False(Find<InteractButton>(Board + Agenda + "Enter").IsEnable);
             Assert.Equal("Locked", Text(Board + Agenda + "Enter/Label"));
+            // nor the Lobby, which carol has no permission to enter: its Enter tells her so
+            Do("click " + Lobby);
+            Assert.True(Player.RunUntil(() => IsActive(Lobby + Agenda + "Enter")));
+            Do("click " + Lobby + Agenda + "Enter");
+            Assert.True(Player.RunUntil(() => IsActive("AssetsManagers/OmniCommonNotification(Clone)/Warning") && Text("AssetsManagers/OmniCommonNotification(Clone)/Message") == "Permission required"));
         }
     }
 }

@@ -218,6 +218,7 @@ namespace Tests.Assets
 
             Transcribe(captions, true, "acc-bob", "Bob");
             Assert.Equal("Bob started transcribing this meeting.", notices.Last().message);
+            Assert.Equal(notices.Last().message, Text("AssetsManagers/OmniCommonNotification(Clone)/Message"));
             Assert.True(IsActive("TranscribeToast(Clone)"));
             Transcribe(captions, false, "", "");
             Assert.Equal((OmniCommonNotificationView.NotificationIcon.Email, "Transcription stopped."), (notices.Last().icon, notices.Last().message));

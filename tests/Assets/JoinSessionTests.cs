@@ -99,6 +99,7 @@ namespace Tests.Assets
 
             Join("135790", "join2");
             Assert.Equal(OmniCommonNotificationView.NotificationIcon.Notice, Assert.Single(notifications).icon);
+            Assert.True(IsActive("AssetsManagers/OmniCommonNotification(Clone)/Notice") && Text("AssetsManagers/OmniCommonNotification(Clone)/Message") == "The session has not started yet.");
             Assert.Equal(1, refreshed);
             Assert.False(IsActive(Panel.TrimEnd('/')));
         }

@@ -137,9 +137,10 @@ namespace Tests.Assets
             UnityEngine.Time.timeScale = 60f;
             Player.Run(59f);
             Assert.True(Captions.IsCaptionUiOpened());
-            Player.Run(2f);
+            Assert.True(Player.RunUntil(() => !Captions.IsCaptionUiOpened(), 2f));
             Assert.False(Captions.IsCaptionUiOpened());
             Assert.Equal("Captions are turned off.", Assert.Single(notifications).message);
+            Assert.Equal("Captions are turned off.", Text("AssetsManagers/OmniCommonNotification(Clone)/Message"));
         }
     }
 }
