@@ -242,6 +242,7 @@ namespace Tests.Assets
 
             Assert.True(Player.RunUntil(() => screen.GetState() == JalveVik.MovieTexture.State.Start && buffering.Count > 0));
             Assert.False(Assert.Single(buffering).isBuffering);
+            Assert.Equal("Buffering...", Text(Tablet + "/Loading/Text"));
             string segment = File.ReadAllLines(screen.GetTempM3U8Path()).Single(l => l.Contains(".ts"));
             string[] jwt = segment.Substring(segment.IndexOf("?jwt=") + 5).Split('.');
             Assert.StartsWith(backend.Url + "/files/sharing/Deck.pptx.pages/1/segment0.ts?jwt=", segment);

@@ -166,6 +166,7 @@ namespace VRMeeting.Menu
 			EventBus.StartListeningEvent<OpenPdfFileEvent>(OnOpenPdfFile);
 			EventBus.StartListeningEvent<HandMenuOccupiedEvent>(OnHandMenuOccupied);
 			EventBus.StartListeningEvent<WaitForRequestEvent>(OnWaitForRequest);
+			EventBus.StartListeningEvent<IsBuferingEvent>(OnIsBuffering);
 			EventBus.StartListeningEvent<ScreenPreShareEvent>(OnScreenPreShare);
 			EventBus.StartListeningEvent<ReopenModelMenuEvent>(OnReopenModelMenu);
             EventBus.StartListeningEvent<Open3DModelFileEvent>(On3DModelFileClicked);
@@ -214,6 +215,7 @@ namespace VRMeeting.Menu
             EventBus.StopListeningEvent<OpenPdfFileEvent>(OnOpenPdfFile);
             EventBus.StopListeningEvent<HandMenuOccupiedEvent>(OnHandMenuOccupied);
 			EventBus.StopListeningEvent<WaitForRequestEvent>(OnWaitForRequest);
+			EventBus.StopListeningEvent<IsBuferingEvent>(OnIsBuffering);
 			EventBus.StopListeningEvent<ScreenPreShareEvent>(OnScreenPreShare);
 			EventBus.StopListeningEvent<ReopenModelMenuEvent>(OnReopenModelMenu);
             EventBus.StopListeningEvent<Open3DModelFileEvent>(On3DModelFileClicked);
@@ -726,6 +728,11 @@ namespace VRMeeting.Menu
         void OnWaitForRequest(WaitForRequestEvent theEvent)
         {
             mainMenuView.OnWaitForRequest(theEvent.startWaiting, theEvent.msg);
+        }
+
+        void OnIsBuffering(IsBuferingEvent theEvent)
+        {
+            mainMenuView.OnIsBuffering(theEvent.isBuffering);
         }
 
 		public void ForceDestroyHandObject()
