@@ -65,6 +65,8 @@ namespace Tests.Assets
             Assert.True(SignIn("alice", "1001", "1234"));
             Do("click Canvas/Launcher/ViewerControlBar");
             Assert.True(Player.RunUntil(() => IsActive(Bar + "SelfProfile/SpeakingWave"), 5f));
+            Do("click " + Bar + "Tools", "click Canvas/ViewerInRoomControlBar/ToolsPanel/LiveCaption");
+            Assert.Equal("Pressed", Find<Button>("Canvas/ViewerInRoomControlBar/ToolsPanel/LiveCaption").animationTriggers.normalTrigger);
 
             Do("click " + Bar + "SelfProfile");
             Assert.True(Player.RunUntil(() => IsActive("UserProfilePanel(Clone)/Profile"), 5f));

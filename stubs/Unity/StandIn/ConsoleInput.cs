@@ -261,7 +261,9 @@ namespace UnityEngine.StandIn
                         line.Append(" [input \"").Append(Escape(masked ? new string(f.asteriskChar, f.text.Length) : f.text)).Append('"').Append(f.IsInteractable() ? "" : ", disabled").Append(']');
                         break;
                     case Button button:
-                        line.Append(button.IsInteractable() ? " [button]" : " [button, disabled]");
+                        line.Append(button.IsInteractable() ? " [button" : " [button, disabled");
+                        // the animation its normal state plays, where it is not the Normal one
+                        line.Append(button.animator != null && button.animationTriggers.normalTrigger != "Normal" ? ", looks " + button.animationTriggers.normalTrigger + "]" : "]");
                         break;
                     case Toggle toggle:
                         line.Append(toggle.isOn ? " [toggle on" : " [toggle off").Append(toggle.IsInteractable() ? "]" : ", disabled]");

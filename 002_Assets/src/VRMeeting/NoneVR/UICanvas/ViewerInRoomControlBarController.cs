@@ -14,9 +14,10 @@ namespace VRMeeting.NoneVR.UICanvas
     /// <summary>
     /// The desktop viewer's control bar in a room: its texts in the app's language, the user's avatar picture, the
     /// number of users in the room, the mute button of the voice chat, whose icon follows the local microphone, and the
-    /// live-caption button of the tools, shown while captions are available to the user's organisation. The user's
-    /// profile button opens or closes the user profile, and shows when the voice chat hears the user speaking; the
-    /// transcription mark shows while the room's meeting is transcribed; the quit button leaves the room.
+    /// live-caption button of the tools, shown while captions are available to the user's organisation and highlighted
+    /// while they are open. The user's profile button opens or closes the user profile, and shows when the voice chat hears
+    /// the user speaking; the transcription mark shows while the room's meeting is transcribed; the quit button leaves the
+    /// room.
     /// </summary>
     public class ViewerInRoomControlBarController : MenuController
     {
@@ -41,9 +42,12 @@ namespace VRMeeting.NoneVR.UICanvas
             EventBus.StartListeningEvent<CaptionAvailableStateUpdateEvent>(OnCaptionAvailableStateUpdate);
             EventBus.StartListeningEvent<LocalPlayerSpeakingEvent>(OnLocalPlayerSpeaking);
             EventBus.StartListeningEvent<CaptionMeetingStateUpdateEvent>(OnCaptionMeetingStateUpdate);
+            EventBus.StartListeningEvent<LiveCaptionUiOpenedEvent>(OnLiveCaptionUiOpened);
+            EventBus.StartListeningEvent<LiveCaptionUiClosedEvent>(OnLiveCaptionUiClosed);
             controlBarView.OnLanguageChange();
             controlBarView.SetLiveCaptionButtonVisible(CaptionManager.instance.IsCaptionAvailable());
             controlBarView.SetTranscribeIconVisible(CaptionManager.instance.IsMeeting());
+            controlBarView.SetLiveCaptionButtonHightlight(CaptionManager.instance.IsCaptionUiOpened());
             controlBarView.SetupAvatarTexture(VRMeetingDataManager.instance.UsersData.Me, defaultAvatarIcon);
             controlBarView.SetInRoomUsersCountText(VRMeetingDataManager.instance.UsersData.AllOnlineUsers.Length + 1);
             if (VRMeetingVoiceChatManager.instance.IsLocalPlayerMute())
@@ -61,6 +65,8 @@ namespace VRMeeting.NoneVR.UICanvas
             EventBus.StopListeningEvent<CaptionAvailableStateUpdateEvent>(OnCaptionAvailableStateUpdate);
             EventBus.StopListeningEvent<LocalPlayerSpeakingEvent>(OnLocalPlayerSpeaking);
             EventBus.StopListeningEvent<CaptionMeetingStateUpdateEvent>(OnCaptionMeetingStateUpdate);
+            EventBus.StopListeningEvent<LiveCaptionUiOpenedEvent>(OnLiveCaptionUiOpened);
+            EventBus.StopListeningEvent<LiveCaptionUiClosedEvent>(OnLiveCaptionUiClosed);
         }
 
         /// <summary>The user's profile button: opens the user profile, or closes it, as the tablet's profile button does.</summary>
@@ -88,6 +94,16 @@ namespace VRMeeting.NoneVR.UICanvas
         private void OnCaptionMeetingStateUpdate(CaptionMeetingStateUpdateEvent theEvent)
         {
             controlBarView.SetTranscribeIconVisible(CaptionManager.instance.IsMeeting());
+        }
+
+        private void OnLiveCaptionUiOpened(LiveCaptionUiOpenedEvent theEvent)
+        {
+            controlBarView.SetLiveCaptionButtonHightlight(true);
+        }
+
+        private void OnLiveCaptionUiClosed(LiveCaptionUiClosedEvent theEvent)
+        {
+            controlBarView.SetLiveCaptionButtonHightlight(false);
         }
 
         /// <summary>The live-caption button: opens the captions, or closes them.</summary>
