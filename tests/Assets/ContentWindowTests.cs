@@ -111,13 +111,13 @@ namespace Tests.Assets
         }
 
         /// <summary>Opens the file host's PDF as its displayer's Open does, and waits for its pages.</summary>
-        private static void OpenPdf()
+        internal static void OpenPdf()
         {
             EventBus.TriggerEvent(new NORVATECCreatePdfFileWindowEvent(Hand.RIGHT, null, new NORVATECPdfDataPackage(File("Report.pdf"))));
             Assert.True(Player.RunUntil(() => Text(PdfBar + "PageInput/Total") == "3", 10f), "no pages");
         }
 
-        private static void OpenPic()
+        internal static void OpenPic()
         {
             EventBus.TriggerEvent(new NORVATECCreatePicFileWindowEvent(Hand.RIGHT, null, new NORVATECPicDataPackage(File("Photo.png"), new Texture2D(4, 4), false)));
             Player.Step();

@@ -282,6 +282,24 @@ namespace Tests.Assets
             Assert.True(IsActive("ModelContextMenu(Clone)/TransformMenu"));
         }
 
+        [Fact]
+        public void MD16_TheRoomsContentWindowsAreListed_PublishedOnesPublic_AndRemovingThemClosesThem()
+        {
+            ContentWindowTests.OpenPdf();
+            ContentWindowTests.OpenPic();
+            Do("click PdfWindow/StatusBar/ControlBar/Publish");
+            Until(() => Find<VRMeeting.NORVATEC.UI.ContentWindow.NORVATECContentWindowBaseController>("PdfWindow").IsPublished);
+            Do("click Canvas/Launcher/PlacedObjects", "wait 0.2");
+            Assert.Equal(new[] { "Report.pdf" }, Names("PublicList"));
+            Assert.Equal(new[] { "Photo.png" }, Names("PrivateList"));
+
+            Do("click " + Panel + "/Dashboard/PublicRemoveAll", "click " + Panel + "/Dialog/Positive", "wait 0.1");
+            Assert.Equal((false, true), (IsActive("PdfWindow"), IsActive("PicWindow")));
+            Do("click " + Panel + "/Dashboard/PrivateList/Item 0", "click " + Panel + "/Dashboard/Preview/Remove", "click " + Panel + "/Dialog/Positive", "wait 0.1");
+            Do("click " + Panel + "/Close", "wait 0.1", "click Canvas/Launcher/PlacedObjects", "wait 0.2");
+            Assert.Equal((false, true), (IsActive("PicWindow"), IsActive(Panel + "/Empty")));
+        }
+
         private static string[] Names(string list)
         {
             Transform t = Player.FindPath(Panel + "/Dashboard/" + list);

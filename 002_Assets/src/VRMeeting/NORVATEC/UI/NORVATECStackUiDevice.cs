@@ -1,12 +1,16 @@
+using System.Collections.Generic;
+using System.Linq;
 using CommonComponent;
 using UnityEngine;
 using VRMeeting.Data;
 using VRMeeting.Events.Multiplayer;
 using VRMeeting.Events.NORVATEC.UI;
 using VRMeeting.Events.NORVATEC.UI.ContentWindow;
+using VRMeeting.Events.PlacedObjects;
 using VRMeeting.Events.UI;
 using VRMeeting.NORVATEC.UI.ContentWindow;
 using VRMeeting.NORVATEC.UI.Panel;
+using VRMeeting.PlacedObjects;
 using Code = VRMeeting.Multiplayer.VRMeetingMultiplayerManager.MessageCode;
 
 namespace VRMeeting.NORVATEC.UI
@@ -49,6 +53,7 @@ namespace VRMeeting.NORVATEC.UI
             EventBus.StartListeningEvent<NORVATECCreatePdfFileWindowEvent>(OnNORVATECCreatePdfFileWindowEvent);
             EventBus.StartListeningEvent<NORVATECSetFocusUiEvent>(OnNORVATECSetFocusUiEvent);
             EventBus.StartListeningEvent<VRMeetingMultiplayerNORVATECContentWindowEvent>(OnContentWindowMessage);
+            EventBus.StartListeningEvent<RetrieveContentWindowPlacedInfosEvent>(OnRetrieveContentWindowPlacedInfos);
         }
 
         private void OnDisable()
@@ -57,6 +62,7 @@ namespace VRMeeting.NORVATEC.UI
             EventBus.StopListeningEvent<NORVATECCreatePdfFileWindowEvent>(OnNORVATECCreatePdfFileWindowEvent);
             EventBus.StopListeningEvent<NORVATECSetFocusUiEvent>(OnNORVATECSetFocusUiEvent);
             EventBus.StopListeningEvent<VRMeetingMultiplayerNORVATECContentWindowEvent>(OnContentWindowMessage);
+            EventBus.StopListeningEvent<RetrieveContentWindowPlacedInfosEvent>(OnRetrieveContentWindowPlacedInfos);
         }
 
         /// <summary>The file browser panel: opened once, the root of the stack of the windows opened from it.</summary>
@@ -120,6 +126,21 @@ namespace VRMeeting.NORVATEC.UI
                     tempUi.IsFocus = false;
                 }
             }
+        }
+
+        /// <summary>The room's content windows for the placed-objects panel, each kind's whole list.</summary>
+        private void OnRetrieveContentWindowPlacedInfos(RetrieveContentWindowPlacedInfosEvent inEvent)
+        {
+            EventBus.TriggerEvent(new ReturnDocumentPlacedInfosEvent(WindowPlacedInfos("pdf")));
+            EventBus.TriggerEvent(new ReturnVideoPlacedInfosEvent(WindowPlacedInfos("mov")));
+            EventBus.TriggerEvent(new ReturnImagePlacedInfosEvent(WindowPlacedInfos("pic")));
+            EventBus.TriggerEvent(new ReturnWebBrowserPlacedInfosEvent(WindowPlacedInfos("web")));
+        }
+
+        private List<PlacedObjectInfo> WindowPlacedInfos(string inContentType)
+        {
+            return stackUiHandler.AllUis.OfType<NORVATECContentWindowBaseController>().Where(w => w.ContentType == inContentType)
+                .Select(w => (PlacedObjectInfo)new ContentWindowPlacedInfo(w)).ToList();
         }
 
         /// <summary>A room member's window message: [json] publish or change, [guid] unpublish, [guid, ...] scale or transform, [guid, ownerId, requesterId] requests.</summary>
