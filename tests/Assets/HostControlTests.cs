@@ -9,6 +9,8 @@ using Photon.Realtime;
 using Tests.FriendGraph;
 using UnityEngine;
 using VRMeeting;
+using VRMeeting.Altatro.Events;
+using VRMeeting.Altatro.Portal;
 using VRMeeting.Events.Caption;
 using VRMeeting.Events.HostControl;
 using VRMeeting.HostControl;
@@ -160,6 +162,11 @@ namespace Tests.Assets
             other.OpRaiseEvent((byte)Code.AssignCoHost, new object[] { "acc-bob", "h1001" }, new RaiseEventOptions(), SendOptions.SendReliable);
             Until(() => State("HostControl") == BtnState.Normal);
             Assert.Equal("h1001", VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.AuthenticationCode);
+
+            List<TalratixHostControlResponseHostListEvent> hostLists = Record<TalratixHostControlResponseHostListEvent>();
+            EventBus.TriggerEvent(new AltatroUseSuperAppPortalTransitToOtherRoomEvent(new AltatroSuperAppPortalModel { RoomId = "2002", RoomToken = "bld-hq", sceneKey = "SampleCustomScene" }, null));
+            Until(() => hostLists.Count > 0);
+            Assert.False(VRMeetingDataManager.instance.UsersData.Me.IsHost);
         }
 
         [Fact]

@@ -176,6 +176,8 @@ namespace Tests.Assets
             Find<MinimapRoomInfoPanel>(Menu + "RoomInfoPanel").OnEnterRoomButtonClicked();
             Assert.False(IsActive(Menu + "RoomInfoPanel"));
             Assert.Equal("Enter Lobby?", Text(Menu + "DecisionDialog/Title"));
+            Do("click " + Menu + "DecisionDialog/Enter");
+            Assert.True(Player.RunUntil(() => VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.roomId == "1001" && VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.IsHost, 10f));
         }
     }
 }

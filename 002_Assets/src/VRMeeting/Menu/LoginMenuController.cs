@@ -182,6 +182,7 @@ namespace VRMeeting.Menu
             EventBus.TriggerEvent(new LeaveRoomCauseEvent(LeaveRoomCauseEvent.LeaveRoomCause.Portal));
             VRMeetingDataManager.instance.SessionData.CurrentFileRoomData = new FileRoomData { roomId = portal.RoomId, token = portal.RoomToken, customScene = portal.sceneKey };
             VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData = new MeetingRoomData();
+            VRMeetingDataManager.instance.UsersData.Me.IsHost = VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.IsHost;
             RetrieveOrgMeetings();
         }
 
