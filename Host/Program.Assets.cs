@@ -88,7 +88,7 @@ namespace Host
             AddLauncherButton(launcher, "PrefabSettings", () => VRSystem.instance.StartCoroutine(LoadPrefabSettings()));
             AddLauncherButton(launcher, "ViewerControlBar", controlBar.Open);
             // The meeting transcription's start and stop (MS13), whose control is not in the repo: for the room's hosts (its owners).
-            AddLauncherButton(launcher, "StartTranscription", () => WithRoomHosts(hosts => EventBus.TriggerEvent(new CaptionStartMeetingEvent(hosts))));
+            AddLauncherButton(launcher, "StartTranscription", StartTranscription);
             AddLauncherButton(launcher, "StopTranscription", () => WithRoomHosts(hosts => EventBus.TriggerEvent(new CaptionStopMeetingEvent(hosts))));
             AddSharingSamples(launcher);
             JoinModels(canvas, launcher);
@@ -112,6 +112,17 @@ namespace Host
             {
                 LoadCustomScene(customScene);
             }
+        }
+
+        /// <summary>Starts the meeting transcription for the room's hosts where the organisation's switch makes it available.</summary>
+        private static void StartTranscription()
+        {
+            if (!CaptionManager.instance.IsMeetingAvailable())
+            {
+                Debug.Log("[Program][StartTranscription] the organisation has the meeting transcription off in this room");
+                return;
+            }
+            WithRoomHosts(hosts => EventBus.TriggerEvent(new CaptionStartMeetingEvent(hosts)));
         }
 
         /// <summary>Asks the room's host control for the room's hosts and hands them on.</summary>

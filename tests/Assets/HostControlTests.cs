@@ -218,7 +218,7 @@ namespace Tests.Assets
         [Fact]
         public void TranscriptionNoticeTellsWhoStartedItAndTheHostThatItStopped()
         {
-            Assert.True(SignIn("alice", "1001", "1234"));
+            Assert.True(SignIn("carol", "6006", "lab"));
             typeof(VRSystem).GetField("isNonVRMode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(VRSystem.instance, false);
             CaptionManager captions = CaptionManager.instance ?? new GameObject("CaptionManager").AddComponent<CaptionManager>();
             List<CreateOmniCommonNotificationEvent> notices = Record<CreateOmniCommonNotificationEvent>();

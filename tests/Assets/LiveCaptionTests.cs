@@ -90,6 +90,8 @@ namespace Tests.Assets
             ManagerComponent<VRMeetingVFBOMCManager>.Instance.SetServiceToken("svc-usage");
             SignInAndWaitForTheSwitches();
             Assert.False(Captions.IsMeeting() || Captions.IsMeetingAvailable());
+            Do("click Canvas/Launcher/StartTranscription");
+            Assert.False(Player.RunUntil(() => Captions.IsMeeting(), 2f));
 
             List<MeetingAvailableStateUpdateEvent> available = Record<MeetingAvailableStateUpdateEvent>();
             VRMeetingDataManager.instance.UsersData.Me.Profile.OrgId = "org-2";
