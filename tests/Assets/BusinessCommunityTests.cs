@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using CommonComponent;
 using FriendGraph;
 using FriendGraph.Business;
@@ -70,6 +71,7 @@ namespace Tests.Assets
             Assert.Equal(new[] { "Draft is up" }, notes.Select(n => n.Content));
             List<UserRelationship> members = Wait<List<UserRelationship>>(done => Community.RetrieveOrgMembers("org-1", done, e => done(null)));
             Assert.Contains("Bob", members.Select(m => m.Name));
+            Assert.All(members, m => Assert.True(new HttpClient().GetAsync(m.HeadIconDataUrl).Result.IsSuccessStatusCode, m.HeadIconDataUrl));
 
             IBusinessChat launch = Call<IBusinessChat>((ok, fail) => Community.CreateGroupChat("Launch", "go live", new IUser[] { new UserInfo { Iri = BobIri } }, "org-1", false, 1, ok, fail));
             Chat launchChat = new Chat { TargetIri = launch.TargetIri };
