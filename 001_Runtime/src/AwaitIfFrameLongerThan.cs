@@ -33,7 +33,10 @@ namespace Valsafen
 
         public void OnCompleted(Action continuation)
         {
-            _tcs.Task.ContinueWith(_ => { continuation(); });
+            TaskCompletionSource<bool> tcs = _tcs;
+            _tcs = new TaskCompletionSource<bool>();
+            tcs.Task.ContinueWith(_ => { continuation(); });
+            tcs.TrySetResult(true);
         }
 
         public void GetResult()
