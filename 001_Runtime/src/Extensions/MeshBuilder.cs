@@ -56,9 +56,11 @@ namespace ModelLoading
             var meshData = meshDataArray [0];
             Debug.Log(meshData.indexFormat);
             Vector3[] vertices;
-            if (meshData.indexFormat==IndexFormat.UInt32) {
-                var verts = meshData.GetVertexData <Vector3> (0);
+            if (meshData.GetVertexAttributeFormat(VertexAttribute.Position)==VertexAttributeFormat.Float32) {
+                var verts = new NativeArray<Vector3>(meshData.vertexCount, Allocator.Temp);
+                meshData.GetVertices(verts);
                 vertices = verts.ToArray ();
+                verts.Dispose();
                 Debug.Log($"{StringResources.DecodedString38()}");
             } else {
                 Debug.Log($"{StringResources.DecodedString39()}");
@@ -80,16 +82,21 @@ namespace ModelLoading
                 }
 
             }
-            var uvs = meshData.GetVertexData<ushort>(1);
+            var uvs = new NativeArray<Vector3>(meshData.vertexCount, Allocator.Temp);
+            meshData.GetNormals(uvs);
             var normals = new Vector3[data.Normals.Length];
         
-            ReadVector3(uvs, out normals);
+            uvs.CopyTo(normals);
+            uvs.Dispose();
 
             var indices = meshData.indexFormat==IndexFormat.UInt32 ? meshData.GetIndexData <int>().ToArray() : Array.ConvertAll(meshData.GetIndexData <ushort>().ToArray(), i => (int)i);
             var indArray=indices;
 
             List<Vector2[]> ___uvs = new List<Vector2[]> ();
-            ___uvs.Add(meshData.GetVertexData <Vector2> (2).ToArray());
+            var uv0 = new NativeArray<Vector2>(meshData.vertexCount, Allocator.Temp);
+            meshData.GetUVs(0, uv0);
+            ___uvs.Add(uv0.ToArray());
+            uv0.Dispose();
             
             var testMesh= CreateMeshFromArrays(vertices, normals, indArray, ___uvs);
             meshDataArray.Dispose();

@@ -71,6 +71,15 @@ namespace Unity.Collections
             array.AsSpan().CopyTo(AsSpan());
         }
 
+        public void CopyTo(T[] array)
+        {
+            if (array.Length != m_Length)
+            {
+                throw new ArgumentException("source and destination length must be the same");
+            }
+            AsSpan().CopyTo(array);
+        }
+
         public T[] ToArray()
         {
             return AsSpan().ToArray();

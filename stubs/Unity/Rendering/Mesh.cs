@@ -296,6 +296,28 @@ namespace UnityEngine
 
             public IndexFormat indexFormat => m_Store.IndexFormat;
 
+            public int vertexCount => m_Store.VertexCount;
+
+            public VertexAttributeFormat GetVertexAttributeFormat(VertexAttribute attr)
+            {
+                return Array.Find(m_Store.Attributes, a => a.attribute == attr).format;
+            }
+
+            public void GetVertices(NativeArray<Vector3> outVertices)
+            {
+                outVertices.CopyFrom(m_Store.Read<Vector3>(VertexAttribute.Position));
+            }
+
+            public void GetNormals(NativeArray<Vector3> outNormals)
+            {
+                outNormals.CopyFrom(m_Store.Read<Vector3>(VertexAttribute.Normal));
+            }
+
+            public void GetUVs(int channel, NativeArray<Vector2> outUVs)
+            {
+                outUVs.CopyFrom(m_Store.Read<Vector2>(VertexAttribute.TexCoord0 + channel));
+            }
+
             public int subMeshCount
             {
                 get => m_Store.SubMeshes.Count;
