@@ -159,6 +159,10 @@ namespace ModelLoading
             }
             catch (Exception)
             {
+                if (state == LoadState.Unloaded)
+                {
+                    loadTask = null;
+                }
                 throw;
             }
 
