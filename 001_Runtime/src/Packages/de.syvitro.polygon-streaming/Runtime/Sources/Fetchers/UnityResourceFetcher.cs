@@ -45,7 +45,7 @@ namespace ModelLoading {
       await downloadingSemaphore.WaitAsync(cancellationToken);
 
       try {
-        if (this.downloadTask == null || downloadTask != null && !downloadTask.IsCompletedSuccessfully) {
+        if (this.downloadTask == null || downloadTask != null && !downloadTask.IsCompletedSuccessfully || downloadTask.Result == null) {
           this.downloadTask = FetchAsync(cancellationToken);
           var result = await downloadTask.WithCancellation(cancellationToken);
         }
