@@ -131,8 +131,8 @@ namespace ModelLoading
                         int alphaIndex = i * alphaImage.ChannelCount;
                         int targetIndex = 4 * i;
                         pixels[targetIndex] = colorImage.Data[colorIndex];
-                        pixels[targetIndex + 1] = colorImage.Data[colorIndex + 1];
-                        pixels[targetIndex + 2] = colorImage.Data[colorIndex + 2];
+                        pixels[targetIndex + 1] = colorImage.Data[colorIndex + (colorImage.ChannelCount > 1 ? 1 : 0)];
+                        pixels[targetIndex + 2] = colorImage.Data[colorIndex + (colorImage.ChannelCount > 2 ? 2 : 0)];
                         pixels[targetIndex + 3] = alphaImage.Data[alphaIndex];
                     }
                     result.Payload = pixels;
