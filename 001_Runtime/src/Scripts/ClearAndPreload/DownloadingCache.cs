@@ -149,6 +149,7 @@ namespace Valsafen
                 _diskFileChunkRefQueue.Clear();
                 _totalDiskCacheSize = 0;
                 _toWriteSizeCache.Clear();
+                _toWriteMap.Clear();
             }
 
             internal void QueueChunk(MemoryEntry cache)
