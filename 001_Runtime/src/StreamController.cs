@@ -104,8 +104,15 @@ public class StreamController : MonoBehaviour
         try
         {
             best.Value.Sources.ForEach(s => s.Group.Retain());
-            List<ModelBundle> bundles = await ModelLoader.LoadModelsAsync(best.Value.Targets, lifetime.Token);
-            best.Value.Sources.ForEach(s => s.Group.Release());
+            List<ModelBundle> bundles;
+            try
+            {
+                bundles = await ModelLoader.LoadModelsAsync(best.Value.Targets, lifetime.Token);
+            }
+            finally
+            {
+                best.Value.Sources.ForEach(s => s.Group.Release());
+            }
             if (best.Value.Kind == SwapPlanner.SwapCandidate.SwapKind.LeafToBranch)
             {
                 best.Value.Sources.ForEach(s => s.Group.Unload());
