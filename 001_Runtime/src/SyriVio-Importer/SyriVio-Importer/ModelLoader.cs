@@ -48,7 +48,7 @@ internal static class ModelLoader
             {
                 foreach (Task<ModelBundle> task in tasks)
                 {
-                    if (task != null && task.IsCompleted)
+                    if (task != null && task.Status == TaskStatus.RanToCompletion)
                     {
                         ModelBundle bundle = task.Result;
                         bundle.RenderSettings.Levels[bundle.Revision].ReleaseTextures();
