@@ -838,6 +838,11 @@ namespace ModelLoading
 				Debug.LogWarning(StringResources.DecodedString131());
 			}
 
+			if (!MaterialInstance && bundle.MaterialAsset == null)
+			{
+				MaterialInstance = new Material(LoadDefaultMaterial(isTransparent));
+			}
+
 			if (!MaterialInstance)
 			{
 				MaterialFactory.Initialize();
