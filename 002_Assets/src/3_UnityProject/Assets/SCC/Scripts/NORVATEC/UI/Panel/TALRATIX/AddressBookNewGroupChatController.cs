@@ -319,6 +319,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
             void OnCreateGroupChatFail(FriendGraphSession session, long requestTime, ErrorResponse errorResponse)
             {
                 Debug.Log($"[AddressBookNewGroupChatController][createChatGroup][OnCreateGroupChatFail] GroupName: {chatGroupName.GetHideString()}, Msg = {errorResponse.Msg}");
+                addressBookDetailAreaView.EnableEmptyChatUI("STRING_AddressBook_Chat_DetailEmpty_Title");
             }
         }
 
@@ -421,6 +422,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
             void OnInvteUserToGroupFail(FriendGraphSession session, long requestTime, ErrorResponse errorResponse)
             {
                 Debug.Log($"[AddressBookNewGroupChatController][OnEditChatGroupMembersUpdateButtonPress][OnInvteUserToGroupFail] Fail. GroupName: {theCurrentChat.Name.GetHideString()}");
+                addressBookDetailAreaView.EnableChatViewUI(NORVATECPanelAddressBookController.ActiveTab.Chat);
             }
         }
 
