@@ -54,6 +54,9 @@ public class TestLoadAssetBoundle : MonoBehaviour
             {
                 Debug.Log(name);
             }
+
+            assetBundle.Unload(false);
+            yield break;
         }
 
         if (dumpTextures)
