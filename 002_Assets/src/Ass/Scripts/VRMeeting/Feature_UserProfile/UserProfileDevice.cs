@@ -101,6 +101,8 @@ namespace VRMeeting.UsersProfile
 
         private void RetrieveLocatedBuilding()
         {
+            if (VRMeetingDataManager.instance.SessionData == null || VRMeetingDataManager.instance.SessionData.CurrentFileRoomData == null)
+                return;
             string token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
             OrgMeetingAndTypeModel info = ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.GetOrgMeetingData(token);
             if (info != null)
