@@ -148,9 +148,9 @@ namespace VRMeeting.Menu
                 return;
             }
 
-            if (theEvent.mirrorCursorGroup != this.displayGroupTag && this.MirrorCursors.TryGetValue(theEvent.laserPenInstanceId, out cursor))
+            if (theEvent.mirrorCursorGroup != this.displayGroupTag)
             {
-                cursor.SetActive(false);
+                if (this.MirrorCursors.TryGetValue(theEvent.laserPenInstanceId, out cursor)) cursor.SetActive(false);
                 return;
             }
 
