@@ -198,6 +198,11 @@ namespace VRMeeting.Menu
                         UnityEngine.Debug.Log("[ModelDownloader][StartDownload] using blob URL (tempFastUrl)");
                         vrMeetingWebRequestManager.GetContentLength(tempFastUrl, (long length) =>
                         {
+                            if (SharedModel.State.CancelDownload == sharedModel.CurrentState)
+                            {
+                                UnityEngine.Debug.Log("[ModelDownloader][StartDownload] download cancelled, file id: " + playEvent.id.ToString());
+                                return;
+                            }
                             bool goodToDownload = true;
                             LimitationForMobile.Limitation fileSizeLimit = LimitationForMobile.CheckFileSize(length);
                             if ((LimitationForMobile.Limitation.Warning == fileSizeLimit) && IsMobilePlatform())
