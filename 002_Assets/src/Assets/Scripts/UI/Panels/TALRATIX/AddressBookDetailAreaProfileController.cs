@@ -234,16 +234,24 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX {
             VRMeetingAddressBookDataManager.instance.GetUsersOnlineLocationsAndStatuses(users, "vvh", DateTimeOffset.Now.ToUnixTimeMilliseconds(), delegate (List<UserOnLineLocationInfo> infos, long reqTime) {
                 if (infos != null && infos.Count == 1) {
                     UserOnLineLocationInfo info = infos[0];
-                    UpdateCurrentOnlineStautsAndLocationUI(info.OnlineStatus, info.OnlineLocation);
-                    UpdatePrivateTalkButton(user, info.OnlineStatus);
+                    if (currentUser != null && currentUser.Iri == user.Iri) {
+                        UpdateCurrentOnlineStautsAndLocationUI(info.OnlineStatus, info.OnlineLocation);
+                        UpdatePrivateTalkButton(user, info.OnlineStatus);
+                    }
                     EventBus.TriggerEvent(new FriendGraphFriendListUpdateItem(TargetUI.LOCATION_AND_STATUS, user, info));
                     return;
                 }
                 Debug.LogError("[AddressBookDetailAreaProfileController][RefreshFriendOnlineAndLocation][OnSuccess] info is null");
+                if (currentUser == null || currentUser.Iri != user.Iri) {
+                    return;
+                }
                 UpdateCurrentOnlineStautsAndLocationUI("", "");
                 UpdatePrivateTalkButton(user, (string)null);
             }, delegate (FriendGraphSession session, long requestTime, ErrorResponse errorResponse) {
                 Debug.LogError("[AddressBookDetailAreaProfileController][RefreshFriendOnlineAndLocation][OnFailed] " + errorResponse.Msg);
+                if (currentUser == null || currentUser.Iri != user.Iri) {
+                    return;
+                }
                 UpdateCurrentOnlineStautsAndLocationUI("", "");
                 UpdatePrivateTalkButton(user, (string)null);
             });
