@@ -14,6 +14,9 @@ namespace Unity.Jobs
 
         public bool IsCompleted => m_Task == null || m_Task.IsCompleted;
 
+        /// <summary>Waits until the job has run.</summary>
+        public void Complete() => m_Task?.Wait();
+
     }
 
     public static partial class IJobParallelForExtensions

@@ -145,6 +145,7 @@ namespace VRMeeting.Note
                 {
                     await Task.Yield();
                 }
+                flipJobHandle.Complete();
             }
 
             Debug.Log("[NoteDevice::SetTextureAsync] Processing");
