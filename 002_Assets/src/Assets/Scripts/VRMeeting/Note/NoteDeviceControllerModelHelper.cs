@@ -38,6 +38,8 @@ namespace VRMeeting.Note
                     noteModeCount--;
                     if (noteModeCount == 0)
                     {
+                        rightHoverCount = 0;
+                        leftHoverCount = 0;
                         VRMeetingControllerModelManager.instance.SwitchModelMode(ControllerModel.Mode.Note, false);
                     }
                 }
@@ -64,11 +66,11 @@ namespace VRMeeting.Note
                 {
                     if (isRight)
                     {
-                        rightHoverCount--;
+                        rightHoverCount = Mathf.Max(0, rightHoverCount - 1);
                     }
                     else
                     {
-                        leftHoverCount--;
+                        leftHoverCount = Mathf.Max(0, leftHoverCount - 1);
                     }
                 }
 
