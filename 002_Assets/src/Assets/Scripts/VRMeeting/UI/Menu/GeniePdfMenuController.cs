@@ -156,7 +156,7 @@ namespace VRMeeting.Menu
 
                 VRMeetingMultiplayerManager.instance.SaveCurrentPresenterState(string.Empty, string.Empty, immediatelyRequest);
 
-                pdfViewerModel.ClosePdf(isShared, immediatelyRequest, new CallbackDefs.StringDelegate(OnSetPdfUnShareStatusComplete), new CallbackDefs.StringDelegate(OnSetPdfUnShareStatusError));
+                pdfViewerModel.ClosePdf(true, immediatelyRequest, new CallbackDefs.StringDelegate(OnSetPdfUnShareStatusComplete), new CallbackDefs.StringDelegate(OnSetPdfUnShareStatusError));
             }
             else
             {
