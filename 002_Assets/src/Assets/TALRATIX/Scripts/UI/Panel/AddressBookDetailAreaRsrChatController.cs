@@ -577,6 +577,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
             isRetrievingNotes = true;
             startGetNotesTime = Time.realtimeSinceStartup;
             long getNotesRequestTime = System.DateTimeOffset.Now.ToUnixTimeMilliseconds();
+            string requestChatIri = currentChat.TargetIri;
             VRMeetingAddressBookDataManager.instance.GetNotesBeforeNote(currentChat.TargetIri, targetNote, 0, retrieveHistoryNoteNumberPerPage, getNotesRequestTime,
                                                                         
                                                                         //On Get Notes Completed
@@ -611,8 +612,11 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
                                                                             {
                                                                                 Debug.Log(string.Format("[AddressBookDetailAreaRsrChatController][GetNotesBeforeLatestNote][OnGetNotesCompleted] response count:{0}", response.Data.Count));
 
-                                                                                AddNotesToCache(currentChatIri, response.Data);
-                                                                                AddOlderChatMessages(chatNotesDict[currentChatIri].notes, OnAddRsrMessageCOmpleted, true);
+                                                                                AddNotesToCache(requestChatIri, response.Data);
+                                                                                if (requestChatIri == currentChatIri)
+                                                                                {
+                                                                                    AddOlderChatMessages(chatNotesDict[currentChatIri].notes, OnAddRsrMessageCOmpleted, true);
+                                                                                }
                                                                             }
                                                                         },
 
@@ -781,7 +785,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
             string setTitle = title;
             if (chatType == ChatType.Group_Chat)
             {
-                setTitle = (groupNumber >= 1) ? string.Format(title + "({0})", groupNumber.ToString()) : title;
+                setTitle = (groupNumber >= 1) ? string.Format("{0}({1})", title, groupNumber.ToString()) : title;
             }
             addressBookDetailAreaView.SetRsrChatContentViewTitle(setTitle);
         }
