@@ -32,7 +32,10 @@ namespace VRMeeting.Menu
 
         private void OnEndDragging(object inHand)
         {
-            cameraRigTracker.SetWorldPosition(targetTransform.position);
+            if (null != targetTransform)
+            {
+                cameraRigTracker.SetWorldPosition(targetTransform.position);
+            }
             cameraRigTracker.enabled = true;
 
             if (null != targetTransform)
