@@ -29,6 +29,13 @@ namespace Unity.VisualScripting
             return port;
         }
 
+        protected ControlOutput ControlOutput(string key) => new ControlOutput();
+
+        /// <summary>Tells the graph that entering the input goes on through the output; the stand-in's flow needs no more.</summary>
+        protected void Succession(ControlInput source, ControlOutput destination)
+        {
+        }
+
         protected ValueInput ValueInput<T>(string key, T @default) => new ValueInput(@default);
 
         /// <summary>Defines the ports and enters each control input once, as an On Start event wired to them would.</summary>
