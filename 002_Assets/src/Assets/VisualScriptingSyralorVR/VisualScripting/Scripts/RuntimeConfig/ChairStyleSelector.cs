@@ -28,7 +28,11 @@ namespace GarveRex {
 		protected override void Definition() {
             inputTrigger = ControlInput("inputTrigger", InputCallback);
 
+			outputTrigger = ControlOutput("outputTrigger");
+
 			inputGameobject = ValueInput<GameObject>("inputGameobject", null).NullMeansSelf();
+
+			Succession(inputTrigger, outputTrigger);
 		}
 
         private ControlOutput InputCallback(Flow flow) {
