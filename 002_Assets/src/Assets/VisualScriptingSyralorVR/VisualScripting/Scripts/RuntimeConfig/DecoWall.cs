@@ -24,7 +24,11 @@ namespace GarveRex {
 		protected override void Definition() {
             inputTrigger = ControlInput("inputTrigger", InputCallback);
 
+			outputTrigger = ControlOutput("outputTrigger");
+
 			inputGameobject = ValueInput<GameObject>("inputGameobject", null).NullMeansSelf();
+
+			Succession(inputTrigger, outputTrigger);
 		}
 
         private ControlOutput InputCallback(Flow flow) {
