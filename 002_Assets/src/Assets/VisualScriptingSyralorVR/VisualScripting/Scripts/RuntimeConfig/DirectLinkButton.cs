@@ -37,6 +37,8 @@ namespace GarveRex {
             inputTrigger = ControlInput("inputTrigger", InputCallback);
 
 			inputGameobject = ValueInput<GameObject>("inputGameobject", null).NullMeansSelf();
+			outputTrigger = ControlOutput("outputTrigger");
+			Succession(inputTrigger, outputTrigger);
 		}
 
         private ControlOutput InputCallback(Flow flow) {
