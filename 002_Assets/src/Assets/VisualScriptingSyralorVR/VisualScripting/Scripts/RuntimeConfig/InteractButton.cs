@@ -67,6 +67,7 @@ namespace GarveRex {
 
 		protected override void Definition() {
             inputTrigger = ControlInput("inputTrigger", InputCallback);
+			outputTrigger = ControlOutput("outputTrigger");
 
 			inputGameobject = ValueInput<GameObject>("inputGameobject", null).NullMeansSelf();
 		}
@@ -81,23 +82,23 @@ namespace GarveRex {
 				Debug.Log("[InteractButton]:[InputCallback]: " + debugInfo);
 
 				List<InteractReaction> listInteractReaction = new List<InteractReaction>();
-				listInteractReaction.AddRange(listPlayVideo);
-				listInteractReaction.AddRange(listStopVideo);
-				listInteractReaction.AddRange(listPlayAudio);
-				listInteractReaction.AddRange(listStopAudio);
+				listInteractReaction.AddRange(listPlayVideo ?? new List<PlayVideo>());
+				listInteractReaction.AddRange(listStopVideo ?? new List<StopVideo>());
+				listInteractReaction.AddRange(listPlayAudio ?? new List<PlayAudio>());
+				listInteractReaction.AddRange(listStopAudio ?? new List<StopAudio>());
 
-				listInteractReaction.AddRange(listCreateWeb);
-				listInteractReaction.AddRange(listCloseWeb);
+				listInteractReaction.AddRange(listCreateWeb ?? new List<CreateWeb>());
+				listInteractReaction.AddRange(listCloseWeb ?? new List<CloseWeb>());
 
-				listInteractReaction.AddRange(listShowObject);
-				listInteractReaction.AddRange(listHideObject);
+				listInteractReaction.AddRange(listShowObject ?? new List<ShowObject>());
+				listInteractReaction.AddRange(listHideObject ?? new List<HideObject>());
 
-				listInteractReaction.AddRange(listPlayAnimatior);
-				listInteractReaction.AddRange(listStopAnimatior);
+				listInteractReaction.AddRange(listPlayAnimatior ?? new List<PlayAnimatior>());
+				listInteractReaction.AddRange(listStopAnimatior ?? new List<StopAnimatior>());
 
 				List<TimeLineEventModel> listTimeLineEvent = new List<TimeLineEventModel>();
-				listTimeLineEvent.AddRange(listStartTimeLine);
-				listTimeLineEvent.AddRange(listStopTimeLine);
+				listTimeLineEvent.AddRange(listStartTimeLine ?? new List<StartTimeLineEvent>());
+				listTimeLineEvent.AddRange(listStopTimeLine ?? new List<StopTimeLineEvent>());
 
 				EventBus.TriggerEvent(new AddInteractButton(uniqueID, enableMultiPlayer, boxCollider, sObjInput, normalButton, hoverButton, pressedButton, listInteractReaction, listTimeLineEvent));
 			}
