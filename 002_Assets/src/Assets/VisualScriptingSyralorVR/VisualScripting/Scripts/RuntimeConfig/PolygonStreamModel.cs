@@ -23,6 +23,7 @@ namespace GarveRex {
 
 		protected override void Definition() {
             inputTrigger = ControlInput("inputTrigger", InputCallback);
+			outputTrigger = ControlOutput("outputTrigger");
 
 			inputGameobject = ValueInput<GameObject>("inputGameobject", null).NullMeansSelf();
 		}
