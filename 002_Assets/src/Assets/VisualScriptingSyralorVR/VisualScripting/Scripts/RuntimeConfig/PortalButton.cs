@@ -41,6 +41,8 @@ namespace GarveRex {
 
 		protected override void Definition() {
             inputTrigger = ControlInput("inputTrigger", InputCallback);
+			outputTrigger = ControlOutput("outputTrigger");
+			Succession(inputTrigger, outputTrigger);
 
 			inputGameobject = ValueInput<GameObject>("inputGameobject", null).NullMeansSelf();
 		}
