@@ -759,6 +759,10 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
                                 Debug.Log(string.Format("[AddressBookChatListController][HideChat][onCompleted] {0}", requestTime));
                                 addressBookDialogManager.CloseDialog();
                                 addressBookDetailAreaView.EnableEmptyChatUI("STRING_AddressBook_Chat_DetailEmpty_Title");
+                                if (iriAndChatItemDictionary.ContainsKey(theChat.TargetIri))
+                                {
+                                    Destroy(iriAndChatItemDictionary[theChat.TargetIri].gameObject);
+                                }
                                 iriAndChatItemDictionary.Remove(theChat.TargetIri);
                                 addressBookChatListView.SetEmptyChatHistoryUI(iriAndChatItemDictionary.Count == 0);
                             },
@@ -816,7 +820,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
         private void OnPressEditGroupNameCallback(IChat theChat)
         {
             Debug.Log("[AddressBookChatListController][OnPressEditGroupNameCallback] GroupName:" + SyncStringUtils.GetHideString(theChat.Name));
-            string oldName = theChat.Name + "modify";
+            string oldName = theChat.Name;
             addressBookDialogManager.OpenEditChatNameDialogDialog("STRING_AddressBook2_Chat_Dialog_Group_Edit_Name_Title", "", 
             "STRING_AddressBook2_Chat_Dialog_Group_Edit_Name_Save_Btn", "STRING_AddressBook2_Chat_Dialog_Group_Edit_Name_Cancel_Btn", "STRING_AddressBook2_Chat_Dialog_Group_Edit_Name_Exceed_Limit", "STRING_AddressBook2_Chat_Dialog_Group_Edit_Name_Warning",
             oldName ,MAX_TAG_NAME_LENGTH,
@@ -945,6 +949,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
             onFailed: (session,  requestTime, errorResponse) =>
             {
                 Debug.Log("[AddressBookChatListController][OnEditUserListCreateButtonCallback] Fail. GroupName: " + SyncStringUtils.GetHideString(tagName));
+                addressBookDetailAreaView.EnableEmptyChatUI("STRING_AddressBook_Chat_DetailEmpty_Title");
 
             });
         }
@@ -1124,6 +1129,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
             onFailed: (session, requestTime, errorResponse) =>
             {
                 Debug.Log("[AddressBookChatListController][OnInvteUserToGroupFail] Fail. GroupName: " + SyncStringUtils.GetHideString(theChat.Name));
+                addressBookDetailAreaView.EnableChatViewUI(NORVATECPanelAddressBookController.ActiveTab.Chat);
 
             });
         }
@@ -1546,7 +1552,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
                 else
                 {
                     Debug.Log("[AddressBookChatListController][createNewChatGroup] chat group: " + targetGroupChatName + ", add: " + selectedUserList[userCount].Name);
-                    int exceedCharacterCount = targetGroupChatName.Length + selectedUserList[userCount].Name.Length - MAX_TAG_NAME_LENGTH;
+                    int exceedCharacterCount = Math.Max(0, targetGroupChatName.Length + selectedUserList[userCount].Name.Length - MAX_TAG_NAME_LENGTH);
                     Debug.Log(string.Format("[AddressBookChatListController][createNewChatGroup] exceed char count: {0}", exceedCharacterCount));
                     string lastChatName = selectedUserList[userCount].Name.Substring(0, selectedUserList[userCount].Name.Length - exceedCharacterCount);
                     targetGroupChatName += lastChatName;
@@ -1728,6 +1734,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
                 onFailed: (session, requestTime, errorResponse) =>
                 {
                     Debug.Log("[AddressBookChatListController][editChatGroupMembers][OnInvteUserToGroupFail] Fail. GroupName: " + SyncStringUtils.GetHideString(theCurrentChat.Name));
+                    addressBookDetailAreaView.EnableChatViewUI(NORVATECPanelAddressBookController.ActiveTab.Chat);
 
                 });
             }
@@ -1786,6 +1793,7 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
                 onFailed: (session, requestTime,errorResponse) =>
                 {
                     Debug.Log("[AddressBookChatListController][createChatGroup][OnCreateGroupChatFail] GroupName: " + SyncStringUtils.GetHideString(chatGroupName) + ", Msg = " + errorResponse.Msg);
+                    addressBookDetailAreaView.EnableEmptyChatUI("STRING_AddressBook_Chat_DetailEmpty_Title");
 
                 });
         }
