@@ -170,7 +170,7 @@ namespace VRMeeting.Menu
             if (mainMenu)
             {
                 mainMenu.OnMainMenuDeviceDisabled();
-                Destroy(mainMenu);
+                Destroy(mainMenu.gameObject);
             }
         }
 
