@@ -9,6 +9,11 @@ namespace MicrophoneRecording
 
         public static void StartRecording(string deviceName)
         {
+            if (string.IsNullOrEmpty(deviceName) && Microphone.devices.Length == 0)
+            {
+                Debug.LogWarning("[MicrophoneRecordingManager][StartRecording] No microphone device available");
+                return;
+            }
             MicrophoneDeviceName = string.IsNullOrEmpty(deviceName) ? Microphone.devices[0] : deviceName;
             Microphone.Start(MicrophoneDeviceName, true, 10, 16000);
             Debug.Log("[MicrophoneRecordingManager][StartRecording] " + MicrophoneDeviceName);
