@@ -484,7 +484,10 @@ namespace VRMeeting
                 if (captionUIController != null) { // can be null if manually close caption UI after leave room
                     captionUIController.SetState(false);
                 }
-                StopCaption();
+                if (noteRecordingContext == null)
+                {
+                    StopCaption();
+                }
             }
             if (captionTranslationAIUsageReporter != null)
             {
@@ -683,6 +686,7 @@ namespace VRMeeting
             if (isJoinRoom)
             {
                 Debug.Log(TAG + ", LeaveRoom");
+                StopCaption();
                 captionAIManagerWrapper.LeaveRoom();
                 isJoinRoom = false;
                 UpdateWriteAudioState();
