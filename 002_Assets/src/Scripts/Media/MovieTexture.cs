@@ -180,7 +180,7 @@ namespace JalveVik
                     const int maxBufferedNotUpdateCount = 750;
                     Debug.Log(string.Format("[MovieTexture][PlayInternal] RetryPlay bufferedUpdateCount: {0}"
                         , bufferedUpdateCount));
-                    while (this.isGetFirstFrame == false && isNeedRePlay == false)
+                    while (this.isGetFirstFrame == false && isNeedRePlay == false && this.isForceStop == false)
                     {
                         nowBufferdPos = player.GetBufferedPos();
                         if (nowBufferdPos != preBufferdPos)
@@ -1086,7 +1086,8 @@ namespace JalveVik
             string uriWithJwt = Uri.EscapeUriString(masterM3u8Uri) + "?jwt=" + jwtToken;
             UnityWebRequest webRequest = UnityWebRequest.Get(uriWithJwt);
             webRequest.timeout = 5;
-            await webRequest.SendWebRequest();
+            UnityWebRequestAsyncOperation operation = webRequest.SendWebRequest();
+            await UniTask.WaitUntil(() => operation.isDone);
             if (webRequest.result == UnityWebRequest.Result.ConnectionError || webRequest.result == UnityWebRequest.Result.ProtocolError) {
                 Debug.LogWarning("[MovieTexture][DownloadMasterM3u8Playlist]" + webRequest.error);
                 await UniTask.FromResult(webRequest.error);
@@ -1096,17 +1097,18 @@ namespace JalveVik
 
         private async UniTask<string> ParseMasterM3u8PlaylistToGetTargetMediaM3u8Playlist(string baseUrl, string masterM3u8Text, string jwtToken) {
             Debug.Log("[MovieTexture][ParseMasterM3u8PlaylistToGetTargetMediaM3u8Playlist]");
-            var hlsTargetFilename = masterM3u8Text.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None).Where(x => x.EndsWith(".m3u8")).FirstOrDefault();
+            var hlsTargetFilename = (masterM3u8Text ?? string.Empty).Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None).Where(x => x.EndsWith(".m3u8")).FirstOrDefault();
             if (string.IsNullOrEmpty(hlsTargetFilename)) {
                 Debug.LogError("[MovieTexture][ParseMasterM3u8PlaylistToGetTargetMediaM3u8Playlist] hlsTargetFilename no value");
-                return null;
+                return string.Empty;
             }
 
             var hlsTargetUri = baseUrl + hlsTargetFilename;
             string uriWithJwt = Uri.EscapeUriString(hlsTargetUri) + "?jwt=" + jwtToken;
             UnityWebRequest webRequest = UnityWebRequest.Get(uriWithJwt);
             webRequest.timeout = 5;
-            await webRequest.SendWebRequest();
+            UnityWebRequestAsyncOperation operation = webRequest.SendWebRequest();
+            await UniTask.WaitUntil(() => operation.isDone);
             if (webRequest.result == UnityWebRequest.Result.ConnectionError || webRequest.result == UnityWebRequest.Result.ProtocolError) {
                 Debug.LogWarning("[MovieTexture][ParseMasterM3u8PlaylistToGetTargetMediaM3u8Playlist]" + webRequest.error);
                 await UniTask.FromResult(webRequest.error);
