@@ -400,6 +400,10 @@ namespace VRMeeting.NORVATEC.UI.Panel
                     {
                         Debug.Log("[NORVATECFileDisplayerForPdf][OnPdfPageIndexImageComplete] Previous page existed, release it");
                         loadPageCounter = 0;
+                        if (null != tempBufferTex && tempBufferTex != currentTexture)
+                        {
+                            Destroy(tempBufferTex);
+                        }
                         Destroy(currentTexture);
                         currentTexture = null;
                         tempBufferTex = null;
