@@ -298,10 +298,12 @@ namespace VRMeeting {
 
             // Create screenFader to new CameraRig while start to fade.
             if(isCamFaderAdd && screenFaderCount > 0) {
+                System.Action pendingCallbacks = null;
                 if (addScreenFaderCoroutine != null) {
+                    pendingCallbacks = onScreenFaderAddedCallbacks;
                     StopCoroutine(addScreenFaderCoroutine);
                 }
-                addScreenFaderCoroutine = WaitCamerasAndAddScreenFaderCoroutine(0.0f, fadeInDuration);
+                addScreenFaderCoroutine = WaitCamerasAndAddScreenFaderCoroutine(0.0f, fadeInDuration, false, pendingCallbacks);
                 StartCoroutine(addScreenFaderCoroutine);
             }
 
