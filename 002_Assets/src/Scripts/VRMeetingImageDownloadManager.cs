@@ -317,7 +317,7 @@ namespace VRMeeting
 
                             Debug.Log(string.Format("[VRMeetingImageDownloadManager][GetTextureRequest] Texture resolution is big ({0}x{1}). Resize to 256x{2}.", texture2D.width, texture2D.height, height));
                             Texture2D resizedTexture2D = ResizeTexture(texture2D, 256, height, textureName);
-                            texture2D = null;
+                            Destroy(texture2D);
                             successCallback?.Invoke(url, resizedTexture2D);
                         }
                         break;
@@ -330,7 +330,7 @@ namespace VRMeeting
 
                             Debug.Log(string.Format("[VRMeetingImageDownloadManager][GetTextureRequest] Texture resolution is big ({0}x{1}). Resize to 512x{2}.", texture2D.width, texture2D.height, height));
                             Texture2D resizedTexture2D = ResizeTexture(texture2D, 512, height, textureName);
-                            texture2D = null;
+                            Destroy(texture2D);
                             successCallback?.Invoke(url, resizedTexture2D);
                         }
                         break;
