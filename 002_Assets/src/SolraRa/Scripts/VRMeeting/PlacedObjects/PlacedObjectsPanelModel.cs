@@ -307,7 +307,7 @@ namespace VRMeeting.PlacedObjects
 
 			GetEveryTypeInfos().ToObservable().Subscribe(RemoveFromList);
 
-			if (info is ITargetGameObjectRef goRef)
+			if (info is ITargetGameObjectRef goRef && goRef.targetGameObject != null)
             {
                 var thumbnailCapturable = goRef.targetGameObject.GetComponent<IThumbnailCapturable>();
                 if (thumbnailCapturable == null) return;
