@@ -17,6 +17,10 @@ namespace VRMeeting.Menu
 
         public void SetDisplayTexture(byte[] data)
         {
+            if (texture != null)
+            {
+                Object.Destroy(texture);
+            }
             texture = new Texture2D(2, 2);
             texture.LoadImage(data);
             displayScreen.material.mainTexture = texture;
