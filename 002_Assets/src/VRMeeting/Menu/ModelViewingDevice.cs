@@ -615,8 +615,15 @@ namespace VRMeeting.Menu
 
         private void OnDownloadError(string msg, bool askRetryDownload, SharedModel sharedModel)
         {
+            sharedModel.Close3DLoadingUI();
             sharedModels.Remove(sharedModel.ID);
             EventBus.TriggerEvent(new FileRequestErrorEvent(msg));
+
+            foreach (SharedModel waiting in sharedModels.Values.Where(m => SharedModel.State.WaitForClone == m.CurrentState && m.downloader.sameSource == sharedModel).ToList())
+            {
+                waiting.Close3DLoadingUI();
+                sharedModels.Remove(waiting.ID);
+            }
         }
 
         private void OnLoadSuccess(GameObject rawModel, SharedModel sharedModel)
