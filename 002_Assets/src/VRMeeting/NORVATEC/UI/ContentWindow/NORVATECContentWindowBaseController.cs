@@ -24,6 +24,7 @@ namespace VRMeeting.NORVATEC.UI.ContentWindow
         private RawImage contentImage;
 
         private FileOpUiEvents.SingleFileData fileData;
+        private Texture2D shownCopy;
         private int castScreenIndex = -1;
         private Vector3 posBeforeCast;
         private Quaternion rotBeforeCast;
@@ -48,6 +49,11 @@ namespace VRMeeting.NORVATEC.UI.ContentWindow
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            if (null != shownCopy)
+            {
+                Destroy(shownCopy);
+                shownCopy = null;
+            }
             VRMeeting.NORVATEC.UI.Panel.NORVATECUiObjStackData tempStack = SearchUiInWhichStack();
             if (null != tempStack)
             {
@@ -70,6 +76,11 @@ namespace VRMeeting.NORVATEC.UI.ContentWindow
                     Graphics.CopyTexture(tempPreview, tempCopy);
                 }
                 contentImage.texture = null != tempCopy ? tempCopy : inTexture;
+                if (null != shownCopy)
+                {
+                    Destroy(shownCopy);
+                }
+                shownCopy = tempCopy;
             }
         }
 
