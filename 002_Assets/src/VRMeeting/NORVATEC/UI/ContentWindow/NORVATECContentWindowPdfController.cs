@@ -80,6 +80,7 @@ namespace VRMeeting.NORVATEC.UI.ContentWindow
                 Texture2D tempTexture = new Texture2D(2, 2);
                 tempTexture.LoadImage(inData);
                 base.SetupContent(FileData, tempTexture);
+                Destroy(tempTexture);
             }, null, (string inErr) => Debug.LogError("[NORVATECContentWindowPdfController][ShowPage] " + inErr));
         }
 
