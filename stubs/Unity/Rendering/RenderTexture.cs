@@ -22,6 +22,9 @@ namespace UnityEngine
         internal byte[] Pixels => m_Pixels ??= new byte[m_Width * m_Height * 4];
 
         internal void Clear() => Array.Clear(Pixels, 0, Pixels.Length);
+
+        /// <summary>Frees the pixels; they come back blank when next used.</summary>
+        public void Release() => m_Pixels = null;
     }
 
     public static partial class Graphics

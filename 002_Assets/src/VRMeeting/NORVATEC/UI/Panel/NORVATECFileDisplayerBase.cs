@@ -66,6 +66,8 @@ namespace VRMeeting.NORVATEC.UI.Panel
             tempResult.Apply();
             tempResult.name = inName;
             RenderTexture.active = tempPrevActive;
+            tempRt.Release();
+            Destroy(tempRt);
             return tempResult;
         }
     }
