@@ -112,7 +112,11 @@ namespace VRMeeting
             AudioSource source;
             if (at != null)
             {
-                source = at.GetComponent<AudioSource>() ?? at.AddComponent<AudioSource>();
+                source = at.GetComponent<AudioSource>();
+                if (source == null)
+                {
+                    source = at.AddComponent<AudioSource>();
+                }
                 source.spatialBlend = 1f;
             }
             else
