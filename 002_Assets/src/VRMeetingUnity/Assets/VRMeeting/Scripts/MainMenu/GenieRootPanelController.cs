@@ -636,6 +636,15 @@ namespace VRMeeting.Menu
 			{
                 modelMenu.StopShareByOther();
 
+                foreach (KeyValuePair<GameObject, SubMenuController> pair in middlePannelDic)
+                {
+                    if (pair.Value == modelMenu)
+                    {
+                        middlePannelDic.Remove(pair.Key);
+                        break;
+                    }
+                }
+
                 if (modelMenu.isActiveAndEnabled)
 				{
                     modelMenu.Close(() => {Destroy(modelMenu.gameObject);});
