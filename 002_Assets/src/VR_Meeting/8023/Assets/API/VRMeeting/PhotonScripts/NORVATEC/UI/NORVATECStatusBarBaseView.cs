@@ -1408,7 +1408,8 @@ namespace VRMeeting.NORVATEC.UI
         {
             Debug.Log("[NORVATECUiStackObjView][OnVRMeetingMultiplayerUpdateMeetingRoomPermanentStatusEvent][Enter]");
             // Set Request Control Bar by PermanentStatus
-            if (barController.ParentUiStackObj.MyPublishedContentWindowData.isPublishedByRoomCreator)
+            if (null != barController.ParentUiStackObj.MyPublishedContentWindowData &&
+                barController.ParentUiStackObj.MyPublishedContentWindowData.isPublishedByRoomCreator)
 			{
                 ShowRequestControlBarByPermanentStatus();
             }
