@@ -426,6 +426,8 @@ namespace VRMeeting.UsersProfile
             if (orgBuildInfo.meetings.Length == 0)
             {
                 Debug.LogError($"[{TAG}::OnGetOrgMemberComplete] No valid building after filter!");
+                buildingInfoTable.Remove(selectedOrg.org_id);
+                SetupBuildingItems(orgBuildInfo, string.Empty);
                 return;
             }
             SetupBuildingItems(orgBuildInfo, string.Empty);
