@@ -332,6 +332,7 @@ namespace BRARIBEX.Speech
         static StreamingRecognizer streamingRecognizer;
         SDKPullAudioStream audioStream;
         static bool isSTTStarted;
+        static readonly object sttLock = new object();
 
 
         static string captionCountryCode;
@@ -628,6 +629,7 @@ namespace BRARIBEX.Speech
         {
             UnityLog.LogWarning("STT_Start");
 
+            lock (sttLock)
             if (!cloudSS && streamingRecognizer != null && !isSTTStarted)
             {
                 isSTTStarted = true;
@@ -647,6 +649,7 @@ namespace BRARIBEX.Speech
         {
             UnityLog.LogWarning("STT_Stop");
 
+            lock (sttLock)
             if (!cloudSS && streamingRecognizer != null && isSTTStarted)
             {
                 streamingRecognizer.Stop();
@@ -715,6 +718,7 @@ namespace BRARIBEX.Speech
 
         private void STT_deinitialize()
         {
+            lock (sttLock)
             if (!cloudSS)
             {
                 if (streamingRecognizer != null)
