@@ -60,7 +60,7 @@ namespace BRARIBEX.Speech
                         {
                             UnityLog.Log("TRANSCRIPTION LID_DISABLE");
                             mSpeechServiceConfig = SpeechConfig.FromSubscription(subscriptionKey, serviceRegion);
-                            mSpeechServiceConfig.SpeechRecognitionLanguage = speechConfiguration.getTranslationTargetLanguage();
+                            mSpeechServiceConfig.SpeechRecognitionLanguage = speechConfiguration.getTranslationSourceLanguage();
                             break;
                         }
                     case LID.LID_AT_START:
@@ -104,6 +104,10 @@ namespace BRARIBEX.Speech
                         {
                             mSpeechTranslationConfig = SpeechTranslationConfig.FromSubscription(subscriptionKey, serviceRegion);
                             mAutoDetectSourceLanguageConfig = AutoDetectSourceLanguageConfig.FromLanguages(speechConfiguration.getTranscriptionLanguages());
+                            foreach (String targetLang in speechConfiguration.getTranslationTargetLanguages())
+                            {
+                                mSpeechTranslationConfig.AddTargetLanguage(targetLang);
+                            }
                             if (!string.IsNullOrEmpty(segmentationSilenceTimeoutMs))
                             {
                                 UnityLog.Log("init set Speech_SegmentationSilenceTimeoutMs to " + segmentationSilenceTimeoutMs + " ms");
@@ -409,6 +413,7 @@ namespace BRARIBEX.Speech
             var tmpRecognizer = mTranslationRecognizer;
             if (tmpRecognizer != null)
             {
+                mTranslationRecognizer = null;
                 await tmpRecognizer.StopContinuousRecognitionAsync().ConfigureAwait(false);
 
                 tmpRecognizer.Recognizing -= RecognizingTranslationHandler;
@@ -426,6 +431,7 @@ namespace BRARIBEX.Speech
             var tmpRecognizer = mSpeechRecognizer;
             if (tmpRecognizer != null)
             {
+                mSpeechRecognizer = null;
                 await tmpRecognizer.StopContinuousRecognitionAsync().ConfigureAwait(false);
 
                 tmpRecognizer.Recognizing -= RecognizingTranscriptionHandler;
