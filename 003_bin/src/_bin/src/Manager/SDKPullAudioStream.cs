@@ -17,8 +17,7 @@ namespace BRARIBEX.Speech
         }
         public override int Read(byte[] dataBuffer, uint size)
         {
-            audioStream.Read(dataBuffer, (uint)size);
-            return 0;
+            return audioStream.Read(dataBuffer, (uint)size);
         }
         public override void Close()
         {
