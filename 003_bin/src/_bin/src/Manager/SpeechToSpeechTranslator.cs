@@ -313,6 +313,7 @@ namespace BRARIBEX.Speech
                 streamingRecognizer.Stop();
                 streamingRecognizer.deInitialize();
                 streamingRecognizer = null;
+                isSTSTtarted = false;
             }
         }
     }
