@@ -109,7 +109,7 @@ namespace FriendGraph
                 onUploadProgress(req.uploadProgress);
                 await UniTask.Yield();
             }
-            await operation.ToUniTask();
+            await UniTask.WaitUntil(() => operation.isDone);
             onUploadProgress?.Invoke(1f);
 
             if (req.result == UnityWebRequest.Result.ConnectionError)
