@@ -150,10 +150,8 @@ namespace FriendGraph
 
             failCallback = (sender, e) =>
             {
-
-                ErrorResponseException e1 = ErrorResponseException.WebSocketNoNetworkMaxTryException( session.AccountID );
-                FriendGraph.Error.ErrorNotificationQueue notification = new FriendGraph.Error.ErrorNotificationQueue(session, e1 );
-                QueueForMainThread.GetInstance().AddLast(notification);
+                wss.WebSocket.OnOpen -= callback;
+                wss.WebSocket.OnClose -= failCallback;
             };
           
             wss.WebSocket.OnOpen += callback;
