@@ -23,7 +23,7 @@ namespace Host
 
         private static void JoinModels(Transform canvas, Transform launcher)
         {
-            string localFolder = Path.Combine(RepositoryRoot(), "stubs", "Backend", "FileHost", "Files", ModelFolder) + "/";
+            string localFolder = (Path.Combine(RepositoryRoot(), "stubs", "Backend", "FileHost", "Files", ModelFolder) + "/").Replace("\\", "\\\\");
             AddLauncherButton(launcher, "TestDownloadModel", () => InstantiateNamed("Debug/TestDownloadModel", null));
             AddLauncherButton(launcher, "TestLoadModel", () => InstantiateNamed("Debug/TestLoadModel", null));
             AddLauncherButton(launcher, "TestLoadAssetBoundle", () => OpenDebugTool("Debug/TestLoadAssetBoundle", "{\"bundlePath\":\"" + localFolder + "Chair_windows.ab\"}"));
