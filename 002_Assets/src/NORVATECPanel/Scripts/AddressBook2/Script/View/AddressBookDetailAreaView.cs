@@ -1237,7 +1237,7 @@ public class AddressBookDetailAreaView : MonoBehaviour
 
     public void SetUserListViewTitle(string title, int groupNumber)
     {
-        string userListTitle = (groupNumber >= 1) ? string.Format(title + "({0})", groupNumber.ToString()) : title;
+        string userListTitle = (groupNumber >= 1) ? string.Format("{0}({1})", title, groupNumber.ToString()) : title;
         if (userListViewTitleText != null)
         {
             userListViewTitleText.text = userListTitle;
