@@ -202,8 +202,9 @@ namespace Tests.Assets
             SignInAndOpen();
             OpenChat("Design", 2);
 
-            Do("click " + Chat + "Options", "click " + Chat + "GroupOptions/EditName", "type " + Panel + "Dialogs/EditChatName/Input Reviews",
-                "click " + Panel + "Dialogs/EditChatName/Confirm");
+            Do("click " + Chat + "Options", "click " + Chat + "GroupOptions/EditName");
+            Assert.Equal("Design", Find<TMP_InputField>(Panel + "Dialogs/EditChatName/Input").text);
+            Do("type " + Panel + "Dialogs/EditChatName/Input Reviews", "click " + Panel + "Dialogs/EditChatName/Confirm");
             Assert.True(Player.RunUntil(() => Text(Chat + "Title") == "Reviews(3)", 10f), "renamed");
             Assert.Equal("Reviews", ChatNames()[0]);
 
@@ -217,6 +218,13 @@ namespace Tests.Assets
             Assert.True(Player.RunUntil(() => Text(Chat + "Title") == "Reviews(4)", 10f), "the new member counts");
             Player.Run(2.1f);
             Assert.False(IsActive(Panel + "DetailArea/Toast"));
+
+            // a brace in the name is no format item
+            Do("click " + Chat + "Options", "click " + Chat + "GroupOptions/EditName", "type " + Panel + "Dialogs/EditChatName/Input {Reviews}",
+                "click " + Panel + "Dialogs/EditChatName/Confirm");
+            Assert.True(Player.RunUntil(() => Text(Chat + "Title") == "{Reviews}(4)", 10f), "renamed with braces");
+            Do("click " + Chat + "Options", "click " + Chat + "GroupOptions/Details");
+            Assert.Equal("{Reviews}(4)", Text(Panel + "DetailArea/UserList/Title"));
         }
 
         [Fact]

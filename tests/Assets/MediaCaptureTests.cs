@@ -155,6 +155,11 @@ namespace Tests.Assets
             Assert.True(Player.RunUntil(() => content.text.Contains("hello world"), 30f), "no recognized speech in the note");
             Assert.True((onTablet + new Vector3(0f, 0f, 2f) - note.transform.position).magnitude < 1e-4f);
 
+            // the captions opened and closed while the note records keep running for the note
+            Do("click Canvas/Launcher/ViewerControlBar", "click Canvas/ViewerInRoomControlBar/Bar/Tools", "click Canvas/ViewerInRoomControlBar/ToolsPanel/LiveCaption",
+                "click Canvas/ViewerInRoomControlBar/ToolsPanel/LiveCaption");
+            Assert.False(Logged("CaptionManager, StopCaption"));
+
             string uid = note.Uid;
             Do("click Canvas/Launcher/CloseNote"); // closing stops the recording (NoteStopRecordingEvent), captions too
             string heard = content.text;

@@ -97,6 +97,8 @@ namespace Tests.FriendGraph
             server.StopAsync().GetAwaiter().GetResult();
             Assert.True(Player.RunUntil(() => listener.Errors.Count > 0));
             Assert.All(listener.Errors, e => Assert.Equal(SDKErrorCodes.WebSocketReconnectFail, e.ErrorResponse.SDKErrorCode));
+            // the failure comes once, after the last try
+            Assert.False(Player.RunUntil(() => listener.Errors.Count > 1, 1f));
             server.DisposeAsync().AsTask().GetAwaiter().GetResult();
         }
 

@@ -71,11 +71,22 @@ namespace Tests.Speech
             alice.SetProperty("CloudSS", "disable");
             alice.Init("alice", "Alice", "alice-token", "tw", false);
             Translate(() => audio.Count > 0 && texts.ToArray().Any(caption => caption.isCompleted));
+            // ended by deInit while translating, it translates again once initialised and started anew
+            translator.init("alice", "Alice", caption => { }, bytes => { });
+            translator.startTranslation();
+            translator.deInit();
+            List<byte[]> again = new List<byte[]>();
+            translator.init("alice", "Alice", caption => { }, again.Add);
+            translator.startTranslation();
+            SpeechHub.Write(translator.writeAudioData, speech);
+            bool translatesAgain = SpeechHub.WaitFor(() => again.Count > 0);
+            translator.deInit();
             alice.DeInit();
 
             Assert.True(refused);
             Assert.Equal("hello world", texts.Last(caption => caption.isCompleted).translation["en"]);
             Assert.True(audio.Single().Length > 16000);
+            Assert.True(translatesAgain);
         }
 
         [Fact]

@@ -121,6 +121,20 @@ namespace Tests.Runtime.Model
         }
 
         [Fact]
+        public async Task LoadAsync_CancelledLoad_LoadsOnTheNextRequest()
+        {
+            ModelNode node = (await LoadAsync(ModelFiles.Sample(HashCode))).Root.Children[0];
+            using (CancellationTokenSource cancel = new CancellationTokenSource())
+            {
+                Task<List<ModelBundle>> load = ModelLoader.LoadModelsAsync(new List<NodeKey> { new NodeKey(node, 0) }, cancel.Token);
+                cancel.Cancel();
+                await Assert.ThrowsAnyAsync<OperationCanceledException>(() => load);
+            }
+
+            Assert.NotNull((await LoadLevelAsync(node, 0)).MeshAsset);
+        }
+
+        [Fact]
         public async Task LoadAsync_UnreadableTexture_IsMissingOnEveryLoad()
         {
             byte[] container = ModelFiles.Container(ModelFiles.Checksum(HashCode),
