@@ -504,7 +504,7 @@ namespace BRARIBEX.Speech
             catch (Exception e)
             {
                 UnityLog.LogError("sendCaption - exception: " + e);
-                return -2009;
+                return ErrorCode.SendCaptionException;
             }
         }
 
@@ -557,7 +557,7 @@ namespace BRARIBEX.Speech
             catch (Exception e)
             {
                 UnityLog.LogError("init - connect exception: " + e);
-                return -2010;
+                return ErrorCode.ConnectException;
             }
 
             CAC_registerEventCb(caClient, "notifyCaptionStatus", captionStatusCb);
@@ -570,9 +570,9 @@ namespace BRARIBEX.Speech
             if (properties.checkProperty("silenceDetector", "enable"))
             {
                 UnityLog.Log("init - initial remind watchdog");
-                remindWatchdog = new SoftwareWatchdog(30000, sendRemind, "remind");
+                remindWatchdog = new SoftwareWatchdog(SilenceDetectorTimeout.NO_SPEAKING_TIMOUT_MS, sendRemind, "remind");
                 UnityLog.Log("init - initial stopSTTWatchdog watchdog");
-                stopSTTWatchdog = new SoftwareWatchdog(15000, sendSTTStop, "stopSTT");
+                stopSTTWatchdog = new SoftwareWatchdog(SilenceDetectorTimeout.NO_RESPONSE_TIMEOUT_MS, sendSTTStop, "stopSTT");
             }
 
             updateCloudSS();
@@ -581,7 +581,7 @@ namespace BRARIBEX.Speech
             {
                 if (requestAzureToken() != 0)
                 {
-                    return -2011;
+                    return ErrorCode.RequestAzureTokenException;
                 }
             }
             
@@ -748,7 +748,7 @@ namespace BRARIBEX.Speech
             catch (Exception e)
             {
                 UnityLog.LogError("joinRoom - exception: " + e);
-                return -2001;
+                return ErrorCode.JoinRoomException;
             }
 
             if (vadStatus && !CloudVADEnabled)
@@ -816,7 +816,7 @@ namespace BRARIBEX.Speech
             catch (Exception e)
             {
                 UnityLog.LogError("leaveRoom - exception: " + e);
-                return -2002;
+                return ErrorCode.LeaveRoomException;
             }
         }
 
@@ -837,7 +837,7 @@ namespace BRARIBEX.Speech
             catch (Exception e)
             {
                 UnityLog.LogError("enableCaption - exception: " + e);
-                return -2003;
+                return ErrorCode.EnableCaptionException;
             }
         }
 
@@ -858,7 +858,7 @@ namespace BRARIBEX.Speech
             catch (Exception e)
             {
                 UnityLog.LogError("disableCaption - exception: " + e);
-                return -2004;
+                return ErrorCode.DisableCaptionException;
             }
         }
 
@@ -891,7 +891,7 @@ namespace BRARIBEX.Speech
             catch (Exception e)
             {
                 UnityLog.LogError("getRoomCaptionStatus - exception: " + e);
-                return -2005;
+                return ErrorCode.GetRoomCaptionStatusException;
             }
         }
 
@@ -911,7 +911,7 @@ namespace BRARIBEX.Speech
             catch (Exception e)
             {
                 UnityLog.LogError("changeLocale - exception: " + e);
-                return -2006;
+                return ErrorCode.ChangeLocaleException;
             }
         }
 
@@ -1014,7 +1014,7 @@ namespace BRARIBEX.Speech
             catch (Exception e)
             {
                 UnityLog.LogError("requestAzureToken - exception: " + e);
-                return -2011;
+                return ErrorCode.RequestAzureTokenException;
             }
         }
 
@@ -1176,7 +1176,7 @@ namespace BRARIBEX.Speech
                 catch (Exception e)
                 {
                     UnityLog.LogError("sendMyCaption - exception: " + e);
-                    return -2009;
+                    return ErrorCode.SendCaptionException;
                 }
             }
 
@@ -1342,7 +1342,7 @@ namespace BRARIBEX.Speech
                 if( error.Reason != CancellationReason.CancelledByUser)
                 {
                     UnityLog.LogError($"onError retry count: {caManager.STTRetryCount}");
-                    if (caManager.STTRetryCount < 5)
+                    if (caManager.STTRetryCount < STTConfig.STT_ATTEMPTS)
                     {
                         caManager.STTRetryCount ++;
                         caManager.STT_Restart();
@@ -1575,12 +1575,12 @@ namespace BRARIBEX.Speech
             if (meetingConfig.userList == null)
             {
                 UnityLog.LogWarning("startMeeting - recipient is null");
-                return -2012;
+                return ErrorCode.InvalidInput;
             }
             if (string.IsNullOrEmpty(string.Join(",", meetingConfig.userList)))
             {
                 UnityLog.LogWarning("startMeeting - recipient is empty");
-                return -2012;
+                return ErrorCode.InvalidInput;
             }
 
             string jsonMeetingConfig = JsonConvert.SerializeObject(meetingConfig);
@@ -1598,7 +1598,7 @@ namespace BRARIBEX.Speech
             catch (Exception e)
             {
                 UnityLog.LogError("startMeeting - exception: " + e);
-                return -2007;
+                return ErrorCode.StartMeetingException;
             }
         }
 
@@ -1613,12 +1613,12 @@ namespace BRARIBEX.Speech
             if (meetingConfig.userList == null)
             {
                 UnityLog.LogError("stopMeeting - recipient is null");
-                return -2012;
+                return ErrorCode.InvalidInput;
             }
             if (string.IsNullOrEmpty(string.Join(",", meetingConfig.userList)))
             {
                 UnityLog.LogError("stopMeeting - recipient is empty");
-                return -2012;
+                return ErrorCode.InvalidInput;
             }
 
             string jsonMeetingConfig = JsonConvert.SerializeObject(meetingConfig);
@@ -1636,7 +1636,7 @@ namespace BRARIBEX.Speech
             catch (Exception e)
             {
                 UnityLog.LogError("stopMeeting - exception: " + e);
-                return -2008;
+                return ErrorCode.StopMeetingException;
             }
         }
 
@@ -1715,7 +1715,7 @@ namespace BRARIBEX.Speech
                 catch (Exception e)
                 {
                     UnityLog.LogError("setCloudSSConfiguration - exception: " + e);
-                    return -2013;
+                    return ErrorCode.SetCloudSSConfigException;
                 }
             }
             else
@@ -1758,7 +1758,7 @@ namespace BRARIBEX.Speech
                 catch (Exception e)
                 {
                     UnityLog.LogError("updateCloudSSStatus - exception: " + e);
-                    return -2014;
+                    return ErrorCode.UpdateCloudSSStatusException;
                 }
             }
             else
