@@ -15,7 +15,7 @@ namespace BRARIBEX.Speech
         private static StreamingRecognizer speechSynthesizer = null;
         private static SpeechConfiguration speechConfiguration = null;
         private static SpeechConfiguration TTSspeechConfiguration = null;
-        private static bool isSTSTtarted = false;
+        private static bool isSTSStarted = false;
 
         /// <summary>The speech service's key and region; the start fills them with the token the caption hub issues after sign-in.</summary>
         public static string azureSubscriptionKey = "<AZURE_SUBSCRIPTION_KEY>";
@@ -158,7 +158,7 @@ namespace BRARIBEX.Speech
                 UnityLog.LogError(TAG + ": writeAudioData: input data is null");
                 return;
             }
-            if ((streamingRecognizer != null) && (isSTSTtarted))
+            if ((streamingRecognizer != null) && (isSTSStarted))
             {
                 streamingRecognizer.write(data);
                 return;
@@ -167,10 +167,10 @@ namespace BRARIBEX.Speech
 
         public void startTranslation()
         {
-            if ((streamingRecognizer != null) && (!isSTSTtarted))
+            if ((streamingRecognizer != null) && (!isSTSStarted))
             {
                 UnityLog.Log(TAG + ": streamingRecognizer Session start by user.");
-                isSTSTtarted = true;
+                isSTSStarted = true;
                 streamingRecognizer.Start();
             }
             else
@@ -191,11 +191,11 @@ namespace BRARIBEX.Speech
 
         public void stopTranslation()
         {
-            if ((streamingRecognizer != null) && (isSTSTtarted))
+            if ((streamingRecognizer != null) && (isSTSStarted))
             {
                 UnityLog.Log(TAG + ": streamingRecognizer Session stop by user.");
                 streamingRecognizer.Stop();
-                isSTSTtarted = false;
+                isSTSStarted = false;
             }
             else
             {
@@ -313,7 +313,7 @@ namespace BRARIBEX.Speech
                 streamingRecognizer.Stop();
                 streamingRecognizer.deInitialize();
                 streamingRecognizer = null;
-                isSTSTtarted = false;
+                isSTSStarted = false;
             }
         }
     }
