@@ -179,7 +179,7 @@ namespace VRMeeting.NORVATEC.UI.Panel
                 return;
             }
 
-            // AI-3018 use url to download from blob
+            // use url to download from blob
             var downloadUrl = string.Empty;
             if(fileData.blobData != null && fileData.blobData.blobServiceURL != null)
             {
@@ -380,7 +380,7 @@ namespace VRMeeting.NORVATEC.UI.Panel
                 Debug.Log("[NORVATECFileDisplayerForPdf][OnPdfPageIndexImageComplete] Try to load as texture");
                 if (null != currentTexture)
                 {
-                    // AI-3228 has bug on iOS old device, less GC for 4k textures
+                    // has bug on iOS old device, less GC for 4k textures
                     loadPageCounter++;
                     var isLast4kPage = false;
                     if(null != tempBufferTex)
@@ -421,7 +421,7 @@ namespace VRMeeting.NORVATEC.UI.Panel
                 tempBufferTex.mipMapBias = mipmapBias;
                 Debug.Log("[NORVATECFileDisplayerForPdf][OnPdfPageIndexImageComplete] buffer texture width : " + tempBufferTex.width + ", height : " + tempBufferTex.height);
 
-                // AI-2698, AI-3131 might download 0x0 texture, try it again if so
+                // might download 0x0 texture, try it again if so
                 if (tempBufferTex.width <= 8 && tempBufferTex.height <= 8)
                 {
                     if (downloadTexAgainBecauseSizeCounter < 2)
@@ -457,7 +457,7 @@ namespace VRMeeting.NORVATEC.UI.Panel
                 currentTexture.anisoLevel = anisotropicLevel;
                 currentTexture.mipMapBias = mipmapBias;
 
-                // AI-2841 adjust rect transform
+                // adjust rect transform
                 float texRatio = (float)currentTexture.height / (float)currentTexture.width;
                 float origRatio = (float)origImgHeight / (float)origImgWidth;
                 
