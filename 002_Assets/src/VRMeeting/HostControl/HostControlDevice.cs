@@ -1,305 +1,629 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using CommonComponent;
-using UnityEngine;
-using VRMeeting.Altatro.TALRATIX.Events;
+using VRMeeting.Users;
+using VRMeeting.Altatro.DynamicSession;
 using VRMeeting.Altatro.TALRATIX.OMC;
+using VRMeeting.Altatro.IoTDevice.Utility;
+using VRMeeting.HostControl.UI;
+using VRMeeting.Dialog;
+using SmartLocalization;
+using UnityEngine;
 using VRMeeting.Data;
+using VRMeeting.Altatro.TALRATIX;
+using VRMeeting.Altatro.Presenter;
+using VRMeeting.Multiplayer;
+using VRMeeting.Altatro.TALRATIX.Events;
+using VRMeeting.Notification;
 using VRMeeting.Events.Caption;
 using VRMeeting.Events.HostControl;
-using VRMeeting.Events.Multiplayer.HostControl;
-using VRMeeting.HostControl.UI;
-using VRMeeting.Multiplayer;
-using VRMeeting.Users;
+using VRMeeting.Events.AssembleGroup;
+using VRMeeting.TimeUtils;
+using VRMeeting.PopupMessage;
+using VRMeeting.ALTATROAssistant;
 
 namespace VRMeeting.HostControl
 {
-    /// <summary>
-    /// The room's host control. Who hosts the room (its owners, a dynamic session's creator), who is invited and the
-    /// user's own roles (TalratixHostControlResponseHostListEvent); an owner becomes host with the room's host code, a
-    /// user from outside the room's building a guest. A host's locks (the UI's HostControlUiTrigger* events) go to the web
-    /// service with the host code; each member reads the room's and its own locks from there when it enters and when a
-    /// host changed them (a room message), and raises the lock events of those that changed. The roles-and-permissions
-    /// and assemble-group panels, the transcription notice and a debug GUI.
-    /// </summary>
     public partial class HostControlDevice : MonoBehaviour
     {
-        private const string TAG = "HostControlDevice";
-        private const string SpaceManagementGuiTag = "SpaceManagement";
-
-        [SerializeField]
-        private GameObject transcribeToastPrefab;
-
-        [SerializeField]
-        private GameObject rolesAndPermissionPanelPrefab;
-
-        [SerializeField]
-        private GameObject assembleGroupPanelPrefab;
-
-        private TranscribeToastController transcribeToastController;
-        private RolesAndPermissionsPanelController rolesAndPermissionsPanelController;
-        private AssembleGroup.UI.AssembleGroupPanelController assembleGroupPanelController;
-
-        private readonly Dictionary<string, TalratixOwnerInfoBasic> talratixHostTable = new Dictionary<string, TalratixOwnerInfoBasic>();
-        private readonly List<TalratixUserInfoBasic> inviteUserList = new List<TalratixUserInfoBasic>();
-        private readonly List<string> selfRoleList = new List<string>();
-
-        private bool isRetrievingHostInfo = true;
-        private bool isRetrievingBuildingHost;
-        private bool isRetrievingSpaceHost;
-        private bool isRetrievingSessionUsers;
-        private bool isRetrievingSessionHostInfo;
-
-        private string guiTag = string.Empty;
-
-        // The locks a host set for the whole room, and the user's own locks as last raised.
-        private HostControlStatusData statusData = new HostControlStatusData();
-        private readonly HostControlStatusData selfLockStatus = new HostControlStatusData();
-
-        private static readonly HostControlCommand[] LockCommands = ((HostControlCommand[])Enum.GetValues(typeof(HostControlCommand))).Where(c => c != HostControlCommand.None).ToArray();
-
-        private void OnEnable()
+        private void ShowTranscribeNotification(bool isTranscribing)
         {
-            EventBus.StartListeningEvent<CaptionMeetingStateUpdateEvent>(OnTranscribeStateUpdateEvent);
-            EventBus.StartListeningEvent<TalratixHandleGuestToContainerEvent>(OnTalratixHandleGuestToContainerEvent);
-            EventBus.StartListeningEvent<VRMeetingMultiplayerHostControlBeAssignedCoHostEvent>(OnBeAssignedCoHostEvent);
-            EventBus.StartListeningEvent<VRMeetingMultiplayerHostControlBeUnAssignedCoHostEvent>(OnBeUnAssignedCoHostEvent);
-            EventBus.StartListeningEvent<HostControlUiTriggerAssignCoHostSingleUserEvent>(OnHostControlUiTriggerAssignCoHostSingleUserEvent);
-            EventBus.StartListeningEvent<HostControlUiTriggerUnAssignCoHostSingleUserEvent>(OnHostControlUiTriggerUnAssignCoHostSingleUserEvent);
-            EventBus.StartListeningEvent<HostControlUiTriggerLockEvent>(OnHostControlUiTriggerLockEvent);
-            EventBus.StartListeningEvent<HostControlUiTriggerLockShareSingleUserEvent>(OnHostControlUiTriggerLockShareSingleUserEvent);
-            EventBus.StartListeningEvent<HostControlUiTriggerLockRoomAllEvent>(OnHostControlUiTriggerLockRoomAllEvent);
-            EventBus.StartListeningEvent<HostControlRetrieveIndUserDataEvent>(OnHostControlRetrieveIndUserDataEvent);
-            EventBus.StartListeningEvent<HostControlUiRequestShareStatusEvent>(OnHostControlUiRequestShareStatusEvent);
-            EventBus.StartListeningEvent<NORVATECHostControlCheckHostCodeEvent>(OnNORVATECHostControlCheckHostCodeEvent);
-            StartListeningTalratixEvent();
+            Debug.Log($"[{TAG}::ShowTranscribeNotification] isTranscribing: {isTranscribing}");
 
-            OnHostControlRetrieveIndUserDataEvent(null);
-        }
-
-        private void OnDisable()
-        {
-            StopListeningTalratixEvent();
-            EventBus.StopListeningEvent<CaptionMeetingStateUpdateEvent>(OnTranscribeStateUpdateEvent);
-            EventBus.StopListeningEvent<TalratixHandleGuestToContainerEvent>(OnTalratixHandleGuestToContainerEvent);
-            EventBus.StopListeningEvent<VRMeetingMultiplayerHostControlBeAssignedCoHostEvent>(OnBeAssignedCoHostEvent);
-            EventBus.StopListeningEvent<VRMeetingMultiplayerHostControlBeUnAssignedCoHostEvent>(OnBeUnAssignedCoHostEvent);
-            EventBus.StopListeningEvent<HostControlUiTriggerAssignCoHostSingleUserEvent>(OnHostControlUiTriggerAssignCoHostSingleUserEvent);
-            EventBus.StopListeningEvent<HostControlUiTriggerUnAssignCoHostSingleUserEvent>(OnHostControlUiTriggerUnAssignCoHostSingleUserEvent);
-            EventBus.StopListeningEvent<HostControlUiTriggerLockEvent>(OnHostControlUiTriggerLockEvent);
-            EventBus.StopListeningEvent<HostControlUiTriggerLockShareSingleUserEvent>(OnHostControlUiTriggerLockShareSingleUserEvent);
-            EventBus.StopListeningEvent<HostControlUiTriggerLockRoomAllEvent>(OnHostControlUiTriggerLockRoomAllEvent);
-            EventBus.StopListeningEvent<HostControlRetrieveIndUserDataEvent>(OnHostControlRetrieveIndUserDataEvent);
-            EventBus.StopListeningEvent<HostControlUiRequestShareStatusEvent>(OnHostControlUiRequestShareStatusEvent);
-            EventBus.StopListeningEvent<NORVATECHostControlCheckHostCodeEvent>(OnNORVATECHostControlCheckHostCodeEvent);
-        }
-
-        private void OnGUI()
-        {
-            if (guiTag == SpaceManagementGuiTag)
+            Users.User user = VRMeetingDataManager.instance.UsersData.Me;
+            string msg = "";
+            if (isTranscribing)
             {
-                OnSpaceManagementGUIUpdate();
-            }
-            else if (GUILayout.Button(SpaceManagementGuiTag))
-            {
-                guiTag = SpaceManagementGuiTag;
-            }
-        }
-
-        #region Hosts
-        /// <summary>Makes the user a host of the room with its host code (an owner, a session's creator, a co-host).</summary>
-        private void AssignSelfToHost(string hostCode)
-        {
-            Debug.Log($"[{TAG}::AssignSelfToHost]");
-            VRMeetingDataManager.instance.UsersData.Me.IsHost = true;
-            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.IsHost = true;
-            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.AuthenticationCode = hostCode;
-            EventBus.TriggerEvent(new HostControlBeAssignedAsHostEvent());
-            EventBus.TriggerEvent(new HostControlRequestToSetHostControlGenieBtnStatusEvent(true));
-        }
-
-        private void UnAssignSelfFromHost()
-        {
-            Debug.Log($"[{TAG}::UnAssignSelfFromHost]");
-            VRMeetingDataManager.instance.UsersData.Me.IsHost = false;
-            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.IsHost = false;
-            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.AuthenticationCode = null;
-            EventBus.TriggerEvent(new HostControlBeUnAssignedHostEvent());
-            EventBus.TriggerEvent(new HostControlRequestToSetHostControlGenieBtnStatusEvent(false));
-        }
-
-        private void OnBeAssignedCoHostEvent(VRMeetingMultiplayerHostControlBeAssignedCoHostEvent inEvent)
-        {
-            User me = VRMeetingDataManager.instance.UsersData.Me;
-            if (inEvent.userId == me.Profile.Id && !me.IsHost)
-            {
-                AssignSelfToHost(inEvent.hostCode);
-            }
-        }
-
-        private void OnBeUnAssignedCoHostEvent(VRMeetingMultiplayerHostControlBeUnAssignedCoHostEvent inEvent)
-        {
-            User me = VRMeetingDataManager.instance.UsersData.Me;
-            if (inEvent.userId == me.Profile.Id && me.IsHost)
-            {
-                UnAssignSelfFromHost();
-            }
-        }
-
-        private void OnHostControlUiTriggerAssignCoHostSingleUserEvent(HostControlUiTriggerAssignCoHostSingleUserEvent inEvent)
-        {
-            VRMeetingMultiplayerManager.instance.SendAssignCoHostMessage(inEvent.PlayerId, VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.AuthenticationCode);
-        }
-
-        private void OnHostControlUiTriggerUnAssignCoHostSingleUserEvent(HostControlUiTriggerUnAssignCoHostSingleUserEvent inEvent)
-        {
-            VRMeetingMultiplayerManager.instance.SendUnAssignCoHostMessage(inEvent.PlayerId);
-        }
-
-        private void OnTalratixHandleGuestToContainerEvent(TalratixHandleGuestToContainerEvent inEvent)
-        {
-            GuestLockToShare();
-        }
-
-        /// <summary>A host code typed in: the web service checks it; a valid one makes the user a host.</summary>
-        private void OnNORVATECHostControlCheckHostCodeEvent(NORVATECHostControlCheckHostCodeEvent inEvent)
-        {
-            CheckHostCodeRequest(inEvent.hostCode, (string inStr) =>
-            {
-                bool isValid = inStr == "true";
-                if (isValid)
+                // Start Transcribe
+                if (CaptionManager.instance.GetStartTranscribeUserId() == user.Profile.Id)
                 {
-                    AssignSelfToHost(inEvent.hostCode);
+                    string KEY_STARTED = "STRING_Transcribe_Notify_Self_Started";
+                    msg = LanguageManager.Instance.GetTextValue(KEY_STARTED);
                 }
-                EventBus.TriggerEvent(new NORVATECHostControlCheckHostCodeResultEvent(isValid));
-            }, (string inErr) => EventBus.TriggerEvent(new NORVATECHostControlCheckHostCodeResultEvent(false)));
-        }
-        #endregion
+                else
+                {
+                    string KEY_OTHERS_STARTED = "STRING_Transcribe_Notify_Others_Started";
+                    string rawString = LanguageManager.Instance.GetTextValue(KEY_OTHERS_STARTED);
+                    string userName = CaptionManager.instance.GetStartTranscribeUserName();
+                    msg = string.Format(rawString, userName);
+                }
 
-        #region Locks
-        private void OnHostControlUiTriggerLockEvent(HostControlUiTriggerLockEvent inEvent)
-        {
-            SetLock(inEvent.Command, new[] { inEvent.PlayerId }, inEvent.IsLock);
-        }
-
-        private void OnHostControlUiTriggerLockShareSingleUserEvent(HostControlUiTriggerLockShareSingleUserEvent inEvent)
-        {
-            LockToShareSingleUser(inEvent.PlayerId, inEvent.IsLock);
-        }
-
-        private void LockToShareSingleUser(string userId, bool isLock)
-        {
-            SetLock(HostControlCommand.LockShare, new[] { userId }, isLock);
-        }
-
-        /// <summary>Sets one lock of the members at the web service; once set, every member reads the locks again.</summary>
-        private void SetLock(HostControlCommand command, string[] userIds, bool isLock)
-        {
-            Debug.Log($"[{TAG}::SetLock] {command} {isLock} for {string.Join(",", userIds)}");
-            EventBus.TriggerEvent(new HostControlRequestUiShowLoadingEvent(true, command));
-            CallbackDefs.StringDelegate onSet = (string inStr) =>
-            {
-                EventBus.TriggerEvent(new HostControlRequestUiShowLoadingEvent(false, command));
-                OnLocksChanged();
-            };
-            switch (command)
-            {
-                case HostControlCommand.Mute: SetHostControlIndividualUserMuteRequest(userIds, isLock, onSet, OnHostControlRequestFailed); break;
-                case HostControlCommand.LockTeleport: SetHostControlIndividualUserLockTeleportRequest(userIds, isLock, onSet, OnHostControlRequestFailed); break;
-                case HostControlCommand.LockShare: SetHostControlIndividualUserLockShareRequest(userIds, isLock, onSet, OnHostControlRequestFailed); break;
-                case HostControlCommand.LockToSeat: SetHostControlIndividualUserLockToSeatRequest(userIds, isLock, onSet, OnHostControlRequestFailed); break;
-                case HostControlCommand.LockSnapshot: SetHostControlIndividualUserLockSnapshotRequest(userIds, isLock, onSet, OnHostControlRequestFailed); break;
-                case HostControlCommand.LockDrawing: SetHostControlIndividualUserLockDrawingRequest(userIds, isLock, onSet, OnHostControlRequestFailed); break;
-                case HostControlCommand.LockLaser: SetHostControlIndividualUserLockLaserRequest(userIds, isLock, onSet, OnHostControlRequestFailed); break;
-                case HostControlCommand.LockTeamNote: SetHostControlIndividualUserLockTeamNoteRequest(userIds, isLock, onSet, OnHostControlRequestFailed); break;
-                case HostControlCommand.LockEmoji: SetHostControlIndividualUserLockEmojiRequest(userIds, isLock, onSet, OnHostControlRequestFailed); break;
-            }
-        }
-
-        /// <summary>Locks (or clears) every function for the whole room.</summary>
-        private void OnHostControlUiTriggerLockRoomAllEvent(HostControlUiTriggerLockRoomAllEvent inEvent)
-        {
-            HostControlStatusData data = new HostControlStatusData();
-            foreach (HostControlCommand command in LockCommands)
-            {
-                data.SetLocked(command, inEvent.isLock);
-            }
-            if (inEvent.isLock)
-            {
-                SetHostControlStatusData(data, (string inStr) => OnLocksChanged(), OnHostControlRequestFailed);
+                EventBus.TriggerEvent(new CreateOmniCommonNotificationEvent(OmniCommonNotificationView.NotificationIcon.None, msg, false));
             }
             else
             {
-                SendClearHostControlStatusDataRequest((string inStr) => OnLocksChanged(), OnHostControlRequestFailed);
-            }
-        }
-
-        private void OnLocksChanged()
-        {
-            OnHostControlRetrieveIndUserDataEvent(null);
-            VRMeetingMultiplayerManager.instance.SendAskToRefreshHostControlDataMessage();
-        }
-
-        private void OnHostControlRequestFailed(string inErr)
-        {
-            Debug.LogError($"[{TAG}::OnHostControlRequestFailed] {inErr}");
-            EventBus.TriggerEvent(new HostControlRequestUiShowLoadingEvent(false));
-        }
-
-        /// <summary>Reads the room's locks and the members' from the web service, for the UI and for the user's own.</summary>
-        private void OnHostControlRetrieveIndUserDataEvent(HostControlRetrieveIndUserDataEvent inEvent)
-        {
-            GetHostControlStatusData((string inStatus) =>
-            {
-                statusData = JsonUtility.FromJson<HostControlStatusData>(inStatus);
-                EventBus.TriggerEvent(new HostControlUpdateUiRoomScaleBtnStatusEvent(statusData));
-                string[] userIds = new[] { VRMeetingDataManager.instance.UsersData.Me.Profile.Id }
-                    .Concat(VRMeetingDataManager.instance.UsersData.AllOnlineUsers.Select(u => u.Profile.Id)).ToArray();
-                GetHostControlIndividualUserLockStatusRequest(userIds, OnIndividualUsersData, OnHostControlRequestFailed);
-            }, OnHostControlRequestFailed);
-        }
-
-        private void OnIndividualUsersData(string inStr)
-        {
-            Dictionary<string, HostControlIndividualUserData> usersData = JsonUtility.FromJson<Wrapper<HostControlIndividualUserData>>("{ \"array\": " + inStr + "}").array
-                .ToDictionary(u => u.userId);
-            EventBus.TriggerEvent(new HostControlUpdateUiIndUserEvent(usersData));
-
-            User me = VRMeetingDataManager.instance.UsersData.Me;
-            HostControlIndividualUserData selfData = usersData[me.Profile.Id];
-            foreach (HostControlCommand command in LockCommands)
-            {
-                bool isLock = selfData.IsLocked(command) || (statusData.IsLocked(command) && !me.IsHost);
-                if (isLock != selfLockStatus.IsLocked(command))
+                // Stop Transcribe
+                // Notify only the host
+                if (VRMeeting.Altatro.IoTDevice.Utility.HostControlHelper.IsTalratixHost(user) == true)
                 {
-                    selfLockStatus.SetLocked(command, isLock);
-                    TriggerBeRequestedToLockEvent(command, isLock);
+                    string KEY_STOPPED = "STRING_Transcribe_Notify_Stopped";
+                    msg = LanguageManager.Instance.GetTextValue(KEY_STOPPED);
+                    EventBus.TriggerEvent(new CreateOmniCommonNotificationEvent(OmniCommonNotificationView.NotificationIcon.Email, msg, false));
                 }
             }
         }
 
-        private static void TriggerBeRequestedToLockEvent(HostControlCommand command, bool isLock)
+        private void UpdateTranscribeToast(bool isTranscribing, bool isLeavingRoom)
         {
-            Debug.Log($"[{TAG}::TriggerBeRequestedToLockEvent] {command} {isLock}");
-            switch (command)
+            // VR Client Only
+            if(VRSystem.instance.IsNonVRMode == true)
             {
-                case HostControlCommand.Mute: EventBus.TriggerEvent(new HostControlBeRequestedToMuteEvent(isLock)); break;
-                case HostControlCommand.LockTeleport: EventBus.TriggerEvent(new HostControlBeRequestedToLockTeleportEvent(isLock)); break;
-                case HostControlCommand.LockShare: EventBus.TriggerEvent(new HostControlBeRequestedToLockShareEvent(isLock)); break;
-                case HostControlCommand.LockToSeat: EventBus.TriggerEvent(new HostControlBeRequestedToLockToSeatEvent(isLock)); break;
-                case HostControlCommand.LockSnapshot: EventBus.TriggerEvent(new HostControlBeRequestedToLockSnapshotEvent(isLock)); break;
-                case HostControlCommand.LockDrawing: EventBus.TriggerEvent(new HostControlBeRequestedToLock3dDrawingEvent(isLock)); break;
-                case HostControlCommand.LockLaser: EventBus.TriggerEvent(new HostControlBeRequestedToLockLaserEvent(isLock)); break;
-                case HostControlCommand.LockTeamNote: EventBus.TriggerEvent(new HostControlBeRequestedToLockTeamNoteEvent(isLock)); break;
-                case HostControlCommand.LockEmoji: EventBus.TriggerEvent(new HostControlBeRequestedToLockEmojiEvent(isLock)); break;
+                return;
+            }
+
+            Debug.Log("[" + TAG + "::UpdateTranscribeToast] isTranscribing: " + isTranscribing);
+
+            if (isTranscribing == true)
+            {
+                if (this.transcribeToastController != null)
+                {
+                    Debug.LogError("[" + TAG + "::UpdateTranscribeToast] TranscribeToastController already exist!");
+                    return;
+                }
+
+                GameObject go = GameObject.Instantiate(this.transcribeToastPrefab);
+                this.transcribeToastController = go.GetComponent<TranscribeToastController>();
+            }
+            else
+            {
+                if (this.transcribeToastController == null)
+                {
+                    Debug.LogError("[" + TAG + "::UpdateTranscribeToast] TranscribeToastController not found!");
+                }
+                else
+                {
+                    if(isLeavingRoom == true)
+                    {
+                        // Instant remove.
+                        GameObject.Destroy(transcribeToastController.gameObject);
+                        transcribeToastController = null;
+                        return;
+                    }
+
+                    transcribeToastController.StopTranscribe();
+                }
             }
         }
 
-        private void OnHostControlUiRequestShareStatusEvent(HostControlUiRequestShareStatusEvent inEvent)
+        private void OnTranscribeStateUpdateEvent(CaptionMeetingStateUpdateEvent inEvent)
         {
-            EventBus.TriggerEvent(new HostControlUpdateUiShareStatusEvent(selfLockStatus.isLockShare));
+            Debug.Log($"[{TAG}::OnTranscribeStateUpdateEvent] triggeredByJoinRoom: {inEvent.triggeredByJoinRoom} "
+                +$"triggeredByLeaveRoom: {inEvent.triggeredByLeaveRoom}");
+
+            bool isTranscribing = CaptionManager.instance.IsMeeting();
+            ShowTranscribeNotification(isTranscribing);
+            UpdateTranscribeToast(isTranscribing, inEvent.triggeredByLeaveRoom);
         }
-        #endregion
+
+        void StartListeningTalratixEvent()
+        {
+            #region TALRATIX Event
+            EventBus.StartListeningEvent<TalratixHostControlRequestHostListEvent>(OnTalratixHostControlRequestHostListEvent);
+            EventBus.StartListeningEvent<OpenRolesAndPermissionPanelEvent>(OnOpenOrCloseRolesAndPermissionPanelEvent);
+            EventBus.StartListeningEvent<OpenOrCloseAssembleGroupPanelEvent>(OnOpenOrCloseAssembleGroupPanelEvent);
+            EventBus.StartListeningEvent<TalratixHostControlSessionStartEvent>(OnTalratixHostControlSessionStartEvent);
+            EventBus.StartListeningEvent<TalratixHostControlAllSessionEndEvent>(OnTalratixHostControlAllSessionEndEvent);
+            #endregion
+
+            StartCoroutine(RetrieveTalratixHostListCoroutine(() =>
+            {
+                if (VRMeetingDataManager.instance.UsersData.Me.IsGuest == true)
+                {
+                    Debug.Log("[HostControlDevice][OnEnable] User is guest, send a web request to OMC to record");
+                    ManagerComponent<VRMeeting.Altatro.TALRATIX.OMC.VRMeetingVFBOMCManager>.Instance.SetGuestEnterSpace(
+                       VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token,
+                       (inStr) =>
+                       {
+                           Debug.Log("[HostControlDevice][OnEnable] SetGuestEnterSpace complete : " + inStr);
+                       },
+                       (inErr) =>
+                       {
+                           Debug.LogError("[HostControlDevice][OnEnable] SetGuestEnterSpace err : " + inErr.Msg);
+                       }
+                   );
+                   
+                }
+            }));
+            
+        }
+
+        void StopListeningTalratixEvent()
+        {
+            #region TALRATIX Event
+            EventBus.StopListeningEvent<TalratixHostControlRequestHostListEvent>(OnTalratixHostControlRequestHostListEvent);
+            EventBus.StopListeningEvent<OpenRolesAndPermissionPanelEvent>(OnOpenOrCloseRolesAndPermissionPanelEvent);
+            EventBus.StopListeningEvent<OpenOrCloseAssembleGroupPanelEvent>(OnOpenOrCloseAssembleGroupPanelEvent);
+            EventBus.StopListeningEvent<TalratixHostControlSessionStartEvent>(OnTalratixHostControlSessionStartEvent);
+            EventBus.StopListeningEvent<TalratixHostControlAllSessionEndEvent>(OnTalratixHostControlAllSessionEndEvent);
+            #endregion
+        }
+
+        void OnSpaceManagementGUIUpdate()
+        {
+            if (GUILayout.Button("LockFunction"))
+            {
+                guiTag = string.Empty;
+            }
+            GUILayout.Label("===========SpaceManagement==============");
+
+            // User setting
+            if (GUILayout.Button("Roles&PermissionPanel"))
+            {
+                EventBus.TriggerEvent(new OpenRolesAndPermissionPanelEvent());
+            }
+
+            if (GUILayout.Button("AssembleGroupPanel"))
+            {
+                EventBus.TriggerEvent(new OpenOrCloseAssembleGroupPanelEvent());
+            }
+
+            GUILayout.Label("==================================");
+
+            // Reset Dialog id
+            ShowDialogId("HostRemoveAllUsersDialog", "RemoveAllUsers");
+            ShowDialogId("HostRemoveSingleUserDialog", "RemoveSingleUser");
+            ShowDialogId("HostStartPrivateTalkDialog", "StartPrivateTalk");
+            ShowDialogId("StartTranscribeDialog", "StartTranscribe");
+
+            // Reset PlayerPref
+            ResetPlayerPref("MeetingMinutesIntro");
+            ResetPlayerPref("SketchfabAgeConfirm");
+        }
+
+        private void ShowDialogId(string dialogId, string title)
+        {
+            var isShow = VRMeetingDialogManager.instance.GetDontShowAgain(dialogId, out string key);
+            if (isShow == true)
+            {
+                if (GUILayout.Button("Uncheck dont-show-again " + title))
+                {
+                    VRMeetingDialogManager.instance.SaveDontShowAgain(dialogId, false, "DialogOptionOk");
+                }
+            }
+            else
+            {
+                if (GUILayout.Button("Checked dont-show-again " + title))
+                {
+                    VRMeetingDialogManager.instance.SaveDontShowAgain(dialogId, true, "DialogOptionOk");
+                }
+            }
+        }
+
+        private void ResetPlayerPref(string key)
+        {
+            string value = PlayerPrefs.GetString(key);
+            if (string.IsNullOrEmpty(value) != true)
+            {
+                if (GUILayout.Button("Reset PlayerPrefs key " + key))
+                {
+                    PlayerPrefs.SetString(key, string.Empty);
+                }
+            }
+        }
+
+        System.Collections.IEnumerator RetrieveTalratixHostListCoroutine(CallbackDefs.VoidDelegate inCb = null)
+        {
+            if (VRMeetingDataManager.instance.SessionData == null ||
+                VRMeetingDataManager.instance.SessionData.CurrentFileRoomData == null ||
+                VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.isPersonalOffice == true
+                )
+            {
+                yield break;
+            }
+           
+            Debug.Log("[HostControlDevice::RetrieveTalratixHostListCoroutine] Wait for RetrievingOrgMeetingTypeByCurrentRoomToken.");
+            float tempTimer = 0;
+            while (ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.IsRetrievingOrgMeetingTypeByCurrentRoomToken == true
+                && tempTimer < 3)
+            {
+                tempTimer += Time.deltaTime;
+                yield return null;
+            }
+
+            string token = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
+            VRMeeting.Data.OrgMeetingAndTypeModel meetingData = ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.GetOrgMeetingData(token);
+
+            if (meetingData == null)
+            {
+                Debug.LogError($"[{TAG}::RetrieveTalratixHostList] Could not find OrgMeetingData by token: {token}");
+                yield break;
+            }
+
+            Debug.Log($"[{TAG}::RetrieveTalratixHostList] CurrentFileRoomData.token: {token} meetingType: {meetingData.orgMeetingType}");
+
+            //get container host
+            if (meetingData.orgMeetingType == ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.ORG_MEETING_CONTAINER)
+            {
+                isRetrievingBuildingHost = true;
+                ManagerComponent<VRMeeting.Altatro.TALRATIX.OMC.VRMeetingVFBOMCManager>.Instance.GetBuildingInfo(token, (TalratixBuildingInfo buildingInfo) => {
+                    OnGetBuildingOwnerComplete(meetingData, buildingInfo);
+                }
+                , OnGetBuildingOwnerFailed
+                );
+            }
+            //get space host
+            else if (meetingData.orgMeetingType == ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.ORG_MEETING_PERSISTENT)
+            {
+                isRetrievingSpaceHost = true;
+                ManagerComponent<VRMeeting.Altatro.TALRATIX.OMC.VRMeetingVFBOMCManager>.Instance.GetSpaceInfo(token, (TalratixSpaceInfo spaceInfo) => {
+                    OnGetSpaceOwnerComplete(meetingData, spaceInfo);
+                }
+                , OnGetSpaceOwnerFailed
+                );       
+            }
+            //retrieve dynamic session info
+            else if (meetingData.orgMeetingType == ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.ORG_MEETING_DYNAMIC)
+            {
+                isRetrievingSpaceHost = true;
+                RetrieveDynamicSessionTimePreiodInputModel inputData = new RetrieveDynamicSessionTimePreiodInputModel();
+                DateTime fromTime = DateTime.Now.AddMinutes(-5);
+                DateTime toTime = DateTime.Now.AddMinutes(5);
+                inputData.startTimestamp = TimeUtility.DateTimeToTimestamp(fromTime);
+                inputData.endTimestamp = TimeUtility.DateTimeToTimestamp(toTime);
+                inputData.token = token;
+
+                var inim = new VrMeetingWebServiceHelperForTalratixDynamicSession();
+                inim.RetrieveDynamicSessionTimePeriodRequest(inputData, (string sessionDataStr) => {
+                    OnRetrieveDynamicSessionComplete(meetingData, sessionDataStr);
+                },
+                OnRetrieveDynamicSessionError
+                );             
+            }
+
+            TalratixUserInfo talratixUserInfo = VRMeetingDataManager.instance.UsersData.Me.MyTalratixUserInfo;
+
+            if (talratixUserInfo != null && talratixUserInfo.org.Count > 0)
+            {
+                foreach (TalratixOrgInfoBasic orgInfo in talratixUserInfo.org)
+                {
+                    if (orgInfo.org_id == meetingData.orgId)
+                    {
+                        foreach (string role in orgInfo.roles)
+                        {
+                            if (selfRoleList.Contains(role) != true)
+                            {
+                                selfRoleList.Add(role);
+                                Debug.Log($"[{TAG}::RetrieveTalratixHostList] Self role: {role}");
+                            }
+                        }
+                        break;
+                    }
+                }
+            }
+
+            //check if user is guest
+            bool isGuest = false;
+            var checkbuildings = ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.OmcBuildings;
+            if (meetingData.orgMeetingType == ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.ORG_MEETING_CONTAINER)
+            {
+                isGuest = !(checkbuildings.ContainsKey(token));
+            }
+            else if (string.IsNullOrEmpty(meetingData.belongToContainer) == false)
+            {
+                isGuest = !(checkbuildings.ContainsKey(meetingData.belongToContainer));
+            }
+
+            Debug.Log($"[{TAG}::RetrieveTalratixHostList] isGuest: {isGuest}");
+
+            VRMeetingDataManager.instance.UsersData.Me.IsGuest = isGuest;
+
+            if (isGuest == true)
+            {
+                var localPlayerInfo = VRMeeting.Multiplayer.VRMeetingMultiplayerManager.instance.GetLocalPlayerInfo();
+                NetworkManager.instance.SetPlayerInfo(localPlayerInfo);
+                EventBus.TriggerEvent(new TalratixHandleGuestToContainerEvent());
+            }
+
+            isRetrievingHostInfo = false;
+
+            inCb?.Invoke();
+        }
+
+        private void GuestLockToShare()
+        {
+            string originalCode = VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.AuthenticationCode;
+            string meetingToken = VRMeetingDataManager.instance.SessionData.CurrentFileRoomData.token;
+            VRMeeting.Data.OrgMeetingAndTypeModel meetingData = ManagerComponent<VRMeetingAltatroForBusinessManager>.Instance.GetOrgMeetingData(meetingToken);
+
+            if (meetingData == null)
+            {
+                Debug.LogError($"[{TAG}::GuestLockToShare] Could not find OrgMeetingData by token: {meetingToken}");
+                return;
+            }
+
+            Debug.Log($"[{TAG}::GuestLockToShare]");
+
+            //use host code to request for getting host permission
+            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.AuthenticationCode = meetingData.hostCode;
+            this.LockToShareSingleUser(VRMeetingDataManager.instance.UsersData.Me.Profile.Id, true);
+            VRMeetingDataManager.instance.SessionData.CurrentMeetingRoomData.AuthenticationCode = originalCode;
+
+        }
+
+        private void UpdateRequest()
+        {
+            if (isRetrievingSpaceHost == false &&
+                isRetrievingBuildingHost == false &&
+                isRetrievingSessionUsers == false &&
+                isRetrievingSessionHostInfo == false)
+            {
+                //trigger an event to tell request completed
+                EventBus.TriggerEvent(new TalratixHostControlResponseHostListEvent(talratixHostTable, inviteUserList, selfRoleList));
+            }
+        }
+
+        //get host via building api
+        private void OnGetBuildingOwnerComplete(VRMeeting.Data.OrgMeetingAndTypeModel meetingData, TalratixBuildingInfo buildingInfo)
+        {
+            if (buildingInfo == null || buildingInfo.building_info == null || buildingInfo.building_info.ownerList == null)
+            {
+                Debug.LogError("[" + TAG + "::OnGetBuildingOwnerComplete] Building owner data is null");
+            }
+            else
+            {
+                Debug.Log($"[{TAG}::OnGetBuildingOwnerComplete] Building owner count: {buildingInfo.building_info.ownerList.Count}");
+
+                foreach (TalratixOwnerInfoBasic ownerInfo in buildingInfo.building_info.ownerList)
+                {
+                    if (string.IsNullOrEmpty(ownerInfo.acc_id) != true &&
+                        talratixHostTable.ContainsKey(ownerInfo.acc_id) == false
+                        )
+                    {
+                        Debug.Log("[" + TAG + "::OnGetBuildingOwnerComplete] Add building owner: " + SyncStringUtils.GetHideString(ownerInfo.name, 3));
+                        talratixHostTable.Add(ownerInfo.acc_id, ownerInfo);
+
+                        if (ownerInfo.acc_id == VRMeetingDataManager.instance.UsersData.Me.Profile.Id
+                            && VRMeetingDataManager.instance.UsersData.Me.IsHost == false)
+                        {
+
+                            AssignSelfToHost(meetingData.hostCode);
+                        }
+                    }
+                }
+            }       
+            isRetrievingBuildingHost = false;
+            UpdateRequest();
+        }
+
+        private void OnGetBuildingOwnerFailed(ErrorResponse error)
+        {
+            Debug.LogError($"[{TAG}::OnGetBuildingOwnerFailed] error Code: {error.Code} Result: {error.Result} Msg: {error.Msg}");
+            isRetrievingBuildingHost = false;
+            UpdateRequest();
+        }
+
+        //get host via space api
+        private void OnGetSpaceOwnerComplete(VRMeeting.Data.OrgMeetingAndTypeModel meetingData, TalratixSpaceInfo spaceInfo)
+        {
+            if (spaceInfo == null || spaceInfo.space == null || spaceInfo.space.ownerList == null)
+            {
+                Debug.LogError("[" + TAG + "::OnGetSpaceOwnerComplete] Space owner data is null");
+            }
+            else
+            {
+                Debug.Log($"[{TAG}::OnGetSpaceOwnerComplete] Space owner count: {spaceInfo.space.ownerList.Count}");
+
+                foreach (TalratixOwnerInfoBasic ownerInfo in spaceInfo.space.ownerList)
+                {
+                    if (string.IsNullOrEmpty(ownerInfo.acc_id) != true &&
+                        talratixHostTable.ContainsKey(ownerInfo.acc_id) == false
+                        )
+                    {
+                        Debug.Log("[" + TAG + "::OnGetSpaceOwnerComplete] Add space owner: " + SyncStringUtils.GetHideString(ownerInfo.name, 3));
+                        talratixHostTable.Add(ownerInfo.acc_id, ownerInfo);
+
+                        if (ownerInfo.acc_id == VRMeetingDataManager.instance.UsersData.Me.Profile.Id
+                            && VRMeetingDataManager.instance.UsersData.Me.IsHost == false)
+                        {
+                            AssignSelfToHost(meetingData.hostCode);
+                        }
+                    }
+                }
+
+            }       
+            isRetrievingSpaceHost = false;
+            UpdateRequest();
+        }
+
+        private void OnGetSpaceOwnerFailed(ErrorResponse error)
+        {
+            Debug.LogError($"[{TAG}::OnGetSpaceOwnerFailed] error Code: {error.Code} Result: {error.Result} Msg: {error.Msg}");
+            isRetrievingSpaceHost = false;
+            UpdateRequest();
+        }
+
+        //get host via session api
+        private void OnRetrieveDynamicSessionComplete(VRMeeting.Data.OrgMeetingAndTypeModel meetingData, string msg)
+        {
+            Debug.Log($"[{TAG}::OnRetrieveDynamicSessionComplete]");
+            bool isAnySessionMatched = false;
+
+            DynamicSessionDataArray dynamicSessionDataArray = JsonUtility.FromJson<DynamicSessionDataArray>(msg);
+
+            if (dynamicSessionDataArray != null && dynamicSessionDataArray.sessions != null)
+            {
+                long curTime = TimeUtility.GetCurTimeStamp();
+
+                //use the list of dynamicSessionData to check 1. time period 2. session host access id
+                foreach (DynamicSessionData dynamicSessionData in dynamicSessionDataArray.sessions)
+                {
+                    if (dynamicSessionData.removed == false &&
+                        curTime >= dynamicSessionData.sessionStartTime && curTime < dynamicSessionData.sessionEndTime)
+                    {
+                        if (string.IsNullOrEmpty(dynamicSessionData.creatorAccountId) != true &&
+                            talratixHostTable.ContainsKey(dynamicSessionData.creatorAccountId) == false)
+                        {
+
+                            Debug.Log("[" + TAG + "::OnRetrieveDynamicSessionComplete] Add session owner: " + SyncStringUtils.GetHideString(dynamicSessionData.creatorName, 3));
+                            isRetrievingSessionHostInfo = true;
+                            string[] arr = new string[1];
+                            arr[0] = dynamicSessionData.creatorAccountId;
+                            ManagerComponent<VRMeeting.Altatro.TALRATIX.OMC.VRMeetingVFBOMCManager>.Instance.GetUserInfoByAccountId(arr, OnGetHostInfoComplete, OnGetHostInfoFailed, false);
+    
+                            if (dynamicSessionData.creatorAccountId == VRMeetingDataManager.instance.UsersData.Me.Profile.Id
+                                && VRMeetingDataManager.instance.UsersData.Me.IsHost == false
+                                )
+                            {
+
+                                AssignSelfToHost(meetingData.hostCode);
+                            }
+                        }
+
+                        isAnySessionMatched = true;
+                        isRetrievingSessionUsers = true;
+
+                        //check inviteList
+                        RetrieveValidateUserOfDynamicSessionInputModel validateUserInfo = new RetrieveValidateUserOfDynamicSessionInputModel();
+                        validateUserInfo.sessionId = dynamicSessionData.id;
+                        var inim = new VrMeetingWebServiceHelperForTalratixDynamicSession();
+                        inim.RetrieveValidateUserOfDynamicSessionRequest(validateUserInfo, RetrieveValidateUserOfDynamicSessionRequestComplete, RetrieveValidateUserOfDynamicSessionRequestFailed);
+                        
+                        break;
+                    }
+                }
+            }
+
+            isRetrievingSpaceHost = false;
+
+            //if there is no dynamic session match, fallback to belongsToContainer to get host info
+            if (isAnySessionMatched == false &&
+                string.IsNullOrEmpty(meetingData.belongToContainer) == false
+                )
+            {
+                isRetrievingBuildingHost = true;
+                string token = meetingData.belongToContainer;
+                ManagerComponent<VRMeeting.Altatro.TALRATIX.OMC.VRMeetingVFBOMCManager>.Instance.GetBuildingInfo(token, (TalratixBuildingInfo buildingInfo) => {
+                    OnGetBuildingOwnerComplete(meetingData, buildingInfo);
+                }
+                , OnGetBuildingOwnerFailed
+                );
+            }
+
+            UpdateRequest();
+        }
+
+        private void OnRetrieveDynamicSessionError(string msg)
+        {
+            Debug.LogError($"[{TAG}::OnRetrieveDynamicSessionError]: {msg}");
+            isRetrievingSpaceHost = false;
+            UpdateRequest();
+        }
+
+        //get invite list via session and user api
+        private void RetrieveValidateUserOfDynamicSessionRequestComplete(string inStr)
+        {
+            Debug.Log($"[{TAG}::RetrieveValidateUserOfDynamicSessionRequestComplete] {inStr}");
+
+            try
+            {
+                RetrieveValidateUserOfDynamicSessionResponseModel responseModel = JsonUtility.FromJson<RetrieveValidateUserOfDynamicSessionResponseModel>(inStr);
+                List<string> tAccountIds = new List<string>();
+
+                foreach (RetrieveValidateUserOfDynamicSessionResponseValidAccountData tValidAccountData in responseModel.validAccounts)
+                {
+                    tAccountIds.Add(tValidAccountData.accountId);
+                }
+
+                if (tAccountIds.Count > 0)
+                {
+                    ManagerComponent<VRMeeting.Altatro.TALRATIX.OMC.VRMeetingVFBOMCManager>.Instance.GetUserInfoByAccountId(tAccountIds.ToArray(), OnGetUserInfoComplete, OnGetUserInfoFailed, false);
+                }
+                else
+                {
+                    Debug.Log($"[{TAG}::RetrieveValidateUserOfDynamicSessionRequestComplete] No valid account found.");
+                    isRetrievingSessionUsers = false;
+                    UpdateRequest();
+                }
+            }
+            catch (Exception ex)
+            {
+                Debug.LogError($"[{TAG}::RetrieveValidateUserOfDynamicSessionRequestComplete] e : {ex.Message}");
+                isRetrievingSessionUsers = false;
+                UpdateRequest();
+            }
+        }
+
+        private void RetrieveValidateUserOfDynamicSessionRequestFailed(string inErr)
+        {
+            Debug.LogError($"[{TAG}::RetrieveValidateUserOfDynamicSessionRequestFailed] inErr : {inErr}");
+            isRetrievingSessionUsers = false;
+            UpdateRequest();
+        }
+
+        private void OnGetUserInfoComplete(VRMeeting.Altatro.TALRATIX.OMC.TalratixUserInfos talratixUserInfos)
+        {
+            Debug.Log("[" + TAG + "::OnGetUserInfoComplete]");
+
+            if (talratixUserInfos != null)
+            {
+                foreach (TalratixUserInfo invitedUser in talratixUserInfos.members)
+                {
+                    Debug.Log("[" + TAG + "::OnGetUserInfoComplete] Add invited user: " + SyncStringUtils.GetHideString(invitedUser.name, 3));
+                    inviteUserList.Add(invitedUser);
+                }
+            }
+
+            isRetrievingSessionUsers = false;
+            UpdateRequest();
+        }
+
+        private void OnGetUserInfoFailed(ErrorResponse errorRes)
+        {
+            Debug.LogError($"[{TAG}::OnGetUserInfoFailed] {errorRes.Msg}");
+            isRetrievingSessionUsers = false;
+            UpdateRequest();
+        }
+
+        //get host info
+        private void OnGetHostInfoComplete(VRMeeting.Altatro.TALRATIX.OMC.TalratixUserInfos talratixUserInfos)
+        {
+            Debug.Log("[" + TAG + "::OnGetHostInfoComplete]");
+
+            if (talratixUserInfos != null)
+            {
+                foreach (TalratixUserInfo hostInfo in talratixUserInfos.members)
+                {
+                    Debug.Log("[" + TAG + "::OnGetHostInfoComplete] Add host : " + SyncStringUtils.GetHideString(hostInfo.name, 3));
+
+                    TalratixOwnerInfoBasic ownerInfo = new TalratixOwnerInfoBasic();
+                    ownerInfo.acc_id = hostInfo.acc_id;
+                    ownerInfo.name = hostInfo.name;
+                    ownerInfo.email = hostInfo.email;
+
+                    talratixHostTable.Add(ownerInfo.acc_id, ownerInfo);
+                }
+            }
+
+            isRetrievingSessionHostInfo = false;
+            UpdateRequest();
+        }
+
+        private void OnGetHostInfoFailed(ErrorResponse errorRes)
+        {
+            Debug.LogError($"[{TAG}::OnGetHostInfoFailed] {errorRes.Msg}");
+            isRetrievingSessionHostInfo = false;
+            UpdateRequest();
+        }
+
     }
 }
