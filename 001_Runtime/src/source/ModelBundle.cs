@@ -2,16 +2,16 @@ namespace ModelLoading
 {
     internal class ModelBundle
     {
-        public ModelNode RenderSettings;
-        public int Revision;
+        public ModelNode Node;
+        public int Level;
         public UnityEngine.Mesh MeshAsset;
         public UnityEngine.Texture2D MainTexture;
-        public UnityEngine.Texture2D NormalMap;
-        public UnityEngine.Texture2D SpecularMap;
-        public UnityEngine.Texture2D EmissionMap;
+        public UnityEngine.Texture2D MetalRoughnessMap;
+        public UnityEngine.Texture2D EmissiveMap;
         public UnityEngine.Texture2D OcclusionMap;
-        public UnityEngine.Texture2D DetailMap;
-        public UnityEngine.Texture2D LightmapTexture;
+        public UnityEngine.Texture2D NormalMap;
+        public UnityEngine.Texture2D DiffuseMap;
+        public UnityEngine.Texture2D SpecularGlossinessMap;
         public Valsafen.XrgcMaterial MaterialAsset;
     }
 }

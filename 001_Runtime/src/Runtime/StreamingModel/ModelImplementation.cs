@@ -199,7 +199,7 @@ namespace Valsafen
         }
         internal void EnqueueRender(ModelBundle bundle) {
             if (IsDiscarded)return;
-            bundle.RenderSettings.Instantiate(bundle,GeometryTransform,material,transparentMaterial,materialFlags,UseOcclusionCulling);
+            bundle.Node.Instantiate(bundle,GeometryTransform,material,transparentMaterial,materialFlags,UseOcclusionCulling);
         }
         
         public static async Task<UnityEngine.Mesh> FetchColliderMesh(string url) {

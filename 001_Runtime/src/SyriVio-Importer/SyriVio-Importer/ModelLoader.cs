@@ -51,7 +51,7 @@ internal static class ModelLoader
                     if (task != null && task.Status == TaskStatus.RanToCompletion)
                     {
                         ModelBundle bundle = task.Result;
-                        bundle.RenderSettings.Levels[bundle.Revision].ReleaseTextures();
+                        bundle.Node.Levels[bundle.Level].ReleaseTextures();
                     }
                 }
             }

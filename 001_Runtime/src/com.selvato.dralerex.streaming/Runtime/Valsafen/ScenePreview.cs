@@ -120,7 +120,7 @@ namespace Valsafen
                 {
                     md.material.SetInt(StringResources.DecodedString113(), 2);
                     md.material.color = bundle.MaterialAsset.diffuseColor;
-                    md.material.mainTexture = bundle.DetailMap;
+                    md.material.mainTexture = bundle.DiffuseMap;
                 }
 
                 this.parts.Add(md);

@@ -339,31 +339,31 @@ namespace ModelLoading
 			Vector4 metallicProperty = new Vector4(0.0f, source.roughness, source.metalness, 0.0f);
 			material.SetVector(StringResources.DecodedString53(), metallicProperty);
 
-			if (bundle.NormalMap != null)
+			if (bundle.MetalRoughnessMap != null)
 			{
-				material.SetTexture(StringResources.DecodedString54(), bundle.NormalMap);
+				material.SetTexture(StringResources.DecodedString54(), bundle.MetalRoughnessMap);
 				material.SetVector(StringResources.DecodedString55(), new Vector4(source.metalRoughnessUvScale.x, source.metalRoughnessUvScale.y, source.metalRoughnessUvOffset.x, source.metalRoughnessUvOffset.y));
 			}
 
 			Vector4 emissiveColor = new Vector4(source.emissiveScale.x, source.emissiveScale.y, source.emissiveScale.z, 1.0f);
 			material.SetVector(StringResources.DecodedString56(), emissiveColor);
 
-			if (bundle.SpecularMap != null)
+			if (bundle.EmissiveMap != null)
 			{
-				material.SetTexture(StringResources.DecodedString57(), bundle.SpecularMap);
+				material.SetTexture(StringResources.DecodedString57(), bundle.EmissiveMap);
 				material.SetVector(StringResources.DecodedString58(), new Vector4(source.emissiveUvScale.x, source.emissiveUvScale.y, source.emissiveUvOffset.x, source.emissiveUvOffset.y));
 			}
 
-			if (bundle.OcclusionMap != null)
+			if (bundle.NormalMap != null)
 			{
-				material.SetTexture(StringResources.DecodedString59(), bundle.OcclusionMap);
+				material.SetTexture(StringResources.DecodedString59(), bundle.NormalMap);
 				material.SetVector(StringResources.DecodedString60(), new Vector4(source.normalUvScale.x, source.normalUvScale.y, source.normalUvOffset.x, source.normalUvOffset.y));
 				material.SetFloat(StringResources.DecodedString61(), source.normalScale);
 			}
 
-			if (bundle.EmissionMap != null)
+			if (bundle.OcclusionMap != null)
 			{
-				material.SetTexture(StringResources.DecodedString62(), bundle.EmissionMap);
+				material.SetTexture(StringResources.DecodedString62(), bundle.OcclusionMap);
 				material.SetVector(StringResources.DecodedString63(), new Vector4(source.occlusionUvScale.x, source.occlusionUvScale.y, source.occlusionUvOffset.x, source.occlusionUvOffset.y));
 				material.SetFloat(StringResources.DecodedString64(), source.occlusionScale);
 			}
@@ -420,11 +420,11 @@ namespace ModelLoading
 				}
 			}
 
-			if (bundle.NormalMap != null)
+			if (bundle.MetalRoughnessMap != null)
 			{
 				if (material.HasProperty(StringResources.DecodedString75()))
 				{
-					material.SetTexture(StringResources.DecodedString75(), bundle.NormalMap);
+					material.SetTexture(StringResources.DecodedString75(), bundle.MetalRoughnessMap);
 					material.EnableKeyword(StringResources.DecodedString76());
 				}
 				else
@@ -495,11 +495,11 @@ namespace ModelLoading
 				LogMissingProperty(material, StringResources.DecodedString70());
 			}
 
-			if (bundle.DetailMap != null)
+			if (bundle.DiffuseMap != null)
 			{
 				if (material.HasProperty(StringResources.DecodedString71()))
 				{
-					material.SetTexture(StringResources.DecodedString71(), bundle.DetailMap);
+					material.SetTexture(StringResources.DecodedString71(), bundle.DiffuseMap);
 				}
 				else
 				{
@@ -516,13 +516,13 @@ namespace ModelLoading
 				}
 			}
 
-			if (bundle.LightmapTexture != null)
+			if (bundle.SpecularGlossinessMap != null)
 			{
 				material.DisableKeyword(StringResources.DecodedString76());
 
 				if (material.HasProperty(StringResources.DecodedString105()))
 				{
-					material.SetTexture(StringResources.DecodedString105(), bundle.LightmapTexture);
+					material.SetTexture(StringResources.DecodedString105(), bundle.SpecularGlossinessMap);
 					material.EnableKeyword(StringResources.DecodedString106());
 				}
 				else
@@ -581,11 +581,11 @@ namespace ModelLoading
 				LogMissingProperty(material, StringResources.DecodedString87());
 			}
 
-			if (bundle.SpecularMap != null)
+			if (bundle.EmissiveMap != null)
 			{
 				if (material.HasProperty(StringResources.DecodedString88()))
 				{
-					material.SetTexture(StringResources.DecodedString88(), bundle.SpecularMap);
+					material.SetTexture(StringResources.DecodedString88(), bundle.EmissiveMap);
 					material.EnableKeyword(StringResources.DecodedString89());
 					material.EnableKeyword(StringResources.DecodedString89());
 				}
@@ -604,11 +604,11 @@ namespace ModelLoading
 				}
 			}
 
-			if (bundle.EmissionMap != null)
+			if (bundle.OcclusionMap != null)
 			{
 				if (material.HasProperty(StringResources.DecodedString93()))
 				{
-					material.SetTexture(StringResources.DecodedString93(), bundle.EmissionMap);
+					material.SetTexture(StringResources.DecodedString93(), bundle.OcclusionMap);
 					material.EnableKeyword(StringResources.DecodedString94());
 				}
 				else
@@ -635,11 +635,11 @@ namespace ModelLoading
 				}
 			}
 
-			if (bundle.OcclusionMap != null)
+			if (bundle.NormalMap != null)
 			{
 				if (material.HasProperty(StringResources.DecodedString100()))
 				{
-					material.SetTexture(StringResources.DecodedString100(), bundle.OcclusionMap);
+					material.SetTexture(StringResources.DecodedString100(), bundle.NormalMap);
 					material.EnableKeyword(StringResources.DecodedString101());
 				}
 				else
@@ -698,9 +698,9 @@ namespace ModelLoading
 					}
 				}
 			}
-			else if (bundle.DetailMap != null)
+			else if (bundle.DiffuseMap != null)
 			{
-				material.SetTexture(StringResources.DecodedString71(), bundle.DetailMap);
+				material.SetTexture(StringResources.DecodedString71(), bundle.DiffuseMap);
 
 				if (material.HasProperty(StringResources.DecodedString73()))
 				{
@@ -732,9 +732,9 @@ namespace ModelLoading
 				material.SetColor(StringResources.DecodedString115(), albedoColor.gamma);
 			}
 
-			if (bundle.NormalMap != null)
+			if (bundle.MetalRoughnessMap != null)
 			{
-				material.SetTexture(StringResources.DecodedString116(), bundle.NormalMap);
+				material.SetTexture(StringResources.DecodedString116(), bundle.MetalRoughnessMap);
 				material.SetFloat(StringResources.DecodedString117(), source.roughness);
 				material.SetFloat(StringResources.DecodedString118(), source.metalness);
 				material.EnableKeyword(StringResources.DecodedString119());
@@ -749,23 +749,23 @@ namespace ModelLoading
 			Color emissiveColor = new Color(source.emissiveScale.x, source.emissiveScale.y, source.emissiveScale.z);
 			material.SetColor(StringResources.DecodedString120(), emissiveColor.gamma);
 
-			if (bundle.SpecularMap != null)
+			if (bundle.EmissiveMap != null)
 			{
-				material.SetTexture(StringResources.DecodedString121(), bundle.SpecularMap);
+				material.SetTexture(StringResources.DecodedString121(), bundle.EmissiveMap);
 				material.EnableKeyword(StringResources.DecodedString89());
-			}
-
-			if (bundle.EmissionMap != null)
-			{
-				material.SetTexture(StringResources.DecodedString122(), bundle.EmissionMap);
-				material.SetFloat(StringResources.DecodedString123(), source.occlusionScale);
-				material.EnableKeyword(StringResources.DecodedString124());
 			}
 
 			if (bundle.OcclusionMap != null)
 			{
+				material.SetTexture(StringResources.DecodedString122(), bundle.OcclusionMap);
+				material.SetFloat(StringResources.DecodedString123(), source.occlusionScale);
+				material.EnableKeyword(StringResources.DecodedString124());
+			}
+
+			if (bundle.NormalMap != null)
+			{
 				material.SetFloat(StringResources.DecodedString125(), source.normalScale);
-				material.SetTexture(StringResources.DecodedString126(), bundle.OcclusionMap);
+				material.SetTexture(StringResources.DecodedString126(), bundle.NormalMap);
 				material.EnableKeyword(StringResources.DecodedString101());
 			}
 
@@ -883,7 +883,7 @@ namespace ModelLoading
 
 			SceneObject.transform.SetParent(parent, false);
 
-			SetCurrentLevel(bundle.Revision);
+			SetCurrentLevel(bundle.Level);
 
 			if (addCollider && !isTransparent)
 			{

@@ -97,8 +97,8 @@ namespace ModelLoading
         {
             var rn = new ModelBundle
             {
-                RenderSettings = this.Owner,
-                Revision = this.PrimitiveIndex
+                Node = this.Owner,
+                Level = this.PrimitiveIndex
             };
             Task<Tuple<Mesh, Valsafen.XrgcMaterial>> lg = null;
             Task<Texture2D> pbr = null;
@@ -164,27 +164,27 @@ namespace ModelLoading
                 }
                 if (emi != null)
                 {
-                    rn.SpecularMap = await emi;
+                    rn.EmissiveMap = await emi;
                 }
                 if (mrh != null)
                 {
-                    rn.NormalMap = await mrh;
+                    rn.MetalRoughnessMap = await mrh;
                 }
                 if (occ != null)
                 {
-                    rn.EmissionMap = await occ;
+                    rn.OcclusionMap = await occ;
                 }
                 if (nrm != null)
                 {
-                    rn.OcclusionMap = await nrm;
+                    rn.NormalMap = await nrm;
                 }
                 if (dif != null)
                 {
-                    rn.DetailMap = await dif;
+                    rn.DiffuseMap = await dif;
                 }
                 if (sg != null)
                 {
-                    rn.LightmapTexture = await sg;
+                    rn.SpecularGlossinessMap = await sg;
                 }
                 return rn;
             }
@@ -206,12 +206,12 @@ namespace ModelLoading
                     }
 
                     ReleaseIfUnused(this.ColorMap, rn.MainTexture, pbr);
-                    ReleaseIfUnused(this.EmissiveMap, rn.SpecularMap, emi);
-                    ReleaseIfUnused(this.MetRoughMap, rn.NormalMap, mrh);
-                    ReleaseIfUnused(this.OcclusionMap, rn.EmissionMap, occ);
-                    ReleaseIfUnused(this.NormalMap, rn.OcclusionMap, nrm);
-                    ReleaseIfUnused(this.DiffuseMap, rn.DetailMap, dif);
-                    ReleaseIfUnused(this.SpecularGlossinessMap, rn.LightmapTexture, sg);
+                    ReleaseIfUnused(this.EmissiveMap, rn.EmissiveMap, emi);
+                    ReleaseIfUnused(this.MetRoughMap, rn.MetalRoughnessMap, mrh);
+                    ReleaseIfUnused(this.OcclusionMap, rn.OcclusionMap, occ);
+                    ReleaseIfUnused(this.NormalMap, rn.NormalMap, nrm);
+                    ReleaseIfUnused(this.DiffuseMap, rn.DiffuseMap, dif);
+                    ReleaseIfUnused(this.SpecularGlossinessMap, rn.SpecularGlossinessMap, sg);
                 }
                 this.loadLock.Release();
             }
