@@ -143,15 +143,15 @@ internal static class ModelLoader
         }
         if ((long) rootSection.Offset > (long) data.Length || (long) rootSection.Length > (long) data.Length - (long) rootSection.Offset)
             return new ModelLoadResult();
-        result.MeshEntries = new Dictionary<string, TextureLease>();
-        result.TextureEntries = new Dictionary<string, MeshAsset>();
+        result.TextureEntries = new Dictionary<string, TextureLease>();
+        result.MeshEntries = new Dictionary<string, MeshAsset>();
         foreach (ModelSection section in result.Sections)
         {
             string name = section.Name;
             if (HasExtension(name, StringResources.DecodedString191(), StringResources.DecodedString192()))
-                result.MeshEntries.Add(section.Name, new TextureLease(implementation.CachePrefix, section));
+                result.TextureEntries.Add(section.Name, new TextureLease(implementation.CachePrefix, section));
             else if (name.Length >= 5 && name.AsSpan(name.Length - 5).SequenceEqual<char>(StringResources.DecodedString193()))
-                result.TextureEntries.Add(section.Name, new MeshAsset(implementation.CachePrefix, section));
+                result.MeshEntries.Add(section.Name, new MeshAsset(implementation.CachePrefix, section));
         }
         byte[] json = new byte[rootSection.Length];
         Array.Copy((Array) data, rootSection.Offset, (Array) json, 0L, rootSection.Length);
@@ -161,7 +161,7 @@ internal static class ModelLoader
         if (token.IsCancellationRequested)
             return new ModelLoadResult();
         result.Materials = materials;
-        result.Model = new ModelNode((ModelNode) null, implementation, StringResources.DecodedString17(), modelNodeJson, result.MeshEntries, result.TextureEntries, result.Materials, flags);
+        result.Model = new ModelNode((ModelNode) null, implementation, StringResources.DecodedString17(), modelNodeJson, result.TextureEntries, result.MeshEntries, result.Materials, flags);
         return result;
     }
 
@@ -354,8 +354,8 @@ internal static class ModelLoader
         public ModelHeader Header;
         public List<ModelSection> Sections;
         public Dictionary<string, ModelSection> SectionsByName;
-        public Dictionary<string, TextureLease> MeshEntries;
-        public Dictionary<string, MeshAsset> TextureEntries;
+        public Dictionary<string, TextureLease> TextureEntries;
+        public Dictionary<string, MeshAsset> MeshEntries;
         public Dictionary<string, XrgcMaterial> Materials;
     }
 }
