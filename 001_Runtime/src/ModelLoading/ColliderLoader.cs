@@ -21,7 +21,7 @@ namespace ModelLoading
         public const int HeaderSize = 20;
         public const int NormalsFlag = 1;
 
-        public static Task<MeshData2> A(byte[] bytes, BoundingBox bounds, CancellationToken token)
+        public static Task<MeshData2> DecodeAsync(byte[] bytes, BoundingBox bounds, CancellationToken token)
         {
             return ModelLoader.RunAsync(() => Decode(bytes), token);
         }

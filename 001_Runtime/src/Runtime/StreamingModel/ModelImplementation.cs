@@ -205,7 +205,7 @@ namespace Valsafen
         public static async Task<UnityEngine.Mesh> FetchColliderMesh(string url) {
             var triMesh=await DownloadCollider(url);
             var container = new BoundingBox(0f,0f,0f,1f,1f,2f);
-            var x=await ColliderLoader.A(triMesh,container,default(CancellationToken));
+            var x=await ColliderLoader.DecodeAsync(triMesh,container,default(CancellationToken));
             var mesh = new UnityEngine.Mesh();
             if (x.Vertices!=null&&x.Vertices.Length>65535) 
                 mesh.indexFormat=UnityEngine.Rendering.IndexFormat.UInt32; 

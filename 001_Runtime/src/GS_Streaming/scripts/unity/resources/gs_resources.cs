@@ -108,7 +108,7 @@ namespace ModelLoading
 
                 cancellationToken.ThrowIfCancellationRequested();
 
-                MeshData2 meshData = await ColliderLoader.A(bytes, bounds, cancellationToken);
+                MeshData2 meshData = await ColliderLoader.DecodeAsync(bytes, bounds, cancellationToken);
 
                 cancellationToken.ThrowIfCancellationRequested();
 
