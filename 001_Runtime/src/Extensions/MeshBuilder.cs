@@ -21,7 +21,7 @@ namespace ModelLoading
                 return null;
             }
             Mesh mesh = new Mesh();
-            if (data.Vertices != null && data.Vertices.Length > 65535)
+            if (data.Vertices != null && data.Vertices.Length > ushort.MaxValue)
             {
                 mesh.indexFormat = IndexFormat.UInt32;
             }
@@ -44,10 +44,7 @@ namespace ModelLoading
         }
         
         public static Mesh RebuildMeshFromVertexData(MeshData2 data) {
-            var meshContainer = CreateMeshFromData(data);
-            meshContainer.GetVertexAttributes ();
-            Mesh mesh2 = meshContainer;
-            Mesh mesh = mesh2;
+            Mesh mesh = CreateMeshFromData(data);
 
             foreach (var str in (mesh.GetVertexAttributes())) {
                 Debug.Log($"{StringResources.DecodedString37()}"+ str.ToString());
@@ -66,10 +63,9 @@ namespace ModelLoading
                 Debug.Log($"{StringResources.DecodedString39()}");
             
                 var verts = meshData.GetVertexData <ushort> (0);
-                var originalLen=data.Vertices.Length;
-                var vertLenTest=verts.Length/6;
-                vertices=new Vector3[vertLenTest];
-                Debug.Log($"{StringResources.DecodedString40()}{vertLenTest}");
+                var packedVertexCount=verts.Length/6;
+                vertices=new Vector3[packedVertexCount];
+                Debug.Log($"{StringResources.DecodedString40()}{packedVertexCount}");
                 for(int i=0;i<vertices.Length;i++) {
                     var j = i*6;
                     if (j+6>verts.Length) {
@@ -82,25 +78,24 @@ namespace ModelLoading
                 }
 
             }
-            var uvs = new NativeArray<Vector3>(meshData.vertexCount, Allocator.Temp);
-            meshData.GetNormals(uvs);
+            var nativeNormals = new NativeArray<Vector3>(meshData.vertexCount, Allocator.Temp);
+            meshData.GetNormals(nativeNormals);
             var normals = new Vector3[data.Normals.Length];
         
-            uvs.CopyTo(normals);
-            uvs.Dispose();
+            nativeNormals.CopyTo(normals);
+            nativeNormals.Dispose();
 
             var indices = meshData.indexFormat==IndexFormat.UInt32 ? meshData.GetIndexData <int>().ToArray() : Array.ConvertAll(meshData.GetIndexData <ushort>().ToArray(), i => (int)i);
-            var indArray=indices;
 
-            List<Vector2[]> ___uvs = new List<Vector2[]> ();
+            List<Vector2[]> uvSets = new List<Vector2[]> ();
             var uv0 = new NativeArray<Vector2>(meshData.vertexCount, Allocator.Temp);
             meshData.GetUVs(0, uv0);
-            ___uvs.Add(uv0.ToArray());
+            uvSets.Add(uv0.ToArray());
             uv0.Dispose();
             
-            var testMesh= CreateMeshFromArrays(vertices, normals, indArray, ___uvs);
+            var rebuiltMesh= CreateMeshFromArrays(vertices, normals, indices, uvSets);
             meshDataArray.Dispose();
-            return testMesh;
+            return rebuiltMesh;
         }
 
         unsafe static void ReadVector3(NativeArray<ushort> nat, out Vector3[] results) {
