@@ -51,11 +51,8 @@ namespace Valsafen
             try {
                 using (var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(ownerCancellationToken, cancellationToken, discardTokenSource.Token)) {
                     var token = linkedTokenSource.Token;
-                    var frameHeader = new BoundingBox(0f,0f,0f,10f,10f,10f);
-                    var jsonNode = new ModelNodeJson();
 
-                    var downloadedModel = await SourceFactory.CreateSourceAsync(url, token);
-                    source=downloadedModel;
+                    source=await SourceFactory.CreateSourceAsync(url, token);
                     CachePrefix = source.Path();
 
                     var downloadedSceneResult = await ModelLoader.LoadModelAsync(source, this, materialFlags, token);
@@ -77,17 +74,17 @@ namespace Valsafen
 
                     uint count=(uint)ModelLoader.CountNodes(rootNode);
                     SetNodeCount(count);
-                    var asd = new List<ModelNode>();
-                    ModelLoader.CollectTargets(rootNode,asd);
-                    var yolo = new List<NodeKey>();
+                    var targets = new List<ModelNode>();
+                    ModelLoader.CollectTargets(rootNode,targets);
+                    var nodeKeys = new List<NodeKey>();
                     
-                    foreach(var n in asd) {
-                        yolo.Add(new NodeKey(n,n.SelectLevel()));
+                    foreach(var n in targets) {
+                        nodeKeys.Add(new NodeKey(n,n.SelectLevel()));
                     }
 
                     List<ModelBundle> awaited;
                     try {
-                        awaited = await ModelLoader.LoadModelsAsync(yolo, token);
+                        awaited = await ModelLoader.LoadModelsAsync(nodeKeys, token);
                     } catch (OperationCanceledException ) 
                     {
                         source?.Close();
@@ -203,14 +200,14 @@ namespace Valsafen
         }
         
         public static async Task<UnityEngine.Mesh> FetchColliderMesh(string url) {
-            var triMesh=await DownloadCollider(url);
+            var bytes=await DownloadCollider(url);
             var container = new BoundingBox(0f,0f,0f,1f,1f,2f);
-            var x=await ColliderLoader.DecodeAsync(triMesh,container,default(CancellationToken));
+            var meshData=await ColliderLoader.DecodeAsync(bytes,container,default(CancellationToken));
             var mesh = new UnityEngine.Mesh();
-            if (x.Vertices!=null&&x.Vertices.Length>65535) 
+            if (meshData.Vertices!=null&&meshData.Vertices.Length>ushort.MaxValue) 
                 mesh.indexFormat=UnityEngine.Rendering.IndexFormat.UInt32; 
-            mesh.vertices=x.Vertices;
-            mesh.triangles=x.Triangles;
+            mesh.vertices=meshData.Vertices;
+            mesh.triangles=meshData.Triangles;
             return mesh;
         }
         public static async Task<byte[]> DownloadCollider (string url) {
