@@ -21,7 +21,7 @@ namespace ModelLoading
             public bool UseCache;
         }
 
-        static ParsedLocation Convert(string url)
+        static ParsedLocation ParseLocation(string url)
         {
             if (url[0] != 'h')
             {
@@ -41,15 +41,15 @@ namespace ModelLoading
 
         internal static async Task<DataSource> CreateSourceAsync(string path, CancellationToken cancellationToken)
         {
-            var converter = Convert(path);
-            if (converter.IsRemote)
+            var location = ParseLocation(path);
+            if (location.IsRemote)
             {
-                if (converter.UseCache)
+                if (location.UseCache)
                 {
-                    path = await ResolveUrlAsync(converter.Url, converter.Query, cancellationToken);
+                    path = await ResolveUrlAsync(location.Url, location.Query, cancellationToken);
                     if (string.IsNullOrEmpty(path))
                     {
-                        Debug.LogError(StringResources.DecodedString176() + converter.Url + StringResources.DecodedString177() + converter.Query);
+                        Debug.LogError(StringResources.DecodedString176() + location.Url + StringResources.DecodedString177() + location.Query);
                         throw new Exception(StringResources.DecodedString178());
                     }
                 }
@@ -74,7 +74,7 @@ namespace ModelLoading
             var sb = s_Pool.Rent();
             try
             {
-                Cat(folder, query, sb);
+                AppendXrgUrl(folder, query, sb);
                 var result = sb.ToString();
                 if (await new WebAssetCache(result).ReadRange(0, 1, cancellationToken) != null)
                 {
@@ -82,11 +82,11 @@ namespace ModelLoading
                 }
 
                 sb.Clear();
-                Sbt(folder, query, sb);
-                var result2 = sb.ToString();
-                if (await new WebAssetCache(result2).ReadRange(0, 1, cancellationToken) != null)
+                AppendXrgcUrl(folder, query, sb);
+                var xrgcUrl = sb.ToString();
+                if (await new WebAssetCache(xrgcUrl).ReadRange(0, 1, cancellationToken) != null)
                 {
-                    return result2;
+                    return xrgcUrl;
                 }
             }
             finally
@@ -97,24 +97,24 @@ namespace ModelLoading
             return StringResources.DecodedString17();
         }
 
-        static void Cat(string ipv4, string query, StringBuilder sb)
+        static void AppendXrgUrl(string folderUrl, string query, StringBuilder sb)
         {
-            if (string.IsNullOrEmpty(ipv4))return;
-            sb.AppendFormat(ipv4[ipv4.Length - 1] != '/' ? StringResources.DecodedString12() : StringResources.DecodedString11(), ipv4);
-            Ext(query, sb);
+            if (string.IsNullOrEmpty(folderUrl))return;
+            sb.AppendFormat(folderUrl[folderUrl.Length - 1] != '/' ? StringResources.DecodedString12() : StringResources.DecodedString11(), folderUrl);
+            AppendQuery(query, sb);
         }
         
-        static void Sbt(string ipv4, string query, StringBuilder sb)
+        static void AppendXrgcUrl(string folderUrl, string query, StringBuilder sb)
         {
-            if (string.IsNullOrEmpty(ipv4))return;
-            sb.AppendFormat(ipv4[ipv4.Length - 1] != '/' ? StringResources.DecodedString14() : StringResources.DecodedString13(), ipv4);
-            Ext(query, sb);
+            if (string.IsNullOrEmpty(folderUrl))return;
+            sb.AppendFormat(folderUrl[folderUrl.Length - 1] != '/' ? StringResources.DecodedString14() : StringResources.DecodedString13(), folderUrl);
+            AppendQuery(query, sb);
         }
         
         /// <summary>
         /// クエリを付与する
         /// </summary>
-        static void Ext(string query, StringBuilder sb)
+        static void AppendQuery(string query, StringBuilder sb)
         {
             if (!string.IsNullOrEmpty(query))
             {
