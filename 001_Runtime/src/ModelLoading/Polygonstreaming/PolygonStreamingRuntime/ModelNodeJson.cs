@@ -39,12 +39,12 @@ namespace Valsafen
             return current.z >= targetVersion.z;
         }
 
-        internal static async Task<Tuple<ModelNodeJson, Dictionary<string, XrgcMaterial>>> ParseAsync(byte[] data, bool fflate, CancellationToken cancellationToken)
+        internal static async Task<Tuple<ModelNodeJson, Dictionary<string, XrgcMaterial>>> ParseAsync(byte[] data, bool isCompressed, CancellationToken cancellationToken)
         {
             return await ModelLoader.RunAsync(() =>
             {
                 string jsonText;
-                if (fflate)
+                if (isCompressed)
                 {
                     jsonText = Decompressor.DecompressToString(data);
                 }
