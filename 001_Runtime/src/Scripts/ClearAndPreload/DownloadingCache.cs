@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using SystemClock = ModelLoading.TimeSource;
+using ModelLoading;
 namespace Valsafen
 {
 
@@ -42,7 +42,7 @@ namespace Valsafen
         {
              internal MemoryCache MemoryStore;
              internal DiskCache DiskStore;
-            internal CacheHub(SystemClock system)
+            internal CacheHub(TimeSource system)
              {
                  DiskStore = new DiskCache(Path.Combine(Application.persistentDataPath, @"_DownloadingCache_"), system);
                  MemoryStore = new MemoryCache(DiskStore.QueueChunk);
@@ -51,7 +51,7 @@ namespace Valsafen
         internal class DiskCache : IDisposable
         {
             private readonly string _cacheDir;
-            private readonly SystemClock _system;
+            private readonly TimeSource _system;
             private const int FileBufferSize = 20 * 1024 * 1024;
             internal const int CleanupIntervalSeconds = 60;
             private const string DiskFileMapsName = "m_diskFileMaps";
@@ -75,7 +75,7 @@ namespace Valsafen
                 public int Length;
             }
 
-            internal DiskCache(string cacheDir, SystemClock system)
+            internal DiskCache(string cacheDir, TimeSource system)
             {
                 _cacheDir = cacheDir ?? throw new ArgumentNullException("cacheDir");
                 _system = system ?? throw new ArgumentNullException("system");

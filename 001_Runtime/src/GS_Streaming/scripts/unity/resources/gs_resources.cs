@@ -9,13 +9,12 @@ using Valsafen;
 using Unity.Burst;
 using UnityEngine;
 using UnityEngine.Profiling;
-using TalvifenMaterial = Valsafen.XrgcMaterial;
 
 namespace ModelLoading
 {
     class MeshAsset : IDisposable
     {
-        private TalvifenMaterial material;
+        private XrgcMaterial material;
         private string name;
         [SpecialName]
         private void SetName(string value)
@@ -96,9 +95,9 @@ namespace ModelLoading
 
         static System.TimeSpan requestTimeout = System.TimeSpan.FromSeconds(WebAssetCache.requestTimeoutSeconds * 2);
 
-        private async Task<Tuple<Mesh, TalvifenMaterial>> FetchMeshAsync(CachingDownloader source, CancellationToken cancellationToken)
+        private async Task<Tuple<Mesh, XrgcMaterial>> FetchMeshAsync(CachingDownloader source, CancellationToken cancellationToken)
         {
-            TalvifenMaterial loadedMaterial = null;
+            XrgcMaterial loadedMaterial = null;
             Mesh loadedMesh = null;
 
             try
@@ -127,7 +126,7 @@ namespace ModelLoading
             return Tuple.Create(loadedMesh, loadedMaterial);
         }
 
-        public async Task<Tuple<Mesh, TalvifenMaterial>> EnsureLoadedAsync([NotNull] CachingDownloader source, CancellationToken cancellationToken)
+        public async Task<Tuple<Mesh, XrgcMaterial>> EnsureLoadedAsync([NotNull] CachingDownloader source, CancellationToken cancellationToken)
         {
             cancellationToken.ThrowIfCancellationRequested();
             using var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cancellationSource.Token);
