@@ -9,7 +9,7 @@ namespace ModelLoading
     internal class PrimitiveLoader
     {
         public ModelNode Owner;
-        public int PrimitiveIndex;
+        public int Level;
         public int TriangleCount;
         public MeshAsset Geometry;
         public Valsafen.XrgcMaterial Material;
@@ -28,7 +28,7 @@ namespace ModelLoading
                 Dictionary<string, Valsafen.XrgcMaterial> materials)
         {
             this.Owner = node;
-            this.PrimitiveIndex = lod;
+            this.Level = lod;
             this.TriangleCount = nodeData.triangleCounts[lod];
             this.Geometry = GetBlob(nodeData, lod, geometryBlobs);
             this.Material = GetMaterial(nodeData, lod, materials);
@@ -98,10 +98,10 @@ namespace ModelLoading
             var rn = new ModelBundle
             {
                 Node = this.Owner,
-                Level = this.PrimitiveIndex
+                Level = this.Level
             };
             Task<Tuple<Mesh, Valsafen.XrgcMaterial>> lg = null;
-            Task<Texture2D> pbr = null;
+            Task<Texture2D> colorTask = null;
             Task<Texture2D> emi = null;
             Task<Texture2D> mrh = null;
             Task<Texture2D> occ = null;
@@ -115,7 +115,7 @@ namespace ModelLoading
                 lg = Geometry?.EnsureLoadedAsync(downloader, cancellationToken);
                 if (ColorMap != null)
                 {
-                    pbr = ColorMap.AcquireAsync(downloader, cancellationToken);
+                    colorTask = ColorMap.AcquireAsync(downloader, cancellationToken);
                 }
                 if (EmissiveMap != null)
                 {
@@ -158,9 +158,9 @@ namespace ModelLoading
                         }
                     }
                 }
-                if (pbr != null)
+                if (colorTask != null)
                 {
-                    rn.MainTexture = await pbr;
+                    rn.MainTexture = await colorTask;
                 }
                 if (emi != null)
                 {
@@ -205,7 +205,7 @@ namespace ModelLoading
                         this.Geometry?.Release();
                     }
 
-                    ReleaseIfUnused(this.ColorMap, rn.MainTexture, pbr);
+                    ReleaseIfUnused(this.ColorMap, rn.MainTexture, colorTask);
                     ReleaseIfUnused(this.EmissiveMap, rn.EmissiveMap, emi);
                     ReleaseIfUnused(this.MetRoughMap, rn.MetalRoughnessMap, mrh);
                     ReleaseIfUnused(this.OcclusionMap, rn.OcclusionMap, occ);
