@@ -16,8 +16,8 @@ namespace ModelLoading
         public string        Path    { get; private set; } = null;
 
         public bool Linear { get; private set; } = false;
-        protected CancellationTokenSource myCancellationToken = null;
-        protected Task              myTexture = null;
+        protected CancellationTokenSource myCancellationSource = null;
+        protected Task              myLoadTask = null;
 
         protected const int Retries = 2;
 
@@ -35,7 +35,7 @@ namespace ModelLoading
             Request = request;
             Path    = path;
 
-            myCancellationToken = new CancellationTokenSource();
+            myCancellationSource = new CancellationTokenSource();
         }
 
         ~TextureLease()
@@ -54,9 +54,9 @@ namespace ModelLoading
                 });
             }
 
-            myCancellationToken?.Cancel();
-            myCancellationToken?.Dispose();
-            myCancellationToken = null;
+            myCancellationSource?.Cancel();
+            myCancellationSource?.Dispose();
+            myCancellationSource = null;
         }
 
         public void SetLinear(bool linear)
@@ -167,19 +167,19 @@ namespace ModelLoading
 
         public async Task<Texture2D> AcquireAsync(CachingDownloader source, CancellationToken cancel)
         {
-            using( var linked = CancellationTokenSource.CreateLinkedTokenSource(cancel, myCancellationToken.Token) )
+            using( var linked = CancellationTokenSource.CreateLinkedTokenSource(cancel, myCancellationSource.Token) )
             {
                 var token = linked.Token;
 
-                while( myState == LoadState.Loading && myTexture != null )
+                while( myState == LoadState.Loading && myLoadTask != null )
                 {
-                    await myTexture.WithCancellation( token );
+                    await myLoadTask.WithCancellation( token );
                 }
 
                 if( myState == LoadState.Released )
                 {
-                    myTexture = LoadWithRetryAsync(source, token);
-                    await myTexture;
+                    myLoadTask = LoadWithRetryAsync(source, token);
+                    await myLoadTask;
 
                     if( myState != LoadState.Loaded )
                         return null;
