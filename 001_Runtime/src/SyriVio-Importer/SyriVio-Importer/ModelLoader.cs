@@ -36,7 +36,7 @@ internal static class ModelLoader
                     tasks.Add(key.Group.Levels[key.Index].LoadAsync(downloader, token));
             }
             await downloader.FlushAsync(token);
-            await Task.WhenAll<ModelBundle>((IEnumerable<Task<ModelBundle>>) tasks);
+            await Task.WhenAll(tasks);
             List<ModelBundle> bundles = new List<ModelBundle>();
             foreach (Task<ModelBundle> task in tasks)
                 bundles.Add(task.Result);
@@ -60,17 +60,17 @@ internal static class ModelLoader
 
     public static bool IsInsideBox(Vector3 point, double margin, BoundingBox box)
     {
-        if ((double) point.x < (double) box.minX - margin)
+        if (point.x < box.minX - margin)
             return false;
-        if ((double) point.x > (double) box.maxX + margin)
+        if (point.x > box.maxX + margin)
             return false;
-        if ((double) point.y < (double) box.minY - margin)
+        if (point.y < box.minY - margin)
             return false;
-        if ((double) point.y > (double) box.maxY + margin)
+        if (point.y > box.maxY + margin)
             return false;
-        if ((double) point.z < (double) box.minZ - margin)
+        if (point.z < box.minZ - margin)
             return false;
-        return (double) point.z <= (double) box.maxZ + margin;
+        return point.z <= box.maxZ + margin;
     }
 
     public static Task<T> RunAsync<T>(
@@ -80,10 +80,10 @@ internal static class ModelLoader
         if (token.IsCancellationRequested)
             return Task.FromCanceled<T>(token);
         if (Application.platform != RuntimePlatform.WebGLPlayer)
-            return Task.Run<T>(work, token);
+            return Task.Run(work, token);
         try
         {
-            return Task.FromResult<T>(work());
+            return Task.FromResult(work());
         }
         catch (OperationCanceledException)
         {
@@ -96,7 +96,7 @@ internal static class ModelLoader
     {
         if (name == null || name.Length < 4)
             return false;
-        return name.Length >= 5 && name.AsSpan(name.Length - 5).SequenceEqual<char>(longExtension.AsSpan()) || name.AsSpan(name.Length - 4).SequenceEqual<char>(shortExtension.AsSpan());
+        return name.Length >= 5 && name.AsSpan(name.Length - 5).SequenceEqual(longExtension.AsSpan()) || name.AsSpan(name.Length - 4).SequenceEqual(shortExtension.AsSpan());
     }
 
     public static async Task<ModelLoadResult> LoadModelAsync(DataSource source, ModelImplementation implementation, MaterialFlags flags, CancellationToken token)
@@ -110,7 +110,7 @@ internal static class ModelLoader
         string expected = hash.Substring(0, 4) + hash.Substring(6, 2) + hash.Substring(10, 4) + hash.Substring(18, 4) + hash.Substring(24, 2);
         if (result.Header.Checksum != null && !result.Header.Checksum.Equals(expected))
             return new ModelLoadResult();
-        long tableEnd = (long) result.Header.SectionTableOffset + (long) result.Header.SectionTableLength;
+        long tableEnd = result.Header.SectionTableOffset + result.Header.SectionTableLength;
         if (result.Header.SectionTableOffset < 0L || result.Header.SectionTableLength < 0L || tableEnd < 0L)
             return new ModelLoadResult();
         if ((long) data.Length < tableEnd)
@@ -118,7 +118,7 @@ internal static class ModelLoader
             byte[] tableBytes = await source.ReadRange((long) data.Length, tableEnd - (long) data.Length, token);
             if (tableBytes == null)
                 return new ModelLoadResult();
-            data = Concat<byte>(data, tableBytes);
+            data = Concat(data, tableBytes);
             if ((long) data.Length < tableEnd)
                 return new ModelLoadResult();
         }
@@ -139,9 +139,9 @@ internal static class ModelLoader
             byte[] rootBytes = await source.ReadRange((long) data.Length, missing, token);
             if (rootBytes == null)
                 return new ModelLoadResult();
-            data = Concat<byte>(data, rootBytes);
+            data = Concat(data, rootBytes);
         }
-        if ((long) rootSection.Offset > (long) data.Length || (long) rootSection.Length > (long) data.Length - (long) rootSection.Offset)
+        if (rootSection.Offset > (long) data.Length || rootSection.Length > (long) data.Length - rootSection.Offset)
             return new ModelLoadResult();
         result.TextureEntries = new Dictionary<string, TextureLease>();
         result.MeshEntries = new Dictionary<string, MeshAsset>();
@@ -154,22 +154,22 @@ internal static class ModelLoader
                 result.MeshEntries.Add(section.Name, new MeshAsset(implementation.CachePrefix, section));
         }
         byte[] json = new byte[rootSection.Length];
-        Array.Copy((Array) data, rootSection.Offset, (Array) json, 0L, rootSection.Length);
+        Array.Copy(data, rootSection.Offset, json, 0L, rootSection.Length);
         if (token.IsCancellationRequested)
             return new ModelLoadResult();
         var (modelNodeJson, materials) = await ModelNodeJson.ParseAsync(json, rootSection.IsCompressed, token);
         if (token.IsCancellationRequested)
             return new ModelLoadResult();
         result.Materials = materials;
-        result.Model = new ModelNode((ModelNode) null, implementation, StringResources.DecodedString17(), modelNodeJson, result.TextureEntries, result.MeshEntries, result.Materials, flags);
+        result.Model = new ModelNode(null, implementation, StringResources.DecodedString17(), modelNodeJson, result.TextureEntries, result.MeshEntries, result.Materials, flags);
         return result;
     }
 
     public static T[] Concat<T>(T[] first, T[] second)
     {
         T[] objArray = new T[first.Length + second.Length];
-        first.CopyTo((Array) objArray, 0);
-        second.CopyTo((Array) objArray, first.Length);
+        first.CopyTo(objArray, 0);
+        second.CopyTo(objArray, first.Length);
         return objArray;
     }
 
@@ -319,20 +319,20 @@ internal static class ModelLoader
 
     public static Vector3Int ParseVersion(string version)
     {
-        int int32_1 = 0;
-        int int32_2 = 0;
-        int int32_3 = 0;
+        int major = 0;
+        int minor = 0;
+        int patch = 0;
         try
         {
             string[] strArray = version.Split('.', StringSplitOptions.None);
-            int32_1 = int.Parse(strArray[0]);
-            int32_2 = int.Parse(strArray[1]);
-            int32_3 = int.Parse(strArray[2]);
+            major = int.Parse(strArray[0]);
+            minor = int.Parse(strArray[1]);
+            patch = int.Parse(strArray[2]);
         }
         catch
         {
         }
-        return new Vector3Int(int32_1, int32_2, int32_3);
+        return new Vector3Int(major, minor, patch);
     }
 
     public static string HashMd5(string text)
