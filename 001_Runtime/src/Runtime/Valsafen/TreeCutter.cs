@@ -44,9 +44,9 @@ namespace ModelLoading
 
         public static double ComputeWeight(ModelNode rootScene, int lod, bool pbr, double factor)
         {
-            double fact2 = rootScene.GetLevelFaceCount(lod) / rootScene.SurfaceArea;
+            double faceDensity = rootScene.GetLevelFaceCount(lod) / rootScene.SurfaceArea;
             double qualityFactor = rootScene.Model.QualityPriority == 0 ? RHO : ALPHA / rootScene.Model.QualityPriority; 
-            double quality = fact2 * qualityFactor;
+            double quality = faceDensity * qualityFactor;
             double value = rootScene.GetDistanceWithMargin(pbr, true, 0);
             value = Math.Pow(value, factor);
             return quality * value;
@@ -186,20 +186,20 @@ namespace ModelLoading
                     if (highestPriorityObject.Group.Children.Length > 0)
                     {
                         int childNodeTriangles = highestPriorityObject.Group.GetLevelFaceCount(highestPriorityObject.Index);
-                        int outT = 0;
+                        int childTriangles = 0;
                         foreach (var child in highestPriorityObject.Group.Children)
                         {
                             var childLod = MaxLod(child, priority, config.IncludeBorders,
                                 distanceWalkPriority);
                             var newNode = highestPriorityObject.AddChild(child, childLod);
-                            outT += child.GetLevelFaceCount(childLod);
+                            childTriangles += child.GetLevelFaceCount(childLod);
                             queue.Enqueue(newNode, (float)ComputeWeight(child, 
                                 childLod, 
                                 config.IncludeBorders,
                                 distanceWalkPriority));
                         }
 
-                        var delta = outT - childNodeTriangles;
+                        var delta = childTriangles - childNodeTriangles;
                         triangles += delta;
                     }
                 }
@@ -231,8 +231,8 @@ namespace ModelLoading
             parent.Children = new List<TreeNode>(node.Children.Length);
             foreach (var child in node.Children)
             {
-                var currentLod = parent.AddChild(child, -1);
-                AccumulateTree(child, currentLod, ref triangles);
+                var childNode = parent.AddChild(child, -1);
+                AccumulateTree(child, childNode, ref triangles);
             }
         }
     }
