@@ -388,7 +388,7 @@ namespace Valsafen
                return _diskFileMaps.ContainsKey(key) && _diskFileChunks.ContainsKey(_diskFileMaps[key]);
             }
 
-            public string GetDiskFileName2(string fileName)
+            public string GetDiskFileName(string fileName)
             {
                var key = ToHashedName(fileName); 
                return _diskFileMaps[key];
@@ -535,7 +535,7 @@ namespace Valsafen
 
         public static string GetDiskFileName(string fileName)
         {
-            return Local.DiskStore.GetDiskFileName2(fileName);
+            return Local.DiskStore.GetDiskFileName(fileName);
         }
         #endregion
 
