@@ -9,7 +9,7 @@ namespace ModelLoading
     internal class PrimitiveLoader
     {
         public ModelNode Owner;
-        public int PrimitiveIndex;
+        public int Level;
         public int TriangleCount;
         public MeshAsset Geometry;
         public Valsafen.XrgcMaterial Material;
@@ -28,7 +28,7 @@ namespace ModelLoading
                 Dictionary<string, Valsafen.XrgcMaterial> materials)
         {
             this.Owner = node;
-            this.PrimitiveIndex = lod;
+            this.Level = lod;
             this.TriangleCount = nodeData.triangleCounts[lod];
             this.Geometry = GetBlob(nodeData, lod, geometryBlobs);
             this.Material = GetMaterial(nodeData, lod, materials);
@@ -97,11 +97,11 @@ namespace ModelLoading
         {
             var rn = new ModelBundle
             {
-                RenderSettings = this.Owner,
-                Revision = this.PrimitiveIndex
+                Node = this.Owner,
+                Level = this.Level
             };
             Task<Tuple<Mesh, Valsafen.XrgcMaterial>> lg = null;
-            Task<Texture2D> pbr = null;
+            Task<Texture2D> colorTask = null;
             Task<Texture2D> emi = null;
             Task<Texture2D> mrh = null;
             Task<Texture2D> occ = null;
@@ -115,7 +115,7 @@ namespace ModelLoading
                 lg = Geometry?.EnsureLoadedAsync(downloader, cancellationToken);
                 if (ColorMap != null)
                 {
-                    pbr = ColorMap.AcquireAsync(downloader, cancellationToken);
+                    colorTask = ColorMap.AcquireAsync(downloader, cancellationToken);
                 }
                 if (EmissiveMap != null)
                 {
@@ -158,33 +158,33 @@ namespace ModelLoading
                         }
                     }
                 }
-                if (pbr != null)
+                if (colorTask != null)
                 {
-                    rn.MainTexture = await pbr;
+                    rn.MainTexture = await colorTask;
                 }
                 if (emi != null)
                 {
-                    rn.SpecularMap = await emi;
+                    rn.EmissiveMap = await emi;
                 }
                 if (mrh != null)
                 {
-                    rn.NormalMap = await mrh;
+                    rn.MetalRoughnessMap = await mrh;
                 }
                 if (occ != null)
                 {
-                    rn.EmissionMap = await occ;
+                    rn.OcclusionMap = await occ;
                 }
                 if (nrm != null)
                 {
-                    rn.OcclusionMap = await nrm;
+                    rn.NormalMap = await nrm;
                 }
                 if (dif != null)
                 {
-                    rn.DetailMap = await dif;
+                    rn.DiffuseMap = await dif;
                 }
                 if (sg != null)
                 {
-                    rn.LightmapTexture = await sg;
+                    rn.SpecularGlossinessMap = await sg;
                 }
                 return rn;
             }
@@ -205,13 +205,13 @@ namespace ModelLoading
                         this.Geometry?.Release();
                     }
 
-                    ReleaseIfUnused(this.ColorMap, rn.MainTexture, pbr);
-                    ReleaseIfUnused(this.EmissiveMap, rn.SpecularMap, emi);
-                    ReleaseIfUnused(this.MetRoughMap, rn.NormalMap, mrh);
-                    ReleaseIfUnused(this.OcclusionMap, rn.EmissionMap, occ);
-                    ReleaseIfUnused(this.NormalMap, rn.OcclusionMap, nrm);
-                    ReleaseIfUnused(this.DiffuseMap, rn.DetailMap, dif);
-                    ReleaseIfUnused(this.SpecularGlossinessMap, rn.LightmapTexture, sg);
+                    ReleaseIfUnused(this.ColorMap, rn.MainTexture, colorTask);
+                    ReleaseIfUnused(this.EmissiveMap, rn.EmissiveMap, emi);
+                    ReleaseIfUnused(this.MetRoughMap, rn.MetalRoughnessMap, mrh);
+                    ReleaseIfUnused(this.OcclusionMap, rn.OcclusionMap, occ);
+                    ReleaseIfUnused(this.NormalMap, rn.NormalMap, nrm);
+                    ReleaseIfUnused(this.DiffuseMap, rn.DiffuseMap, dif);
+                    ReleaseIfUnused(this.SpecularGlossinessMap, rn.SpecularGlossinessMap, sg);
                 }
                 this.loadLock.Release();
             }
