@@ -26,7 +26,7 @@ namespace VRMeeting.Altatro.Portal
                 {
                     if (meeting.deepLink == deepLink)
                     {
-                        NormalBtn.Data.Add(new AltatroSuperAppPortalModel { RoomId = meeting.roomId, RoomToken = meeting.roomToken, sceneKey = meeting.customScene });
+                        NormalBtn.Data.Add(new AltatroSuperAppPortalModel { RoomId = meeting.roomId, RoomToken = meeting.roomToken, sceneKey = meeting.customScene, OpenOnPosition = position, OpenOnRotation = rotation });
                     }
                 }
             }, (string error) => Debug.LogError("[AltatroDeeplinkPosterUiHelper][SetCustomSceneDeepLink] " + error));

@@ -1152,9 +1152,9 @@ namespace VRMeeting.NORVATEC.UI.Panel.TALRATIX
         {
             addressBookDetailAreaView.DisableRsrChatOptionsMenu();
 
-            if (this.pressMuteOrUnmuteCallback != null)
+            if (this.pressGroupMuteOrUnmuteCallback != null)
             {
-                this.pressMuteOrUnmuteCallback(this.currentChat);
+                this.pressGroupMuteOrUnmuteCallback(this.currentChat);
             }
         }
 
